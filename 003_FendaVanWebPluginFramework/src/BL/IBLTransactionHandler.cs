@@ -1,0 +1,6 @@
+using FendaVan.WebPluginFramework.BL;
+using Forks.EnterpriseServices;
+
+namespace FendaVan.WebPluginFramework.BL
+{
+}

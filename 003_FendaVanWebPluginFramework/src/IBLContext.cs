@@ -1,0 +1,15 @@
+using System.Security.Principal;
+using Forks.EnterpriseServices.DomainSpaces;
+
+namespace FendaVan.WebPluginFramework
+{
+    /// <summary>
+    /// The user and client details for the current call.
+    /// </summary>
+    public interface IBLContext
+    {
+        WpfUser User { get; set; }
+        string ClientIP { get; set; }
+        string ClientSoftware { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using Forks.EnterpriseServices.Services;
+using System.ServiceModel;
+
+namespace FendaVan.WebPluginFramework
+{
+    [ServiceContract]
+    public interface IWpfService
+    {
+        /// <summary>
+        /// Both operations take a ticket string as their first argument.
+        /// </summary>
+        [OperationContract]
+        long GetCustomerServiceID(string ticket);
+
+        [OperationContract]
+        bool EnableDevice(string ticket, string deviceID);
+    }
+}

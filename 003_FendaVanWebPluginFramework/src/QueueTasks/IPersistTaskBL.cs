@@ -1,0 +1,20 @@
+using Forks.EnterpriseServices;
+using Forks.EnterpriseServices.BusinessInterfaces;
+using Forks.EnterpriseServices.DomainObjects2;
+using Lib.BL;
+
+namespace FendaVan.WebPluginFramework.QueueTasks
+{
+    /// <summary>
+    /// Basic insert, update, delete and load for queued tasks. Logging is disabled.
+    /// </summary>
+    [BusinessInterface(typeof(PersistQueueTaskBL))]
+    [Log(Disabled = true)]
+    public interface IPersistTaskBL
+    {
+        void Insert(PersistTask task);
+        void Delete(PersistTask task);
+        void Update(PersistTask task);
+        PersistTask Load(long selectID);
+    }
+}

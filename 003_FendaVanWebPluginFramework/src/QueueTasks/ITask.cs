@@ -1,0 +1,16 @@
+using Forks.Utils;
+using FendaVan.WebPluginFramework;
+using Forks.EnterpriseServices.Data;
+using IDbTransaction = System.Data.IDbTransaction;
+
+namespace FendaVan.WebPluginFramework.QueueTasks
+{
+    /// <summary>
+    /// A named unit of work run by the task queue.
+    /// </summary>
+    public interface ITask
+    {
+        string Name { get; }
+        void Execute();
+    }
+}

@@ -1,0 +1,5 @@
+using Forks.Utils;
+
+namespace FendaVan.WebPluginFramework.ViewClientPlugins
+{
+}

@@ -1,0 +1,20 @@
+using System;
+
+
+namespace QUASALIA.B3Frameworks.Attributes
+{
+    /// <summary>
+    /// 标识该BO为业务方案中的主单据BO
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public class BusinessCaseMasterBOAttribute : Attribute
+    {
+        /// <summary>
+        /// A marker only; it carries no data and is not inherited by subclasses.
+        /// </summary>
+        public BusinessCaseMasterBOAttribute()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using Forks.EnterpriseServices.DomainObjects2;
+using Forks.EnterpriseServices.DataDictionary;
+using Forks.EnterpriseServices.DataForm;
+using FendaVan.WebPluginFramework;
+using FendaVan.WebPluginFramework.Message;
+using QUASALIA.B3Frameworks.Message;
+using QUASALIA.B3Frameworks.WorkFlow;
+
+namespace QUASALIA.B3Frameworks.BO {
+    /// <summary>消息中心系统消息</summary>
+    [Serializable]
+    [DBIndex("IDX_B3Frameworks_Notice_Message_Clustered", "User_ID")]
+    public class Notice_Message : Base {
+
+        /// <summary>公告ID</summary>
+        [DbColumn(Index = IndexType.NonClusteredIndex)]
+        public long Notice_ID { get; set; }
+
+        /// <summary>用户ID</summary>
+        public long User_ID { get; set; }
+
+        /// <summary>是否已读</summary>
+        public bool Read { get; set; }
+    }
+}

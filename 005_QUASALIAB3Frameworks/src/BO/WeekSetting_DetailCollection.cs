@@ -1,0 +1,15 @@
+using System;
+using Forks.EnterpriseServices.DomainObjects2;
+using FendaVan.WebPluginFramework;
+
+
+namespace QUASALIA.B3Frameworks.BO
+{
+    /// <summary>
+    /// Holds the week rows of a yearly calendar.
+    /// </summary>
+    [Serializable]
+    public class WeekSetting_DetailCollection : DmoCollection<WeekSetting_Detail>
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace Quasalia.Hippo {
+
+	public delegate ChoiceBoxResult ChoiceBoxProvider(string kindPath, ChoiceBoxArgs args);
+
+}

@@ -1,0 +1,9 @@
+namespace Quasalia.Hippo {
+
+	public static class FieldFlags {
+
+		public const string TreeName = "TreeName";
+
+	}
+
+}

@@ -1,0 +1,9 @@
+namespace Quasalia.Hippo {
+
+	public static class FieldProps {
+
+		public const string TreeDepth = "TreeDepth";
+
+	}
+
+}
