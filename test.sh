@@ -1,0 +1,26 @@
+#!/bin/bash
+# Builds everything and runs all tests under Mono (under Xvfb, for the tests that open forms).
+# Prints "N passed, N failed" and exits non-zero when the build or a test fails.
+set -o pipefail
+cd "$(dirname "$0")"
+bash install.sh || exit 1
+dotnet build Quasalia.slnx -c Release -nologo -v q || exit 1
+RUNNER="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+RESULTS=tests/results
+rm -rf "$RESULTS" && mkdir -p "$RESULTS"
+status=0
+for dll in tests/*/bin/Release/*.Tests.dll; do
+    name=$(basename "$dll" .dll)
+    xvfb-run -a mono "$RUNNER" "$dll" -xml "$RESULTS/$name.xml" -parallel none -noappdomain || status=1
+done
+python3 - "$RESULTS" <<'PY'
+import glob, sys, xml.etree.ElementTree as ET
+passed = failed = skipped = 0
+for f in glob.glob(sys.argv[1] + '/*.xml'):
+    for a in ET.parse(f).getroot().iter('assembly'):
+        passed += int(a.get('passed', 0)); failed += int(a.get('failed', 0)) + int(a.get('errors', 0)); skipped += int(a.get('skipped', 0))
+print('%d passed, %d failed, %d skipped' % (passed, failed, skipped))
+sys.exit(1 if failed or not passed else 0)
+PY
+[ $? -ne 0 ] && status=1
+exit $status
