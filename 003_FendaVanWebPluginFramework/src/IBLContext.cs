@@ -1,5 +1,4 @@
 using System.Security.Principal;
-using Forks.EnterpriseServices.DomainSpaces;
 
 namespace FendaVan.WebPluginFramework
 {

@@ -2,8 +2,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.Data.SqlClient;
-using Forks.EnterpriseServices.Data;
 using Forks.Utils;
 
 namespace FendaVan.WebPluginFramework

@@ -1,4 +1,3 @@
-using Forks.EnterpriseServices.Services;
 using System.ServiceModel;
 
 namespace FendaVan.WebPluginFramework

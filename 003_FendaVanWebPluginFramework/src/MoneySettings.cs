@@ -5,7 +5,6 @@ using System.Xml;
 using System.IO;
 using Forks.Utils;
 using Forks.Utils.Collections;
-using FendaVan.Wpf;
 
 namespace FendaVan.WebPluginFramework
 {

@@ -1,6 +1,5 @@
 using Forks.EnterpriseServices;
 using Forks.Utils.Configuration;
-using Forks.Utils.SqlTypes;
 
 namespace FendaVan.WebPluginFramework
 {

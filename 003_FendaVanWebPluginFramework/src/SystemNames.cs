@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 
-using DFLinq = Forks.EnterpriseServices.LinqExt.DomainObjects;
 
 using System.Collections;
 
 using DF = Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.BL;
 using Forks.Utils;
 using Forks.EnterpriseServices;
 

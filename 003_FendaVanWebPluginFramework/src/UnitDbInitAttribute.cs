@@ -1,11 +1,9 @@
 using System.Text;
-using Forks.EnterpriseServices.BL;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using FendaVan.WebPluginFramework.Security;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.EnterpriseServices.LinqExt.DomainObjects;
 using Forks.Utils;
 using System.Security.Cryptography;
 

@@ -4,12 +4,9 @@ using System.Linq;
 using System.Text;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
-using Forks.EnterpriseServices.BusinessInterfaces.Services;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.EnterpriseServices.LinqExt.DomainObjects;
 using Forks.Utils;
-using Forks.EnterpriseServices.PropertyContainerExtensions;
 using System.Security.Cryptography;
 
 namespace FendaVan.WebPluginFramework

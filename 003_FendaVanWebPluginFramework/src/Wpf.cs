@@ -9,22 +9,18 @@ using Forks.EnterpriseServices.JsonRpc;
 using Forks.EnterpriseServices.Messaging;
 using Forks.Utils;
 using Forks.Utils.Configuration;
-using Forks.Utils.FacilityService;
 using Forks.Utils.Logging;
-using Forks.Utils.Plugin;
 using Forks.Utils.Reflection;
 using FendaVan.WebPluginFramework.DefinedParameters;
 using FendaVan.WebPluginFramework.Initing;
 using FendaVan.WebPluginFramework.Plugins;
-using FendaVan.WebPluginFramework.ServiceProxies.BasicDataServiceReference;
 using FendaVan.WebPluginFramework.Messaging;
 using System.Diagnostics;
 using Forks.Utils.IO;
 using Forks.EnterpriseServices.ReportServices;
 using Forks.EnterpriseServices.DomainObjects2;
 using FendaVan.WebPluginFramework.BL;
-using Wpf;
-using FendaVan.Wpf.PythonLib.Host;
+using Switch = Forks.EnterpriseServices.Messaging.Switch;
 
 namespace FendaVan.WebPluginFramework {
     public static class Wpf {

@@ -7,7 +7,6 @@ using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DFXaml2;
 using Forks.Utils;
 using Quasalia.Dbo;
-using Forks.Utils.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Diagnostics.CodeAnalysis;
 using System.Data;

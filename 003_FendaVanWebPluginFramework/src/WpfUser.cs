@@ -9,7 +9,6 @@ using Forks.EnterpriseServices.DFXaml2;
 using Forks.Utils;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices;
-using Lib;
 using System.Linq;
 using FendaVan.WebPluginFramework.Security;
 using FendaVan.WebPluginFramework.Profiles;

@@ -1,4 +1,3 @@
-using Lib;
 using Forks.EnterpriseServices;
 using System.Security.Principal;
 using Forks.EnterpriseServices.BusinessInterfaces;

@@ -3,7 +3,6 @@ using FendaVan.WebPluginFramework.BL;
 using System.Security.Principal;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using System.Collections.Generic;
-using Forks.EnterpriseServices.DomainSpaces;
 
 namespace FendaVan.WebPluginFramework.BL
 {

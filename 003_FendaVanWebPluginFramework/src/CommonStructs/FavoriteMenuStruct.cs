@@ -1,6 +1,3 @@
-using Forks.EnterpriseServices.IO;
-using Forks.EnterpriseServices.Value;
-using Forks.EnterpriseServices.IO.Values;
 
 namespace FendaVan.WebPluginFramework.CommonStructs
 {

@@ -3,13 +3,10 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Wpf.System;
 
-using FendaVan.WebPluginFramework.Helpers;
-using Forks.Utils.Reflect;
 
 
 using Forks.Utils;
 using FendaVan.WebPluginFramework.Install;
-using Forks.JsonRpc;
 
 namespace FendaVan.WebPluginFramework.DataPatches
 {

@@ -28,7 +28,7 @@ exec sp_dbcmptlevel [{Database}],100
 ".Replace("{Database}", database.Replace("]", "]]"));
             // Runs through a separate connection string, outside the session that belongs to the
             // patch context.
-            Wpf.System.Helpers.SqlHelper.SExecuteNonQuery(Wpf.Settings.ConnectionString, sql);
+            global::Wpf.System.Helpers.SqlHelper.SExecuteNonQuery(Wpf.Settings.ConnectionString, sql);
         }
 
     }

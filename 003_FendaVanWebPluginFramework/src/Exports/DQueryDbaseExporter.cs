@@ -9,7 +9,6 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.Utils;
 using Forks.Utils.Data;
 using Forks.Utils.IO;
-using Wpf;
 
 
 namespace FendaVan.WebPluginFramework.Exports
@@ -51,7 +50,7 @@ namespace FendaVan.WebPluginFramework.Exports
         {
             // Files are written to an Exports folder next to the configuration folder, not inside
             // it.
-            var outputFolder = Path.Combine(Settings.ConfigFolder, ".."+ Path.DirectorySeparatorChar +
+            var outputFolder = Path.Combine(Wpf.Settings.ConfigFolder, ".."+ Path.DirectorySeparatorChar +
                 "Exports");
             var fullname = doExport(DQuery, outputFolder);
 

@@ -1,5 +1,3 @@
-using Lib;
-using Forks.EnterpriseServices.Data;
 using IDbTransaction = System.Data.IDbTransaction;
 
 namespace FendaVan.WebPluginFramework.Initing

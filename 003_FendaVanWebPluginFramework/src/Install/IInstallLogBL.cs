@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
-using Forks.EnterpriseServices.Data.SqlClient;
-using Forks.EnterpriseServices.Data;
 using Forks.EnterpriseServices.DomainObjects2;
 using IDbTransaction = System.Data.IDbTransaction;
 

@@ -6,7 +6,6 @@ using Forks.EnterpriseServices.DomainObjects2;
 using System.Diagnostics.CodeAnalysis;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework.BL;
-using Forks.EnterpriseServices.Container;
 
 namespace FendaVan.WebPluginFramework.Install
 {

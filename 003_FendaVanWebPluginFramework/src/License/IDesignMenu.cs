@@ -1,7 +1,5 @@
-using ObjectCommon;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Lib;
 using Forks.Utils;
 using Forks.Utils.Collections;
 

@@ -10,8 +10,6 @@ using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework.BLExports;
-using FendaVan.WebPluginFramework.BLExports.Request;
-using FendaVan.WebPluginFramework.BLExports.Results;
 
 namespace FendaVan.WebPluginFramework.License
 {

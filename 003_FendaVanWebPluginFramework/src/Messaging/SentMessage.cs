@@ -1,8 +1,6 @@
 using System;
-using EDataMember=Forks.EnterpriseServices.DataMember;
 using EDD=Forks.EnterpriseServices.DataDictionary;
 using Dom=Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.DomainObjects2.Schema;
 using Q=Forks.EnterpriseServices.DomainObjects2.DQuery;
 namespace FendaVan.WebPluginFramework.Messaging
 {

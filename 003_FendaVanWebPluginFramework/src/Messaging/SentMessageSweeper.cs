@@ -1,6 +1,5 @@
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using FendaVan.WebPluginFramework.Sql;
 using Forks.Utils;
 using Forks.Utils.Timers;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Forks.EnterpriseServices.InfoCenter;
 
 namespace FendaVan.WebPluginFramework.Messaging
 {

@@ -1,7 +1,6 @@
 using System;
 using FendaVan.WebPluginFramework.Security;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.Utils.Exceptions;
 using Forks.Utils;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.Utils.Collections;

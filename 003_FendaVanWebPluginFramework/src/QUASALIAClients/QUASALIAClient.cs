@@ -7,7 +7,6 @@ using Forks.EnterpriseServices.SqlDoms;
 using Forks.JsonRpc.Client;
 using System.Net;
 using System.Web.Script.Serialization;
-using Forks.Utils.Json;
 using Forks.Json;
 using System.IO;
 using System.Text;

@@ -7,7 +7,6 @@ using Forks.EnterpriseServices.SqlDoms;
 using Forks.Utils;
 using Forks.Utils.Collections;
 using Forks.Utils.Data;
-using FendaVan.WebPluginFramework.DataForms;
 using System.Web.Script.Serialization;
 
 namespace FendaVan.WebPluginFramework.QUASALIAClients

@@ -1,5 +1,4 @@
 using System;
-using FendaVan.WebPluginFramework.Server;
 
 namespace FendaVan.WebPluginFramework.QUASALIAClients
 {

@@ -1,7 +1,6 @@
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
-using Lib.BL;
 
 namespace FendaVan.WebPluginFramework.QueueTasks
 {

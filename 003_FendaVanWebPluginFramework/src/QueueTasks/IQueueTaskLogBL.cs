@@ -3,7 +3,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.Utils;
-using Lib.BL;
 using Forks.EnterpriseServices.DataForm;
 using ExceptionUtil = Forks.Utils.ExceptionUtil;
 

@@ -1,6 +1,5 @@
 using Forks.Utils;
 using FendaVan.WebPluginFramework;
-using Forks.EnterpriseServices.Data;
 using IDbTransaction = System.Data.IDbTransaction;
 
 namespace FendaVan.WebPluginFramework.QueueTasks

@@ -12,7 +12,7 @@ namespace FendaVan.WebPluginFramework.QueueTasks {
 	[Serializable]
 	[KeyField("ID", KeyGenType.Identity)]
 	[LogicName("持久后台任务")]
-	[DataForm.DFClass]
+	[Forks.EnterpriseServices.DataForm.DFClass]
 	public class PersistTask {
 		long mId;
 		byte[] mData;

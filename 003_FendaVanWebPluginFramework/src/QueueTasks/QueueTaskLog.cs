@@ -23,7 +23,7 @@ namespace FendaVan.WebPluginFramework.QueueTasks {
 	[Serializable]
 	[KeyField("ID", KeyGenType.Identity)]
 	[LogicName("后台任务日志")]
-	[DataForm.DFClass]
+	[Forks.EnterpriseServices.DataForm.DFClass]
 	public class QueueTaskLog {
 		long mId;
 		long mCreateUserId;

@@ -4,7 +4,6 @@ using System.Linq;
 using Forks.Utils.Threading;
 using System.Runtime.Remoting.Messaging;
 using Forks.Utils.Xml;
-using Forks.EnterpriseServices.BusinessInterfaces.SecurityManager;
 using System.Threading;
 using System.Threading.Tasks;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Web;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.JsonRpc;
-using Forks.EnterpriseServices.Value;
 using Forks.Utils;
 using FendaVan.WebControls2;
 using Forks.Utils.IO;

@@ -3,7 +3,6 @@ using System.Data.Common;
 using System.Security.Principal;
 using Forks.EnterpriseServices;
 using System.Web;
-using Forks.EnterpriseServices.Services;
 
 namespace FendaVan.WebPluginFramework.Rpcs
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Forks.EnterpriseServices.JsonRpc;
-using FendaVan.WebPluginFramework.UIHelper;
 using System.Collections;
-using FendaVan.WebPluginFramework.UIHelper.Models;
 using FendaVan.WebControls2;
 
 

@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Security.Principal;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.Data;
 using IDbTransaction = System.Data.IDbTransaction;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.BusinessInterfaces;

@@ -1,4 +1,3 @@
-using Lib;
 
 using Forks.EnterpriseServices.DomainObjects2;
 using System.Diagnostics.CodeAnalysis;

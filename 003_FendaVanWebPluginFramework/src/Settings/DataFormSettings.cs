@@ -6,7 +6,6 @@ using Forks.EnterpriseServices.DataForm;
 using Forks.Utils;
 using Forks.Utils.Collections;
 using Forks.Utils.IO;
-using FendaVan.Wpf;
 
 namespace FendaVan.WebPluginFramework.Settings
 {

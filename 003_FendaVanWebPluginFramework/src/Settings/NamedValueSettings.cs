@@ -9,7 +9,6 @@ using System.Xml;
 using Forks.EnterpriseServices.DataForm;
 using Forks.Utils;
 using Forks.Utils.IO;
-using FendaVan.Wpf;
 
 namespace FendaVan.WebPluginFramework.Settings
 {

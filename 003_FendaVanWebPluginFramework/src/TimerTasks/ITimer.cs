@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Forks.Utils;
-using Forks.Utils.Localization;
-using Lib;
 
 namespace FendaVan.WebPluginFramework.TimerTasks
 {

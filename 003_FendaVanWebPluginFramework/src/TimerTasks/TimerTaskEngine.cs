@@ -19,6 +19,11 @@ namespace FendaVan.WebPluginFramework.TimerTasks
                                           Execute(DateTime.Now);
                                       }, 25 * 1000, 60 * 1000, false);
 
+        public static void Start()
+        {
+            mTimer.Start();
+        }
+
         public static void SetTimerConfig()
         {
             string configFile = Path.Combine(Wpf.Settings.ConfigFolder, "TimerConfig.xml");

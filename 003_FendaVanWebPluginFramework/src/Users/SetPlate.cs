@@ -3,7 +3,6 @@ using Forks.EnterpriseServices;
 using FendaVan.WebPluginFramework.BL;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using FendaVan.WebPluginFramework;
-using Forks.EnterpriseServices.BL;
 
 namespace FendaVan.WebPluginFramework.Users
 {

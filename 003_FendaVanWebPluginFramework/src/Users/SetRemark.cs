@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Forks.EnterpriseServices;
 using FendaVan.WebPluginFramework.BL;
 using Forks.EnterpriseServices.BusinessInterfaces;
-using Forks.EnterpriseServices.BL;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.DomainObjects2;
 using FendaVan.WebPluginFramework;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaVan.WebPluginFramework.BL;
 using Forks.EnterpriseServices;
-using Forks.EnterpriseServices.DomainSpaceSerializer;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using DomainSpace = Forks.EnterpriseServices.DomainSpace;

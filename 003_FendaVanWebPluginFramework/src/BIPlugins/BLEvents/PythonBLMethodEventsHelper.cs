@@ -7,8 +7,6 @@ using Forks.Utils;
 using Forks.Utils.Caching;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Install;
-using Forks.Utils.Myro.System.Automation.AutoCompleteProviders;
-using Forks.Utils.Types;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Microsoft.Scripting.Hosting;
 using FendaVan.WebPluginFramework.PythonLib;

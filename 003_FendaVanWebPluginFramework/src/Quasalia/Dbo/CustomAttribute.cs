@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
-using Quasalia.Dbo.Services;
 using System.Reflection;
 
 namespace Quasalia.Dbo

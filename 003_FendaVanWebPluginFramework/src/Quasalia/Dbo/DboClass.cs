@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quasalia.Dbo.Services;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.Utils;

@@ -8,7 +8,7 @@ using Forks.Utils.Collections;
 using Forks.Utils.IO;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Settings;
-using FendaVan.WebPluginFramework.Wpf;
+using static FendaVan.WebPluginFramework.Wpf;
 
 namespace Quasalia.Dbo
 {

@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace FendaVan.WebPluginFramework
+{
+    [Serializable]
+    public class WpfException : Exception
+    {
+        public WpfException() { }
+        public WpfException(string message) : base(message) { }
+        public WpfException(string format, params object[] args) : base(string.Format(format, args)) { }
+        public WpfException(string message, Exception inner) : base(message, inner) { }
+        public WpfException(Exception inner, string format, params object[] args) : base(string.Format(format, args), inner) { }
+        protected WpfException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+
+    /// <summary>
+    /// Marks a class as a business object of the platform; Exclude keeps a class out although it or its base is marked.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public sealed class BOClassAttribute : Attribute
+    {
+        public bool Exclude { get; set; }
+    }
+}
