@@ -1,0 +1,56 @@
+// Stand-in for the Forks JSON-RPC wire format, shared by the server (RpcRuntime) and the clients (RpcFacade, ServerFacade).
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Forks.JsonRpc {
+
+    /// <summary>Objects travel as their public properties; dates are written "/Date(ms+hhmm)/" and read in that or ISO form.</summary>
+    internal static class RpcJson {
+
+        internal static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings {
+            Converters = { new DateConverter() },
+            DateParseHandling = DateParseHandling.None
+        });
+
+        internal static JObject Parse(string json) {
+            using (var reader = new JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None }) {
+                return JObject.Load(reader);
+            }
+        }
+
+        internal static JToken ToToken(object value) {
+            return value == null ? JValue.CreateNull() : JToken.FromObject(value, Serializer);
+        }
+
+        internal static object ToObject(JToken token, Type type) {
+            return token == null ? (type.IsValueType ? Activator.CreateInstance(type) : null) : token.ToObject(type, Serializer);
+        }
+
+        private sealed class DateConverter : JsonConverter {
+
+            private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+            public override bool CanConvert(Type objectType) {
+                return objectType == typeof(DateTime) || objectType == typeof(DateTime?);
+            }
+
+            public override bool CanRead { get { return false; } }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
+                var date = (DateTime)value;
+                var ms = (long)(date.ToUniversalTime() - Epoch).TotalMilliseconds;
+                var zone = "";
+                if (date.Kind != DateTimeKind.Utc) {
+                    var offset = TimeZoneInfo.Local.GetUtcOffset(date);
+                    zone = (offset < TimeSpan.Zero ? "-" : "+") + offset.ToString("hhmm");
+                }
+                writer.WriteValue("/Date(" + ms + zone + ")/");
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
+                throw new NotSupportedException();
+            }
+        }
+    }
+}
