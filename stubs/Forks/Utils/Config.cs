@@ -1,8 +1,13 @@
-// Stand-in for Forks.Utils.Config, the process-wide configuration source.
-using System;
-using System.Collections;
+// Stand-in for Forks.Utils.Config: the process-wide variables (e.g. "ert_app", the system name of the entry tree).
 using System.Collections.Generic;
 
 namespace Forks.Utils {
-    public interface IConfig { }
+
+    public static class Config {
+
+        public static readonly Dictionary<string, object> GlobalVars = new Dictionary<string, object>();
+    }
+
+    public interface IConfig {
+    }
 }
