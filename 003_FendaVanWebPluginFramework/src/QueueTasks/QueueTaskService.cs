@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Forks.Utils.Threading;
 using System.Runtime.Remoting.Messaging;
-using Forks.Utils.Xml;
 using System.Threading;
 using System.Threading.Tasks;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;

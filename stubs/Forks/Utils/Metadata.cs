@@ -6,5 +6,4 @@ using System.Collections.Generic;
 namespace Forks.Utils {
     public abstract class MetadataAttributeBase : Attribute { }
 
-    public interface INamedItem { }
 }

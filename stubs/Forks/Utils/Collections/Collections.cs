@@ -2,11 +2,60 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Forks.Utils.Collections {
-    public interface IStringKeyedCollection<T> : IEnumerable<T> { }
 
-    public interface IOwnList<T> { }
+    /// <summary>Items found by their name (INamedItem).</summary>
+    public interface IStringKeyedCollection<T> : IEnumerable<T> {
 
-    public interface IOwnCollection<T> { }
+        T this[string name] { get; }
+
+        bool Contains(string name);
+
+        int Count { get; }
+    }
+
+    public class StringKeyedCollection<T> : IStringKeyedCollection<T> where T : INamedItem {
+
+        private readonly IList<T> mItems;
+
+        public StringKeyedCollection(IList<T> items) {
+            mItems = items;
+        }
+
+        public T this[string name] {
+            get {
+                foreach (var item in mItems) {
+                    if (item.Name == name) return item;
+                }
+                throw new KeyNotFoundException(name);
+            }
+        }
+
+        public bool Contains(string name) {
+            return mItems.Any(i => i.Name == name);
+        }
+
+        public int Count {
+            get { return mItems.Count; }
+        }
+
+        public IEnumerator<T> GetEnumerator() {
+            return mItems.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() {
+            return GetEnumerator();
+        }
+    }
+
+    /// <summary>An object that owns a list of its children.</summary>
+    public interface IOwnList<T> {
+        IList<T> List { get; }
+    }
+
+    public interface IOwnCollection<T> {
+        ICollection<T> Collection { get; }
+    }
 }

@@ -1,0 +1,42 @@
+// Stand-in for the Forks collection extension methods (Forks.Utils.Collections).
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace Forks.Utils.Collections {
+
+    public static class CollectionExtensions2 {
+
+        /// <summary>Adds the item and gives it back.</summary>
+        public static TItem EAdd<T, TItem>(this ICollection<T> collection, TItem item) where TItem : T {
+            collection.Add(item);
+            return item;
+        }
+
+        /// <summary>Sorts the list in place, keeping the order of equal items.</summary>
+        public static void EDefinitizedSort<T>(this IList<T> list, Comparison<T> comparison) {
+            var items = new List<KeyValuePair<int, T>>();
+            for (int i = 0; i < list.Count; i++) items.Add(new KeyValuePair<int, T>(i, list[i]));
+            items.Sort((x, y) => {
+                int c = comparison(x.Value, y.Value);
+                return c != 0 ? c : x.Key.CompareTo(y.Key);
+            });
+            for (int i = 0; i < items.Count; i++) list[i] = items[i].Value;
+        }
+
+        public static void EAddToCollection<T>(this IEnumerable<T> items, ICollection<T> collection) {
+            foreach (var item in items) collection.Add(item);
+        }
+
+        public static IList<T> ReadOnly<T>(this IList<T> list) {
+            return new ReadOnlyCollection<T>(list);
+        }
+    }
+
+    public static class EnumerableUtil {
+
+        public static IEnumerable<T> Null<T>() {
+            return new T[0];
+        }
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for Forks.Utils.StringUtil.
+using System;
+
+namespace Forks.Utils {
+
+    public static class StringUtil {
+
+        private static readonly Random mRandom = new Random();
+
+        /// <summary>A string of <paramref name="length"/> random letters and digits.</summary>
+        public static string CreateAsciiRandomString(int length) {
+            const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
+            var result = new char[length];
+            lock (mRandom) {
+                for (int i = 0; i < length; i++) {
+                    result[i] = chars[mRandom.Next(chars.Length)];
+                }
+            }
+            return new string(result);
+        }
+
+        public static int CountChar(string text, char c) {
+            int count = 0;
+            foreach (var ch in text) {
+                if (ch == c) count++;
+            }
+            return count;
+        }
+
+        public static string JustifyAlign(this string text, int width) {
+            throw new NotImplementedException("StringUtil.JustifyAlign comes with the issue that runs the bill reports");
+        }
+    }
+}

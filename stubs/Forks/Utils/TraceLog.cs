@@ -1,0 +1,12 @@
+// Stand-in for Forks.Utils.TraceLog, the trace of a request's steps.
+using System.Diagnostics;
+
+namespace Forks.Utils {
+
+    public static class TraceLog {
+
+        public static void NewLineRaw(string category, string text) {
+            Trace.WriteLine(text, category);
+        }
+    }
+}
