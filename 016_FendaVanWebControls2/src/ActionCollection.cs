@@ -5,7 +5,6 @@ namespace FendaVan.WebControls2{
     using Forks.EnterpriseServices.DataForm;
     using Forks.Utils;
     using System;
-    using Forks.EnterpriseServices.Resources;
     public class ActionCollection : List<IAction> {
         public  void AddSeparator() {
             // Every separator is the same shared instance, so the list can hold it many times and

@@ -5,7 +5,6 @@ using FendaVan.WebControls2;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using FendaVan.WebControls2.ButtonGroups;
-using FendaVan.WebControls2.CommonControls;
 
 namespace FendaVan.WebControls2
 {

@@ -2,7 +2,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.Security;
 using Forks.Utils;
 
 namespace FendaVan.WebControls2 {

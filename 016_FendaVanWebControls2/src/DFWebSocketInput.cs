@@ -1,4 +1,3 @@
-using Forks.EnterpriseServices.Other;
 using System;
 using System.Text;
 using System.Web;

@@ -9,8 +9,6 @@ using System.Web.UI;
 using System.Collections;
 using System.Web;
 using StringBuilder = System.Text.StringBuilder;
-using Forks.EnterpriseServices.DomainObjects2.DQuery.Structure;
-using Forks.EnterpriseServices.DomainObjects2.DQuery.Structure.Linq2QueryExpresssion;
 
 namespace FendaVan.WebControls2
 {

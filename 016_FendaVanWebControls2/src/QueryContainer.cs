@@ -11,7 +11,6 @@ using Forks.Utils;
 using Forks.Utils.Collections;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.DomainObjects2.QueryObjects;
 
 
 using FendaVan.WebControls2.QBELinks;

@@ -2,8 +2,6 @@ namespace FendaVan.WebControls2
 {
 	using System.Web.UI;
 	using Forks.EnterpriseServices.DataForm;
-	using Forks.Utils.Data.Queries;
-    using Forks.EnterpriseServices.BillDef;
 	using System;
 
 	/// <summary>

@@ -10,7 +10,6 @@ namespace FendaVan.WebControls2{
     using System.Text;
     using System.IO;
     using Forks.Utils.Data;
-    using Forks.Utils.Data.Schema;
 
     /// <summary>
     /// 页面的基类

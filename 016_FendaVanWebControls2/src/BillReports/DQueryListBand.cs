@@ -1,5 +1,4 @@
 using System.Web.UI.WebControls;
-using Forks.Html;
 using Forks.EnterpriseServices.DataForm;
 
 namespace FendaVan.WebControls2.BillReports

@@ -15,7 +15,7 @@ namespace FendaVan.WebControls2.BillReports {
 			dict.Add("None", FontStyles.None);
 			dict.Add("Bold", FontStyles.Bold);
 			dict.Add("Italic", FontStyles.Italic);
-			dict.Add("Strikeout", FontStyles.Strikeout);
+			dict.Add("Strikeout", FontStyles.StrikeOut);
 			dict.Add("Underline", FontStyles.Underline);
 
 			return dict;

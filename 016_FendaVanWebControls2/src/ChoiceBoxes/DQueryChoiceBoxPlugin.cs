@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.DomainObjects2.EntityRepositories;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.DomainObjects2.XDQueries;
-using Forks.EnterpriseServices.PortableObjects;
 using Forks.Utils.Collections;
 using Forks.Utils;
 

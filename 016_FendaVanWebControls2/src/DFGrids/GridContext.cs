@@ -1,7 +1,6 @@
 namespace FendaVan.WebControls2.DFGrids
 {
 	using Forks.EnterpriseServices.DataForm;
-	using Forks.EnterpriseServices.DataForm.Support;
 	using Forks.Utils;
     using FendaVan.WebControls2.Mobile;
 

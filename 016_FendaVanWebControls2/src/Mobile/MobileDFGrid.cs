@@ -364,7 +364,7 @@ namespace FendaVan.WebControls2.Mobile {
         }
 
         /// <summary>
-        /// Page, Sort and Delete come from child buttons. Any other command returns false and keeps
+        /// Page and Delete come from child buttons. Any other command returns false and keeps
         /// bubbling.
         /// </summary>
         protected override bool OnBubbleEvent(object source, EventArgs args) {
@@ -381,8 +381,6 @@ namespace FendaVan.WebControls2.Mobile {
             switch (command.CommandName) {
                 case "Page":
                     return OnPage((string) command.CommandArgument);
-                case "Sort":
-                    return OnSort((string) command.CommandArgument);
                 case "Delete":
                     return OnDelete((string) command.CommandArgument);
             }

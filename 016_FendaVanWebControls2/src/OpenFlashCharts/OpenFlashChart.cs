@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Web.UI;
-using AppUtils;
 using System.Reflection;
 using Forks.EnterpriseServices;
-using Forks.EnterpriseServices.File;
 using Forks.Utils;
 
 namespace FendaVan.WebControls2.OpenFlashCharts

@@ -28,7 +28,7 @@ namespace FendaVan.WebControls2.QBELinks {
         public object Value {
             get {
                 ArrayList list = new ArrayList();
-                foreach( string str in om.GetValues() ) {
+                foreach( string str in mChoiceBox.GetValues() ) {
                     object val = mTranslateFunc( str );
                     // Drops duplicates after translation, so two strings that map to the same
                     // value count once.

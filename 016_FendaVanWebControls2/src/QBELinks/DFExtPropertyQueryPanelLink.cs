@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.DomainObjects2.QueryObjects;
 using System.Web.UI;
 
 namespace FendaVan.WebControls2.QBELinks {

@@ -25,8 +25,32 @@ namespace Forks.Utils {
             }
         }
 
+        public static void Assert(bool condition) {
+            IsTrue(condition, "assertion failed");
+        }
+
         public static void Assert(bool condition, string message, params object[] args) {
             IsTrue(condition, message, args);
+        }
+
+        public static void IsFalse(bool condition, string message, params object[] args) {
+            IsTrue(!condition, message, args);
+        }
+
+        public static void IsNull(object value) {
+            IsNull(value, "value is not null");
+        }
+
+        public static void IsNull(object value, string message, params object[] args) {
+            IsTrue(value == null, message, args);
+        }
+
+        public static void Fail(string message, params object[] args) {
+            throw new ParameterCheckException(Format(message, args));
+        }
+
+        public static void UnknownEnumValue(object value) {
+            throw new ParameterCheckException("unknown enum value " + value + (value == null ? "" : " of " + value.GetType().FullName));
         }
 
         internal static string Format(string message, object[] args) {

@@ -1,6 +1,67 @@
-// Stand-in for Forks.EnterpriseServices.DataForm.DFDataTable, the data form's table of rows.
+// Stand-in for Forks.EnterpriseServices.DataForm.DFDataTable, the data form's table of rows (a query's result).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
 namespace Forks.EnterpriseServices.DataForm {
 
+    [Serializable]
     public class DFDataTable {
+
+        public Collection<DFDataRow> Rows {
+            get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
+        }
+
+        public DFDataColumns Columns {
+            get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
+        }
+
+        /// <summary>The sums of the sum columns.</summary>
+        public DFDataRow SumRow {
+            get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
+        }
+    }
+
+    public interface IDFDataColumn : IDFField {
+    }
+
+    /// <summary>The columns of a table, which also describe its rows as fields.</summary>
+    [Serializable]
+    public abstract class DFDataColumns : IDFInfo, IEnumerable<IDFDataColumn> {
+
+        public abstract IDFFields Fields { get; }
+
+        public abstract int Count { get; }
+
+        public abstract IDFDataColumn this[int index] { get; }
+
+        public abstract void Remove(string name);
+
+        public abstract IEnumerator<IDFDataColumn> GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() {
+            return GetEnumerator();
+        }
+    }
+
+    [Serializable]
+    public class DFDataRow {
+
+        public object this[int index] {
+            get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+        }
+
+        public object this[string name] {
+            get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+        }
+
+        public string GetDisplayString(int index) {
+            throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids");
+        }
+
+        public string GetDisplayString(IDFDataColumn column) {
+            throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids");
+        }
     }
 }

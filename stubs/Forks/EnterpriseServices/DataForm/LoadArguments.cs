@@ -1,0 +1,48 @@
+// Stand-in for the Forks data form's loading of query results (Forks.EnterpriseServices.DataForm).
+using System;
+using System.Collections.Generic;
+using Forks.EnterpriseServices.DomainObjects2.DQuery;
+
+namespace Forks.EnterpriseServices.DataForm {
+
+    /// <summary>A query with the columns to sum; kept in view state.</summary>
+    [Serializable]
+    public class LoadArguments {
+
+        public LoadArguments(DQueryDom query) {
+            DQuery = query;
+        }
+
+        public DQueryDom DQuery { get; }
+
+        public IList<int> SumColumns { get; } = new List<int>();
+
+        public IList<int> GroupSumColumns { get; } = new List<int>();
+
+        /// <summary>The row count when known (so it need not be counted again), else Int32.MaxValue.</summary>
+        public int TotalCount { get; set; } = int.MaxValue;
+    }
+
+    /// <summary>One page of rows, with the row count of the whole query.</summary>
+    [Serializable]
+    public class PagedDFDataTable {
+
+        public DFDataTable Data { get; set; }
+
+        public long TotalCount { get; set; }
+    }
+
+    /// <summary>Runs a query into a table.</summary>
+    public class DFDataAdapter {
+
+        private readonly LoadArguments mArgs;
+
+        public DFDataAdapter(LoadArguments args) {
+            mArgs = args;
+        }
+
+        public DFDataTable Fill() {
+            throw new NotImplementedException("DFDataAdapter.Fill comes with the ORM stand-in");
+        }
+    }
+}

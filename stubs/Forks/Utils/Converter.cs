@@ -1,0 +1,47 @@
+// Stand-in for Forks.Utils.Converter, the framework's value conversions.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Forks.Utils.TypeDescs;
+
+namespace Forks.Utils {
+
+    public static class Converter {
+
+        public static string GetPinYin(string s) {
+            throw new NotImplementedException("Converter.GetPinYin comes with the issue that runs the drop lists");
+        }
+
+        public static object ChangeType(object value, ITypeDesc type) {
+            throw new NotImplementedException("Converter.ChangeType comes with the issue that runs the data forms");
+        }
+
+        public static string Decimal2CNum(decimal amount) {
+            throw new NotImplementedException("Converter.Decimal2CNum comes with the issue that runs the bill reports");
+        }
+
+        public static string Decimal2CNum4USD(decimal amount) {
+            throw new NotImplementedException("Converter.Decimal2CNum4USD comes with the issue that runs the bill reports");
+        }
+
+        public static void AppendCommaList<T>(StringBuilder builder, IEnumerable<T> items, string separator, Func<T, string> toString) {
+            bool first = true;
+            foreach (var item in items) {
+                if (!first) {
+                    builder.Append(separator);
+                }
+                builder.Append(toString(item));
+                first = false;
+            }
+        }
+
+        /// <summary>The values of enum <typeparamref name="T"/> by name.</summary>
+        public static IDictionary<string, T> FillEnumNameHash<T>() {
+            var hash = new Dictionary<string, T>();
+            foreach (T value in Enum.GetValues(typeof(T))) {
+                hash[value.ToString()] = value;
+            }
+            return hash;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for Forks.Utils.Logger, a named log written to the trace listeners.
+using System;
+using System.Diagnostics;
+
+namespace Forks.Utils {
+
+    public sealed class Logger {
+
+        private readonly string mName;
+
+        public Logger(string name) {
+            mName = name;
+        }
+
+        public void Debug(string message) {
+            Trace.WriteLine(message, mName);
+        }
+
+        public void Fail(string message) {
+            Trace.TraceError("{0}: {1}", mName, message);
+        }
+    }
+}

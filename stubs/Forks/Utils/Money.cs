@@ -1,0 +1,43 @@
+// Stand-in for the Forks money types (Forks.Utils): IMoney, Money, Money<T>.
+using System;
+using Forks.Utils.TypeDescs;
+
+namespace Forks.Utils {
+
+    public interface IMoney {
+        decimal Value { get; }
+    }
+
+    public static class Money {
+
+        public static bool IsMoneyType(ITypeDesc type, out Type moneyType) {
+            throw new NotImplementedException("Money.IsMoneyType comes with the issue that runs the money fields");
+        }
+
+        public static object Create(Type moneyType, decimal value) {
+            throw new NotImplementedException("Money.Create comes with the issue that runs the money fields");
+        }
+    }
+
+    [Serializable]
+    public struct Money<T> : IMoney {
+
+        private readonly decimal mValue;
+
+        public Money(decimal value) {
+            mValue = value;
+        }
+
+        public decimal Value {
+            get { return mValue; }
+        }
+
+        public static implicit operator Money<T>(decimal value) {
+            return new Money<T>(value);
+        }
+
+        public override string ToString() {
+            throw new NotImplementedException("Money.ToString comes with the issue that runs the money fields");
+        }
+    }
+}

@@ -1,0 +1,104 @@
+// Stand-in for the Forks named values (Forks.Utils): NamedValue, LookupValue, LookupSet.
+using System;
+using System.Collections.Generic;
+
+namespace Forks.Utils {
+
+    public interface INamedItem {
+        string Name { get; }
+    }
+
+    public interface INamedValue {
+        short Value { get; }
+        string Name { get; }
+    }
+
+    public static class NamedValue {
+
+        /// <summary>The codes and names of the named-value type <paramref name="type"/> (<paramref name="name"/> picks a subset).</summary>
+        public static IDictionary<short, string> GetDictionary(Type type, string name) {
+            throw new NotImplementedException("NamedValue.GetDictionary comes with the issue that runs the named values");
+        }
+
+        public static IEnumerable<string> GetNames(Type type) {
+            throw new NotImplementedException("NamedValue.GetNames comes with the issue that runs the named values");
+        }
+
+        public static bool IsNamedValueType(Type type, out Type idType) {
+            throw new NotImplementedException("NamedValue.IsNamedValueType comes with the issue that runs the named values");
+        }
+    }
+
+    /// <summary>A value of the named-value type <typeparamref name="T"/>: a code with a name.</summary>
+    [Serializable]
+    public struct NamedValue<T> : INamedValue, IEquatable<NamedValue<T>> {
+
+        private readonly short mValue;
+
+        public NamedValue(short value) {
+            mValue = value;
+        }
+
+        public short Value {
+            get { return mValue; }
+        }
+
+        public string Name {
+            get { return GetDictionary()[mValue]; }
+        }
+
+        public static IDictionary<short, string> GetDictionary() {
+            return NamedValue.GetDictionary(typeof(T), null);
+        }
+
+        public static explicit operator NamedValue<T>(short value) {
+            return new NamedValue<T>(value);
+        }
+
+        public bool Equals(NamedValue<T> other) {
+            return mValue == other.mValue;
+        }
+
+        public override bool Equals(object obj) {
+            return obj is NamedValue<T> && Equals((NamedValue<T>)obj);
+        }
+
+        public override int GetHashCode() {
+            return mValue;
+        }
+    }
+
+    public struct LookupItem {
+        public string Name;
+        public int Index;
+    }
+
+    /// <summary>A value of a lookup list: the list's type id and the item's index.</summary>
+    [Serializable]
+    public struct LookupValue {
+
+        public LookupValue(ushort typeId, int index) {
+            TypeId = typeId;
+            Index = index;
+        }
+
+        public ushort TypeId { get; }
+
+        public int Index { get; }
+
+        public int ToInt32() {
+            throw new NotImplementedException("LookupValue.ToInt32 comes with the issue that runs the lookup lists");
+        }
+
+        public static IEnumerable<LookupItem> GetItems(ushort typeId) {
+            throw new NotImplementedException("LookupValue.GetItems comes with the issue that runs the lookup lists");
+        }
+    }
+
+    public static class LookupSet {
+
+        public static IEnumerable<LookupItem> GetItems(ushort typeId) {
+            throw new NotImplementedException("LookupSet.GetItems comes with the issue that runs the lookup lists");
+        }
+    }
+}
