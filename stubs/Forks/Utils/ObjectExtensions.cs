@@ -51,10 +51,6 @@ namespace Forks.Utils {
             return Array.ConvertAll(array, x => selector(x));
         }
 
-        public static void EForEach<T>(this IEnumerable<T> items, Action<T> action) {
-            foreach (var item in items) action(item);
-        }
-
         public static TValue GetOrAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, Func<TKey, TValue> create) {
             TValue value;
             if (!dictionary.TryGetValue(key, out value)) {

@@ -4,13 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace Forks.EnterpriseServices.DataForm {
-    public interface IDFInfo { }
-
     public interface IDFLiveInfo { }
-
-    public interface IDFFieldCore { }
-
-    public interface IDFField : IDFFieldCore { }
 
     public interface IDFValidatorContext {
         string FieldPrompt { get; }

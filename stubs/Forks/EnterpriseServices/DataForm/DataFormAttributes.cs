@@ -4,9 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace Forks.EnterpriseServices.DataForm {
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = true)]
-    public sealed class DFClassAttribute : Attribute { }
-
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class NonDFPropertyAttribute : Attribute { }
 
@@ -23,14 +20,6 @@ namespace Forks.EnterpriseServices.DataForm {
     }
 
     public abstract class DFFormatterFactoryAttribute : DFFormatterFactoryAttributeBase { }
-
-    /// <summary>Shows a bool as one of two texts.</summary>
-    public sealed class DFBoolDisplayFormatterAttribute : DFFormatterFactoryAttributeBase, IDFDisplayFormater {
-        readonly string mTrueText, mFalseText;
-        public DFBoolDisplayFormatterAttribute(string trueText, string falseText) { mTrueText = trueText; mFalseText = falseText; }
-        protected override IDFDisplayFormater Create() { return this; }
-        public string ToDisplay(object fieldValue) { return fieldValue == null ? null : (bool)fieldValue ? mTrueText : mFalseText; }
-    }
 
     public interface IDFDisplayFormater {
         string ToDisplay(object fieldValue);

@@ -202,7 +202,8 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         public new DQConditionList Add(IDQExpression condition) { throw new NotImplementedException(); }
     }
 
-    public abstract class DQGroupCondition : IDQExpression {
+    [Serializable]
+    public class DQGroupCondition : IDQExpression {
         public DQConditionList Conditions { get { throw new NotImplementedException(); } }
         public ISqlDom Build(JoinManager joinMan) { throw new NotImplementedException(); }
         public Type ExpressionType { get { throw new NotImplementedException(); } }
@@ -222,6 +223,9 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         public static IDQExpression Like(string field, string pattern) { throw new NotImplementedException(); }
         public static IDQExpression IsNull(IDQExpression expression) { throw new NotImplementedException(); }
         public static IDQExpression InList(IDQExpression expression, params IDQExpression[] values) { throw new NotImplementedException(); }
+        public static IDQExpression EQ(IDQExpression left, IDQExpression right) { throw new NotImplementedException(); }
+        public static IDQExpression Like(IDQExpression expression, string pattern, bool caseSensitive) { throw new NotImplementedException(); }
+        public static IDQExpression And(IList<IDQExpression> conditions) { throw new NotImplementedException(); }
         public static IDQExpression And(params IDQExpression[] conditions) { throw new NotImplementedException(); }
         public static IDQExpression And(IEnumerable<IDQExpression> conditions) { throw new NotImplementedException(); }
         public static IDQExpression Or(params IDQExpression[] conditions) { throw new NotImplementedException(); }
@@ -243,23 +247,6 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         public static IDQExpression InEQ(IDQExpression left, IDQExpression right) { throw new NotImplementedException(); }
     }
 
-    public class DQSelectColumn {
-        public static DQSelectColumn Field(string name) { throw new NotImplementedException(); }
-        public static DQSelectColumn Field(string name, JoinAlias alias) { throw new NotImplementedException(); }
-        public static DQSelectColumn Min(string name) { throw new NotImplementedException(); }
-        public static DQSelectColumn Create(IDQExpression expression, string name) { throw new NotImplementedException(); }
-    }
-
-    public class DQOrderByExpression {
-        public static DQOrderByExpression Create(string field) { throw new NotImplementedException(); }
-        public static DQOrderByExpression Create(string field, bool descending) { throw new NotImplementedException(); }
-        public static DQOrderByExpression Create(JoinAlias alias, string field, bool descending) { throw new NotImplementedException(); }
-    }
-
-    public class DQOrderBy {
-        public List<DQOrderByExpression> Expressions { get { throw new NotImplementedException(); } }
-    }
-
     public class DQDmoSource {
         public DQDmoSource(JoinAlias alias) { throw new NotImplementedException(); }
         public JoinAlias Alias { get { throw new NotImplementedException(); } }
@@ -270,9 +257,12 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         public void AddJoin(JoinType type, DQDmoSource source, IDQExpression condition) { throw new NotImplementedException(); }
     }
 
-    public class DQueryDom {
+    [Serializable]
+    public class DQueryDom : ICloneable {
         public DQueryDom(JoinAlias alias) { throw new NotImplementedException(); }
-        public List<DQSelectColumn> Columns { get { throw new NotImplementedException(); } }
+        public static DQueryDom Parse(string xdquery, IDictionary<string, object> parameters) { throw new NotImplementedException(); }
+        public object Clone() { throw new NotImplementedException(); }
+        public IList<IDQSelectColumn> Columns { get { throw new NotImplementedException(); } }
         public DQGroupCondition Where { get { throw new NotImplementedException(); } }
         public DQOrderBy OrderBy { get { throw new NotImplementedException(); } }
         public DQFrom From { get { throw new NotImplementedException(); } }
@@ -324,12 +314,6 @@ namespace Forks.EnterpriseServices.SqlDoms {
     public interface ISqlDom { }
 
     public enum JoinType { Inner, Left, Right }
-
-    public class SelectRange {
-        public SelectRange(int start, int length) { throw new NotImplementedException(); }
-        public static SelectRange Top(int count) { throw new NotImplementedException(); }
-        public static SelectRange All { get { throw new NotImplementedException(); } }
-    }
 }
 
 namespace Forks.EnterpriseServices.DataDictionary {

@@ -7,12 +7,6 @@ namespace Forks.Utils.Collections {
 
     public static class CollectionExtensions2 {
 
-        /// <summary>Adds the item and gives it back.</summary>
-        public static TItem EAdd<T, TItem>(this ICollection<T> collection, TItem item) where TItem : T {
-            collection.Add(item);
-            return item;
-        }
-
         /// <summary>Sorts the list in place, keeping the order of equal items.</summary>
         public static void EDefinitizedSort<T>(this IList<T> list, Comparison<T> comparison) {
             var items = new List<KeyValuePair<int, T>>();

@@ -11,6 +11,8 @@ namespace Forks.Utils.Collections {
 
         T this[string name] { get; }
 
+        T this[int index] { get; }
+
         bool Contains(string name);
 
         int Count { get; }
@@ -31,6 +33,10 @@ namespace Forks.Utils.Collections {
                 }
                 throw new KeyNotFoundException(name);
             }
+        }
+
+        public T this[int index] {
+            get { return mItems[index]; }
         }
 
         public bool Contains(string name) {
