@@ -5,12 +5,11 @@ using Forks.EnterpriseServices.DomainObjects2;
 namespace QUASALIA.B3ClientService.BO
 {
     /// <summary>
-    /// Holds one Show flag per weighing bill. WeightBill_ID is the key and is generated as an
-    /// identity value.
+    /// Holds one Show flag per weighing bill. WeightBill_ID, the bill's ID, is the key.
     /// </summary>
     [Serializable]
     [BOClass]
-    [KeyField("WeightBill_ID", KeyGenType.Identity)]
+    [KeyField("WeightBill_ID")]
     public class WeightBillShowRelate
     {
         private long gh;

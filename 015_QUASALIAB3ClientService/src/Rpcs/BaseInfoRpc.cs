@@ -61,7 +61,7 @@ namespace QUASALIA.B3ClientService.Rpcs
         /// Shared lookup for BaseInfo types. It returns ID and Name pairs, optionally filtered by
         /// the typed text. The filter matches Name or Spell through Like.
         /// </summary>
-        private static List<WordPair> GetBaseInfoList<T>(string input, string args, int top) where T : BaseInfo
+        private static List<WordPair> GetBaseInfoList<T>(string input, string args, int top) where T : global::QUASALIA.B3ClientService.BO.BaseInfo
         {
             var qd = new DQueryDom(new JoinAlias(typeof(T)));
             // The caller's limit is capped at 50, so a request for 200 still returns at most 50
@@ -97,9 +97,9 @@ namespace QUASALIA.B3ClientService.Rpcs
             var qd = new DQueryDom(new JoinAlias(typeof(PurchaseType)));
             if (top > 50)
                 top = 50;
-            // Here the limit is set for any top value after the cap of 50. The input text is not
-            // used for filtering.
-            qd.Range = Forks.EnterpriseServices.SqlDoms.SelectRange.Top(top);
+            // The input text is not used for filtering.
+            if (top >= 0)
+                qd.Range = Forks.EnterpriseServices.SqlDoms.SelectRange.Top(top);
             qd.Columns.Add(DQSelectColumn.Field("ID"));
             qd.Columns.Add(DQSelectColumn.Field("Name"));
             var list = new List<WordPair>();
@@ -119,7 +119,8 @@ namespace QUASALIA.B3ClientService.Rpcs
             var qd = new DQueryDom(new JoinAlias(typeof(Employee)));
             if (top > 50)
                 top = 50;
-            qd.Range = Forks.EnterpriseServices.SqlDoms.SelectRange.Top(top);
+            if (top >= 0)
+                qd.Range = Forks.EnterpriseServices.SqlDoms.SelectRange.Top(top);
             qd.Columns.Add(DQSelectColumn.Field("ID"));
             qd.Columns.Add(DQSelectColumn.Field("Name"));
             // Stopped employees are always excluded, whatever the input.
@@ -256,7 +257,7 @@ namespace QUASALIA.B3ClientService.Rpcs
         /// <summary>
         /// Each call runs in its own session and commits at once, so one record is saved per call.
         /// </summary>
-        private static void UpdateBaseInfo<T>(T entity) where T : BaseInfo, new()
+        private static void UpdateBaseInfo<T>(T entity) where T : global::QUASALIA.B3ClientService.BO.BaseInfo, new()
         {
             using (IDmoSessionWithTransaction session = Dmo.NewSession())
             {
@@ -264,7 +265,7 @@ namespace QUASALIA.B3ClientService.Rpcs
                 session.Commit();
             }
         }
-        private static void DeleteBaseInfo<T>(long id) where T : BaseInfo, new()
+        private static void DeleteBaseInfo<T>(long id) where T : global::QUASALIA.B3ClientService.BO.BaseInfo, new()
         {
             using (IDmoSessionWithTransaction session = Dmo.NewSession())
             {

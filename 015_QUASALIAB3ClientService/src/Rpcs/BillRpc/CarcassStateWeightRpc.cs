@@ -8,6 +8,7 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using System.Data;
 using System.Transactions;
 using QUASALIA.B3ClientService.BO;
+using QUASALIA.B3Frameworks.Utils;
 using System.IO;
 namespace QUASALIA.B3ClientService.Rpcs.BillRpc
 {

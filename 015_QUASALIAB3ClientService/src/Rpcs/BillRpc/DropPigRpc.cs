@@ -121,7 +121,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             {
                 var sNum = 0;
                 if (sInfo == null)
-                    sNum = InnerBLUtil.GetDmoPropertyByID<int>(session, typeof (SecondOrder), "PlanNumber", orderID);
+                    sNum = InnerBLUtil.GetDmoPropertyByID<int>(session, typeof (OrderDetail), "PlanNumber", orderID);
                 else
                     sNum = sInfo.Item2.Value - sInfo.Item3.Value;
                 if (sNum < number)

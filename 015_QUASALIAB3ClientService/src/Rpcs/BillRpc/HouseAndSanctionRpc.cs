@@ -287,6 +287,8 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             // Shifts the single open line by the change in count rather than setting it. Example:
             // PlanNumber 90 with old 100 and new 95 becomes 85.
             dom.Columns.Add(new DQUpdateColumn("PlanNumber", DQExpression.Add(DQExpression.Field("PlanNumber"), DQExpression.Value(newNumber - oldNumber))));
+            dom.Columns.Add(new DQUpdateColumn("Sync", false));
+            dom.Columns.Add(new DQUpdateColumn("RowVersion", DQExpression.Add(DQExpression.Field("RowVersion"), DQExpression.Value(1))));
             session.ExecuteNonQuery(dom);
             return false;
         }
@@ -358,8 +360,8 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
         }
 
         /// <summary>
-        /// An existing row is located by bill and AbnormalItem_ID, and Index, Number and
-        /// Sanction_ID are overwritten.
+        /// An existing row is located by bill and Sanction_ID, and Index and Number are
+        /// overwritten.
         /// </summary>
         static void UpdateOrInsertSanctionDetail(IDmoSession session, WeightBill_SanctionDetail detail)
         {
@@ -376,7 +378,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
                 query.Where.Conditions.Add(DQCondition.And(
                     DQCondition.EQ("DeleteState", false),
                     DQCondition.EQ("WeightBill_ID", detail.WeightBill_ID),
-                    DQCondition.EQ("AbnormalItem_ID", detail.AbnormalItem_ID)));
+                    DQCondition.EQ("Sanction_ID", detail.Sanction_ID)));
                 session.ExecuteNonQuery(query);
             }
         }

@@ -25,7 +25,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             {
                 long? id = TrunksIousOutInStoreRpc.GetCarcassStateWeightId(session, code);
                 DQUpdateDom update1 = new DQUpdateDom(typeof(CarcassStateWeight));
-                update1.Where.Conditions.Add(DQCondition.EQ("ID", id));
+                update1.Where.Conditions.Add(DQCondition.EQ("GradeAndWeight_ID", id));
                 // Calling the same stage again replaces its weight and time; no earlier reading is
                 // kept.
                 update1.Columns.Add(new DQUpdateColumn("State1Weight", weight));
@@ -51,7 +51,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             {
                 long? id = TrunksIousOutInStoreRpc.GetCarcassStateWeightId(session, code);
                 DQUpdateDom update1 = new DQUpdateDom(typeof(CarcassStateWeight));
-                update1.Where.Conditions.Add(DQCondition.EQ("ID", id));
+                update1.Where.Conditions.Add(DQCondition.EQ("GradeAndWeight_ID", id));
                 update1.Columns.Add(new DQUpdateColumn("State2Weight", weight));
                 update1.Columns.Add(new DQUpdateColumn("State2WeightTime", DateTime.Now));
                 update1.Columns.Add(new DQUpdateColumn("CurrentState", 胴体状态.入预冷库));
@@ -71,7 +71,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             {
                 long? id = TrunksIousOutInStoreRpc.GetCarcassStateWeightId(session, code);
                 DQUpdateDom update1 = new DQUpdateDom(typeof(CarcassStateWeight));
-                update1.Where.Conditions.Add(DQCondition.EQ("ID", id));
+                update1.Where.Conditions.Add(DQCondition.EQ("GradeAndWeight_ID", id));
                 update1.Columns.Add(new DQUpdateColumn("State3Weight", weight));
                 update1.Columns.Add(new DQUpdateColumn("State3WeightTime", DateTime.Now));
                 update1.Columns.Add(new DQUpdateColumn("CurrentState", 胴体状态.分割领用));
@@ -91,7 +91,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             {
                 long? id = TrunksIousOutInStoreRpc.GetCarcassStateWeightId(session, code);
                 DQUpdateDom update1 = new DQUpdateDom(typeof(CarcassStateWeight));
-                update1.Where.Conditions.Add(DQCondition.EQ("ID", id));
+                update1.Where.Conditions.Add(DQCondition.EQ("GradeAndWeight_ID", id));
                 update1.Columns.Add(new DQUpdateColumn("State4Weight", weight));
                 update1.Columns.Add(new DQUpdateColumn("State4WeightTime", DateTime.Now));
                 update1.Columns.Add(new DQUpdateColumn("CurrentState", 胴体状态.入销售库));
@@ -111,7 +111,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             {
                 long? id = TrunksIousOutInStoreRpc.GetCarcassStateWeightId(session, code);
                 DQUpdateDom update1 = new DQUpdateDom(typeof(CarcassStateWeight));
-                update1.Where.Conditions.Add(DQCondition.EQ("ID", id));
+                update1.Where.Conditions.Add(DQCondition.EQ("GradeAndWeight_ID", id));
                 update1.Columns.Add(new DQUpdateColumn("State5Weight", weight));
                 update1.Columns.Add(new DQUpdateColumn("State5WeightTime", DateTime.Now));
                 update1.Columns.Add(new DQUpdateColumn("CurrentState", 胴体状态.销售出库));
@@ -131,7 +131,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             List<long> ids = new List<long>();
             DQueryDom query = new DQueryDom(new JoinAlias(typeof(CarcassStateWeight)));
             query.Where.Conditions.Add(DQCondition.EQ("Code", code));
-            query.Columns.Add(DQSelectColumn.Field("ID"));
+            query.Columns.Add(DQSelectColumn.Field("GradeAndWeight_ID"));
             using (IDQDataReader reader = session.ExecuteReader(query))
             {
                 while (reader.Read())

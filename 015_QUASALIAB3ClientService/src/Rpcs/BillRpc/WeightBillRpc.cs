@@ -203,6 +203,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             List<BackRpcObj> list = new List<BackRpcObj>();
             foreach (var detail in details)
             {
+                var clientID = detail.ID;
                 if (detail.ID == 0)
                 {
                     detail.WeightBill_ID = id;
@@ -216,7 +217,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
                 else
                 {
                     //插入记录
-                    foreach (var item in records)
+                    foreach (var item in records.Where(x => x.WeightBill_Detail_ID == clientID))
                     {
                         if (item.Delete)
                             session.Delete(item);
@@ -333,7 +334,7 @@ namespace QUASALIA.B3ClientService.Rpcs.BillRpc
             var WeightBill = new JoinAlias(typeof(WeightBill));
             var WeightBill_Detail = new JoinAlias(typeof(WeightBill_Detail));
             var query = new DQueryDom(WeightBill);
-            query.From.AddJoin(JoinType.Join, new DQDmoSource(WeightBill_Detail), DQCondition.EQ(WeightBill_Detail, "WeightBill_ID", id));
+            query.From.AddJoin(JoinType.Join, new DQDmoSource(WeightBill_Detail), DQCondition.And(DQCondition.EQ(WeightBill_Detail, "DeleteState", false), DQCondition.EQ(WeightBill_Detail, "WeightBill_ID", id)));
             query.Columns.Add(DQSelectColumn.Field("Supplier_Name"));
             query.Columns.Add(DQSelectColumn.Field("WeighTime"));
             query.Columns.Add(DQSelectColumn.Field("Creator"));
