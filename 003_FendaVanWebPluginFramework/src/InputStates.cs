@@ -3,6 +3,7 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using Forks.Utils;
 using System.Diagnostics.CodeAnalysis;
 
 namespace FendaVan.WebPluginFramework

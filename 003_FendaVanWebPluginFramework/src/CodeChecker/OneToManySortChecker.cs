@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.Utils.TypeDescs;
+using FendaVan.WebPluginFramework.Plugins;
 
 namespace FendaVan.WebPluginFramework.CodeChecker
 {

@@ -70,13 +70,13 @@ namespace FendaVan.WebPluginFramework
     {
         internal PluginHippoTile(XElement e)
         {
-            Path = Plugins.Plugin.Attr(e, "Path");
-            Title = Plugins.Plugin.Attr(e, "Title");
-            Type = Plugins.Plugin.Attr(e, "Type");
-            Icon = Plugins.Plugin.Attr(e, "Icon");
-            TargetSystem = Plugins.Plugin.Attr(e, "TargetSystem");
-            Features = Plugins.Plugin.Split(Plugins.Plugin.Attr(e, "Features"));
-            Roles = Plugins.Plugin.Split(Plugins.Plugin.Attr(e, "Roles"));
+            Path = Plugin.Attr(e, "Path");
+            Title = Plugin.Attr(e, "Title");
+            Type = Plugin.Attr(e, "Type");
+            Icon = Plugin.Attr(e, "Icon");
+            TargetSystem = Plugin.Attr(e, "TargetSystem");
+            Features = Plugin.Split(Plugin.Attr(e, "Features"));
+            Roles = Plugin.Split(Plugin.Attr(e, "Roles"));
         }
 
         public string Path { get; private set; }

@@ -4,6 +4,8 @@
      using System.Collections.Generic;
      using System.Linq;
      using Forks.EnterpriseServices.DomainObjects2;
+    using Forks.EnterpriseServices.DomainObjects2.DQuery;
+    using DQuery = Forks.EnterpriseServices.DomainObjects2.DQuery;
      using Forks.EnterpriseServices.JsonRpc;
      using Forks.EnterpriseServices.BusinessInterfaces;
      using FendaVan.WebPluginFramework.Plugins;

@@ -9,6 +9,7 @@ using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using SqlDoms = Forks.EnterpriseServices.SqlDoms;
 using Forks.Utils.Caching;
 
 namespace FendaVan.WebPluginFramework.Security

@@ -3,6 +3,7 @@ using System.Text;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using SqlDoms = Forks.EnterpriseServices.SqlDoms;
 using FendaVan.WebPluginFramework.QueueTasks;
 
 namespace FendaVan.WebPluginFramework.TimerTasks

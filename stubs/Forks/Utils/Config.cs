@@ -13,12 +13,22 @@ namespace Forks.Utils {
 
         public static Config Current { get; } = new Config();
 
+        private static IConfig mSource;
+
+        /// <summary>Makes <paramref name="source"/> answer for the settings that were not set here.</summary>
+        public static void Init(IConfig source) {
+            mSource = source;
+        }
+
         /// <summary>The named setting, or null when it is not set.</summary>
         public object this[string key] {
             get {
                 object value;
                 lock (mValues) {
-                    return mValues.TryGetValue(key, out value) ? value : null;
+                    if (mValues.TryGetValue(key, out value)) return value;
+                }
+                lock (mValues) {
+                    return mSource == null ? null : mSource[key];
                 }
             }
             set {
@@ -34,6 +44,9 @@ namespace Forks.Utils {
         }
     }
 
+    /// <summary>A source of named settings.</summary>
     public interface IConfig {
+
+        object this[string name] { get; }
     }
 }

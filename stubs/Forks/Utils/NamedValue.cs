@@ -15,6 +15,10 @@ namespace Forks.Utils {
 
     public static class NamedValue {
 
+        public static void Init(INamedValueSettings settings) {
+            throw new NotImplementedException("NamedValue.Init comes with the issue that runs the named values");
+        }
+
         /// <summary>The codes and names of the named-value type <paramref name="type"/> (<paramref name="name"/> picks a subset).</summary>
         public static IDictionary<short, string> GetDictionary(Type type, string name) {
             throw new NotImplementedException("NamedValue.GetDictionary comes with the issue that runs the named values");
@@ -77,6 +81,10 @@ namespace Forks.Utils {
     [Serializable]
     public struct LookupValue {
 
+        public static void Init(ILookupSettings settings) {
+            throw new NotImplementedException("LookupValue.Init comes with the issue that runs the lookup lists");
+        }
+
         public LookupValue(ushort typeId, int index) {
             TypeId = typeId;
             Index = index;
@@ -100,5 +108,20 @@ namespace Forks.Utils {
         public static IEnumerable<LookupItem> GetItems(ushort typeId) {
             throw new NotImplementedException("LookupSet.GetItems comes with the issue that runs the lookup lists");
         }
+    }
+
+    /// <summary>Where the named-value kinds take their codes and names from.</summary>
+    public interface INamedValueSettings { }
+
+    public class NameValuePair {
+
+        public NameValuePair(string name, short value) {
+            Name = name;
+            Value = value;
+        }
+
+        public string Name { get; private set; }
+
+        public short Value { get; private set; }
     }
 }

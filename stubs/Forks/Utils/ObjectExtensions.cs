@@ -27,10 +27,6 @@ namespace Forks.Utils {
             return (T)Attribute.GetCustomAttribute(assembly, typeof(T));
         }
 
-        public static IEnumerable<T> GetAttributes<T>(this Type type) where T : Attribute {
-            return type.GetCustomAttributes(typeof(T), true).Cast<T>();
-        }
-
         /// <summary>Calls the action when there is one.</summary>
         public static void ESafeCall<T>(this Action<T> action, T arg) {
             if (action != null) action(arg);
@@ -41,6 +37,11 @@ namespace Forks.Utils {
             if (disposable != null) disposable.Dispose();
         }
 
+        /// <summary>Runs the action when the object is a T.</summary>
+        public static void IfType<T>(this object obj, Action<T> action) {
+            if (obj is T) action((T)obj);
+        }
+
         /// <summary>Runs the action on the value and gives the value back.</summary>
         public static T Tee<T>(this T value, Action<T> action) {
             action(value);
@@ -49,14 +50,6 @@ namespace Forks.Utils {
 
         public static TResult[] ESelect<T, TResult>(this T[] array, Func<T, TResult> selector) {
             return Array.ConvertAll(array, x => selector(x));
-        }
-
-        public static TValue GetOrAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, Func<TKey, TValue> create) {
-            TValue value;
-            if (!dictionary.TryGetValue(key, out value)) {
-                dictionary.Add(key, value = create(key));
-            }
-            return value;
         }
 
         /// <summary>The value under the key; when there is none, throws the exception made for the key.</summary>

@@ -25,6 +25,10 @@ namespace Forks.Utils {
             }
         }
 
+        public static void IsTrue(bool condition) {
+            IsTrue(condition, "condition is false");
+        }
+
         public static void Assert(bool condition) {
             IsTrue(condition, "assertion failed");
         }

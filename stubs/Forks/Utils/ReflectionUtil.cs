@@ -8,6 +8,31 @@ namespace Forks.Utils {
 
     public static class ReflectionUtil {
 
+        public static ConstructorInfo EGetConstructor<T1>(Type type) {
+            return type.GetConstructor(new[] { typeof(T1) });
+        }
+
+        public static ConstructorInfo EGetConstructor<T1, T2>(Type type) {
+            return type.GetConstructor(new[] { typeof(T1), typeof(T2) });
+        }
+
+        /// <summary>The interfaces of the assembly that carry the attribute.</summary>
+        public static Type[] GetMarkedInterfaces(Assembly assembly, Type attributeType, bool inherit) {
+            return Array.FindAll(assembly.GetTypes(), t => t.IsInterface && t.IsDefined(attributeType, inherit));
+        }
+
+        public static ConstructorInfo EGetConstructor(Type type) {
+            return type.GetConstructor(Type.EmptyTypes);
+        }
+
+        public static ConstructorInfo EGetConstructor<T1, T2, T3>(Type type) {
+            return type.GetConstructor(new[] { typeof(T1), typeof(T2), typeof(T3) });
+        }
+
+        public static Type MakeNullableType(Type type) {
+            return type.IsValueType && !IsNullableType(type) ? typeof(Nullable<>).MakeGenericType(type) : type;
+        }
+
         public static bool IsNullableType(Type type) {
             return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>);
         }

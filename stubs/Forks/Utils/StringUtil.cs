@@ -19,6 +19,11 @@ namespace Forks.Utils {
             return new string(result);
         }
 
+        /// <summary>Checks that the text is a C# identifier (dots allowed between parts).</summary>
+        public static void ValidIdentifier(string text) {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(text ?? "", @"^[A-Za-z_]\w*(\.[A-Za-z_]\w*)*$")) throw new ForksLibException("'{0}' is not an identifier", text);
+        }
+
         public static int CountChar(string text, char c) {
             int count = 0;
             foreach (var ch in text) {

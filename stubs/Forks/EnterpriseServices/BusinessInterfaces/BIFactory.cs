@@ -5,11 +5,17 @@ using System.Text;
 namespace Forks.EnterpriseServices.BusinessInterfaces {
 
     public enum BCWrapClassType {
-        DMOBI
+        DMOBI,
+        Interface,
+        Ioc
     }
 
     /// <summary>The context a business interface runs in (its session and call state).</summary>
-    public interface IDmoContext {
+    public interface IDmoContext : IDisposable {
+
+        Forks.EnterpriseServices.DomainObjects2.IDmoSession Session { get; }
+
+        void Commit();
     }
 
     public static class BIFactory {
@@ -20,6 +26,22 @@ namespace Forks.EnterpriseServices.BusinessInterfaces {
         /// <summary>Messages collected for the current call, on this thread.</summary>
         public static StringBuilder MsgBuilder {
             get { return mMsgBuilder ?? (mMsgBuilder = new StringBuilder()); }
+        }
+
+        public static void Init(params IBIPlugin[] plugins) {
+            throw new NotImplementedException("BIFactory.Init comes with the issue that runs the BL");
+        }
+
+        public static T Create<T>() {
+            throw new NotImplementedException("BIFactory.Create comes with the issue that runs the BL");
+        }
+
+        public static T Create<T>(IDmoContext context) {
+            throw new NotImplementedException("BIFactory.Create comes with the issue that runs the BL");
+        }
+
+        public static T Create<T>(TransactionContext context) {
+            throw new NotImplementedException("BIFactory.Create comes with the issue that runs the BL");
         }
 
         public static T Create<T>(BCWrapClassType type, IDmoContext context) {

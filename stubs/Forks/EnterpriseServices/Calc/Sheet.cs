@@ -23,6 +23,10 @@ namespace Forks.EnterpriseServices.Calc {
         }
 
         /// <summary>Recalculates the formulas.</summary>
+        public void SaveAsExcel(System.IO.Stream stream) {
+            throw new NotImplementedException("Sheet.SaveAsExcel comes with the issue that runs the exports");
+        }
+
         public void Refresh() {
             throw new NotImplementedException("Sheet.Refresh comes with the issue that runs the calculation sheets");
         }

@@ -89,7 +89,11 @@ namespace Forks.EnterpriseServices.DataForm {
 
     public static class DataFormUtil {
 
-        public static string ProcessResString(string s) {
+        public static void Init(IDataFormSettings settings) {
+            throw new NotImplementedException("DataFormUtil.Init comes with the issue that runs the data forms");
+        }
+
+        public static string ProcessResString(this string s) {
             throw new NotImplementedException("DataFormUtil.ProcessResString comes with the issue that runs the data forms");
         }
     }

@@ -41,6 +41,14 @@ namespace Forks.EnterpriseServices.DataForm {
             mArgs = args;
         }
 
+        public void SaveCsv(System.IO.TextWriter writer, bool withHeader) {
+            throw new NotImplementedException("DFDataAdapter.SaveCsv comes with the ORM stand-in");
+        }
+
+        public PagedDFDataTable PagedFill() {
+            throw new NotImplementedException("DFDataAdapter.PagedFill comes with the ORM stand-in");
+        }
+
         public DFDataTable Fill() {
             throw new NotImplementedException("DFDataAdapter.Fill comes with the ORM stand-in");
         }

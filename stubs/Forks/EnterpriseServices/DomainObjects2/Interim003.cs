@@ -86,7 +86,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DmoTypeIDAttribute : Attribute {
         public DmoTypeIDAttribute(ushort group, byte id) { }
-        public static int GetID(Type type) { throw new NotImplementedException(); }
+        public static short GetID(Type type) { throw new NotImplementedException(); }
         public static bool TryResolveID(int id, out Type type) { throw new NotImplementedException(); }
     }
 
@@ -173,6 +173,20 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
     public enum DmoSettingsType { }
 
+    public static class TypeAttributeExtensions {
+        public static IEnumerable<T> GetAttributes<T>(this Type type) where T : Attribute {
+            return (T[])type.GetCustomAttributes(typeof(T), true);
+        }
+    }
+
+    /// <summary>Registers the named-value kinds of the loaded assemblies.</summary>
+    public static class NamedValueScanner {
+        public static void Scan() { throw new NotImplementedException(); }
+    }
+
+    /// <summary>Registers the BO type ids of the walked assemblies.</summary>
+    public sealed class DmoTypeIdScanner : Forks.Utils.Reflection.TypeVisitor { }
+
     public static class DbFactory {
         public static object GetDmoSettings(DmoSettingsType type, string connectionString, object settings) { throw new NotImplementedException(); }
     }
@@ -196,6 +210,7 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
     public class JoinAlias {
         public JoinAlias(Type type) { throw new NotImplementedException(); }
         public JoinAlias(string name, Type type) { throw new NotImplementedException(); }
+        public DmoInfo DmoSource { get { throw new NotImplementedException(); } }
     }
 
     public class DQConditionList : List<IDQExpression> {
@@ -293,7 +308,7 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
 }
 
 namespace Forks.EnterpriseServices.DomainObjects2.Notification {
-    public enum OpTypes { Insert, Update, Delete, Script }
+    public enum OpTypes { Insert, Update, Delete, Script, PluginReload }
 
     public class NotificationRec {
         public NotificationRec(OpTypes opType, object dmoObject, DateTime when) { throw new NotImplementedException(); }
@@ -327,13 +342,5 @@ namespace Forks.EnterpriseServices.BusinessInterfaces {
         public Forks.EnterpriseServices.DomainObjects2.IDmoSessionWithTransaction Session { get { throw new NotImplementedException(); } }
         public void Commit() { throw new NotImplementedException(); }
         public void Dispose() { throw new NotImplementedException(); }
-    }
-}
-
-namespace Forks.EnterpriseServices.DataForm {
-    public interface INamedValueSettings { }
-
-    public class NameValuePair {
-        public NameValuePair(string name, short value) { throw new NotImplementedException(); }
     }
 }

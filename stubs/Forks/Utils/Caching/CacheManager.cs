@@ -10,6 +10,10 @@ namespace Forks.Utils.Caching {
         private static readonly ConcurrentDictionary<string, Lazy<object>> mCache = new ConcurrentDictionary<string, Lazy<object>>();
         private static int mLastKey;
 
+        public static string NewPrefix() {
+            return NewCacheKey() + "_";
+        }
+
         public static string NewCacheKey() {
             return "CacheManager_" + Interlocked.Increment(ref mLastKey);
         }

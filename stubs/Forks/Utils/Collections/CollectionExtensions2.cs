@@ -18,12 +18,39 @@ namespace Forks.Utils.Collections {
             for (int i = 0; i < items.Count; i++) list[i] = items[i].Value;
         }
 
+        public static TValue GetOrAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, Func<TKey, TValue> create) {
+            TValue value;
+            if (!dictionary.TryGetValue(key, out value)) {
+                dictionary.Add(key, value = create(key));
+            }
+            return value;
+        }
+
+        /// <summary>The value under the key, or the default of TValue when there is none.</summary>
+        public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) {
+            TValue value;
+            dictionary.TryGetValue(key, out value);
+            return value;
+        }
+
         public static void EAddToCollection<T>(this IEnumerable<T> items, ICollection<T> collection) {
             foreach (var item in items) collection.Add(item);
         }
 
         public static IList<T> ReadOnly<T>(this IList<T> list) {
             return new ReadOnlyCollection<T>(list);
+        }
+    }
+
+    /// <summary>A list that keeps each item once.</summary>
+    public class ListSet<T> : List<T> {
+
+        public new void Add(T item) {
+            if (!Contains(item)) base.Add(item);
+        }
+
+        public new void AddRange(IEnumerable<T> items) {
+            foreach (var item in items) Add(item);
         }
     }
 

@@ -27,7 +27,7 @@ namespace Forks.Utils.Collections {
         public TValue this[TKey key] {
             get {
                 lock (mValues) {
-                    return mValues.GetOrAdd(key, mLoader);
+                    return CollectionExtensions2.GetOrAdd(mValues, key, mLoader);
                 }
             }
         }

@@ -135,7 +135,7 @@ namespace Forks.Utils.Configuration {
     public class BoolListConfigRef : ConfigRef<IList<bool>> { public BoolListConfigRef(IList<bool> value) : base(value) { } }
     public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef(IList<int> value) : base(value) { } }
     public class DecimalListConfigRef : ConfigRef<IList<decimal>> { public DecimalListConfigRef(IList<decimal> value) : base(value) { } }
-    public class StringListConfigRef : ConfigRef<IList<string>> { public StringListConfigRef(IList<string> value) : base(value) { } }
+    public class StringListConfigRef : ConfigRef<IList<string>> { public StringListConfigRef() : base(null) { } public StringListConfigRef(IList<string> value) : base(value) { } }
     public class DateTimeListConfigRef : ConfigRef<IList<DateTime>> { public DateTimeListConfigRef(IList<DateTime> value) : base(value) { } }
     public class BoolHashtableConfigRef : ConfigRef<IDictionary<string, bool>> { public BoolHashtableConfigRef(IDictionary<string, bool> value) : base(value) { } }
     public class IntHashtableConfigRef : ConfigRef<IDictionary<string, int>> { public IntHashtableConfigRef(IDictionary<string, int> value) : base(value) { } }

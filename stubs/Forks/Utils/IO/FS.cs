@@ -45,6 +45,10 @@ namespace Forks.Utils.IO {
             }
         }
 
+        public static TextReader OpenReader(string path) {
+            return new StreamReader(OpenRead(path), Encoding.UTF8, true);
+        }
+
         public static byte[] ReadAllBytes(string path) {
             return File.ReadAllBytes(path);
         }

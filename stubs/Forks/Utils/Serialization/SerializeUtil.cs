@@ -1,8 +1,22 @@
 // Stand-in for Forks.Utils.Serialization.SerializeUtil, binary serialisation helpers.
-using System;
-using System.Collections;
-using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Forks.Utils.Serialization {
-    public static class SerializeUtil { }
+
+    public static class SerializeUtil {
+
+        public static byte[] BinSerialize(object obj) {
+            using (var stream = new MemoryStream()) {
+                new BinaryFormatter().Serialize(stream, obj);
+                return stream.ToArray();
+            }
+        }
+
+        public static object BinDeserialize(byte[] data) {
+            using (var stream = new MemoryStream(data)) {
+                return new BinaryFormatter().Deserialize(stream);
+            }
+        }
+    }
 }

@@ -4,7 +4,9 @@ using System;
 namespace Forks.Utils.TypeDescs {
 
     public enum TypeKind {
-        Other, Boolean, Int32, Int64, Decimal, Money, DateTime, String
+        Other, Boolean, Int32, Int64, Decimal, Money, DateTime, String, Short, Double, Float, Enum,
+        BOOLEAN = Boolean, Int = Int32, INT = Int32, Long = Int64, LONG = Int64, DECIMAL = Decimal, DATE = DateTime,
+        DOUBLE = Double, FLOAT = Float, ENUM = Enum
     }
 
     public interface ITypeDesc {
@@ -14,5 +16,14 @@ namespace Forks.Utils.TypeDescs {
         ITypeDesc UnWrapNullable();
 
         Type NeedDotNetType();
+
+        bool AllowNull { get; }
+    }
+
+    public static class TypeDesc {
+
+        public static ITypeDesc Get(Type type) {
+            throw new NotImplementedException("TypeDesc comes with the issue that runs the data forms");
+        }
     }
 }
