@@ -3,7 +3,6 @@ using System.Data;
 using Forks.EnterpriseServices.DomainObjects2;
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks;
-using QUASALIA.B3Frameworks.Org;
 
 namespace QUASALIA.B3ClientService.BO
 {

@@ -1,6 +1,5 @@
 using System;
 using Forks.EnterpriseServices.DomainObjects2;
-using QUASALIA.B3Frameworks.Aspects;
 using QUASALIA.B3Frameworks.BO;
 using FendaVan.WebPluginFramework;
 

@@ -1,11 +1,7 @@
 using System;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DataForm;
-using QUASALIA.B3Frameworks.Implements;
 using QUASALIA.B3Frameworks.BO;
-using Forks.Pattern.Repoistory;
-using QUASALIA.B3Frameworks.Support;
-using Forks.EnterpriseServices.Validation;
 using FendaVan.WebPluginFramework;
 
 namespace QUASALIA.B3ClientService.BO

@@ -1,7 +1,5 @@
 using System;
 using Forks.EnterpriseServices;
-using Forks.EnterpriseServices.ServiceModel;
-using Forks.EnterpriseServices.LogicName;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using QUASALIA.B3Frameworks.BO;

@@ -1,9 +1,6 @@
 using QUASALIA.B3Frameworks.BO;
 using System;
-using Forks.EnterpriseServices.ServiceModel;
-using Forks.EnterpriseServices.LogicName;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.BaseObjects;
 using Forks.EnterpriseServices.DataForm;
 
 namespace QUASALIA.B3ClientService.BO

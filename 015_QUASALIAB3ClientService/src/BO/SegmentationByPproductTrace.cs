@@ -1,11 +1,8 @@
 using System;
 using Forks.EnterpriseServices.DomainObjects2;
 using FendaVan.WebPluginFramework;
-using QUASALIA.B3Frameworks.Aspects;
 using QUASALIA.B3Frameworks.BO;
-using QUASALIA.B3Frameworks.Support;
 using Forks.EnterpriseServices.DataForm;
-using QUASALIA.B3Frameworks.Implements;
 using System.Data;
 
 namespace QUASALIA.B3ClientService.BO

@@ -5,10 +5,6 @@ using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework;
 using QUASALIA.B3Frameworks.BO;
-using QUASALIA.B3Frameworks.Logic;
-using QUASALIA.B3Frameworks.Support;
-using QUASALIA.B3Frameworks.Implements;
-using QUASALIA.B3Frameworks.Common;
 
 namespace QUASALIA.B3ClientService.BO
 {

@@ -1,8 +1,6 @@
 using System;
 using QUASALIA.B3Frameworks.BO;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.LogicName;
-using Forks.EnterpriseServices.BaseObjects;
 
 namespace QUASALIA.B3ClientService.BO
 {

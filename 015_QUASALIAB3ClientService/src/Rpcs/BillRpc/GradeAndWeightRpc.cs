@@ -1,6 +1,7 @@
 using QUASALIA.B3ClientService.BO;
 using QUASALIA.B3ClientService.RpcBO;
 using QUASALIA.B3ClientService.Rpcs.RpcBO;
+using QUASALIA.B3Frameworks.Utils;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.JsonRpc;

@@ -1,6 +1,6 @@
 namespace QUASALIA.B3ClientService.Tasks.UpdateLoad
 {
-    using FendaVan.WebPluginFramework.Extensions;
+    using FendaVan.WebPluginFramework;
     using FendaVan.WebPluginFramework.QUASALIAClients;
     using Forks.EnterpriseServices.DomainObjects2.DQuery;
     using System.Collections.Generic;

@@ -8,7 +8,7 @@ namespace QUASALIA.B3ClientService.Tasks.UpdateLoad
     using Forks.EnterpriseServices.SqlDoms;
     using System.Data;
     using FendaVan.WebPluginFramework.QUASALIAClients;
-    using FendaVan.WebPluginFramework.Extensions;
+    using FendaVan.WebPluginFramework;
     using System.Web.Script.Serialization;
 
     public static class UploadSecondOrder
