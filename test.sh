@@ -5,6 +5,7 @@ set -o pipefail
 cd "$(dirname "$0")"
 bash install.sh || exit 1
 dotnet build Quasalia.slnx -c Release -nologo -v q || exit 1
+bash web/fill-bin.sh || exit 1
 RUNNER="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 RESULTS=tests/results
 rm -rf "$RESULTS" && mkdir -p "$RESULTS"
