@@ -13,12 +13,22 @@ namespace Forks.Utils {
 
         public static Config Current { get; } = new Config();
 
+        private static IConfig mSource;
+
+        /// <summary>Makes <paramref name="source"/> answer for the settings that were not set here.</summary>
+        public static void Init(IConfig source) {
+            mSource = source;
+        }
+
         /// <summary>The named setting, or null when it is not set.</summary>
         public object this[string key] {
             get {
                 object value;
                 lock (mValues) {
-                    return mValues.TryGetValue(key, out value) ? value : null;
+                    if (mValues.TryGetValue(key, out value)) return value;
+                }
+                lock (mValues) {
+                    return mSource == null ? null : mSource[key];
                 }
             }
             set {
@@ -32,5 +42,11 @@ namespace Forks.Utils {
             var value = Current[key];
             return value == null ? defaultValue : (T)Convert.ChangeType(value, typeof(T));
         }
+    }
+
+    /// <summary>A source of named settings.</summary>
+    public interface IConfig {
+
+        object this[string name] { get; }
     }
 }

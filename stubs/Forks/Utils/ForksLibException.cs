@@ -13,5 +13,20 @@ namespace Forks.Utils {
         public ForksLibException(string message, Exception innerException)
             : base(message, innerException) {
         }
+
+        public ForksLibException() {
+        }
+
+        public ForksLibException(string format, params object[] args)
+            : base(string.Format(format, args)) {
+        }
+
+        public ForksLibException(Exception innerException, string format, params object[] args)
+            : base(string.Format(format, args), innerException) {
+        }
+
+        protected ForksLibException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context) {
+        }
     }
 }

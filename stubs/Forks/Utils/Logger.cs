@@ -16,6 +16,18 @@ namespace Forks.Utils {
             Trace.WriteLine(message, mName);
         }
 
+        public void Info(string message) {
+            Trace.TraceInformation("{0}: {1}", mName, message);
+        }
+
+        public void Warning(string message) {
+            Trace.TraceWarning("{0}: {1}", mName, message);
+        }
+
+        public void Error(string message) {
+            Trace.TraceError("{0}: {1}", mName, message);
+        }
+
         public void Fail(string message) {
             Trace.TraceError("{0}: {1}", mName, message);
         }

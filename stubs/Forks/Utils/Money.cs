@@ -9,6 +9,12 @@ namespace Forks.Utils {
     }
 
     public static class Money {
+        private static IMoneySettings mSettings;
+
+        public static void Init(IMoneySettings settings) {
+            mSettings = settings;
+        }
+
 
         public static bool IsMoneyType(ITypeDesc type, out Type moneyType) {
             throw new NotImplementedException("Money.IsMoneyType comes with the issue that runs the money fields");
@@ -40,4 +46,23 @@ namespace Forks.Utils {
             throw new NotImplementedException("Money.ToString comes with the issue that runs the money fields");
         }
     }
+
+    /// <summary>The precision and format of each money kind (the T of Money&lt;T&gt;).</summary>
+    public interface IMoneySettings {
+
+        MoneySetting GetSetting(Type moneyType);
+    }
+
+    public sealed class MoneySetting {
+
+        public MoneySetting(int precision, string defaultFormat) {
+            Precision = precision;
+            DefaultFormat = defaultFormat;
+        }
+
+        public int Precision { get; private set; }
+
+        public string DefaultFormat { get; private set; }
+    }
+
 }

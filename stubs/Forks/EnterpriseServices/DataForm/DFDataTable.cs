@@ -32,6 +32,10 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public abstract IDFFields Fields { get; }
 
+        Forks.Utils.Collections.IStringKeyedCollection<IDFField> IDFInfo.Fields {
+            get { return Fields; }
+        }
+
         public abstract int Count { get; }
 
         public abstract IDFDataColumn this[int index] { get; }

@@ -34,15 +34,12 @@ namespace Forks.EnterpriseServices.DataForm {
         string ToDisplayString(object owner);
     }
 
-    public interface IDFFields : IEnumerable<IDFField> {
-        IDFField this[string name] { get; }
-
-        IDFField this[int index] { get; }
+    public interface IDFFields : Forks.Utils.Collections.IStringKeyedCollection<IDFField> {
     }
 
     /// <summary>The fields of a data-form class.</summary>
     public interface IDFInfo {
-        IDFFields Fields { get; }
+        Forks.Utils.Collections.IStringKeyedCollection<IDFField> Fields { get; }
     }
 
     [Serializable]
@@ -54,6 +51,14 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public IDFFields Fields {
             get { throw new NotImplementedException("DFInfo.Fields comes with the issue that runs the data forms"); }
+        }
+
+        Forks.Utils.Collections.IStringKeyedCollection<IDFField> IDFInfo.Fields {
+            get { return Fields; }
+        }
+
+        public string LogicName {
+            get { throw new NotImplementedException("DFInfo.LogicName comes with the issue that runs the data forms"); }
         }
 
         public Type DFClass {
@@ -84,7 +89,11 @@ namespace Forks.EnterpriseServices.DataForm {
 
     public static class DataFormUtil {
 
-        public static string ProcessResString(string s) {
+        public static void Init(IDataFormSettings settings) {
+            throw new NotImplementedException("DataFormUtil.Init comes with the issue that runs the data forms");
+        }
+
+        public static string ProcessResString(this string s) {
             throw new NotImplementedException("DataFormUtil.ProcessResString comes with the issue that runs the data forms");
         }
     }

@@ -8,31 +8,6 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 
 namespace Forks.EnterpriseServices.DomainObjects2 {
 
-    public enum SessionBehaviors {
-        None
-    }
-
-    public interface IDmoSession : IDisposable {
-        object ExecuteScalar(DQueryDom query);
-    }
-
-    public static class Dmo {
-        public static IDmoSession NewSession(int dbIndex, SessionBehaviors behaviors, IsolationLevel isolation) {
-            throw new NotImplementedException("Dmo comes with the ORM stand-in");
-        }
-    }
-
-    /// <summary>The mapping of a BO class.</summary>
-    public class DmoInfo {
-        public static DmoInfo Get(Type type) {
-            throw new NotImplementedException("DmoInfo comes with the ORM stand-in");
-        }
-
-        public IDictionary<string, DmoFieldInfo> Fields {
-            get { throw new NotImplementedException("DmoInfo comes with the ORM stand-in"); }
-        }
-    }
-
     public class DmoFieldInfo {
         public Type FieldType {
             get { throw new NotImplementedException("DmoInfo comes with the ORM stand-in"); }
@@ -49,38 +24,6 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
 namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
 
-    /// <summary>A query: its columns, condition, order and range; kept in view state.</summary>
-    [Serializable]
-    public class DQueryDom : ICloneable {
-        public static DQueryDom Parse(string xdquery, IDictionary<string, object> parameters) {
-            throw new NotImplementedException("DQueryDom comes with the ORM stand-in");
-        }
-
-        public IList<IDQSelectColumn> Columns {
-            get { throw new NotImplementedException("DQueryDom comes with the ORM stand-in"); }
-        }
-
-        public DQOrderBy OrderBy {
-            get { throw new NotImplementedException("DQueryDom comes with the ORM stand-in"); }
-        }
-
-        public IDQExpression Where {
-            get { throw new NotImplementedException("DQueryDom comes with the ORM stand-in"); }
-        }
-
-        public SqlDoms.SelectRange Range {
-            get { throw new NotImplementedException("DQueryDom comes with the ORM stand-in"); }
-            set { throw new NotImplementedException("DQueryDom comes with the ORM stand-in"); }
-        }
-
-        public object Clone() {
-            throw new NotImplementedException("DQueryDom comes with the ORM stand-in");
-        }
-    }
-
-    public interface IDQExpression {
-    }
-
     public interface IDQSelectColumn {
         string Name { get; }
 
@@ -92,47 +35,16 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
             throw new NotImplementedException("DQSelectColumn comes with the ORM stand-in");
         }
 
-        public static IDQSelectColumn SumUp(string name, string alias) {
+        public static IDQSelectColumn Min(string name) {
             throw new NotImplementedException("DQSelectColumn comes with the ORM stand-in");
         }
-    }
 
-    public static class DQExpression {
-        public static IDQExpression Field(string name) {
-            throw new NotImplementedException("DQExpression comes with the ORM stand-in");
+        public static IDQSelectColumn Create(IDQExpression expression, string name) {
+            throw new NotImplementedException("DQSelectColumn comes with the ORM stand-in");
         }
 
-        public static IDQExpression Value(object value) {
-            throw new NotImplementedException("DQExpression comes with the ORM stand-in");
-        }
-    }
-
-    public static class DQCondition {
-        public static IDQExpression EQ(IDQExpression left, IDQExpression right) {
-            throw new NotImplementedException("DQCondition comes with the ORM stand-in");
-        }
-
-        public static IDQExpression GreaterThan(string field, object value) {
-            throw new NotImplementedException("DQCondition comes with the ORM stand-in");
-        }
-
-        public static IDQExpression LessThan(string field, object value) {
-            throw new NotImplementedException("DQCondition comes with the ORM stand-in");
-        }
-
-        public static IDQExpression Like(IDQExpression expression, string pattern, bool caseSensitive) {
-            throw new NotImplementedException("DQCondition comes with the ORM stand-in");
-        }
-
-        public static IDQExpression And(IList<IDQExpression> conditions) {
-            throw new NotImplementedException("DQCondition comes with the ORM stand-in");
-        }
-    }
-
-    [Serializable]
-    public class DQGroupCondition : IDQExpression {
-        public IList<IDQExpression> Conditions {
-            get { throw new NotImplementedException("DQGroupCondition comes with the ORM stand-in"); }
+        public static IDQSelectColumn SumUp(string name, string alias) {
+            throw new NotImplementedException("DQSelectColumn comes with the ORM stand-in");
         }
     }
 

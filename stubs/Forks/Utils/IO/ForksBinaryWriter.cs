@@ -30,6 +30,26 @@ namespace Forks.Utils.IO {
             mWriter.Flush();
         }
 
+        public void Write(byte value) {
+            mWriter.Write(value);
+            mWriter.Flush();
+        }
+
+        public void Write(int value) {
+            mWriter.Write(value);
+            mWriter.Flush();
+        }
+
+        public void Write(long value) {
+            mWriter.Write(value);
+            mWriter.Flush();
+        }
+
+        public void Write(DateTime value) {
+            mWriter.Write(value.ToBinary());
+            mWriter.Flush();
+        }
+
         /// <summary>Writes a value with its type, for <see cref="ForksBinaryReader.Read"/>.</summary>
         public void Write(object value) {
             if (value == null) mWriter.Write(Null);
@@ -69,11 +89,36 @@ namespace Forks.Utils.IO {
         }
 
         public string ReadString() {
-            return mReader.ReadBoolean() ? mReader.ReadString() : null;
+            return ReadBoolean() ? Read(mReader.ReadString) : null;
         }
 
         public bool ReadBoolean() {
-            return mReader.ReadBoolean();
+            return Read(mReader.ReadBoolean);
+        }
+
+        public byte ReadByte() {
+            return Read(mReader.ReadByte);
+        }
+
+        public int ReadInt32() {
+            return Read(mReader.ReadInt32);
+        }
+
+        public long ReadInt64() {
+            return Read(mReader.ReadInt64);
+        }
+
+        public DateTime ReadDateTime() {
+            return System.DateTime.FromBinary(ReadInt64());
+        }
+
+        /// <summary>Reading past the end of the data is a ForksLibException.</summary>
+        private static T Read<T>(Func<T> read) {
+            try {
+                return read();
+            } catch (EndOfStreamException e) {
+                throw new ForksLibException("unexpected end of binary data", e);
+            }
         }
 
         public object Read() {
