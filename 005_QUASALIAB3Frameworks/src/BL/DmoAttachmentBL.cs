@@ -15,6 +15,11 @@ namespace QUASALIA.B3Frameworks.BL
     /// </summary>
     public class DmoAttachmentBL : BusinessClass,IDmoAttachmentBL
     {
+        public Attachment LoadAttachment(Guid attachmentID)
+        {
+            return (Attachment)Session.Load(new DmoIdentity(typeof(Attachment), attachmentID));
+        }
+
         public void Insert(short billType, long billID, Attachment attachment)
         {
             // InsertAttachment must run first: it assigns the ID that the link row below copies

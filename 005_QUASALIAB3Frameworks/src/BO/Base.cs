@@ -23,6 +23,7 @@ namespace QUASALIA.B3Frameworks.BO
     [KeyField("ID", KeyGenType.CommonDB)]
     public abstract class Base : IDmoExtEnabled
     {
+        public const string IDProperty = "ID";
 
        
         public long ID

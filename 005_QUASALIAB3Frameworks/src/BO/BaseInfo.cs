@@ -14,6 +14,7 @@ namespace QUASALIA.B3Frameworks.BO
     [Serializable]
     public abstract class BaseInfo : Entity
     {
+        public const string StoppedProperty = "Stopped";
         /// <summary>
         /// 停用原因
         /// </summary>

@@ -26,6 +26,7 @@ namespace QUASALIA.B3Frameworks.BO
     [PartialEditFeature("编辑摘要", "Remark", "")]
     public abstract class Bill : Entity
     {
+        public const string BillStateProperty = "BillState", CreateUser_NameProperty = "CreateUser_Name", CheckTimeProperty = "CheckTime", CheckUser_NameProperty = "CheckUser_Name";
         #region 特性字段
         /// <summary>
         /// Not stored or shown; carries the key of the record this document was generated from

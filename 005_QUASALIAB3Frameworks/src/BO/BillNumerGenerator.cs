@@ -21,6 +21,7 @@ namespace QUASALIA.B3Frameworks.BO
     [DBIndexType("IDX_B3Frameworks_BillNumerGenerator_Clustered", IndexType.ClusteredIndex)]
     public class BillNumerGenerator : Base
     {
+        public static class PropertyNames { public const string ID = "ID"; }
 
         public Int64 Domain_ID { get; set; }
 

@@ -16,6 +16,7 @@ namespace QUASALIA.B3Frameworks.BO
     [Serializable]
     public class DomainBaseInfo : BaseInfo, IWithinDomain
     {
+        public const string Domain_IDProperty = "Domain_ID";
 
         #region IWithinDomain 成员
 

@@ -71,6 +71,7 @@ using Forks.EnterpriseServices.PerformanceProfiler;
 
     public class DomainUser: DomainBaseInfo
     {
+        public const string User_IDProperty = "User_ID";
         private string mUser_RoleSchema;
 
         private string mUser_Name;

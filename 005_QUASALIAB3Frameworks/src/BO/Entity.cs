@@ -13,6 +13,7 @@ namespace QUASALIA.B3Frameworks.BO
     [LogicName("实体对象")]
     public abstract class Entity : Base
     {
+        public const string CreateTimeProperty = "CreateTime";
         
         public Entity()
         {

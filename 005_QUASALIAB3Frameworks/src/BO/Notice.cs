@@ -17,6 +17,7 @@ namespace QUASALIA.B3Frameworks.BO
     [DmoTypeID(128, 6)]
     public class Notice : DepartmentWorkFlowBill 
     {
+        public const string TitleProperty = "Title";
         /// <summary>
         /// Notices start with accounting unit 0 instead of a user's default unit.
         /// </summary>

@@ -12,6 +12,7 @@ namespace QUASALIA.B3Frameworks.BO {
     [Serializable]
     [DBIndex("IDX_B3Frameworks_Notice_Message_Clustered", "User_ID")]
     public class Notice_Message : Base {
+        public const string ReadProperty = "Read";
 
         /// <summary>公告ID</summary>
         [DbColumn(Index = IndexType.NonClusteredIndex)]

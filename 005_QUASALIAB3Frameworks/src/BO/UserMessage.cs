@@ -17,6 +17,7 @@ namespace QUASALIA.B3Frameworks.BO
     [DBIndexType("IDX_B3Frameworks_UserMessage_Clustered", IndexType.Clustered)]
     public class UserMessage
     {
+        public static class _ { public const string ID = "ID", UserMessageBody_ID = "UserMessageBody_ID"; }
         /// <summary>
         /// ID
         /// </summary>

@@ -15,6 +15,7 @@ namespace QUASALIA.B3Frameworks.BO
     [KeyField("ID", KeyGenType.Identity)]
     public class UserMessageBody
     {
+        public static class _ { public const string ID = "ID", Text = "Text", MessageTypeID = "MessageTypeID"; }
         /// <summary>
         /// Required and capped at OVERVIEWLENGTH, so callers must cut longer text to 100 characters
         /// before saving.

@@ -78,7 +78,7 @@ namespace QUASALIA.B3Frameworks.Utils
         /// ignoreNotInDbError is set, it returns default(TReturn), which is only allowed when
         /// TReturn can hold null.
         /// </summary>
-        public static TReturn GetDmoProperty<TReturn>(IDmoSession session, Type type,
+        public static TReturn GetDmoProperty<TReturn>(this IDmoSession session, Type type,
             string propertyName, bool ignoreNotInDbError, params Tuple<string, object>[] parameters)
         {
             DQueryDom dq = new DQueryDom(new JoinAlias(type));
@@ -121,7 +121,7 @@ namespace QUASALIA.B3Frameworks.Utils
         /// <summary>
         /// This overload tolerates a missing row, so callers get null rather than an exception.
         /// </summary>
-        public static TReturn GetDmoProperty<TReturn>(IDmoSession session, Type type,
+        public static TReturn GetDmoProperty<TReturn>(this IDmoSession session, Type type,
             string propertyName, params Tuple<string, object>[] parameters)
         {
             return GetDmoProperty<TReturn>(session, type, propertyName, true, parameters);
@@ -152,14 +152,14 @@ namespace QUASALIA.B3Frameworks.Utils
             dmo.RowVersion += 1;
         }
 
-        public static TReturn GetDmoProperty<T, TReturn>(IDmoSession session,
+        public static TReturn GetDmoProperty<T, TReturn>(this IDmoSession session,
             string propertyName, params Tuple<string, object>[] parameters)
         {
             Type dmoType = typeof(T);
             return GetDmoProperty<TReturn>(session, dmoType, propertyName, parameters);
         }
 
-        public static TReturn GetDmoProperty<T, TReturn>(IDmoSession session,
+        public static TReturn GetDmoProperty<T, TReturn>(this IDmoSession session,
             string propertyName, bool ignoreNotInDbError, params Tuple<string, object>[] parameters)
         {
             Type dmoType = typeof(T);
@@ -170,14 +170,14 @@ namespace QUASALIA.B3Frameworks.Utils
         /// Because this uses the tolerant overload, a missing ID returns null for reference or
         /// nullable types and throws for non-nullable value types.
         /// </summary>
-        public static TReturn GetDmoPropertyByID<TReturn>(IDmoSession session,
+        public static TReturn GetDmoPropertyByID<TReturn>(this IDmoSession session,
             Type type, string propertyName, long dmoID)
         {
             return GetDmoProperty<TReturn>(session, type, propertyName,
                 new Tuple<string, object>("ID", dmoID));
         }
 
-        public static TReturn GetDmoPropertyByID<TDmo, TReturn>(IDmoSession session,
+        public static TReturn GetDmoPropertyByID<TDmo, TReturn>(this IDmoSession session,
             string propertyName, long dmoID)
         {
             return GetDmoPropertyByID<TReturn>(session, typeof(TDmo), propertyName, dmoID);
@@ -249,7 +249,7 @@ namespace QUASALIA.B3Frameworks.Utils
         /// <summary>
         /// GetSingleDmo(session,new Tuple<string, object>("Name",name),new Tuple<string,object>("Domain_ID",domainID));
         /// </summary>
-        public static T GetSingleDmo<T>(IDmoSession session,
+        public static T GetSingleDmo<T>(this IDmoSession session,
             params Tuple<string, object>[] parameters)
         {
             // Returns the first matching object, or null when there is no match, going by the cast
@@ -278,7 +278,7 @@ namespace QUASALIA.B3Frameworks.Utils
         /// property keeps its default. Each name must be both a query field and a public settable
         /// property of T.
         /// </summary>
-        public static T GetSingleDmo<T>(IDmoSession session,
+        public static T GetSingleDmo<T>(this IDmoSession session,
             string property, object value,
             params string[] fields)
         {
@@ -358,7 +358,7 @@ namespace QUASALIA.B3Frameworks.Utils
         /// UpdateEntityProperty. ID and RowVersion are skipped so a caller cannot overwrite the key
         /// or the version used by the guard.
         /// </summary>
-        public static void UpdateEntityProperties<T>(IDmoSession session,
+        public static void UpdateEntityProperties<T>(this IDmoSession session,
     T dmo, params string[] fields) where T : Entity
         {
             DmoInfo dmoInfo = DmoInfo.Get(typeof(T));

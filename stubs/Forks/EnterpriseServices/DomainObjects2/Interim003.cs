@@ -321,10 +321,11 @@ namespace Forks.EnterpriseServices.DataDictionary {
 }
 
 namespace Forks.EnterpriseServices.BusinessInterfaces {
-    public class TransactionContext : IDisposable {
+    public class TransactionContext : IDmoContext, IDisposable {
         public TransactionContext() { throw new NotImplementedException(); }
         public TransactionContext(Forks.EnterpriseServices.DomainObjects2.IDmoSessionWithTransaction session) { throw new NotImplementedException(); }
         public Forks.EnterpriseServices.DomainObjects2.IDmoSessionWithTransaction Session { get { throw new NotImplementedException(); } }
+        Forks.EnterpriseServices.DomainObjects2.IDmoSession IDmoContext.Session { get { return Session; } }
         public void Commit() { throw new NotImplementedException(); }
         public void Dispose() { throw new NotImplementedException(); }
     }
