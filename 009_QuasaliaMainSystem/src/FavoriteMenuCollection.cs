@@ -1,5 +1,6 @@
 using System;
 using Forks.EnterpriseServices.DomainObjects2;
+using Quasalia.MainSystem.FavoriteMenus;
 
 namespace Quasalia.MainSystem
 {

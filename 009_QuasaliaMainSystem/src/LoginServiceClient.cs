@@ -35,7 +35,7 @@ namespace Quasalia.MainSystem
         {
             var cfg = LoginServiceConfig.Load();
             if (!cfg.Bound)
-                throw new System.Exception("还没有绑定登录系统");
+                throw new global::System.Exception("还没有绑定登录系统");
             return quasaliaClient.Call<string>("/MainSystem/B3LoginService/Rpcs/LoginedSystemRpc/RequestLogin", cfg.ClientID);
         }
 
@@ -43,7 +43,7 @@ namespace Quasalia.MainSystem
         {
             var cfg = LoginServiceConfig.Load();
             if (!cfg.Bound)
-                throw new System.Exception("还没有绑定登录系统");
+                throw new global::System.Exception("还没有绑定登录系统");
             return quasaliaClient.Call<string>("/MainSystem/B3LoginService/Rpcs/LoginedSystemRpc/GetAuth", cfg.ClientID, code);
         }
     }

@@ -43,9 +43,7 @@ namespace Quasalia.MainSystem
 
         public SystemManager(SystemCollection systems)
         {
-            mSystems = systems.Items.ToDictionary(x => x.Name, StringComparer.OrdinalIgnoreCase);
-
-            mSystems = new Dictionary<string, System>();
+            mSystems = new Dictionary<string, System>(StringComparer.OrdinalIgnoreCase);
             HashSet<string> endPoints = new HashSet<string>();
 
             foreach (var item in systems.Items)

@@ -237,7 +237,7 @@ namespace Quasalia.MainSystem.Auth
 
         // 如果有LicenseAuth插件，
         // 但不是最后一个，抛出ParameterCheckException异常（参数检查异常）
-        [System.Diagnostics.Conditional("DEBUG")]
+        [global::System.Diagnostics.Conditional("DEBUG")]
         static void ValidLicenseAuthPosition(IAuthPlugin[] plugins)
         {
             int idx = FindLicenseAuth(plugins);

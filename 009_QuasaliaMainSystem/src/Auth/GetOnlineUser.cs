@@ -25,7 +25,7 @@ namespace Quasalia.MainSystem.Auth
 	[BLExport]
 	public sealed class GetOnlineUser : IBLMethod
 	{
-		IEnumerable<IBLValidator> mValidators;
+		IEnumerable<IBLValidator> mValidators = new IBLValidator[0];
 
 		static void CopyFields<TDmo>(TDmo source, TDmo target, params string[] excludeFields)
 		{
@@ -41,7 +41,7 @@ namespace Quasalia.MainSystem.Auth
 
 		public void Execute(IBMContext context, DomainSpace space)
 		{
-			var users = Global.EasyAuth.GetUsers();
+			var users = Global.EasyAuth.GetUsers().ToList();
 			var list = new WpfUser[users.Count()];
 			int i = 0;
 

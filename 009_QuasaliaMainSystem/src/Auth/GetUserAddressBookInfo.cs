@@ -20,7 +20,7 @@ namespace Quasalia.MainSystem.Auth
 	[BLExport]
 	public sealed class GetUserAddressBookInfo : IBLMethod
 	{
-		IEnumerable<IBLValidator> mValidators;
+		IEnumerable<IBLValidator> mValidators = new IBLValidator[0];
 
 		private class UserAddressBookInfo
 		{

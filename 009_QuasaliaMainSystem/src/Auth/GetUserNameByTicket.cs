@@ -9,10 +9,7 @@ namespace Quasalia.MainSystem.Auth
     [BLExport]
     public sealed class GetUserNameByTicket : IBLMethod
     {
-        /// <summary>
-        /// Never assigned, so Validators returns null.
-        /// </summary>
-        private global::System.Collections.Generic.IEnumerable<FendaVan.WebPluginFramework.BL.IBLValidator> mValidators;
+        private global::System.Collections.Generic.IEnumerable<FendaVan.WebPluginFramework.BL.IBLValidator> mValidators = new FendaVan.WebPluginFramework.BL.IBLValidator[0];
 
         /// <summary>
         /// BL方法名:GetUserNameByTicket

@@ -80,8 +80,8 @@ namespace Quasalia.MainSystem.FavoriteMenus
         /// </summary>
         private static string FormatUrl(string url)
         {
-            PCheck.Assert(url.ToLower().IndexOf("http://") != -1);
-            url = url.Remove(0, 7);        //去掉http://
+            PCheck.Assert(url.ToLower().IndexOf("http://") != -1 || url.ToLower().IndexOf("https://") != -1);
+            url = url.Substring(url.IndexOf("://") + 3);        //去掉http://或https://
             // A URL with no '/' after the host gives IndexOf -1 and Substring throws.
             return url.Substring(url.IndexOf('/'));
         }

@@ -11,7 +11,7 @@ namespace Quasalia.MainSystem.License
     [BLExport]
     public class Get : IBLMethod
     {
-        private readonly IEnumerable<IBLValidator> mValidators;
+        private readonly IEnumerable<IBLValidator> mValidators = new IBLValidator[0];
 
         public void Execute(IBMContext context, DomainSpace space)
         {

@@ -18,7 +18,7 @@ namespace Quasalia.MainSystem.License
             // Days truncates toward zero. With 2.9 days left it gives 2, so the urgent message is
             // shown. An expired licence gives zero or a negative number and also falls in the
             // first branch.
-            var leftDays = (expire - System.DateTime.Now).Days;
+            var leftDays = (expire - global::System.DateTime.Now).Days;
 
             if (leftDays < 3)
                 return Message.Warning("系统授权", "请立即更新授权信息");

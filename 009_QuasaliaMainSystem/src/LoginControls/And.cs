@@ -8,7 +8,7 @@ namespace Quasalia.MainSystem.LoginControls
         /// <summary>
         /// Stops at the first false. An empty And is true.
         /// </summary>
-        public override bool Matched(System.Collections.Generic.IDictionary<string, object> context)
+        public override bool Matched(global::System.Collections.Generic.IDictionary<string, object> context)
         {
             foreach (var item in this)
             {

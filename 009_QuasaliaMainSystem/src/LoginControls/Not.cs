@@ -21,7 +21,7 @@ namespace Quasalia.MainSystem.LoginControls
         #region ICondition Members
 
 
-        public bool Matched(System.Collections.Generic.IDictionary<string, object> context)
+        public bool Matched(global::System.Collections.Generic.IDictionary<string, object> context)
         {
             // Condition must be set, or this throws.
             return !Condition.Matched(context);

@@ -8,7 +8,7 @@ namespace Quasalia.MainSystem.LoginControls
         /// <summary>
         /// Stops at the first true. An empty Or is false.
         /// </summary>
-        public override bool Matched(System.Collections.Generic.IDictionary<string, object> context)
+        public override bool Matched(global::System.Collections.Generic.IDictionary<string, object> context)
         {
             foreach (var item in this)
             {

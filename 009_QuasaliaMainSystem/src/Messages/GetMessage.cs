@@ -37,7 +37,7 @@ namespace Quasalia.MainSystem.Messages
 
             q.OrderBy.Expressions.Add(DQOrderByExpression.Create("ID", true));
 
-            System.Collections.IList lst = new List<UserMessage>();
+            global::System.Collections.IList lst = new List<UserMessage>();
 
             context.Session.Fill(lst, q);
 

@@ -75,7 +75,7 @@ namespace Quasalia.MainSystem.Messages
 		byte[] m_Content;
 		[LogicName("内容")]
 		[DFNotEmpty]
-		[DbColumn(DbType = System.Data.SqlDbType.Image)]
+		[DbColumn(DbType = global::System.Data.SqlDbType.Image)]
 		[MessageContentFormater]
 		public byte[] Content
 		{
@@ -88,7 +88,7 @@ namespace Quasalia.MainSystem.Messages
 		public static MessageBO New(string sender, string category, string content)
 		{
 			if (sender != "internal")
-				content = System.Web.HttpUtility.HtmlEncode(content);
+				content = global::System.Web.HttpUtility.HtmlEncode(content);
 
 			return new MessageBO()
 			{

@@ -46,7 +46,7 @@ namespace Quasalia.MainSystem.Messages
 
         string m_Receiver;
         [LogicName("收件人")]
-        [DbColumn(DbType = System.Data.SqlDbType.NText)]
+        [DbColumn(DbType = global::System.Data.SqlDbType.NText)]
         public string Receiver
         {
             get { return m_Receiver; }
@@ -66,7 +66,7 @@ namespace Quasalia.MainSystem.Messages
         byte[] m_Content;
         [LogicName("内容")]
         [DFNotEmpty]
-        [DbColumn(DbType = System.Data.SqlDbType.Image)]
+        [DbColumn(DbType = global::System.Data.SqlDbType.Image)]
         [MessageContentFormater]
         public byte[] Content
         {

@@ -27,7 +27,7 @@ namespace Quasalia.MainSystem.Messages
             q.Where.Conditions.Add(DQCondition.EQ("User_ID", BLContext.User.ID));
             q.Where.Conditions.Add(DQCondition.EQ("Read", false));
 
-            System.Collections.IList lst = new List<UserMessage>();
+            global::System.Collections.IList lst = new List<UserMessage>();
 
             context.Session.Fill(lst, q);
 

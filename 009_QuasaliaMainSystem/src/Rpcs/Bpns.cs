@@ -108,22 +108,22 @@ namespace Quasalia.MainSystem.Rpcs
 
 		private static string GetDkFile(string uid)
 		{
-			string folder = System.IO.Path.Combine(FendaVan.WebPluginFramework.Wpf.Settings.ConfigFolder, "devicekeys");
+			string folder = global::System.IO.Path.Combine(FendaVan.WebPluginFramework.Wpf.Settings.ConfigFolder, "devicekeys");
 			if (!FS.DirectoryExists(folder))
 			{
 				FS.CreateDirectory(folder);
 			}
-			string baseFolder = System.IO.Path.GetFullPath(folder);
-			if (!baseFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+			string baseFolder = global::System.IO.Path.GetFullPath(folder);
+			if (!baseFolder.EndsWith(global::System.IO.Path.DirectorySeparatorChar.ToString()))
 			{
-				baseFolder += System.IO.Path.DirectorySeparatorChar;
+				baseFolder += global::System.IO.Path.DirectorySeparatorChar;
 			}
-			string file = System.IO.Path.GetFullPath(System.IO.Path.Combine(folder, uid));
+			string file = global::System.IO.Path.GetFullPath(global::System.IO.Path.Combine(folder, uid));
 			if (!file.StartsWith(baseFolder, StringComparison.OrdinalIgnoreCase))
 			{
 				throw new ArgumentException("Invalid user id.", "uid");
 			}
-			return System.IO.Path.Combine(folder, uid);
+			return global::System.IO.Path.Combine(folder, uid);
 		}
 	}
 }

@@ -88,7 +88,7 @@ namespace Quasalia.MainSystem.Rpcs
             while (true)
             {
                 ++counter;
-                long newid = counter << 32 | id;
+                long newid = counter << 32 | (uint)id;
                 item = GetShortUrlByID(newid);
                 if (item == null)
                 {

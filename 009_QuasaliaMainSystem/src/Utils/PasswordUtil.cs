@@ -27,7 +27,7 @@ public static class PasswordUtil
         {
             if (lockUntil > BLContext.Now)
             {
-                throw new Exception(string.Format("当前登录用户被锁定，请{0}分钟后再试", (lockUntil - BLContext.Now).Minutes));
+                throw new Exception(string.Format("当前登录用户被锁定，请{0}分钟后再试", (int)Math.Ceiling((lockUntil - BLContext.Now).TotalMinutes)));
             }
             mLockerUser.TryRemove(username, out lockUntil);
         }
@@ -50,25 +50,15 @@ public static class PasswordUtil
             return;
         }
         int count;
-        if (mPasswordErrorCount.TryGetValue(username, out count))
+        mPasswordErrorCount.TryGetValue(username, out count);
+        count++;
+        if (count == config.MaxLoginErrorCount)
         {
-            count++;
-            if (count == config.MaxLoginErrorCount)
-            {
-                var lockUntil = BLContext.Now.Add(new TimeSpan(0, config.LoginErrorLockMinutes.Value, 0));
-                if (!mLockerUser.TryAdd(username, lockUntil))
-                {
-                    mLockerUser.TryUpdate(username, lockUntil, BLContext.Now);
-                }
-                mPasswordErrorCount.TryRemove(username, out count);
-            }
-            else
-                mPasswordErrorCount.TryUpdate(username, count, count - 1);
+            mLockerUser[username] = BLContext.Now.Add(new TimeSpan(0, config.LoginErrorLockMinutes.Value, 0));
+            mPasswordErrorCount.TryRemove(username, out count);
         }
         else
-        {
-            mPasswordErrorCount.TryAdd(username, 1);
-        }
+            mPasswordErrorCount[username] = count;
     }
 
     internal static void CheckPasswordWhenChange(WpfUser user, string password,MainSystemConfig config=null)
