@@ -9,7 +9,7 @@ using Forks.EnterpriseServices;
 
 namespace Quasalia.MainSystem
 {
-    [BLExport]
+    [FendaVan.WebPluginFramework.BLExport]
     public class ClearCycledIntAlias : IBLMethod
     {
         public void Execute(IBMContext context, DomainSpace space)

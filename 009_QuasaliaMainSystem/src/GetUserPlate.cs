@@ -6,7 +6,7 @@ using FendaVan.WebPluginFramework.BL;
 
 namespace Quasalia.MainSystem
 {
-    [BLExport]
+    [FendaVan.WebPluginFramework.BLExport]
     public class GetUserPlate : IBLMethod
     {
         public void Execute(IBMContext context, DomainSpace space)

@@ -8,7 +8,6 @@ using Quasalia.MainSystem.Auth;
 using Quasalia.MainSystem.License;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DFXaml2;
-using Forks.EnterpriseServices.LogicName;
 using Forks.Utils;
 using Forks.Utils.IO;
 using FendaVan.WebControls2;
@@ -67,10 +66,10 @@ namespace Quasalia.MainSystem
             mLog.Info("Init UserSystem...");
             // EasyAuth must exist before the check-in hook below uses it.
             mEasyAuth = InitPam();
-            if (Wpf.StartUpType == StartUpType.WebPortal)
+            if (FendaVan.WebPluginFramework.Wpf.StartUpType == StartUpType.WebPortal)
             {
                 EasyAuth.Start(); 
-                ((WpfDispatch)Wpf.MessageDispatch).UserCheckIn = (id)=>
+                ((WpfDispatch)FendaVan.WebPluginFramework.Wpf.MessageDispatch).UserCheckIn = (id)=>
                 {
                     WpfUser user;
                     // The message id is formatted with "N", 32 hex digits with no dashes, to match
@@ -103,7 +102,7 @@ namespace Quasalia.MainSystem
 
         private static void InitSystemManager()
         {
-            var systems = (SystemCollection) DFXamlUtil.Load(FS.OpenRead(Path.Combine(Wpf.Settings.ConfigFolder, "systems.xml")));
+            var systems = (SystemCollection) DFXamlUtil.Load(FS.OpenRead(Path.Combine(FendaVan.WebPluginFramework.Wpf.Settings.ConfigFolder, "systems.xml")));
             mSystems = new SystemManager(systems);
 
         }
@@ -172,7 +171,7 @@ namespace Quasalia.MainSystem
         {
             // Only these platforms read the signed dog file; every other platform uses the
             // embedded debug dog.
-            if (Wpf.Platform.GetType() == typeof(CloudWindowsPlatform) || Wpf.Platform.GetType() == typeof(B3BelmeRexPlatform) || Wpf.Platform.GetType() == typeof(CloudServicePlatform))
+            if (FendaVan.WebPluginFramework.Wpf.Platform.GetType() == typeof(CloudWindowsPlatform) || FendaVan.WebPluginFramework.Wpf.Platform.GetType() == typeof(B3BelmeRexPlatform) || FendaVan.WebPluginFramework.Wpf.Platform.GetType() == typeof(CloudServicePlatform))
             {
                 return CloudDog.ReadDog();
             }
@@ -218,7 +217,7 @@ namespace Quasalia.MainSystem
 
         private static LicenseInfo LoadLicense(System sys)
         {
-            string licFile = Path.Combine(Wpf.Settings.ConfigFolder, sys.Name + ".lic");
+            string licFile = Path.Combine(FendaVan.WebPluginFramework.Wpf.Settings.ConfigFolder, sys.Name + ".lic");
             try
             {
                 return LicenseInfo.Load(CryptoService.SGetDeCryptoStream(FS.OpenRead(licFile)));

@@ -6,7 +6,6 @@ using FendaVan.WebPluginFramework;
 using Forks.Utils;
 using System.Collections.Generic;
 using Forks.Utils.Collections;
-using Forks.Utils.TypeConverters;
 using FendaVan.WebPluginFramework.Messaging;
 
 namespace Quasalia.MainSystem
@@ -82,7 +81,7 @@ namespace Quasalia.MainSystem
 
         public void UpdateEndPoints(string webroot)
         {
-            var sw = Wpf.MessageSwitch;
+            var sw = FendaVan.WebPluginFramework.Wpf.MessageSwitch;
             mSystems["MainSystem"].WebRoot = webroot;
 
             foreach (var item in mSystems.Values)

@@ -7,14 +7,13 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using QuasaliaSecurity;
 
 using Forks.Utils.Collections;
 using Quasalia.MainSystem.Utils;
 
 namespace Quasalia.MainSystem.Auth
 {
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public class ChangePassword: IBLMethod
 	{
 		public void Execute(IBMContext context, DomainSpace space)

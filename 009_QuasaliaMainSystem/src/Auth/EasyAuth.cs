@@ -7,15 +7,11 @@ using Forks.EnterpriseServices.BusinessInterfaces;
 
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using FendaVan.WebPluginFramework.SPIs;
 using System.Collections;
 using System.Collections.Concurrent;
 using Forks.Utils;
 using Forks.Utils.Collections;
 using Forks.Utils.Timers;
-using FendaVan.WebPluginFramework.Admins;
-using QuasaliaSecurity;
-using Forks.Msg;
 using Quasalia.MainSystem.Utils;
 
 namespace Quasalia.MainSystem.Auth
@@ -268,7 +264,7 @@ namespace Quasalia.MainSystem.Auth
 	/// <summary>
 	/// 强行将指定用户注销
 	/// </summary>
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public class ForceUserLogout : IBLMethod
 	{
 		private static readonly IEnumerable<IBLValidator> mValidators

@@ -10,10 +10,6 @@ using Forks.EnterpriseServices.DomainObjects2;
 
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using FendaVan.WebPluginFramework.SiteMaps;
-using FendaVan.WebPluginFramework.DmPermission;
-using FendaVan.WebPluginFramework.Admins;
-using Forks.Bll;
 
 using Forks.Utils.Collections;
 
@@ -22,7 +18,7 @@ namespace Quasalia.MainSystem.Auth
 	/// <summary>
 	/// 当前登录人列表
 	/// </summary>
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public sealed class GetOnlineUser : IBLMethod
 	{
 		IEnumerable<IBLValidator> mValidators = new IBLValidator[0];

@@ -17,7 +17,7 @@ namespace Quasalia.MainSystem.Auth
 	/// <summary>
 	/// 当前登录人信息
 	/// </summary>
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public sealed class GetUserAddressBookInfo : IBLMethod
 	{
 		IEnumerable<IBLValidator> mValidators = new IBLValidator[0];

@@ -6,11 +6,10 @@ using Forks.EnterpriseServices.SqlDoms;
 using Forks.Utils.Collections;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using FendaVan.WebPluginFramework.SPIs;
 
 namespace Quasalia.MainSystem.Auth
 {
-	[BLExport]	
+	[FendaVan.WebPluginFramework.BLExport]	
 	public class Login: IBLMethod
 	{
         public void Execute(IBMContext context, DomainSpace space)

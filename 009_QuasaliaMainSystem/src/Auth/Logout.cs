@@ -4,7 +4,6 @@ using Forks.EnterpriseServices;
 
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using FendaVan.WebPluginFramework.Admins;
 
 using Forks.Utils.Collections;
 using Forks.Utils;
@@ -13,7 +12,7 @@ using System.Web;
 
 namespace Quasalia.MainSystem.Auth
 {
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public class Logout: IBLMethod
 	{
 		public void Execute(IBMContext context, DomainSpace space)

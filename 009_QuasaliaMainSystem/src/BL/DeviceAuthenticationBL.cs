@@ -12,18 +12,10 @@ using Forks.EnterpriseServices.Ioc;
 using Forks.EnterpriseServices.SqlDoms;
 using Forks.Utils;
 using Forks.Utils.Collections;
-using Forks.Utils.Misc;
 
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using FendaVan.WebPluginFramework.Config;
-using FendaVan.WebPluginFramework.RequestHandlers;
-using FendaVan.WebPluginFramework.Router;
-using FendaVan.WebPluginFramework.SPIs;
-using FendaVan.WebPluginFramework.WpfServices;
-using FendaVan.WebPluginFramework.WpfServices.EgbServices;
 
-using QuasaliaSecurity;
 
 namespace Quasalia.MainSystem.BL
 {

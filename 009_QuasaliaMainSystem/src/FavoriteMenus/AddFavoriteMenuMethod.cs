@@ -7,7 +7,7 @@ using FendaVan.WebPluginFramework.CommonStructs;
 
 namespace Quasalia.MainSystem.FavoriteMenus
 {
-    [BLExport]
+    [FendaVan.WebPluginFramework.BLExport]
     public class AddFavoriteMenuMethod : NoValidatorMethod, IBLMethod
     {
         public void Execute(IBMContext context, DomainSpace space)

@@ -5,7 +5,6 @@ using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.EnterpriseServices.LogicName;
 using Forks.Utils;
 
 using FendaVan.WebPluginFramework.CommonStructs;

@@ -2,7 +2,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.LogicName;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.CommonStructs;
 

@@ -9,7 +9,7 @@ using FendaVan.WebPluginFramework.CommonStructs;
 
 namespace Quasalia.MainSystem.FavoriteMenus
 {
-    [BLExport]
+    [FendaVan.WebPluginFramework.BLExport]
     public class GetFavoriteMenusMethod : NoValidatorMethod, IBLMethod
     {
         public void Execute(IBMContext context, DomainSpace space)

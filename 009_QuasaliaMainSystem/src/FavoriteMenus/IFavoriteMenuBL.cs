@@ -7,7 +7,6 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices;
-using Quasalia.MainSystem.FavoriteMenus.Collections;
 
 namespace Quasalia.MainSystem.FavoriteMenus
 {

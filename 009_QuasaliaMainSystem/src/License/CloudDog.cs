@@ -15,7 +15,7 @@ namespace Quasalia.MainSystem.License
     {
         internal static byte[] ReadDog()
         {
-            var dogFile = Path.Combine(Wpf.Settings.ConfigFolder, "CloudDog");
+            var dogFile = Path.Combine(FendaVan.WebPluginFramework.Wpf.Settings.ConfigFolder, "CloudDog");
             var bytes = File.ReadAllBytes(dogFile);
             // The file is laid out as a 4-byte little-endian signature length, the signature, then
             // the data; GenCloudDogData writes the same layout.

@@ -8,7 +8,7 @@ using FendaVan.WebPluginFramework.BL;
 
 namespace Quasalia.MainSystem.License
 {
-    [BLExport]
+    [FendaVan.WebPluginFramework.BLExport]
     public class Get : IBLMethod
     {
         private readonly IEnumerable<IBLValidator> mValidators = new IBLValidator[0];

@@ -15,7 +15,7 @@ using System.Web.Script.Serialization;
 
 namespace Quasalia.MainSystem.Messages
 {
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
     public class GetMessage:NoValidatorMethod, IBLMethod
     {
 

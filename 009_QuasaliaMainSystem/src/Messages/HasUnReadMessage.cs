@@ -7,7 +7,7 @@ using Forks.Utils;
 
 namespace Quasalia.MainSystem.Messages
 {
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
     public class HasUnReadMessage:NoValidatorMethod, IBLMethod
     {
 

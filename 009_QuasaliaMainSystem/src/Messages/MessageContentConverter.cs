@@ -1,4 +1,3 @@
-using FendaVan.WebPluginFramework.BLExtension;
 using Forks.Utils.Serialization;
 using Forks.EnterpriseServices.DataForm;
 

@@ -9,9 +9,7 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.CommonStructs;
 
-using Forks.Utils.Security;
 using Forks.Utils.Serialization;
-using FendaVan.WebPluginFramework.BO;
 
 namespace Quasalia.MainSystem.Messages
 {

@@ -10,7 +10,7 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 
 namespace Quasalia.MainSystem.Messages
 {
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
     public class MessageMarkRead: NoValidatorMethod, IBLMethod
     {
 

@@ -14,7 +14,7 @@ using System.Collections;
 
 namespace Quasalia.MainSystem.Messages
 {
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
     public class ReadUnReadMessage: NoValidatorMethod, IBLMethod
     {
 

@@ -8,7 +8,7 @@ using Forks.Utils;
 
 namespace Quasalia.MainSystem.Messages
 {
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
     public class SendMessageMethod: NoValidatorMethod, IBLMethod
     {
 

@@ -1,4 +1,4 @@
 using FendaVan.WebPluginFramework;
 
-// The [BLExport] methods of Quasalia.MainSystem.X.Y are served at /MainSystem/Main/X/Y.
-[assembly: AssemblyBLMethodCommandPath("Quasalia.MainSystem.", "/MainSystem/Main/")]
+// BL methods in namespace Quasalia.MainSystem.X are served under /{system}/Main/X (callers use /MainSystem/Main/Auth/Login).
+[assembly: AssemblyBLMethodCommandPath("Quasalia.MainSystem.", "/Main/")]

@@ -3,7 +3,6 @@ using Forks.EnterpriseServices.JsonRpc;
 using Forks.Json;
 using Forks.Utils.Configuration;
 using Forks.Utils.IO;
-using Forks.Utils.Text;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,8 +11,6 @@ using System.Text;
 using System.Web;
 using System.Web.Script.Serialization;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Commons;
-using FendaVan.WebPluginFramework.Server;
 
 namespace Quasalia.MainSystem.Rpcs
 {

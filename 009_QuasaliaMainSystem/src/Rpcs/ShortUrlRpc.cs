@@ -1,5 +1,6 @@
 using System;
 using Forks.EnterpriseServices.DomainObjects2;
+using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;
 using Forks.EnterpriseServices.JsonRpc;

@@ -32,6 +32,11 @@ namespace Forks.Utils {
             if (action != null) action(arg);
         }
 
+        /// <summary>Raises the event when it has handlers.</summary>
+        public static void ECall<T>(this EventHandler<T> handler, object sender, T e) {
+            if (handler != null) handler(sender, e);
+        }
+
         /// <summary>Disposes the object when there is one.</summary>
         public static void EDispose(this IDisposable disposable) {
             if (disposable != null) disposable.Dispose();

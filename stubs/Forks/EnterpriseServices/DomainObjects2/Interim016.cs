@@ -30,7 +30,7 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         IDQExpression Expression { get; }
     }
 
-    public static class DQSelectColumn {
+    public static partial class DQSelectColumn {
         public static IDQSelectColumn Field(string name) {
             throw new NotImplementedException("DQSelectColumn comes with the ORM stand-in");
         }

@@ -127,10 +127,22 @@ namespace Forks.Utils.Configuration {
         }
     }
 
-    public class BoolConfigRef : ConfigRef<bool> { public BoolConfigRef(bool value) : base(value) { } }
-    public class IntConfigRef : ConfigRef<int> { public IntConfigRef(int value) : base(value) { } }
+    public class BoolConfigRef : ConfigRef<bool> {
+        public BoolConfigRef(bool value) : base(value) { }
+        public static implicit operator BoolConfigRef(bool value) { return new BoolConfigRef(value); }
+        public static implicit operator bool(BoolConfigRef reference) { return reference.Value; }
+    }
+    public class IntConfigRef : ConfigRef<int> {
+        public IntConfigRef(int value) : base(value) { }
+        public static implicit operator IntConfigRef(int value) { return new IntConfigRef(value); }
+        public static implicit operator int(IntConfigRef reference) { return reference.Value; }
+    }
     public class DecimalConfigRef : ConfigRef<decimal> { public DecimalConfigRef(decimal value) : base(value) { } }
-    public class StringConfigRef : ConfigRef<string> { public StringConfigRef(string value) : base(value) { } }
+    public class StringConfigRef : ConfigRef<string> {
+        public StringConfigRef(string value) : base(value) { }
+        public static implicit operator StringConfigRef(string value) { return new StringConfigRef(value); }
+        public static implicit operator string(StringConfigRef reference) { return reference.Value; }
+    }
     public class DateTimeConfigRef : ConfigRef<DateTime> { public DateTimeConfigRef(DateTime value) : base(value) { } }
     public class BoolListConfigRef : ConfigRef<IList<bool>> { public BoolListConfigRef(IList<bool> value) : base(value) { } }
     public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef(IList<int> value) : base(value) { } }
