@@ -10,6 +10,7 @@ namespace Forks.EnterpriseServices.BusinessInterfaces {
 
     /// <summary>The context a business interface runs in (its session and call state).</summary>
     public interface IDmoContext {
+        Forks.EnterpriseServices.DomainObjects2.IDmoSession Session { get; }
     }
 
     public static class BIFactory {

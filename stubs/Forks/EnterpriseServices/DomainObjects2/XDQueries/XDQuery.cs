@@ -1,0 +1,20 @@
+// Stand-in for Forks.EnterpriseServices.DomainObjects2.XDQueries.XDQuery: queries written in XML (not needed by any job yet).
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Schema;
+using Forks.EnterpriseServices.DomainObjects2.DQuery;
+
+namespace Forks.EnterpriseServices.DomainObjects2.XDQueries {
+
+    public static class XDQuery {
+
+        public static XmlSchema Schema {
+            get { throw new NotImplementedException("XDQuery comes with the issue that reads XML queries"); }
+        }
+
+        public static DQueryDom Parse(XmlReader reader, IDictionary<string, object> parameters) {
+            throw new NotImplementedException("XDQuery comes with the issue that reads XML queries");
+        }
+    }
+}
