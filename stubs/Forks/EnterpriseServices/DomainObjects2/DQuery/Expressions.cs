@@ -66,8 +66,7 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         internal static SqlFragment Write(IDQExpression expression, JoinManager joinManager, out Type type) {
             var writer = new SqlWriter(joinManager);
             expression.Accept(writer);
-            var own = expression as DQExpressionBase;
-            type = own != null ? own.TypeIn(writer) : expression.ExpressionType;
+            type = DQExpressionBase.TypeOf(expression, writer);
             return writer.Fragment;
         }
 

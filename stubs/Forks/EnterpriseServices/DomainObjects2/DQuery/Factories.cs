@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
 
@@ -140,6 +141,15 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
             public override Type ExpressionType { get { return mOf.ExpressionType; } }
             public override void Accept(IDQueryDomVisitor visitor) { }
             internal override Type TypeIn(SqlWriter writer) { return TypeOf(mOf, writer); }
+        }
+    }
+
+    public static class DQField {
+
+        /// <summary>The column of the property the lambda reads, as in <c>p => p.Name</c>.</summary>
+        public static string ColumnNameOf<T>(Expression<Func<T, object>> property) {
+            var body = property.Body is UnaryExpression ? ((UnaryExpression)property.Body).Operand : property.Body;
+            return ((MemberExpression)body).Member.Name;
         }
     }
 
