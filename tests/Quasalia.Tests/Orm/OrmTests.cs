@@ -218,6 +218,7 @@ namespace Quasalia.Tests.Orm {
                 top.Columns.Add(DQSelectColumn.Create(DQExpression.SubQuery(count), "Staff"));
                 top.OrderBy.Expressions.Add(DQOrderByExpression.Create("Name"));
                 Assert.Equal(new[] { new object[] { "IT", 400.25m, 3L }, new object[] { "Sales", 600.75m, 3L } }, Rows(s, top));
+                Assert.Equal(Rows(s, top), Rows(s, top.Clone()));
                 Assert.True(top.QueryTableRegisted(typeof(OrmSum)));
                 Assert.Equal(3L, s.ExecuteScalar(count));
 

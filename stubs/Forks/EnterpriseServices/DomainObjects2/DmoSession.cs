@@ -39,9 +39,17 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         /// <summary>Tables made or checked in this session's transaction.</summary>
         internal HashSet<string> SchemaDone { get; private set; }
 
+        internal bool InTransaction {
+            get { return mInTransaction; }
+        }
+
+        /// <summary>
+        /// Opens the transaction at the first write, holding the write lock from then on; reads before it see
+        /// what is committed (as read committed does).
+        /// </summary>
         private void Begin() {
             if (!mInTransaction) {
-                Run("BEGIN", null, c => c.ExecuteNonQuery());
+                Run("BEGIN IMMEDIATE", null, c => c.ExecuteNonQuery());
                 mInTransaction = true;
             }
         }
@@ -98,10 +106,12 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             return Run(sql, parameters, c => c.ExecuteReader());
         }
 
-        /// <summary>Runs a built statement in the transaction, after making the tables of the classes it uses.</summary>
-        private T RunDom<T>(Func<ISqlDom> compile, Func<SqliteCommand, T> run) {
+        /// <summary>Runs a built statement (a write in the transaction), after making the tables of the classes it uses.</summary>
+        private T RunDom<T>(Func<ISqlDom> compile, Func<SqliteCommand, T> run, bool write) {
             Go();
-            Begin();
+            if (write) {
+                Begin();
+            }
             JoinManager.Used = new HashSet<Type>();
             ISqlDom dom;
             try {
@@ -362,7 +372,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
         public IDQDataReader ExecuteReader(DQueryDom query) {
             Type[] types = null;
-            var reader = RunDom(() => query.Compile(null, out types), c => c.ExecuteReader());
+            var reader = RunDom(() => query.Compile(null, out types), c => c.ExecuteReader(), false);
             return new DQDataReader(reader, types, query.Columns.Select(c => c.Name).ToArray());
         }
 
@@ -372,8 +382,11 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             }
         }
 
-        private List<object> ReadObjects(DmoQuery dmoQuery) {
+        private List<object> ReadObjects(DmoQuery dmoQuery, bool first = false) {
             var query = dmoQuery.ToQuery();
+            if (first && query.Range.Count < 0 && query.Range.Start == 0) {
+                query.Range = SelectRange.Top(1);
+            }
             var info = DmoInfo.Get(dmoQuery.DmoType);
             var fields = info.Columns.Concat(info.References).ToList();
             var result = new List<object>();
@@ -397,7 +410,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         }
 
         public object ExecuteScalar(DmoQuery query) {
-            return ReadObjects(query).FirstOrDefault();
+            return ReadObjects(query, true).FirstOrDefault();
         }
 
         public IList ExecuteList(DmoQuery query) {
@@ -420,15 +433,15 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         }
 
         public int ExecuteNonQuery(DQUpdateDom update) {
-            return RunDom(update.Compile, c => c.ExecuteNonQuery());
+            return RunDom(update.Compile, c => c.ExecuteNonQuery(), true);
         }
 
         public int ExecuteNonQuery(DQDeleteDom delete) {
-            return RunDom(delete.Compile, c => c.ExecuteNonQuery());
+            return RunDom(delete.Compile, c => c.ExecuteNonQuery(), true);
         }
 
         public int ExecuteNonQuery(DQInsertSelectDom insert) {
-            return RunDom(() => { JoinManager.Used.Add(insert.DmoType); return insert.Compile(); }, c => c.ExecuteNonQuery());
+            return RunDom(() => { JoinManager.Used.Add(insert.DmoType); return insert.Compile(); }, c => c.ExecuteNonQuery(), true);
         }
 
         // ---- raw SQL
@@ -460,7 +473,9 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         /// </summary>
         private void RawSql(string batch, string parameterNames, object[] values, Action<SqliteCommand> run) {
             Go();
-            Begin();
+            if (!Regex.IsMatch(batch, @"^\s*select\b(?!.*\binto\b)", RegexOptions.IgnoreCase | RegexOptions.Singleline)) {
+                Begin();
+            }
             var names = (parameterNames ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(n => n.Trim()).ToArray();
             foreach (var statement in SqlText.Split(Regex.Replace(batch, @"/\*.*?\*/", " ", RegexOptions.Singleline))) {
                 KeyValuePair<string, bool>? identityInsert;

@@ -96,6 +96,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             internal string AutoKey;
         }
 
+        [Serializable]
         internal sealed class RegisteredTable {
             internal string[] Columns;
             internal DQueryDom Query;

@@ -31,7 +31,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         internal static void Ensure(DmoSession session, Type type) {
             var info = DmoInfo.Get(type);
             var key = session.Database + "|" + type.AssemblyQualifiedName;
-            if (info.IsView || mDone.ContainsKey(key) || !session.SchemaDone.Add(key)) {
+            if (info.IsView || mDone.ContainsKey(key) || session.SchemaDone.Contains(key)) {
                 return;
             }
             var existing = Columns(session, info.MappedDBObject);
@@ -41,6 +41,12 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                 foreach (var field in info.Columns.Where(f => !existing.Contains(f.Name))) {
                     session.Execute("ALTER TABLE [" + info.MappedDBObject + "] ADD COLUMN " + ColumnSql(field, false, false, true), null);
                 }
+            }
+            // Made in a transaction, the table counts once that commits.
+            if (session.InTransaction) {
+                session.SchemaDone.Add(key);
+            } else {
+                mDone[key] = true;
             }
         }
 
