@@ -65,6 +65,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
     public static class Dmo {
 
+        private static readonly object mLock = new object();
         private static DmoSettings mSettings;
 
         /// <summary>Sets the default database; 0, or 1 when it was set already (the first setting stays).</summary>
@@ -72,7 +73,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             if (settings == null) {
                 throw new ArgumentNullException("settings");
             }
-            lock (typeof(Dmo)) {
+            lock (mLock) {
                 if (mSettings != null) {
                     return 1;
                 }

@@ -422,13 +422,8 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         }
 
         public void Fill(IList list, DmoQuery query) {
-            var items = ReadObjects(query);
-            if (list is DmoCollectionBase) {
-                ((DmoCollectionBase)list).Load(items);
-            } else {
-                foreach (var item in items) {
-                    list.Add(item);
-                }
+            foreach (var item in ReadObjects(query)) {
+                list.Add(item);
             }
         }
 
@@ -473,11 +468,12 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         /// </summary>
         private void RawSql(string batch, string parameterNames, object[] values, Action<SqliteCommand> run) {
             Go();
+            batch = Regex.Replace(batch, @"/\*.*?\*/", " ", RegexOptions.Singleline);
             if (!Regex.IsMatch(batch, @"^\s*select\b(?!.*\binto\b)", RegexOptions.IgnoreCase | RegexOptions.Singleline)) {
                 Begin();
             }
             var names = (parameterNames ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(n => n.Trim()).ToArray();
-            foreach (var statement in SqlText.Split(Regex.Replace(batch, @"/\*.*?\*/", " ", RegexOptions.Singleline))) {
+            foreach (var statement in SqlText.Split(batch)) {
                 KeyValuePair<string, bool>? identityInsert;
                 var sql = SqlText.Translate(statement, out identityInsert);
                 if (identityInsert.HasValue) {

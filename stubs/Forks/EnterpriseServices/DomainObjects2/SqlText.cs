@@ -16,7 +16,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         private static readonly Regex mIdentityInsert = new Regex(@"^\s*SET\s+IDENTITY_INSERT\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?\s+(ON|OFF)\s*;?\s*$", Opt);
 
         /// <summary>Statement words at which a T-SQL batch without semicolons starts a new statement.</summary>
-        private static readonly Regex mStatementStart = new Regex(@"^\s*(delete|insert|update|set|truncate|drop|create|alter)\b", Opt);
+        private static readonly Regex mStatementStart = new Regex(@"^\s*(delete|insert|update|truncate|drop|create|alter|set\s+(identity_insert|nocount)\b)\b", Opt);
 
         private static readonly KeyValuePair<Regex, string>[] mRules = {
             Rule(@"\bIF\s+EXISTS\s*\(\s*SELECT\s+\*\s+FROM\s+sys\.objects\s+WHERE\s+object_id\s*=\s*OBJECT_ID\(\s*N?'\[?(\w+)\]?'\s*\)\s+AND\s+type\s+in\s*\(\s*N?'U'\s*\)\s*\)\s*DROP\s+TABLE\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?", "DROP TABLE IF EXISTS [$2]"),
