@@ -167,9 +167,14 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             KeyFields = keys.Select(k => Field(k.Name)).ToList();
             var generated = keys.FirstOrDefault(k => k.Generated);
             if (generated != null && keys.Count == 1) {
-                var t = Field(generated.Name).Type;
-                IdentityField = t == typeof(Guid) ? null : Field(generated.Name);
-                GuidKeyField = t == typeof(Guid) ? Field(generated.Name) : null;
+                // A Guid key is made by the session; any other generated key by the database, except that
+                // KeyGenType.Guid on another type leaves the value to the caller.
+                var field = Field(generated.Name);
+                if (field.Type == typeof(Guid)) {
+                    GuidKeyField = field;
+                } else if (generated.KeyGenType != KeyGenType.Guid) {
+                    IdentityField = field;
+                }
             }
             RowVersionField = fields.FirstOrDefault(f => f.Kind == DmoFieldKind.Normal && f.Property.IsDefined(typeof(RowVersionAttribute), true));
         }

@@ -145,8 +145,8 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             var fields = info.Columns.Where(f => (f != info.IdentityField || identityInsert)
                 && !(f.Column.DefaultValue != null && f.GetValue(dmo) == null)).ToList();
             var values = fields.Select(f => f.GetValue(dmo)).ToList();
-            Execute("INSERT INTO [" + info.MappedDBObject + "] (" + string.Join(", ", fields.Select(f => "[" + f.Name + "]"))
-                + ") VALUES (" + string.Join(", ", fields.Select((f, i) => "@p" + i)) + ")", values);
+            Execute("INSERT INTO [" + info.MappedDBObject + "]" + (fields.Count == 0 ? " DEFAULT VALUES" : " (" + string.Join(", ", fields.Select(f => "[" + f.Name + "]"))
+                + ") VALUES (" + string.Join(", ", fields.Select((f, i) => "@p" + i)) + ")"), values);
             if (info.IdentityField != null && !identityInsert) {
                 info.IdentityField.SetValue(dmo, Run("SELECT last_insert_rowid()", null, c => c.ExecuteScalar()));
             }
