@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using QUASALIA.WinFormControl;
 using BO.Utils;
+using BillRpc = BO.Utils.BillRpc;
 using BO.BO.Bill;
 
 namespace ButcherOrder

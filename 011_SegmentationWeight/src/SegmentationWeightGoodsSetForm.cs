@@ -1,6 +1,7 @@
 using BO;
 using BO.BO.Dtos;
 using BO.Utils;
+using BillRpc = BO.Utils.BillRpc;
 using System;
 using System.Collections.Generic;
 using System.Linq;

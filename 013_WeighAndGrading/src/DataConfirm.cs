@@ -2,6 +2,7 @@ using BO;
 using BO.BO.Bill;
 using BO.Utils;
 using BO.Utils.BillRpc;
+using Forks.EnterpriseServices.DomainObjects2;
 using QUASALIA.WinFormControl;
 using System;
 using System.Collections.Generic;

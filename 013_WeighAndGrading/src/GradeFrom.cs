@@ -3,6 +3,7 @@ using BO.BO.BaseInfo;
 using BO.BO.Bill;
 using BO.Utils;
 using BO.Utils.BillRpc;
+using Forks.EnterpriseServices.DomainObjects2;
 using QUASALIA.WinFormControl;
 using QUASALIA.WinFormControl.WeightDataFormat;
 using System;
