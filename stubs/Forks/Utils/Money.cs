@@ -26,7 +26,7 @@ namespace Forks.Utils {
     }
 
     [Serializable]
-    public struct Money<T> : IMoney {
+    public struct Money<T> : IMoney, IComparable {
 
         private readonly decimal mValue;
 
@@ -42,9 +42,28 @@ namespace Forks.Utils {
             return new Money<T>(value);
         }
 
-        public override string ToString() {
-            throw new NotImplementedException("Money.ToString comes with the issue that runs the money fields");
+        public static explicit operator decimal(Money<T> money) {
+            return money.mValue;
         }
+
+        public int CompareTo(object obj) {
+            return mValue.CompareTo(((Money<T>)obj).mValue);
+        }
+
+        public override bool Equals(object obj) {
+            return obj is Money<T> && ((Money<T>)obj).mValue == mValue;
+        }
+
+        public override int GetHashCode() {
+            return mValue.GetHashCode();
+        }
+
+        public override string ToString() {
+            return mValue.ToString();
+        }
+
+        public static bool operator ==(Money<T> a, Money<T> b) { return a.mValue == b.mValue; }
+        public static bool operator !=(Money<T> a, Money<T> b) { return a.mValue != b.mValue; }
     }
 
     /// <summary>The precision and format of each money kind (the T of Money&lt;T&gt;).</summary>

@@ -1,6 +1,8 @@
 // Stand-in for the Forks named values (Forks.Utils): NamedValue, LookupValue, LookupSet.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace Forks.Utils {
 
@@ -11,6 +13,14 @@ namespace Forks.Utils {
     public interface INamedValue {
         short Value { get; }
         string Name { get; }
+    }
+
+    /// <summary>Registers the named-value kinds of the loaded assemblies.</summary>
+    public static class NamedValueScanner {
+
+        public static void Scan() {
+            throw new NotImplementedException("NamedValueScanner.Scan comes with the issue that starts the web program");
+        }
     }
 
     public static class NamedValue {
@@ -35,7 +45,7 @@ namespace Forks.Utils {
 
     /// <summary>A value of the named-value type <typeparamref name="T"/>: a code with a name.</summary>
     [Serializable]
-    public struct NamedValue<T> : INamedValue, IEquatable<NamedValue<T>> {
+    public struct NamedValue<T> : INamedValue, IEquatable<NamedValue<T>>, IComparable {
 
         private readonly short mValue;
 
@@ -43,16 +53,36 @@ namespace Forks.Utils {
             mValue = value;
         }
 
+        public NamedValue(int value)
+            : this(checked((short)value)) {
+        }
+
         public short Value {
             get { return mValue; }
         }
 
+        /// <summary>The name of the static field of T that holds this value, or the number.</summary>
         public string Name {
-            get { return GetDictionary()[mValue]; }
+            get {
+                string name;
+                return GetDictionary().TryGetValue(mValue, out name) ? name : mValue.ToString();
+            }
         }
 
-        public static IDictionary<short, string> GetDictionary() {
-            return NamedValue.GetDictionary(typeof(T), null);
+        /// <summary>The values of T's static fields of this type, by value, with the fields' names.</summary>
+        public static Dictionary<short, string> GetDictionary() {
+            var result = new Dictionary<short, string>();
+            foreach (var field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(NamedValue<T>))) {
+                var value = ((NamedValue<T>)field.GetValue(null)).mValue;
+                if (!result.ContainsKey(value)) {
+                    result.Add(value, field.Name);
+                }
+            }
+            return result;
+        }
+
+        public override string ToString() {
+            return Name;
         }
 
         public static explicit operator NamedValue<T>(short value) {
@@ -64,12 +94,23 @@ namespace Forks.Utils {
         }
 
         public override bool Equals(object obj) {
-            return obj is NamedValue<T> && Equals((NamedValue<T>)obj);
+            return obj is NamedValue<T> && ((NamedValue<T>)obj).mValue == mValue;
         }
 
         public override int GetHashCode() {
             return mValue;
         }
+
+        public int CompareTo(object obj) {
+            return mValue.CompareTo(((NamedValue<T>)obj).mValue);
+        }
+
+        public static bool operator ==(NamedValue<T> a, NamedValue<T> b) { return a.mValue == b.mValue; }
+        public static bool operator !=(NamedValue<T> a, NamedValue<T> b) { return a.mValue != b.mValue; }
+        public static bool operator <(NamedValue<T> a, NamedValue<T> b) { return a.mValue < b.mValue; }
+        public static bool operator >(NamedValue<T> a, NamedValue<T> b) { return a.mValue > b.mValue; }
+        public static bool operator <=(NamedValue<T> a, NamedValue<T> b) { return a.mValue <= b.mValue; }
+        public static bool operator >=(NamedValue<T> a, NamedValue<T> b) { return a.mValue >= b.mValue; }
     }
 
     public struct LookupItem {

@@ -19,11 +19,4 @@ namespace Forks.Utils.TypeDescs {
 
         bool AllowNull { get; }
     }
-
-    public static class TypeDesc {
-
-        public static ITypeDesc Get(Type type) {
-            throw new NotImplementedException("TypeDesc comes with the issue that runs the data forms");
-        }
-    }
 }
