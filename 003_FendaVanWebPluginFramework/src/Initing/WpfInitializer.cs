@@ -9,6 +9,7 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
+using Forks.EnterpriseServices.DomainObjects2.Mapping;
 using Forks.EnterpriseServices.ExtPropertyStore;
 using Forks.EnterpriseServices.Ioc;
 using Forks.Utils;

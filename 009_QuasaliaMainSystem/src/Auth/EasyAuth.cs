@@ -7,15 +7,11 @@ using Forks.EnterpriseServices.BusinessInterfaces;
 
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using FendaVan.WebPluginFramework.SPIs;
 using System.Collections;
 using System.Collections.Concurrent;
 using Forks.Utils;
 using Forks.Utils.Collections;
 using Forks.Utils.Timers;
-using FendaVan.WebPluginFramework.Admins;
-using QuasaliaSecurity;
-using Forks.Msg;
 using Quasalia.MainSystem.Utils;
 
 namespace Quasalia.MainSystem.Auth
@@ -237,7 +233,7 @@ namespace Quasalia.MainSystem.Auth
 
         // 如果有LicenseAuth插件，
         // 但不是最后一个，抛出ParameterCheckException异常（参数检查异常）
-        [System.Diagnostics.Conditional("DEBUG")]
+        [global::System.Diagnostics.Conditional("DEBUG")]
         static void ValidLicenseAuthPosition(IAuthPlugin[] plugins)
         {
             int idx = FindLicenseAuth(plugins);
@@ -268,7 +264,7 @@ namespace Quasalia.MainSystem.Auth
 	/// <summary>
 	/// 强行将指定用户注销
 	/// </summary>
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public class ForceUserLogout : IBLMethod
 	{
 		private static readonly IEnumerable<IBLValidator> mValidators

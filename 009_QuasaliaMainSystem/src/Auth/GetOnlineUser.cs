@@ -10,10 +10,6 @@ using Forks.EnterpriseServices.DomainObjects2;
 
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.BL;
-using FendaVan.WebPluginFramework.SiteMaps;
-using FendaVan.WebPluginFramework.DmPermission;
-using FendaVan.WebPluginFramework.Admins;
-using Forks.Bll;
 
 using Forks.Utils.Collections;
 
@@ -22,10 +18,10 @@ namespace Quasalia.MainSystem.Auth
 	/// <summary>
 	/// 当前登录人列表
 	/// </summary>
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public sealed class GetOnlineUser : IBLMethod
 	{
-		IEnumerable<IBLValidator> mValidators;
+		IEnumerable<IBLValidator> mValidators = new IBLValidator[0];
 
 		static void CopyFields<TDmo>(TDmo source, TDmo target, params string[] excludeFields)
 		{
@@ -41,7 +37,7 @@ namespace Quasalia.MainSystem.Auth
 
 		public void Execute(IBMContext context, DomainSpace space)
 		{
-			var users = Global.EasyAuth.GetUsers();
+			var users = Global.EasyAuth.GetUsers().ToList();
 			var list = new WpfUser[users.Count()];
 			int i = 0;
 

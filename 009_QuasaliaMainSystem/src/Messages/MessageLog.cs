@@ -9,9 +9,7 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.CommonStructs;
 
-using Forks.Utils.Security;
 using Forks.Utils.Serialization;
-using FendaVan.WebPluginFramework.BO;
 
 namespace Quasalia.MainSystem.Messages
 {
@@ -46,7 +44,7 @@ namespace Quasalia.MainSystem.Messages
 
         string m_Receiver;
         [LogicName("收件人")]
-        [DbColumn(DbType = System.Data.SqlDbType.NText)]
+        [DbColumn(DbType = global::System.Data.SqlDbType.NText)]
         public string Receiver
         {
             get { return m_Receiver; }
@@ -66,7 +64,7 @@ namespace Quasalia.MainSystem.Messages
         byte[] m_Content;
         [LogicName("内容")]
         [DFNotEmpty]
-        [DbColumn(DbType = System.Data.SqlDbType.Image)]
+        [DbColumn(DbType = global::System.Data.SqlDbType.Image)]
         [MessageContentFormater]
         public byte[] Content
         {

@@ -1,5 +1,6 @@
 using System;
 using Forks.EnterpriseServices.DomainObjects2;
+using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;
 using Forks.EnterpriseServices.JsonRpc;
@@ -88,7 +89,7 @@ namespace Quasalia.MainSystem.Rpcs
             while (true)
             {
                 ++counter;
-                long newid = counter << 32 | id;
+                long newid = counter << 32 | (uint)id;
                 item = GetShortUrlByID(newid);
                 if (item == null)
                 {

@@ -15,6 +15,8 @@ namespace Forks.Utils.Collections {
 
         bool Contains(string name);
 
+        bool TryGetValue(string name, out T value);
+
         int Count { get; }
     }
 
@@ -41,6 +43,11 @@ namespace Forks.Utils.Collections {
 
         public bool Contains(string name) {
             return mItems.Any(i => i.Name == name);
+        }
+
+        public bool TryGetValue(string name, out T value) {
+            value = mItems.FirstOrDefault(i => i.Name == name);
+            return Contains(name);
         }
 
         public int Count {
