@@ -27,7 +27,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             Database = Path.GetFullPath(builder.DataSource);
             builder.DataSource = Database;
             SqlText.RegisterFunctions();
-            mConnection = new SqliteConnection(builder.ConnectionString);
+            mConnection = new SqliteConnection(builder.ConnectionString + ";Journal Mode=Wal");
             mConnection.Open();
             Execute("PRAGMA busy_timeout = 30000", null);
             Execute("PRAGMA journal_mode = WAL", null);
