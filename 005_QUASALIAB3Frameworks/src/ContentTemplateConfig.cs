@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.Utils;
-using QUASALIA.B3Frameworks.LogicServices;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices;
-using Forks.EnterpriseServices.BusinessObjects;
 
 namespace QUASALIA.B3Frameworks {
     #region 针对TDmo的ContentTemplateConfig

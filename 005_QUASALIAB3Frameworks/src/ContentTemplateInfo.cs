@@ -56,7 +56,7 @@ namespace QUASALIA.B3Frameworks
 			{ 
 				return CacheManager.GetOrSet(mCacheKey, _ =>
 				{
-					string folder = Path.Combine(Wpf.Settings.ConfigFolder, "ContentTemplateInfo");
+					string folder = Path.Combine(FendaVan.WebPluginFramework.Wpf.Settings.ConfigFolder, "ContentTemplateInfo");
 					// A missing folder yields an empty dictionary, not an error.
 					if (!FS.DirectoryExists(folder)) return [];
 

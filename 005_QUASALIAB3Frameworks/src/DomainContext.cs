@@ -8,7 +8,6 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;
 using QUASALIA.B3Frameworks.BL;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.WpfBO;
 using QUASALIA.B3Frameworks.BO;
 using System.Web;
 using QUASALIA.B3System;

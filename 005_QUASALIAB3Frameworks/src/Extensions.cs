@@ -8,6 +8,7 @@ using QUASALIA.B3Frameworks.BO;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.SqlDoms;
+using NamedValueTemplate = QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 using QUASALIA.B3Frameworks.Utils;
 
 namespace QUASALIA.B3Frameworks

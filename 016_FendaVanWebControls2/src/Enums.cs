@@ -5,7 +5,7 @@ namespace FendaVan.WebControls2 {
     /// <summary>The editor that DFEditControlUtil makes for a field (ExtProperties["WebControlType"]).</summary>
     public enum DFEditControl {
         Default, TextBox, ChoiceBox, DateInput, CheckBox, YesNo, StaticText, DateTimeInput, MemoInput, PercentageInput,
-        ReferObject, GridTreeEdit, Auto
+        ReferObject, GridTreeEdit, Auto, RadComboBox, 提示框, SmartCombo, TreeViewComboBox
     }
 
     [Flags]

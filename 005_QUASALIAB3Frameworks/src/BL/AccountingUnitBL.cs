@@ -1,10 +1,8 @@
 using QUASALIA.B3Frameworks.BO;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Validation;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices;
 using Forks.Utils;
-using Forks.Formatting;
 using QUASALIA.B3Frameworks.Utils;
 
 namespace QUASALIA.B3Frameworks.BL

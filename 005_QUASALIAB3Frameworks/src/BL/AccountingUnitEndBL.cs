@@ -9,6 +9,7 @@ using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.Utils;
 using Forks.EnterpriseServices.DataForm;
 using Forks.Utils.Configuration;
+using NamedValueTemplate = QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 
 namespace QUASALIA.B3Frameworks.BL
 {

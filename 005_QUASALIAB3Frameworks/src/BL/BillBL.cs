@@ -7,6 +7,7 @@ using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.Utils;
 using QUASALIA.B3Frameworks.Utils;
 using FendaVan.WebPluginFramework;
+using NamedValueTemplate = QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 using QUASALIA.B3Frameworks.BO;
 
 namespace QUASALIA.B3Frameworks.BL

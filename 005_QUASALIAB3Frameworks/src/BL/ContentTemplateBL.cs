@@ -2,7 +2,6 @@ using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using QUASALIA.B3Frameworks.BO;
-using Forks.EnterpriseServices.IDmoFrameworks;
 using Forks.Utils;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using QUASALIA.B3Frameworks.Tasks;

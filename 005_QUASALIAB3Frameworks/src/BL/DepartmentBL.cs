@@ -1,6 +1,5 @@
 using QUASALIA.B3Frameworks.BO;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.DomainObjects2.ValueChecking;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices;
 using QUASALIA.B3Frameworks.BL;

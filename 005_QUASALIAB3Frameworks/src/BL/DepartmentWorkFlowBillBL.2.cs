@@ -54,7 +54,7 @@ namespace QUASALIA.B3Frameworks.BL
             {
                 externalMessageBL.Insert(new ExternalMessage
                 {
-                    Type = NamedValueTemplate.ExternalMessageType.微信审批,
+                    Type = BO.NamedValueTemplate.ExternalMessageType.微信审批,
                     Receiver = userBL.GetByID(userID).Name,
                     Subject = mDFInfo.LogicName + "审批",
                     Content = text,

@@ -11,6 +11,7 @@ namespace QUASALIA.B3Frameworks.BL
     using System.Linq;
     using System.Runtime.CompilerServices;
     using FendaVan.WebPluginFramework;
+    using NamedValueTemplate = QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 
     /// <summary>
     /// 部门工作流单据BL

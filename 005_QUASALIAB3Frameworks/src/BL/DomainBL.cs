@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QUASALIA.B3Frameworks.BO;
-using Forks.EnterpriseServices.IDmoFrameworks;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.DomainObjects2;

@@ -1,12 +1,7 @@
 using QUASALIA.B3Frameworks.Attributes;
 using QUASALIA.B3Frameworks.BO;
-using QUASALIA.B3Frameworks.Dto.QueryFormBusinessConfig;
-using QUASALIA.B3Frameworks.Dto.QueryFormProfileCommonInfo;
-using QUASALIA.B3Frameworks.Dto.QueryFormResult;
-using QUASALIA.B3Frameworks.Dto.QueryFormResultLine;
 using QUASALIA.B3Frameworks.Utils;
 
-using Forks.EnterpriseServices.Core.Caching;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;
@@ -19,9 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Extensions;
 
-using QUASALIA.B3Frameworks.Dto.MobileApi;
 
 namespace QUASALIA.B3Frameworks.BL {
     public partial class DomainBillBL<TDmo> : BillBL<TDmo> where TDmo : DomainBill, new() {

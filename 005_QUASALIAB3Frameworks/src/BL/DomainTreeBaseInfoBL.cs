@@ -1,6 +1,5 @@
 using System;
 using Forks.EnterpriseServices;
-using Forks.EnterpriseServices.DomainObjects2.ValueChecking;
 using QUASALIA.B3Frameworks.Utils; 
 
 

@@ -1,6 +1,4 @@
 using QUASALIA.B3Frameworks.BO;
-using QUASALIA.B3Frameworks.Dto;
-using QUASALIA.B3Frameworks.Dto.QueryFormBusinessConfig;
 using QUASALIA.B3Frameworks.Utils;
 
 using Forks.EnterpriseServices.BusinessInterfaces;
@@ -14,7 +12,6 @@ using System.Collections.Generic;
 using System.Web.Security;
 
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Extensions;
 using FendaVan.WebPluginFramework.Security;
 
 namespace QUASALIA.B3Frameworks.BL {

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using FendaVan.WebPluginFramework.Extensions;
 using FendaVan.WebPluginFramework.Security;
 using QUASALIA.B3Frameworks.Utils;
 using FendaVan.WebPluginFramework;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using QUASALIA.B3Frameworks.Dto;
-using QUASALIA.B3Frameworks.Dto.QueryFormBusinessConfig;
 using QUASALIA.B3Frameworks.BO;
 
 using Forks.EnterpriseServices.BusinessInterfaces;
@@ -13,7 +11,6 @@ using QUASALIA.B3Frameworks.Utils;
 
 using FendaVan.WebPluginFramework;
 
-using FendaVan.WebPluginFramework.Extensions;
 
 
 namespace QUASALIA.B3Frameworks.BL {

@@ -14,6 +14,7 @@ using QUASALIA.B3Frameworks.Attributes;
 using Forks.EnterpriseServices.DataForm;
 using QUASALIA.B3Frameworks.Utils;
 using Forks.Utils.Configuration;
+using NamedValueTemplate = QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 
 namespace QUASALIA.B3Frameworks.BL
 {

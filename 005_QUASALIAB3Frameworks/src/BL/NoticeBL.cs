@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QUASALIA.B3Frameworks.Utils;
-using FendaVan.WebPluginFramework.Permission.DomainEntities;
 using Forks.EnterpriseServices.SqlDoms;
 
 namespace QUASALIA.B3Frameworks.BL

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Forks.EnterpriseServices.BusinessInterfaces;
+using FendaVan.WebPluginFramework;
 using QUASALIA.B3Frameworks.BO;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 

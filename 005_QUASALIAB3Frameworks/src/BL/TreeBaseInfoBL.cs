@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using QUASALIA.B3Frameworks.Utils;
 using Forks.EnterpriseServices;
-using Forks.EnterpriseServices.DomainObjects2.ValueChecking;
 using QUASALIA.B3Frameworks.BO;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Validation;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using System.Collections; 
 

@@ -1,9 +1,5 @@
 using System;
-using Forks.EnterpriseServices.CommonTypes;
-using Forks.EnterpriseServices.DataAccess;
-using Forks.EnterpriseServices.Query;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Common;
 using System.Web.Script.Serialization;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using QUASALIA.B3Frameworks.BO;

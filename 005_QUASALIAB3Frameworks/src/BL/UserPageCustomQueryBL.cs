@@ -8,7 +8,6 @@ using System.Collections;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.SqlDoms;
-using FendaVan.WebPluginFramework.Permission.DomainEntities;
 using QUASALIA.B3Frameworks.Utils;
 
 namespace QUASALIA.B3Frameworks.BL

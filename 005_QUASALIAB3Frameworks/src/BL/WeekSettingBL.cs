@@ -5,7 +5,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.EnterpriseServices.BusinessObjects;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using QUASALIA.B3Frameworks.BO;
 using FendaVan.WebPluginFramework;

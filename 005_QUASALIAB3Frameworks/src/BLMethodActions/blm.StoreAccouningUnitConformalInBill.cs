@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Forks.EnterpriseServices.BusinessObjects;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.BusinessInterfaces;
-using Forks.EnterpriseServices.BusinessGateway;
 using FendaVan.WebPluginFramework.BIPlugins.BLEvents;
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.Utils;

@@ -1,13 +1,9 @@
 using System;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.ObjectQuery3;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.DataRepository;
 using FendaVan.WebControls2;
 using System.Data;
-using Forks.EnterpriseServices.ObjectTransaction;
-using QUASALIA.B3Frameworks.WcfService;
 
 using FendaVan.WebPluginFramework;
 using System.IO;
@@ -15,7 +11,6 @@ using System.Web;
 using QUASALIA.B3Frameworks.Exceptions;
 using QUASALIA.B3Frameworks.Utils;
 using QUASALIA.B3Frameworks.Attributes;
-using FendaVan.WpfPageFramework;
 
 namespace QUASALIA.B3Frameworks.BO
 {

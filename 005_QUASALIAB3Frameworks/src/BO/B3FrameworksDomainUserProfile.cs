@@ -1,13 +1,10 @@
 using System;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2;
-using FendaVan.WpfPageFramework.QueryPlugins;
 using System.Xml.Serialization;
 using FendaVan.WebControls2;
 using Forks.EnterpriseServices.DataForm;
 using System.Data.SqlClient;
-using FendaVan.WpfPageFramework;
-using Forks.EnterpriseServices.LightDOVS;
 using QUASALIA.B3Frameworks.Exceptions;
 using FendaVan.WebPluginFramework;
 namespace QUASALIA.B3Frameworks.BO

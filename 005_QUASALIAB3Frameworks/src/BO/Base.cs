@@ -6,10 +6,8 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using System.Web.UI;
-using Forks.EnterpriseServices.UI;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
-using Forks.EnterpriseServices.BusinessObjects;
 using Forks.EnterpriseServices.BusinessInterfaces;
 
 namespace QUASALIA.B3Frameworks.BO

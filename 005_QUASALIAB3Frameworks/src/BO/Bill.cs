@@ -1,16 +1,12 @@
 using System;
-using Forks.EnterpriseServices.CommonTypes;
 using Forks.EnterpriseServices.DomainObjects2;
 using System.Windows;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices;
 using FendaVan.WebControls2;
 using Forks.Utils;
-using Forks.EnterpriseServices.Quantity;
 using QUASALIA.B3Frameworks;
 using QUASALIA.B3Frameworks.Utils;
-using QUASALIA.B3Frameworks.Expression;
-using QUASALIA.B3Frameworks.BO.Expression;
 using QUASALIA.B3Frameworks.Attributes;
 using System.Data;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;

@@ -7,7 +7,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using System.Text.RegularExpressions;
 using Forks.EnterpriseServices.SqlDoms;
-using Forks.Utils.SqlDoms;
 using FendaVan.WebPluginFramework;
 using Forks.Utils.Configuration;
 

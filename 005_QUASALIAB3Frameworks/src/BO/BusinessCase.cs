@@ -1,15 +1,11 @@
 using System;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2;
-using FendaVan.WpfPageFramework.QueryPlugins;
 using System.Xml.Serialization;
 
 using FendaVan.WebControls2;
 using Forks.EnterpriseServices.DataForm;
 using System.Data.SqlClient;
-using Forks.EnterpriseServices.DataRepository;
-using FendaVan.WpfPageFramework;
-using Forks.EnterpriseServices.ObjectQuery3;
 using QUASALIA.B3Frameworks.Utils;
 namespace QUASALIA.B3Frameworks.BO
 {

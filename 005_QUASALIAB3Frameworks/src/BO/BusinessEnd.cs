@@ -4,7 +4,6 @@ using Forks.EnterpriseServices;
 using FendaVan.WebPluginFramework;
 using Forks.Utils.Collections;
 using Forks.Utils;
-using FendaVan.WebPluginFramework.DomainObjects;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;

@@ -4,21 +4,13 @@ using Forks.EnterpriseServices.DomainObjects2;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
-using Forks.EnterpriseServices.ObjectTransaction;
-using Forks.EnterpriseServices.WcfServices;
 using System.Data.SqlClient;
 using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebControls2;
 using Forks.EnterpriseServices.DataDictionary;
-using Forks.EnterpriseServices.DataRepository;
-using Forks.EnterpriseServices.ObjectQuery3;
-using Forks.EnterpriseServices.LightDOVS;
-using FendaVan.WpfPageFramework;
-using FendaVan.WpfPageFramework.QueryPlugins;
 using System.Xml.Serialization;
 using QUASALIA.B3Frameworks.Utils;
 using QUASALIA.B3Frameworks.BO;
-using QUASALIA.B3Frameworks.Definitions;
 namespace QUASALIA.B3Frameworks.BO
 {
     /// <summary>

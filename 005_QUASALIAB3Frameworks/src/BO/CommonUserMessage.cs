@@ -6,7 +6,6 @@ using Forks.EnterpriseServices.DataForm;
 using QUASALIA.B3Frameworks.Utils;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using QUASALIA.B3Frameworks.Utils.Page;
 using FendaVan.WebControls2;
 
 namespace QUASALIA.B3Frameworks.BO

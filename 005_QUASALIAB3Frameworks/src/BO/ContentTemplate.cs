@@ -5,14 +5,12 @@ using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebPluginFramework;
 using Quasalia.Hippo;
 using Forks.EnterpriseServices.DomainObjects2;
-using Quasalia.Hippo.DataDictionary;
 using System.Data;
-using QUASALIA.B3Frameworks.Json;
 using QUASALIA.B3Frameworks.Attributes;
 using System.Text.RegularExpressions;
 using Forks.Utils;
-using QUASALIA.B3Frameworks.WorkFlow;
 using Forks.Json;
+using Forks.EnterpriseServices;
 
 namespace QUASALIA.B3Frameworks.BO {
     /// <summary>内容模板</summary>

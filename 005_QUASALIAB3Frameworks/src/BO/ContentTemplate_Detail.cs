@@ -3,8 +3,6 @@ using System.Data;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
-using Forks.EnterpriseServices.SQL;
 namespace QUASALIA.B3Frameworks.BO
 {
 	/// <summary>

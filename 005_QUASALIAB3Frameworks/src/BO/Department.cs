@@ -2,10 +2,8 @@ using System;
 using System.Data;
 using QUASALIA.B3Frameworks.Attributes;
 using Forks.EnterpriseServices;
-using Forks.EnterpriseServices.Application;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 using Forks.Utils;
 using Forks.Utils.Caching;
 

@@ -5,7 +5,6 @@ using QUASALIA.B3Frameworks.Attributes;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 
 
 namespace QUASALIA.B3Frameworks.BO

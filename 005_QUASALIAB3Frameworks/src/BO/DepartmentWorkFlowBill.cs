@@ -1,7 +1,5 @@
 using System;
-using Forks.EnterpriseServices.ObjectTransaction;
 
-using Forks.EnterpriseServices.WcfServices;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2;
 using System.ServiceModel;
@@ -12,12 +10,8 @@ using System.Data.SqlClient;
 using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebControls2;
 using Forks.EnterpriseServices.DataDictionary;
-using Forks.EnterpriseServices.DataRepository;
 
-using Forks.EnterpriseServices.ObjectQuery3;
-using Forks.EnterpriseServices.LightDOVS;
 
-using FendaVan.WpfPageFramework.QueryPlugins;
 using System.Xml.Serialization;
 
 using QUASALIA.B3Frameworks.BO;

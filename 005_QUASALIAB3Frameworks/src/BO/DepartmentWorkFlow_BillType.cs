@@ -2,7 +2,6 @@ using System;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 using QUASALIA.B3Frameworks.Attributes;
 
 namespace QUASALIA.B3Frameworks.BO

@@ -3,10 +3,8 @@ using Forks.Utils;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
-using Forks.EnterpriseServices.BusinessObjects;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.EnterpriseServices.UI2;
 using FendaVan.WebPluginFramework;
 
 namespace QUASALIA.B3Frameworks.BO

@@ -1,7 +1,6 @@
 using System;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 using System.Linq;
 using FendaVan.WebPluginFramework;
 

@@ -1,7 +1,6 @@
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 
 namespace QUASALIA.B3Frameworks.BO
 {

@@ -3,7 +3,6 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices;
 using System.Data.SqlClient;
-using Forks.EnterpriseServices.ObjectTransaction;
 using System.Xml.Serialization;
 using Forks.EnterpriseServices.DataForm;
 

@@ -9,10 +9,8 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;
 using Forks.Utils.Collections;
-using Forks.Utils.SqlDoms;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Communication;
 
 namespace QUASALIA.B3Frameworks.BO
 {

@@ -2,7 +2,6 @@ using System;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.UI;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
 

@@ -3,7 +3,6 @@ using System;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 
 namespace QUASALIA.B3Frameworks.BO
 {

@@ -1,5 +1,4 @@
 using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
-using QUASALIA.B3Frameworks.Repository;
 using System;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebControls2;

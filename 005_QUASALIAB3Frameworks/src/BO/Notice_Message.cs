@@ -3,9 +3,6 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Message;
-using QUASALIA.B3Frameworks.Message;
-using QUASALIA.B3Frameworks.WorkFlow;
 
 namespace QUASALIA.B3Frameworks.BO {
     /// <summary>消息中心系统消息</summary>

@@ -5,7 +5,6 @@ using Forks.EnterpriseServices.DataForm;
 using QUASALIA.B3Frameworks.Attributes;
 using QUASALIA.B3Frameworks.Utils;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 
 namespace QUASALIA.B3Frameworks.BO
 {

@@ -7,6 +7,7 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using QUASALIA.B3Frameworks.Attributes;
+using FendaVan.WebControls2;
 
 namespace QUASALIA.B3Frameworks.BO
 {

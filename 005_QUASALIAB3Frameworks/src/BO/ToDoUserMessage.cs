@@ -1,5 +1,4 @@
 using QUASALIA.B3Frameworks.Utils;
-using QUASALIA.B3Frameworks.Utils.Page;
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;

@@ -5,10 +5,9 @@ using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebControls2;
 using Forks.EnterpriseServices.DomainObjects2;
-using Quasalia.Hippo.DataDictionary;
 using QUASALIA.B3Frameworks.Attributes;
 using QUASALIA.B3Frameworks.Utils;
-using QUASALIA.B3Frameworks.WorkFlow;
+using Forks.EnterpriseServices.DataDictionary;
 
 namespace QUASALIA.B3Frameworks.BO {
     /// <summary>

@@ -3,15 +3,12 @@ using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebPluginFramework;
 using System.Data;
 using Forks.EnterpriseServices.DomainObjects2;
-using Quasalia.Hippo.DataDictionary;
 using QUASALIA.B3Frameworks.Attributes;
-using QUASALIA.B3Frameworks.Json;
 using QUASALIA.B3Frameworks.Utils;
 using System.Web;
 using Forks.Json;
 using QUASALIA.B3Frameworks.BO;
 using Forks.EnterpriseServices.DataDictionary;
-using QUASALIA.B3Frameworks.WorkFlow;
 
 namespace QUASALIA.B3Frameworks.BO {
     /// <summary>用户自定义查询</summary>

@@ -4,9 +4,7 @@ using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.DomainObjects2;
-using Quasalia.Hippo.DataDictionary;
 using QUASALIA.B3Frameworks.Attributes;
-using QUASALIA.B3Frameworks.WorkFlow;
 
 namespace QUASALIA.B3Frameworks.BO {
     /// <summary>用户个性设置基类</summary>

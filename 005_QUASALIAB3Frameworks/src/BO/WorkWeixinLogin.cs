@@ -1,6 +1,5 @@
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
-using Forks.EnterpriseServices.BusinessObjects;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework;

@@ -1,5 +1,4 @@
 using System;
-using Forks.EnterpriseServices.CacheTable2;
 using Forks.EnterpriseServices.DomainObjects2;
 
 namespace QUASALIA.B3Frameworks.CacheTables

@@ -8,10 +8,6 @@ namespace QUASALIA.B3Frameworks.CacheTables
     using QUASALIA.B3Frameworks.BL;
     using QUASALIA.B3Frameworks.BO;
     using Forks.EnterpriseServices.BusinessInterfaces;
-    using Forks.EnterpriseServices.DataForm.BusinessInterfaces.WebControl;
-    using Forks.EnterpriseServices.DataForm.Dmo;
-    using Forks.EnterpriseServices.LogicNamings;
-    using Forks.EnterpriseServices.Qualification.Dmo;
     using QUASALIA.B3Frameworks.Utils;
 
     /// <summary>

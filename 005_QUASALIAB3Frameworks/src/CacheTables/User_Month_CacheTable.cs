@@ -2,15 +2,12 @@ using System;
 using System.Linq;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.LogicNamings;
 using Forks.EnterpriseServices.DomainObjects2;
 
 namespace QUASALIA.B3Frameworks.CacheTables
 {
     using Forks.EnterpriseServices.DomainObjects2.DQuery;
-    using Forks.EnterpriseServices.Organizations.Dmo;
     using FendaVan.WebPluginFramework;
-    using FendaVan.WebPluginFramework.Events;
 
     /// <summary>
     /// Rows are keyed by the pair User_ID and Month, so each user has at most one row per month.

@@ -4,6 +4,7 @@ using System.Linq;
 using FendaVan.WebPluginFramework.QUASALIAClients;
 using QUASALIA.B3Frameworks.BO;
 using System.Web.Script.Serialization;
+using NamedValueTemplate = QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 
 namespace QUASALIA.B3Frameworks.Clients
 {

@@ -1,5 +1,4 @@
 using System.Text;
-using FendaVan.WebPluginFramework.Wpf;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices;
 using Forks.Utils;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using FendaVan.WebPluginFramework.Wpf;
+using static FendaVan.WebPluginFramework.Wpf;
 using System.IO;
 using QUASALIA.B3Frameworks.Utils;
 

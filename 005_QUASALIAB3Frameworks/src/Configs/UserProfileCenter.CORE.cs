@@ -5,15 +5,12 @@ using System.Web;
 using Forks.EnterpriseServices.DataForm;
 using Forks.Json;
 using QUASALIA.B3Frameworks.BO;
-using QUASALIA.B3Frameworks.Json;
 using QUASALIA.B3Frameworks.Utils;
 using QUASALIA.B3Frameworks.Attributes;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.Utils;
 using System.Reflection;
-using QUASALIA.B3Frameworks.LogicServices;
 using Forks.EnterpriseServices;
-using QUASALIA.B3Frameworks.WorkFlow;
 
 namespace QUASALIA.B3Frameworks.Configs {
     /// <summary>BO包装类型</summary>

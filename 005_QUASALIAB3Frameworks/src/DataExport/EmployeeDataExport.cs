@@ -7,7 +7,6 @@ using FendaVan.WebPluginFramework.Controls;
 using QUASALIA.B3Frameworks.Utils;
 using FendaVan.WebPluginFramework.Exports;
 using Forks.EnterpriseServices.DomainObjects2;
-using FendaVan.WebPluginFramework.BO;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebControls2.DFGrids;
 

@@ -9,6 +9,7 @@ using QUASALIA.B3Frameworks.BO;
 using System;
 using System.Linq;
 using FendaVan.WebPluginFramework;
+using Forks.EnterpriseServices.BusinessInterfaces;
 
 namespace QUASALIA.B3Frameworks.Hippo
 {

@@ -1,3 +1,4 @@
+using Forks.EnterpriseServices.JsonRpc;
 using Quasalia.Hippo;
 
 namespace QUASALIA.B3Frameworks.Hippo

@@ -7,6 +7,7 @@ using cn.jpush.api.push;
 using cn.jpush.api.push.mode;
 using cn.jpush.api.push.notification;
 using System.Web.Script.Serialization;
+using NamedValueTemplate = QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 
 namespace QUASALIA.B3Frameworks.IOC
 {

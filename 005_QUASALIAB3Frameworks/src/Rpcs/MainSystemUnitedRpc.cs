@@ -6,7 +6,6 @@ using FendaVan.WebPluginFramework;
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.BL;
 using Quasalia.MainSystem.Rpcs;
-using QUASALIA.B3Frameworks.PageControlers.Personalsetting;
 using FendaVan.WebControls2;
 using QUASALIA.B3Frameworks.Utils;
 

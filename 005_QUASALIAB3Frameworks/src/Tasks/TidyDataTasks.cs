@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 using QUASALIA.B3Frameworks.BO;
-using Forks.EnterpriseServices.IO;
 using FendaVan.WebPluginFramework.TimerTasks;
 using FendaVan.WebPluginFramework.QueueTasks;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
+using Forks.Utils;
+using Forks.EnterpriseServices.SqlDoms;
 
 namespace QUASALIA.B3Frameworks.Tasks
 {

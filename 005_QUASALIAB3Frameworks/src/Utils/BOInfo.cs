@@ -1,4 +1,3 @@
-using QUASALIA.B3Frameworks.Core;
 using System;
 using System.Linq;
 using FendaVan.WebControls2;

@@ -9,9 +9,10 @@ using System.Data;
 using Forks.Utils.Collections;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using FendaVan.WebPluginFramework.Wpf;
+using static FendaVan.WebPluginFramework.Wpf;
 using QUASALIA.B3Frameworks.BO;
 using Forks.Utils;
+using Forks.EnterpriseServices.SqlDoms;
 using QUASALIA.B3Frameworks.BL;
 
 namespace QUASALIA.B3Frameworks.Utils

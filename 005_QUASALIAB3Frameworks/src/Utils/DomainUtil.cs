@@ -5,26 +5,21 @@ using System.Linq;
 using System.IO;
 using System.Web;
 
-using Forks.Utils.Text;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.Utils.DataValidator;
 using QUASALIA.B3Frameworks.BO;
 
 using Forks.EnterpriseServices.BusinessInterfaces;
 using FendaVan.WebPluginFramework;
 using Forks.Utils.Caching;
 using Forks.EnterpriseServices.DomainObjects2;
-using FendaVan.WebPluginFramework.Wpf;
 using System.Collections.Concurrent;
 using System.Reflection;
 using Forks.Utils.TypeDescs;
 using Forks.Utils;
 using Forks.Utils.Collections;
-using Forks.Utils.Compress;
-using Forks.Utils.Xml;
 using Forks.Utils.IO;
+using Forks.EnterpriseServices.SqlDoms;
 using QUASALIA.B3System;
-using QUASALIA.B3Frameworks.ServiceInterfaces.EnumerateTypes;
 
 namespace QUASALIA.B3Frameworks.Utils
 {

@@ -3,9 +3,7 @@ using System.Text;
 using System.Xml;
 using System.IO;
 
-using FendaVan.WebPluginFramework.Wpf;
 using Forks.Utils;
-using Forks.Utils.DataValidator.RoleDefinition;
 
 namespace QUASALIA.B3Frameworks.Utils
 {

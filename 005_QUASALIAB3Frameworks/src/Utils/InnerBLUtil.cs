@@ -1,6 +1,5 @@
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.Exceptions;
-using Forks.EnterpriseServices.AR;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;

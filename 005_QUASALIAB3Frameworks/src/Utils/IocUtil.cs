@@ -9,7 +9,7 @@ using System.Text;
 using System.Web.Script.Serialization;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Wpf;
+using static FendaVan.WebPluginFramework.Wpf;
 
 namespace QUASALIA.B3Frameworks.Utils
 {

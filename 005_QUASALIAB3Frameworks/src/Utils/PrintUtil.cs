@@ -1,10 +1,9 @@
 using System;
 using System.IO;
-using B3System;
 using Forks.Utils;
 using Forks.Utils.IO;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Wpf;
+using static FendaVan.WebPluginFramework.Wpf;
 
 namespace QUASALIA.B3Frameworks.Utils
 {

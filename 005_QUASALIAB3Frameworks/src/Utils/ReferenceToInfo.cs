@@ -1,5 +1,4 @@
 using System;
-using B3System.BO;
 using Newtonsoft.Json;
 using FendaVan.WebPluginFramework;
 

@@ -8,7 +8,6 @@ using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.SqlDoms;
 using Forks.Utils;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Wpf;
 
 namespace QUASALIA.B3Frameworks.Utils
 {

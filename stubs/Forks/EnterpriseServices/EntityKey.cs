@@ -1,29 +1,47 @@
 // Stand-in for Forks.EnterpriseServices.EntityKey, the 64-bit id of an entity (type id and number).
 using System;
+using Forks.EnterpriseServices.DomainObjects2;
 
 namespace Forks.EnterpriseServices {
 
+    /// <summary>An entity's DmoTypeID (the high 16 bits of the 64-bit id) and its number (the low 48 bits).</summary>
     [Serializable]
-    public struct EntityKey {
+    public struct EntityKey : IEquatable<EntityKey> {
 
-        public static EntityKey FromInt64(long value) {
-            throw new NotImplementedException("EntityKey comes with the ORM stand-in");
+        private const long NoMask = 0xFFFFFFFFFFFF;
+
+        public static readonly EntityKey Empty = default(EntityKey);
+
+        private readonly long mValue;
+
+        private EntityKey(long value) {
+            mValue = value;
         }
 
-        public int DmoTypeID {
-            get { throw new NotImplementedException("EntityKey comes with the ORM stand-in"); }
+        public static EntityKey FromInt64(long value) {
+            return new EntityKey(value);
+        }
+
+        public short DmoTypeID {
+            get { return (short)(mValue >> 48); }
         }
 
         public Type EntityClass {
-            get { throw new NotImplementedException("EntityKey comes with the ORM stand-in"); }
+            get { return DmoTypeIDAttribute.ResolveID(DmoTypeID); }
         }
 
         public long No {
-            get { throw new NotImplementedException("EntityKey comes with the ORM stand-in"); }
+            get { return mValue & NoMask; }
         }
 
         public long ToInt64() {
-            throw new NotImplementedException("EntityKey comes with the ORM stand-in");
+            return mValue;
         }
+
+        public bool Equals(EntityKey other) { return mValue == other.mValue; }
+        public override bool Equals(object obj) { return obj is EntityKey && Equals((EntityKey)obj); }
+        public override int GetHashCode() { return mValue.GetHashCode(); }
+        public static bool operator ==(EntityKey a, EntityKey b) { return a.mValue == b.mValue; }
+        public static bool operator !=(EntityKey a, EntityKey b) { return a.mValue != b.mValue; }
     }
 }

@@ -8,6 +8,11 @@ namespace Forks.Utils {
 
     public static class Converter {
 
+        /// <summary>The field's value, made by create when the field is null.</summary>
+        public static T CreateIfNull<T>(ref T field, Func<T> create) where T : class {
+            return field ?? (field = create());
+        }
+
         public static string GetPinYin(string s) {
             throw new NotImplementedException("Converter.GetPinYin comes with the issue that runs the drop lists");
         }

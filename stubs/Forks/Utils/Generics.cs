@@ -1,9 +1,15 @@
-// Stand-in for the Forks generic helpers (Forks.Utils): Object<T>, Type<T>, Array<T> and EGetAttributes.
+// Stand-in for the Forks generic helpers (Forks.Utils): Object<T>, Type<T>, Array<T>, EventArgs<T> and EGetAttributes.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 
 namespace Forks.Utils {
+
+    /// <summary>Event data that is one value.</summary>
+    public class EventArgs<T> : EventArgs {
+        public EventArgs(T value) { Value = value; }
+        public T Value { get; private set; }
+    }
 
     /// <summary>One shared instance of <typeparamref name="T"/>.</summary>
     public static class Object<T> where T : new() {

@@ -20,6 +20,11 @@ namespace Forks.Utils {
             throw new NotImplementedException("Money.IsMoneyType comes with the issue that runs the money fields");
         }
 
+        /// <summary>Rounds to the digits, halves away from zero.</summary>
+        public static decimal ERound(decimal value, int digits) {
+            return Math.Round(value, digits, MidpointRounding.AwayFromZero);
+        }
+
         public static object Create(Type moneyType, decimal value) {
             throw new NotImplementedException("Money.Create comes with the issue that runs the money fields");
         }

@@ -23,6 +23,11 @@ namespace Forks.Utils {
             return (T)Attribute.GetCustomAttribute(member, typeof(T), true);
         }
 
+        /// <summary>The attribute T of the member (inherited too), or null.</summary>
+        public static T GetAttribute<T>(this MemberInfo member) where T : Attribute {
+            return member.EGetNullableAttribute<T>();
+        }
+
         public static T EGetAttribute<T>(this Assembly assembly) where T : Attribute {
             return (T)Attribute.GetCustomAttribute(assembly, typeof(T));
         }

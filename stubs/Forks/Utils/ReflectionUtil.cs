@@ -8,6 +8,19 @@ namespace Forks.Utils {
 
     public static class ReflectionUtil {
 
+        /// <summary>The attribute T of the assembly, or null.</summary>
+        public static T EGetAttribute<T>(Assembly assembly) where T : Attribute {
+            return assembly.EGetAttribute<T>();
+        }
+
+        public static bool EIsDefined<T>(MemberInfo member, bool inherit) where T : Attribute {
+            return member.EIsDefined<T>(inherit);
+        }
+
+        public static T[] EGetAttributes<T>(MemberInfo member, bool inherit) where T : Attribute {
+            return (T[])Attribute.GetCustomAttributes(member, typeof(T), inherit);
+        }
+
         public static ConstructorInfo EGetConstructor<T1>(Type type) {
             return type.GetConstructor(new[] { typeof(T1) });
         }

@@ -3,7 +3,6 @@ using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.Attributes;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.Logging;
 
 namespace QUASALIA.B3Frameworks.BO.Desktop_
 {

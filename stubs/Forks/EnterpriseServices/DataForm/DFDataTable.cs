@@ -9,7 +9,7 @@ namespace Forks.EnterpriseServices.DataForm {
     [Serializable]
     public class DFDataTable {
 
-        public Collection<DFDataRow> Rows {
+        public DFDataRowCollection Rows {
             get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
         }
 
@@ -36,6 +36,14 @@ namespace Forks.EnterpriseServices.DataForm {
             get { return Fields; }
         }
 
+        string IDFInfo.LogicName {
+            get { throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids"); }
+        }
+
+        public void Add(IDFDataColumn column) {
+            throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids");
+        }
+
         public abstract int Count { get; }
 
         public abstract IDFDataColumn this[int index] { get; }
@@ -54,10 +62,12 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public object this[int index] {
             get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+            set { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
         }
 
         public object this[string name] {
             get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+            set { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
         }
 
         public string GetDisplayString(int index) {
@@ -67,5 +77,42 @@ namespace Forks.EnterpriseServices.DataForm {
         public string GetDisplayString(IDFDataColumn column) {
             throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids");
         }
+    }
+
+    [Serializable]
+    public class DFDataRowCollection : Collection<DFDataRow> {
+
+        /// <summary>A new row of the table's columns.</summary>
+        public DFDataRow NewRow() {
+            throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids");
+        }
+    }
+
+    /// <summary>A column that no field of a class backs: a caption and a type.</summary>
+    [Serializable]
+    public class DFCustomDataColumn : IDFDataColumn {
+
+        public DFCustomDataColumn(string prompt, Type type) {
+            Name = Prompt = prompt;
+            Type = type;
+        }
+
+        public string Name { get; private set; }
+        public string Prompt { get; private set; }
+        public Type Type { get; private set; }
+        public string DataKind { get { return null; } }
+        public bool EnableNullInputUI { get { return true; } }
+        public IDictionary<string, object> ExtProperties { get; } = new Dictionary<string, object>();
+        public IDFInfo DFInfo { get { return null; } }
+
+        public Forks.Utils.TypeDescs.ITypeDesc FieldType {
+            get { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
+        }
+
+        public object GetValue(object owner) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
+        public void ValidateAndSet(object owner, object value) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
+        public string ToDisplayString(object owner) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
+        public object ValidAndConvert(object value) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
+        public string ValueToDisplayString(object value) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
     }
 }

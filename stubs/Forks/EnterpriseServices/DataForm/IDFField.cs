@@ -40,13 +40,23 @@ namespace Forks.EnterpriseServices.DataForm {
     /// <summary>The fields of a data-form class.</summary>
     public interface IDFInfo {
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> Fields { get; }
+
+        string LogicName { get; }
     }
 
+    /// <summary>The data-form description of a class: its logic name (LogicNameAttribute) and its fields.</summary>
     [Serializable]
     public class DFInfo : IDFInfo {
 
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo> mInfos = new System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo>();
+
+        private DFInfo(Type type) {
+            DFClass = type;
+            LogicName = LogicNameAttribute.GetLogicName(type);
+        }
+
         public static DFInfo Get(Type type) {
-            throw new NotImplementedException("DFInfo.Get comes with the issue that runs the data forms");
+            return mInfos.GetOrAdd(type, t => new DFInfo(t));
         }
 
         public IDFFields Fields {
@@ -57,13 +67,9 @@ namespace Forks.EnterpriseServices.DataForm {
             get { return Fields; }
         }
 
-        public string LogicName {
-            get { throw new NotImplementedException("DFInfo.LogicName comes with the issue that runs the data forms"); }
-        }
+        public string LogicName { get; private set; }
 
-        public Type DFClass {
-            get { throw new NotImplementedException("DFInfo.DFClass comes with the issue that runs the data forms"); }
-        }
+        public Type DFClass { get; private set; }
     }
 
     public static class Extension {
@@ -76,10 +82,12 @@ namespace Forks.EnterpriseServices.DataForm {
 
     /// <summary>An object with extension objects, one per extension type.</summary>
     public interface IDmoExtEnabled {
-        IDictionary<Type, IExtDmo> ExtObjs { get; }
+        Dictionary<Type, IExtDmo> ExtObjs { get; }
     }
 
+    /// <summary>An extension object, stored under the ID of the object it extends.</summary>
     public interface IExtDmo {
+        long ID { get; set; }
     }
 
     /// <summary>Gives the page of a named value.</summary>

@@ -41,6 +41,11 @@ namespace Forks.EnterpriseServices.DataForm {
             mArgs = args;
         }
 
+        /// <summary>Runs the query on the caller's session.</summary>
+        public DFDataAdapter(Forks.EnterpriseServices.DomainObjects2.IDmoSession session, LoadArguments args) {
+            mArgs = args;
+        }
+
         public void SaveCsv(System.IO.TextWriter writer, bool withHeader) {
             throw new NotImplementedException("DFDataAdapter.SaveCsv comes with the ORM stand-in");
         }

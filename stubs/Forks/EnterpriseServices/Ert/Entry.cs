@@ -88,4 +88,11 @@ namespace Forks.EnterpriseServices.Ert {
             Interlocked.Increment(ref mVersion);
         }
     }
+
+    /// <summary>Puts a class at this path below the system's root instead of at its plugin and namespace path.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ErtPathAttribute : Attribute {
+        public ErtPathAttribute(string path) { Path = path; }
+        public string Path { get; private set; }
+    }
 }

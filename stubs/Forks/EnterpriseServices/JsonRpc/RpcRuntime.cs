@@ -177,9 +177,11 @@ namespace Forks.EnterpriseServices.JsonRpc {
         /// The entry-tree path of a type: /system/plugin/namespace path/Type. The system is Config.GlobalVars["ert_app"] (set
         /// by the host before the walk); a plugin assembly's name is its root namespace and its last segment the plugin's
         /// name; the namespace path is the namespace below the root with '.' as '/', none for a namespace outside it
-        /// (QUASALIA.B3ClientService.Rpcs.BaseInfoRpc: /MainSystem/B3ClientService/Rpcs/BaseInfoRpc).
+        /// (QUASALIA.B3ClientService.Rpcs.BaseInfoRpc: /MainSystem/B3ClientService/Rpcs/BaseInfoRpc); [ErtPath(p)] gives /system + p.
         /// </summary>
         internal static string ErtPath(Type type) {
+            var path = type.GetCustomAttribute<ErtPathAttribute>();
+            if (path != null) return "/" + Config.GlobalVars["ert_app"] + path.Path;
             var root = type.Assembly.GetName().Name;
             var ns = type.Namespace ?? "";
             var below = ns.StartsWith(root + ".") ? ns.Substring(root.Length + 1).Replace('.', '/') + "/" : "";

@@ -7,6 +7,10 @@ namespace Forks.Utils.IO {
 
     public static class FS {
 
+        public static string[] GetFiles(string folder, string pattern, SearchOption option) {
+            return Directory.GetFiles(folder, pattern, option);
+        }
+
         public static Stream OpenRead(string path, bool shareWrite, int bufferSize) {
             return new FileStream(path, FileMode.Open, FileAccess.Read, shareWrite ? FileShare.ReadWrite : FileShare.Read, bufferSize);
         }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace Forks.Utils.IO {
 
@@ -16,6 +17,10 @@ namespace Forks.Utils.IO {
         }
 
         public string Name { get; private set; }
+
+        public static NutFile Parse(TextReader reader) {
+            return Parse(reader, null);
+        }
 
         public static NutFile Parse(TextReader reader, string name) {
             var result = new NutFile(name);
@@ -32,6 +37,15 @@ namespace Forks.Utils.IO {
         public string AsString(string key, string defaultValue) {
             string value;
             return mValues.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        public string AsString(string key) {
+            return AsString(key, null);
+        }
+
+        /// <summary>A comma-separated value as its items; empty when the key is missing.</summary>
+        public IList<string> AsStringList(string key) {
+            return (AsString(key) ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(item => item.Trim()).ToList();
         }
 
         public long AsInt64(string key, long defaultValue) {

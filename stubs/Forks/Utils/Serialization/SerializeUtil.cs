@@ -6,6 +6,11 @@ namespace Forks.Utils.Serialization {
 
     public static class SerializeUtil {
 
+        /// <summary>A deep copy, through binary serialization.</summary>
+        public static T Clone<T>(T obj) {
+            return (T)BinDeserialize(BinSerialize(obj));
+        }
+
         public static byte[] BinSerialize(object obj) {
             using (var stream = new MemoryStream()) {
                 new BinaryFormatter().Serialize(stream, obj);

@@ -91,9 +91,9 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         public DQUnion UnionNext { get; private set; }
 
         /// <summary>Makes a select usable as the table of <paramref name="type"/>, with the given column names.</summary>
-        public void RegisterQueryTable(Type type, string[] columns, DQueryDom query) {
+        public void RegisterQueryTable(Type type, IEnumerable<string> columns, DQueryDom query) {
             PCheckNotRegistered(type);
-            mQueryTables.Add(new KeyValuePair<Type, JoinManager.RegisteredTable>(type, new JoinManager.RegisteredTable { Columns = columns, Query = query }));
+            mQueryTables.Add(new KeyValuePair<Type, JoinManager.RegisteredTable>(type, new JoinManager.RegisteredTable { Columns = columns.ToArray(), Query = query }));
         }
 
         public bool QueryTableRegisted(Type type) {
