@@ -212,7 +212,7 @@ UI.DFDataGrid.RemoveLastOpenerRow(message.id);
 			page.RedirectAndAlert(url, msg);
 		}
 
-		public static string AddTimeStampToUrl(string url)
+		public static string AddTimeStampToUrl(this string url)
 		{
             // TickCount replaces any existing uid value rather than appending a second one, e.g.
             // "a.aspx?uid=5" becomes "a.aspx?uid=<ticks>".

@@ -17,6 +17,17 @@ namespace FendaVan.WebControls2
             set { base.DFObject = value; }
         }
 
+        /// <summary>The object with the editors' values; a new T when none is set.</summary>
+        public T Data
+        {
+            get
+            {
+                if (base.DFObject == null) DFObject = System.Activator.CreateInstance<T>();
+                GetFromUI();
+                return DFObject;
+            }
+        }
+
         public new Forks.EnterpriseServices.DataForm.DFInfo DFInfo
         {
             // The cast assumes base.DFInfo is a concrete DFInfo instance.

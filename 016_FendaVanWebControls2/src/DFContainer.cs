@@ -240,7 +240,7 @@ namespace FendaVan.WebControls2
             }
         }
 
-        public DFLabel CreateLabelFor(string dfField, int expectedWidth)
+        public DFLabel CreateLabelFor(string dfField, int expectedWidth = -1)
         {
             return new DFLabel { DFField = DFInfo.Fields[dfField], ExpectedWidth = expectedWidth };
         }

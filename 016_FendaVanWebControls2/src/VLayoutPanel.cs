@@ -29,6 +29,14 @@ namespace FendaVan.WebControls2
     {
         internal List<Record> mRecords = new List<Record>();
 
+        public VLayoutPanel() { }
+
+        public VLayoutPanel(params Control[] controls)
+        {
+            foreach (var control in controls) Add(control);
+        }
+
+
         internal struct Record
         {
             public readonly Control Con;

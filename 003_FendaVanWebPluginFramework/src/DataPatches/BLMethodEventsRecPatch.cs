@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Wpf.System;
 using System.Reflection;
 using FendaVan.WebPluginFramework.Plugins;
 using FendaVan.WebPluginFramework.Install;

@@ -1,7 +1,6 @@
 using System.Linq;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Wpf.System;
 
 
 

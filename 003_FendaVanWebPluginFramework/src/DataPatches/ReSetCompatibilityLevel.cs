@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Wpf.System;
 using FendaVan.WebPluginFramework.Install;
 
 namespace FendaVan.WebPluginFramework.DataPatches
@@ -28,7 +27,7 @@ exec sp_dbcmptlevel [{Database}],100
 ".Replace("{Database}", database.Replace("]", "]]"));
             // Runs through a separate connection string, outside the session that belongs to the
             // patch context.
-            global::Wpf.System.Helpers.SqlHelper.SExecuteNonQuery(Wpf.Settings.ConnectionString, sql);
+            Helpers.SqlHelper.SExecuteNonQuery(Wpf.Settings.ConnectionString, sql);
         }
 
     }

@@ -1,4 +1,4 @@
-namespace Wpf.System.Helpers
+namespace FendaVan.WebPluginFramework.Helpers
 {
     /// <summary>
     /// Runs SQL through its own session on the given connection string.

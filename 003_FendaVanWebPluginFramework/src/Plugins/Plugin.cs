@@ -163,13 +163,29 @@ namespace FendaVan.WebPluginFramework._Extra
     }
 }
 
-namespace FendaVan.WebPluginFramework.Plugins
+namespace FendaVan.WebPluginFramework
 {
     public interface IPluginClass
     {
         void OnInit();
     }
 
+    /// <summary>Names the menu entry of a page class; the plugin descriptors (PluginMenuResource) carry the same data.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class PluginAttribute : Attribute
+    {
+        public string Identity { get; set; }
+        public string MenuPath { get; set; }
+        public string Icon { get; set; }
+        public string Features { get; set; }
+        public int Ordinal { get; set; }
+        public string RelyOn { get; set; }
+        public bool CanForceRefresh { get; set; }
+    }
+}
+
+namespace FendaVan.WebPluginFramework.Plugins
+{
     /// <summary>
     /// What a plugin's assembly holds; a descriptor lists them by name. The spellings the code uses for one kind are one value.
     /// </summary>

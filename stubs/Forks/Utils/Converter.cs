@@ -8,7 +8,21 @@ namespace Forks.Utils {
 
     public static class Converter {
 
-        public static string GetPinYin(string s) {
+        /// <summary>The field's value, made by <paramref name="create"/> and kept in it when it is null.</summary>
+        public static T CreateIfNull<T>(ref T field, Func<T> create) where T : class {
+            return field ?? (field = create());
+        }
+
+        /// <summary>A byte count in B, KB, MB, GB or TB, e.g. "1.5 GB".</summary>
+        public static string ToVolumnString(long bytes) {
+            string[] units = { "B", "KB", "MB", "GB", "TB" };
+            double value = bytes;
+            int unit = 0;
+            for (; value >= 1024 && unit < units.Length - 1; unit++) value /= 1024;
+            return value.ToString(unit == 0 ? "0" : "0.#", System.Globalization.CultureInfo.InvariantCulture) + " " + units[unit];
+        }
+
+        public static string GetPinYin(this string s) {
             throw new NotImplementedException("Converter.GetPinYin comes with the issue that runs the drop lists");
         }
 

@@ -59,6 +59,14 @@ namespace Forks.Utils {
             return new NamedValue<T>(value);
         }
 
+        public static bool operator ==(NamedValue<T> x, NamedValue<T> y) {
+            return x.mValue == y.mValue;
+        }
+
+        public static bool operator !=(NamedValue<T> x, NamedValue<T> y) {
+            return x.mValue != y.mValue;
+        }
+
         public bool Equals(NamedValue<T> other) {
             return mValue == other.mValue;
         }

@@ -32,6 +32,15 @@ namespace Forks.Utils {
             if (action != null) action(arg);
         }
 
+        public static T[] EGetAttributes<T>(this MemberInfo member, bool inherit) where T : Attribute {
+            return Array.ConvertAll(Attribute.GetCustomAttributes(member, typeof(T), inherit), a => (T)a);
+        }
+
+        /// <summary>Calls the action when the object is not null.</summary>
+        public static void MapNull<T>(this T obj, Action<T> action) where T : class {
+            if (obj != null) action(obj);
+        }
+
         /// <summary>Disposes the object when there is one.</summary>
         public static void EDispose(this IDisposable disposable) {
             if (disposable != null) disposable.Dispose();

@@ -21,6 +21,10 @@ namespace Forks.Utils {
             return Array.FindAll(assembly.GetTypes(), t => t.IsInterface && t.IsDefined(attributeType, inherit));
         }
 
+        public static Type[] GetMarkedTypes(Assembly assembly, Type attributeType, bool inherit, bool withClasses, bool withPublicOnly) {
+            throw new NotImplementedException("ReflectionUtil.GetMarkedTypes comes with the issue that runs the configuration");
+        }
+
         public static ConstructorInfo EGetConstructor(Type type) {
             return type.GetConstructor(Type.EmptyTypes);
         }

@@ -32,6 +32,13 @@ namespace Forks.Utils {
             return count;
         }
 
+        /// <summary>The index of the <paramref name="n"/>th <paramref name="c"/> in the text, or -1.</summary>
+        public static int NIndexOf(string text, char c, int n) {
+            int index = -1;
+            while (n-- > 0 && (index = text.IndexOf(c, index + 1)) >= 0) { }
+            return index;
+        }
+
         public static string JustifyAlign(this string text, int width) {
             throw new NotImplementedException("StringUtil.JustifyAlign comes with the issue that runs the bill reports");
         }

@@ -1,6 +1,5 @@
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.Utils.Pagination;
 using System.Collections.Generic;
 using FendaVan.WebControls2;
 using FendaVan.WebControls2.ChoiceBoxes;

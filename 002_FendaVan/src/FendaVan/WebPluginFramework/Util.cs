@@ -4,17 +4,12 @@ using System.Web.UI;
 using Forks.Utils;
 using FendaVan.WebControls2;
 using Forks.EnterpriseServices.DataForm;
-using Forks.EnterpriseServices.DataForm.Base;
-using Forks.EnterpriseServices.DataForm.Redirect;
-using Forks.Utils.Mail;
 using Forks.Utils;
-using FendaVan.WebControls2.DataBindings;
 using Forks.EnterpriseServices.DFXaml2;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using System.Net.Mail;
 using System.Web.UI.WebControls;
-using FendaVan.WebControls2.Helpers;
 using System.Linq.Expressions;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 

@@ -9,7 +9,14 @@ namespace Forks.EnterpriseServices.DataForm {
     [Serializable]
     public class DFDataTable {
 
-        public Collection<DFDataRow> Rows {
+        public DFDataTable() { }
+
+        /// <summary>An empty table with room for <paramref name="capacity"/> rows.</summary>
+        public DFDataTable(int capacity) {
+            throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids");
+        }
+
+        public DFDataRows Rows {
             get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
         }
 
@@ -38,6 +45,10 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public abstract int Count { get; }
 
+        public void Add(DFCustomDataColumn column) {
+            throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids");
+        }
+
         public abstract IDFDataColumn this[int index] { get; }
 
         public abstract void Remove(string name);
@@ -49,15 +60,34 @@ namespace Forks.EnterpriseServices.DataForm {
         }
     }
 
+    /// <summary>A column that a caller makes for a table it fills itself.</summary>
+    [Serializable]
+    public class DFCustomDataColumn {
+        public DFCustomDataColumn(string name, Type type) {
+            throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids");
+        }
+    }
+
+    [Serializable]
+    public class DFDataRows : Collection<DFDataRow> {
+
+        /// <summary>Adds an empty row to the table and returns it.</summary>
+        public DFDataRow NewRow() {
+            throw new NotImplementedException("DFDataRows comes with the issue that runs the browse grids");
+        }
+    }
+
     [Serializable]
     public class DFDataRow {
 
         public object this[int index] {
             get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+            set { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
         }
 
         public object this[string name] {
             get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+            set { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
         }
 
         public string GetDisplayString(int index) {

@@ -27,6 +27,12 @@ namespace Forks.EnterpriseServices.DataForm {
     [Serializable]
     public class PagedDFDataTable {
 
+        /// <summary>The whole table as one page.</summary>
+        public PagedDFDataTable(DFDataTable data) {
+            Data = data;
+            TotalCount = data.Rows.Count;
+        }
+
         public DFDataTable Data { get; set; }
 
         public long TotalCount { get; set; }
@@ -36,8 +42,15 @@ namespace Forks.EnterpriseServices.DataForm {
     public class DFDataAdapter {
 
         private readonly LoadArguments mArgs;
+        private readonly DomainObjects2.IDmoSession mSession;
 
         public DFDataAdapter(LoadArguments args) {
+            mArgs = args;
+        }
+
+        /// <summary>Runs the query in the caller's session.</summary>
+        public DFDataAdapter(DomainObjects2.IDmoSession session, LoadArguments args) {
+            mSession = session;
             mArgs = args;
         }
 

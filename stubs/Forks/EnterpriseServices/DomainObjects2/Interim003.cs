@@ -255,6 +255,7 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
         public static IDQExpression SubQuery(DQueryDom dom) { throw new NotImplementedException(); }
         public static IDQExpression Snippet<T>(string sql) { throw new NotImplementedException(); }
         public static IDQExpression SubStr(IDQExpression expression, int start, int length) { throw new NotImplementedException(); }
+        public static IDQExpression SubStr(IDQExpression expression, IDQExpression start, IDQExpression length) { throw new NotImplementedException(); }
         public static IDQExpression Max(IDQExpression expression) { throw new NotImplementedException(); }
         public static IDQExpression NullIfZero(IDQExpression expression) { throw new NotImplementedException(); }
         public static IDQExpression Divide(IDQExpression left, IDQExpression right) { throw new NotImplementedException(); }
@@ -275,6 +276,7 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
     [Serializable]
     public class DQueryDom : ICloneable {
         public DQueryDom(JoinAlias alias) { throw new NotImplementedException(); }
+        public DQueryDom(Type type) { throw new NotImplementedException(); }
         public static DQueryDom Parse(string xdquery, IDictionary<string, object> parameters) { throw new NotImplementedException(); }
         public object Clone() { throw new NotImplementedException(); }
         public IList<IDQSelectColumn> Columns { get { throw new NotImplementedException(); } }

@@ -1,5 +1,6 @@
 // Stand-in for Forks.EnterpriseServices.ExtPropertyStore, the extended properties of business objects.
 using System;
+using System.Collections.Generic;
 
 namespace Forks.EnterpriseServices.ExtPropertyStore {
 
@@ -20,6 +21,24 @@ namespace Forks.EnterpriseServices.ExtPropertyStore {
         public static void Init(IExtPropertyService service) {
             throw new NotImplementedException("ExtPropertyStore comes with the issue that runs the extended properties");
         }
+
+        /// <summary>The names of the drop lists that the extended properties define.</summary>
+        public static IEnumerable<string> GetDropListTypes() {
+            throw new NotImplementedException("ExtPropertyStore comes with the issue that runs the extended properties");
+        }
+
+        public static DropList ResolveDropList(string kind) {
+            throw new NotImplementedException("ExtPropertyStore comes with the issue that runs the extended properties");
+        }
+    }
+
+    /// <summary>A drop list of the extended properties: its items in order.</summary>
+    public class DropList {
+        public IList<DropListItem> Items { get; } = new List<DropListItem>();
+    }
+
+    public class DropListItem {
+        public string Text { get; set; }
     }
 }
 

@@ -97,4 +97,20 @@ namespace Forks.EnterpriseServices.Messaging {
 
         public void Register(string path, IHandler handler) { throw new NotImplementedException(); }
     }
+
+    /// <summary>One HTTP exchange as the messaging sees it: the message comes in the request, the answer goes out in the response.</summary>
+    public interface IHttpRequest {
+        Stream GetRequestStream();
+        Stream GetResponseStream();
+    }
+
+    /// <summary>Reads a message from an HTTP request, dispatches it and writes the answer.</summary>
+    public class HttpServerPoint {
+
+        public HttpServerPoint(IHttpRequest request, Dispatch dispatch) {
+            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
+        }
+
+        public void Process() { throw new NotImplementedException(); }
+    }
 }

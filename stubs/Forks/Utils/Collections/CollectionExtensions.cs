@@ -8,7 +8,7 @@ namespace Forks.Utils.Collections {
     public static class CollectionExtensions {
 
         /// <summary>Adds <paramref name="item"/> and returns it.</summary>
-        public static T EAdd<T>(this ICollection<T> items, T item) {
+        public static TItem EAdd<T, TItem>(this ICollection<T> items, TItem item) where TItem : T {
             items.Add(item);
             return item;
         }

@@ -33,6 +33,11 @@ namespace Forks.Utils.Collections {
             return value;
         }
 
+        public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) {
+            TValue value;
+            return dictionary.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
         public static void EAddToCollection<T>(this IEnumerable<T> items, ICollection<T> collection) {
             foreach (var item in items) collection.Add(item);
         }

@@ -14,6 +14,30 @@ namespace Forks.Utils.Collections {
                 int hits;
                 mHits.TryGetValue(key, out hits);
                 mHits[key] = hits + 1;
+                Dirty = true;
+            }
+        }
+
+        /// <summary>Whether a hit came since the last Save or Load.</summary>
+        public bool Dirty { get; private set; }
+
+        /// <summary>The hits as text, one "count&lt;TAB&gt;key" line per item.</summary>
+        public string Save() {
+            lock (mHits) {
+                Dirty = false;
+                return string.Join("\n", mHits.Select(p => p.Value + "\t" + p.Key));
+            }
+        }
+
+        /// <summary>Takes the hits back from the text Save made.</summary>
+        public void Load(string text) {
+            lock (mHits) {
+                mHits.Clear();
+                foreach (var line in (text ?? "").Split('\n')) {
+                    int tab = line.IndexOf('\t');
+                    if (tab > 0) mHits[line.Substring(tab + 1)] = int.Parse(line.Substring(0, tab));
+                }
+                Dirty = false;
             }
         }
 

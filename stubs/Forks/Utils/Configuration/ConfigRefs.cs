@@ -50,8 +50,19 @@ namespace Forks.Utils.Configuration {
         public ItemDataType DataType { get; protected set; }
         public object Value { get; set; }
         public IEnumerable<IMetadata> Metadatas { get; protected set; }
-        public IDictionary SupposeToChoose { get; protected set; }
+        /// <summary>The enum whose values an int item chooses from, or null.</summary>
+        public Type SupposeToChoose { get; protected set; }
     }
+
+    /// <summary>An item that takes its value per domain (Config DomainID).</summary>
+    public class SwitchedConfigurationItem : BaseConfigurationItem { }
+
+    /// <summary>The values of the *Hash configuration items.</summary>
+    public class BoolHashtable : Dictionary<string, bool> { }
+    public class IntHashtable : Dictionary<string, int> { }
+    public class DecimalHashtable : Dictionary<string, decimal> { }
+    public class StringHashtable : Dictionary<string, string> { }
+    public class DateTimeHashtable : Dictionary<string, DateTime> { }
 
     public class ConfigurationItem : BaseConfigurationItem {
 
@@ -110,6 +121,11 @@ namespace Forks.Utils.Configuration {
         /// <summary>Binds the configuration references of an object to their items in the center.</summary>
         public static void Fill(object obj) {
             throw new NotImplementedException("ConfigurationUtil.Fill comes with the issue that runs the configuration");
+        }
+
+        /// <summary>Adds the items a [ConfigurationEnabled] class declares to the center.</summary>
+        public static void Register(Type type) {
+            throw new NotImplementedException("ConfigurationUtil.Register comes with the issue that runs the configuration");
         }
     }
 

@@ -30,6 +30,18 @@ namespace Forks.Utils.IO {
             return OpenRead(path, shareWrite, 4096);
         }
 
+        public static Stream OpenWrite(string path) {
+            return OpenWrite(path, 4096, false);
+        }
+
+        public static string ReadAllText(string path) {
+            return ReadAllText(path, null, false);
+        }
+
+        public static void WriteAllText(string path, string text) {
+            WriteAllText(path, text, null, false);
+        }
+
         public static Stream OpenWrite(string path, int bufferSize, bool append) {
             return new FileStream(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read, bufferSize);
         }

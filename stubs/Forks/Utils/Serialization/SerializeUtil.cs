@@ -13,6 +13,11 @@ namespace Forks.Utils.Serialization {
             }
         }
 
+        /// <summary>A deep copy, made by serialising and deserialising.</summary>
+        public static object Clone(object obj) {
+            return BinDeserialize(BinSerialize(obj));
+        }
+
         public static object BinDeserialize(byte[] data) {
             using (var stream = new MemoryStream(data)) {
                 return new BinaryFormatter().Deserialize(stream);

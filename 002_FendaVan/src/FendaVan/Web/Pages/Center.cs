@@ -5,8 +5,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using FendaVan.WebPluginFramework.Controls;
 using FendaVan.WebPluginFramework.Pages;
-using FendaVan.WebApps;
-using Forks.UserManager;
 using Forks.Utils.Data;
 using Forks.EnterpriseServices.DFXaml2;
 using FendaVan.WebPluginFramework;
@@ -14,12 +12,7 @@ using Forks.EnterpriseServices;
 using FendaVan.WebPluginFramework.License;
 using FendaVan.WebControls2;
 using System.Windows;
-using Forks.LockProvider;
-using FendaVan.WebPluginFramework.Services;
 using FendaVan.WebPluginFramework.Messages;
-using Forks.WebControls.Skins;
-using Forks.WebControls;
-using DeviceServices;
 
 namespace FendaVan.Web.Pages
 {
@@ -37,9 +30,9 @@ namespace FendaVan.Web.Pages
 			VLayoutPanel vpanel = new VLayoutPanel();
 			form.Controls.Add(vpanel);
 			// A non-empty licence expiry message is shown above all parts in large red text.
-			if (!string.IsNullOrEmpty(License.LicenseMan.FolderControl.ExpiredInfo))
+			if (!string.IsNullOrEmpty(WebPluginFramework.License.LicenseMan.FolderControl.ExpiredInfo))
 			{
-				vpanel.Add(new LiteralControl(string.Format("<font color='red' size='8'>{0}</font>", License.LicenseMan.FolderControl.ExpiredInfo)));
+				vpanel.Add(new LiteralControl(string.Format("<font color='red' size='8'>{0}</font>", WebPluginFramework.License.LicenseMan.FolderControl.ExpiredInfo)));
 			}
 
 			// Parts are shown in Grade order; a part returning null adds nothing.

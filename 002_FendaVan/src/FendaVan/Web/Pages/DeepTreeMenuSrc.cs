@@ -6,7 +6,6 @@ using Forks.EnterpriseServices;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Plugins;
-using Forks.EnterpriseServices.DataForm.QueryExpressions;
 using Forks.EnterpriseServices.DomainObjects2;
 using FendaVan.WebPluginFramework.License;
 

@@ -8,10 +8,7 @@ using FendaVan.WebPluginFramework.Pages;
 using Forks.Utils;
 using Forks.Utils.IO;
 using FendaVan.WebPluginFramework;
-using Forks.LockProvider;
 using FendaVan.WebPluginFramework.Messages;
-using Devices;
-using FendaVan.WebPluginFramework.Services;
 
 namespace FendaVan.Web.Pages
 {

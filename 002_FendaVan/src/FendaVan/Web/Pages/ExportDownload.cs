@@ -9,7 +9,6 @@ using Forks.EnterpriseServices.DFXaml2;
 using FendaVan.WebPluginFramework;
 using Forks.Utils.IO;
 using Forks.Utils;
-using FendaVan.WebPluginFramework.Services;
 using System.Windows;
 
 namespace FendaVan.Web.Pages

@@ -1,5 +1,4 @@
 using System.Web.UI.WebControls;
-using Wpf;
 
 namespace FendaVan.WebPluginFramework.Controls
 {
@@ -18,7 +17,7 @@ namespace FendaVan.WebPluginFramework.Controls
 			// preselected, and if none match, nothing is.
 			this.Items.Clear();
 
-			foreach (RoleSchema schema in Settings.RoleSchemas)
+			foreach (RoleSchema schema in Wpf.Settings.RoleSchemas)
 			{
 				var item = new ListItem(schema.DisplayName, schema.Name);
 				this.Items.Add(item);

@@ -14,9 +14,9 @@ namespace FendaVan.WebPluginFramework.Controls
 		{
 			// Item values are enum names, so SelectedMode can parse them back; a selection not
 			// among these three makes Enum.Parse throw.
-			Items.Add(new ListItem("覆盖", RoleTheme.ApplyMode.Override.ToString()));
-			Items.Add(new ListItem("增加", RoleTheme.ApplyMode.Plus.ToString()));
-			Items.Add(new ListItem("减少", RoleTheme.ApplyMode.Minus.ToString()));
+			Items.Add(new ListItem("覆盖", RoleTheme.ApplyMode.Copy.ToString()));
+			Items.Add(new ListItem("增加", RoleTheme.ApplyMode.Add.ToString()));
+			Items.Add(new ListItem("减少", RoleTheme.ApplyMode.Remove.ToString()));
 		}
 
 		 public RoleTheme.ApplyMode SelectedMode

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Web;
 using FendaVan.WebPluginFramework.Plugins;
 using FendaVan.WebPluginFramework.Security;
-using FendaVan.WebPluginFramework.Wpf;
 
 namespace FendaVan.WebPluginFramework.DefinedParameters
 {
@@ -14,7 +13,7 @@ namespace FendaVan.WebPluginFramework.DefinedParameters
 			// Only plugins that define at least one parameter get a menu entry.
 			foreach (Plugin plugin in PluginManager.Current.Plugins)
 			{
-				if(ParameterManager.GetParametersByPlugin(plugin).Count == 0) continue;
+				if(Wpf.ParameterManager.GetParametersByPlugin(plugin).Count == 0) continue;
 				menus.Add(CreateMenu(plugin));
 			}
 			return menus;

@@ -33,7 +33,7 @@ namespace FendaVan.WebPluginFramework.Initing
                 // registers a name twice.
                 if (Forks.EnterpriseServices.Ert.Entry.CurrentRoot.PathExist(name))
                     continue;
-                ChoiceBox.Register(name, model, WebControlsToHippo);
+                global::Quasalia.Hippo.ChoiceBox.Register(name, model, WebControlsToHippo);
             }
         }
 
@@ -47,7 +47,7 @@ namespace FendaVan.WebPluginFramework.Initing
             // The kind arrives as the full registered path; removing the prefix leaves the old
             // PhyName used for lookup.
             kind = kind.Substring(mOldChoiceBoxPrefix.Length);
-            var words = ChoiceBoxSettings.GetWords(new ChoiceBoxArgument(kind, args.Input, args.CodeArgs["code"]));
+            var words = ChoiceBoxSettings.GetWords(new ChoiceBoxArgument(kind, args.Input, args.CodeArgs["code"]), false);
             var lst = words.ToList();
             var table = new DFDataTable(lst.Count);
             table.Columns.Add(new DFCustomDataColumn("Value", typeof(string)));

@@ -2,7 +2,6 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using System;
 using FendaVan.WebControls2.DataGrids;
-using FendaVan.WebPluginFramework.Wpf.UsersCache;
 
 namespace FendaVan.WebPluginFramework.Settings
 {
@@ -14,7 +13,7 @@ namespace FendaVan.WebPluginFramework.Settings
             using (IDmoSessionWithTransaction session = Dmo.NewSession(SessionBehaviors.None, System.Data.IsolationLevel.ReadCommitted))
             {
                 PropertyHash key = new PropertyHash(2);
-                key.Add("UserID", InternalUser.ID);
+                key.Add("UserID", Wpf.UsersCache.InternalUser.ID);
                 key.Add("Url", url);
                 DmoIdentity id = new DmoIdentity(typeof(DFGridSetting), key);
                 DFGridSetting setting = (DFGridSetting)session.Load(id);
@@ -31,7 +30,7 @@ namespace FendaVan.WebPluginFramework.Settings
             using (IDmoSessionWithTransaction session = Dmo.NewSession(SessionBehaviors.None, System.Data.IsolationLevel.ReadCommitted))
             {
                 DFGridSetting gridSetting = new DFGridSetting();
-                gridSetting.UserID = InternalUser.ID;
+                gridSetting.UserID = Wpf.UsersCache.InternalUser.ID;
                 gridSetting.Url = url;
                 gridSetting.Setting = setting;
                 session.Delete(gridSetting);

@@ -1,9 +1,7 @@
-// Stand-in for Forks.EnterpriseServices.DataForm.Util.GridLayout, the column layout a grid may carry.
-using System;
-
+// Stand-in for Forks.EnterpriseServices.DataForm.Util.GridLayout, where a grid puts its parts (CalcFuncHelp sets Top).
 namespace Forks.EnterpriseServices.DataForm.Util {
 
-    [Serializable]
-    public class GridLayout {
+    public enum GridLayout {
+        Top
     }
 }

@@ -4,8 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using FendaVan.WebPluginFramework.Controls;
 using FendaVan.WebPluginFramework.Pages;
-using FendaVan.WebApps;
-using Forks.UserManager;
 using Forks.Utils.Data;
 using Forks.EnterpriseServices.DFXaml2;
 using FendaVan.WebPluginFramework;
@@ -13,10 +11,7 @@ using Forks.EnterpriseServices;
 using FendaVan.WebPluginFramework.License;
 using FendaVan.WebControls2;
 using System.Windows;
-using Forks.LockProvider;
-using FendaVan.WebPluginFramework.Services;
 using FendaVan.WebPluginFramework.Messages;
-using DeviceServices;
 
 namespace FendaVan.Web.Pages.Mobile
 {

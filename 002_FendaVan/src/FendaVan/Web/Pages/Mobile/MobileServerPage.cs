@@ -4,6 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using FendaVan.WebControls2;
+using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Pages;
 
 namespace FendaVan.Web.Pages.Mobile

@@ -12,6 +12,7 @@ using Forks.Utils.Collections;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DataForm;
+using Forks.EnterpriseServices.DataForm.Util;
 using Forks.EnterpriseServices.SimpleScript;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Pages;

@@ -5,13 +5,11 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using FendaVan.WebControls2;
 using FendaVan.WebControls2.DFGrids;
-using FendaVan.WebControls2.DataSourcing;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Controls;
-using FendaVan.WebPluginFramework.Services;
 
 namespace FendaVan.Web.Pages.Tools
 {

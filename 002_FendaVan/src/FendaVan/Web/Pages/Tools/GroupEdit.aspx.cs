@@ -18,7 +18,6 @@ namespace FendaVan.Web.Pages.Tools
     using Forks.EnterpriseServices;
     using Forks.EnterpriseServices.DataForm;
     using Forks.EnterpriseServices.DomainObjects2;
-    using Forks.EnterpriseServices.DomainObjects2.ValueList;
     using Forks.Utils;
     using FendaVan.WebControls2;
 

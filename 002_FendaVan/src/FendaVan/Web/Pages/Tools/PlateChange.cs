@@ -1,7 +1,6 @@
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DataForm;
-using Forks.Utils.X3;
 using System;
 using System.Diagnostics.Contracts;
 using System.Web.UI;
@@ -12,7 +11,6 @@ using FendaVan.WebControls2.BillReports;
 using FendaVan.WebPluginFramework.Controls;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Pages;
-using FendaVan.WPF.Administration;
 using FendaVan.WebPluginFramework.Security;
 
 

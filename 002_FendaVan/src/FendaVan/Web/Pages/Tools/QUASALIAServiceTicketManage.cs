@@ -9,8 +9,6 @@ using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.QUASALIAClients;
 using FendaVan.WebPluginFramework.Pages;
 using FendaVan.WebPluginFramework.Security;
-using Forks.EnterpriseServices.DataForm.SqlImplements.Builder;
-using Forks.EnterpriseServices.Components.Database;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using FendaVan.WebPluginFramework.Controls;
@@ -139,8 +137,8 @@ namespace FendaVan.Web.Pages.Tools
             var applyBtn = new TSButton("申请", (sender, e) =>
             {
                 // Submits whatever the four bound text boxes hold; any checks on the fields are
-                // left to AddTicket.
-                mBL.AddTicket(mDFContainer.Data);
+                // left to CreateTicket.
+                mBL.CreateTicket(mDFContainer.Data);
                 grid.DataBind();
             });
             apply.Add(8, 9, idx, ++idx, applyBtn);

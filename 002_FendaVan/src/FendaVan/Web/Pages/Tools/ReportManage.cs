@@ -2,7 +2,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2.XDQueries;
-using Forks.Utils.X3;
 using System;
 using System.Collections;
 using System.Collections.Generic;

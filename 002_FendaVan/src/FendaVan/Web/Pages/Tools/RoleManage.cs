@@ -12,7 +12,6 @@ using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.Utils;
 using FendaVan.WebControls2;
-using Forks.EnterpriseServices.Authentication;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Controls;
 using FendaVan.WebPluginFramework.Plugins;

@@ -10,7 +10,6 @@ using Forks.EnterpriseServices.DomainObjects2;
 using System.Data;
 using FendaVan.WebPluginFramework.Controls;
 using FendaVan.WebPluginFramework.DefinedParameters;
-using Forks.EnterpriseServices.DataForm.DataFormSupport;
 
 namespace FendaVan.Web.Pages.Tools
 {

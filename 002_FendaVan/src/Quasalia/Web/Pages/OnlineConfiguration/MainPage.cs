@@ -2,7 +2,6 @@ using System;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Quasalia.Web.ClientCore.Controls;
 using Forks.Utils.Collections;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;

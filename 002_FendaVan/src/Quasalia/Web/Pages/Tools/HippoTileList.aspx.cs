@@ -11,7 +11,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using FendaVan.WebControls2;
-using FendaVan.WebControls2.DataSourcing;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Controls;
 

@@ -6,6 +6,7 @@ using Forks.EnterpriseServices.DataForm;
 using Forks.Utils;
 using Forks.Utils.Collections;
 using FendaVan.WebControls2;
+using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Pages;
 using FendaVan.WebPluginFramework.Plugins;
 
