@@ -18,7 +18,7 @@ namespace Forks.Utils {
         }
 
         public static T[] EGetAttributes<T>(MemberInfo member, bool inherit) where T : Attribute {
-            return (T[])Attribute.GetCustomAttributes(member, typeof(T), inherit);
+            return member.EGetAttributes<T>(inherit);
         }
 
         public static ConstructorInfo EGetConstructor<T1>(Type type) {
@@ -32,6 +32,10 @@ namespace Forks.Utils {
         /// <summary>The interfaces of the assembly that carry the attribute.</summary>
         public static Type[] GetMarkedInterfaces(Assembly assembly, Type attributeType, bool inherit) {
             return Array.FindAll(assembly.GetTypes(), t => t.IsInterface && t.IsDefined(attributeType, inherit));
+        }
+
+        public static Type[] GetMarkedTypes(Assembly assembly, Type attributeType, bool inherit, bool withClasses, bool withPublicOnly) {
+            throw new NotImplementedException("ReflectionUtil.GetMarkedTypes comes with the issue that runs the configuration");
         }
 
         public static ConstructorInfo EGetConstructor(Type type) {

@@ -9,7 +9,14 @@ namespace Forks.EnterpriseServices.DataForm {
     [Serializable]
     public class DFDataTable {
 
-        public DFDataRowCollection Rows {
+        public DFDataTable() { }
+
+        /// <summary>An empty table with room for <paramref name="capacity"/> rows.</summary>
+        public DFDataTable(int capacity) {
+            throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids");
+        }
+
+        public DFDataRows Rows {
             get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
         }
 
@@ -40,11 +47,11 @@ namespace Forks.EnterpriseServices.DataForm {
             get { throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids"); }
         }
 
-        public void Add(IDFDataColumn column) {
+        public abstract int Count { get; }
+
+        public void Add(DFCustomDataColumn column) {
             throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids");
         }
-
-        public abstract int Count { get; }
 
         public abstract IDFDataColumn this[int index] { get; }
 
@@ -54,6 +61,23 @@ namespace Forks.EnterpriseServices.DataForm {
 
         IEnumerator IEnumerable.GetEnumerator() {
             return GetEnumerator();
+        }
+    }
+
+    /// <summary>A column that a caller makes for a table it fills itself.</summary>
+    [Serializable]
+    public class DFCustomDataColumn {
+        public DFCustomDataColumn(string name, Type type) {
+            throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids");
+        }
+    }
+
+    [Serializable]
+    public class DFDataRows : Collection<DFDataRow> {
+
+        /// <summary>Adds an empty row to the table and returns it.</summary>
+        public DFDataRow NewRow() {
+            throw new NotImplementedException("DFDataRows comes with the issue that runs the browse grids");
         }
     }
 
@@ -77,42 +101,5 @@ namespace Forks.EnterpriseServices.DataForm {
         public string GetDisplayString(IDFDataColumn column) {
             throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids");
         }
-    }
-
-    [Serializable]
-    public class DFDataRowCollection : Collection<DFDataRow> {
-
-        /// <summary>A new row of the table's columns.</summary>
-        public DFDataRow NewRow() {
-            throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids");
-        }
-    }
-
-    /// <summary>A column that no field of a class backs: a caption and a type.</summary>
-    [Serializable]
-    public class DFCustomDataColumn : IDFDataColumn {
-
-        public DFCustomDataColumn(string prompt, Type type) {
-            Name = Prompt = prompt;
-            Type = type;
-        }
-
-        public string Name { get; private set; }
-        public string Prompt { get; private set; }
-        public Type Type { get; private set; }
-        public string DataKind { get { return null; } }
-        public bool EnableNullInputUI { get { return true; } }
-        public IDictionary<string, object> ExtProperties { get; } = new Dictionary<string, object>();
-        public IDFInfo DFInfo { get { return null; } }
-
-        public Forks.Utils.TypeDescs.ITypeDesc FieldType {
-            get { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
-        }
-
-        public object GetValue(object owner) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
-        public void ValidateAndSet(object owner, object value) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
-        public string ToDisplayString(object owner) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
-        public object ValidAndConvert(object value) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
-        public string ValueToDisplayString(object value) { throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids"); }
     }
 }

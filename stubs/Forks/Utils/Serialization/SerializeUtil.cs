@@ -6,16 +6,16 @@ namespace Forks.Utils.Serialization {
 
     public static class SerializeUtil {
 
-        /// <summary>A deep copy, through binary serialization.</summary>
-        public static T Clone<T>(T obj) {
-            return (T)BinDeserialize(BinSerialize(obj));
-        }
-
         public static byte[] BinSerialize(object obj) {
             using (var stream = new MemoryStream()) {
                 new BinaryFormatter().Serialize(stream, obj);
                 return stream.ToArray();
             }
+        }
+
+        /// <summary>A deep copy, made by serialising and deserialising.</summary>
+        public static object Clone(object obj) {
+            return BinDeserialize(BinSerialize(obj));
         }
 
         public static object BinDeserialize(byte[] data) {
