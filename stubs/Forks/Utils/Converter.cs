@@ -8,8 +8,22 @@ namespace Forks.Utils {
 
     public static class Converter {
 
+        /// <summary>GB2312 codes at which the first level's characters (ordered by pinyin) start each initial.</summary>
+        private static readonly int[] mPinYinStarts = { 0xB0A1, 0xB0C5, 0xB2C1, 0xB4EE, 0xB6EA, 0xB7A2, 0xB8C1, 0xB9FE, 0xBBF7, 0xBFA6, 0xC0AC, 0xC2E8,
+            0xC4C3, 0xC5B6, 0xC5BE, 0xC6DA, 0xC8BB, 0xC8F6, 0xCBFA, 0xCDDA, 0xCEF4, 0xD1B9, 0xD4D1, 0xD7FA };
+        private const string mPinYinInitials = "abcdefghjklmnopqrstwxyz";
+
+        /// <summary>The initials of the pinyin of each common Chinese character; other characters stay as they are.</summary>
         public static string GetPinYin(string s) {
-            throw new NotImplementedException("Converter.GetPinYin comes with the issue that runs the drop lists");
+            var gb = Encoding.GetEncoding(936);
+            var result = new StringBuilder(s.Length);
+            foreach (char c in s) {
+                var bytes = c < 0x80 ? null : gb.GetBytes(c.ToString());
+                int code = bytes != null && bytes.Length == 2 ? bytes[0] << 8 | bytes[1] : 0;
+                int i = Array.FindLastIndex(mPinYinStarts, start => start <= code);
+                result.Append(i >= 0 && i < mPinYinInitials.Length ? mPinYinInitials[i] : c);
+            }
+            return result.ToString();
         }
 
         public static object ChangeType(object value, ITypeDesc type) {

@@ -45,8 +45,15 @@ namespace Forks.EnterpriseServices.DataForm {
     [Serializable]
     public class DFInfo : IDFInfo {
 
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo> mInfos = new System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo>();
+        private readonly Type mType;
+
+        private DFInfo(Type type) {
+            mType = type;
+        }
+
         public static DFInfo Get(Type type) {
-            throw new NotImplementedException("DFInfo.Get comes with the issue that runs the data forms");
+            return mInfos.GetOrAdd(type, t => new DFInfo(t));
         }
 
         public IDFFields Fields {
@@ -58,11 +65,11 @@ namespace Forks.EnterpriseServices.DataForm {
         }
 
         public string LogicName {
-            get { throw new NotImplementedException("DFInfo.LogicName comes with the issue that runs the data forms"); }
+            get { return LogicNameAttribute.GetLogicName(mType); }
         }
 
         public Type DFClass {
-            get { throw new NotImplementedException("DFInfo.DFClass comes with the issue that runs the data forms"); }
+            get { return mType; }
         }
     }
 

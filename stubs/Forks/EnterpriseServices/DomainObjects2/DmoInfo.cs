@@ -36,7 +36,15 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             FieldMapAttr = mapAttr;
             Column = column ?? new DbColumnAttribute();
             Joins = (JoinAttribute[])property.GetCustomAttributes(typeof(JoinAttribute), true);
+            if (!property.CanWrite) {
+                // A read-only key is set through the field that its getter reads (ldfld).
+                var il = property.GetGetMethod(true).GetMethodBody().GetILAsByteArray();
+                int ldfld = Array.IndexOf(il, (byte)0x7B);
+                mBacking = ldfld < 0 ? null : property.Module.ResolveField(BitConverter.ToInt32(il, ldfld + 1));
+            }
         }
+
+        private readonly FieldInfo mBacking;
 
         internal PropertyInfo Property { get; private set; }
         internal DbColumnAttribute Column { get; set; }
@@ -72,6 +80,8 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         public void SetValue(object dmo, object value) {
             if (Property.CanWrite) {
                 Property.SetValue(dmo, DbValue.To(value, Type, true), null);
+            } else if (mBacking != null) {
+                mBacking.SetValue(dmo, DbValue.To(value, Type, true));
             }
         }
 
@@ -145,6 +155,8 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
             var classColumns = ((DBCColumnAttribute[])type.GetCustomAttributes(typeof(DBCColumnAttribute), true))
                 .GroupBy(c => c.Name).ToDictionary(g => g.Key, g => g.First());
+            var keys = ((KeyFieldAttribute[])type.GetCustomAttributes(typeof(KeyFieldAttribute), true))
+                .GroupBy(k => k.Name).Select(g => g.First()).ToList();
             var fields = new List<DmoFieldInfo>();
             foreach (var property in Properties(type)) {
                 if (property.IsDefined(typeof(NonDmoPropertyAttribute), true) || property.GetIndexParameters().Length > 0) {
@@ -157,7 +169,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                 var column = classColumn ?? (DbColumnAttribute)Attribute.GetCustomAttribute(property, typeof(DbColumnAttribute), true);
                 if (detail != null) {
                     fields.Add(new DmoFieldInfo(property, DmoFieldKind.Detail, detail, null));
-                } else if (property.CanRead && property.CanWrite && DbValue.IsSimple(property.PropertyType)) {
+                } else if (property.CanRead && (property.CanWrite || keys.Any(k => k.Name == property.Name)) && DbValue.IsSimple(property.PropertyType)) {
                     fields.Add(reference != null
                         ? new DmoFieldInfo(property, DmoFieldKind.Reference, reference, column)
                         : new DmoFieldInfo(property, DmoFieldKind.Normal, column, column));
@@ -165,8 +177,6 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             }
             mFields = fields;
             Fields = new FieldCollection<IDmoFieldInfo>(fields.Cast<IDmoFieldInfo>());
-            var keys = ((KeyFieldAttribute[])type.GetCustomAttributes(typeof(KeyFieldAttribute), true))
-                .GroupBy(k => k.Name).Select(g => g.First()).ToList();
             KeyAttributes = keys;
             KeyFields = keys.Select(k => Field(k.Name)).ToList();
             var generated = keys.FirstOrDefault(k => k.Generated);

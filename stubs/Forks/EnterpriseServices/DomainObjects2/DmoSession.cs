@@ -27,10 +27,10 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             Database = Path.GetFullPath(builder.DataSource);
             builder.DataSource = Database;
             SqlText.RegisterFunctions();
-            mConnection = new SqliteConnection(builder.ConnectionString);
+            // The provider sets the journal mode at each open (to Delete unless told): leaving WAL would wait for other sessions.
+            mConnection = new SqliteConnection(builder.ConnectionString + ";Journal Mode=Wal");
             mConnection.Open();
             Execute("PRAGMA busy_timeout = 30000", null);
-            Execute("PRAGMA journal_mode = WAL", null);
             SchemaDone = new HashSet<string>();
         }
 

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using FendaVan.WebPluginFramework;
+using FendaVan.WebPluginFramework.Initing;
+using FendaVan.WebPluginFramework.Plugins;
+using FendaVan.WebPluginFramework.Security;
+using Forks.EnterpriseServices.BusinessInterfaces;
+using Forks.EnterpriseServices.DomainObjects2;
+using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using Forks.EnterpriseServices.SqlDoms;
+using Xunit;
+
+namespace Quasalia.Tests.Orm {
+
+    /// <summary>003's start, as far as its user, role and group BLs need it, on a temporary SQLite file.</summary>
+    public sealed class WpfDb : IDisposable {
+
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "wpf-db-" + Guid.NewGuid().ToString("N"));
+
+        public WpfDb() {
+            var config = Path.Combine(Folder, "config");
+            Directory.CreateDirectory(Path.Combine(config, "plugins"));
+            File.WriteAllText(Path.Combine(config, WpfSettings.FileName), "<WpfSettings ConnectionString='" + Path.Combine(Folder, "wpf.db") +
+                "'><RoleSchema Name='default' DisplayName='用户'/><RoleSchema Name='mobile' DisplayName='移动用户'/></WpfSettings>");
+            File.WriteAllText(Path.Combine(config, "plugins", "System.xml"), "<Plugin Name='System' DisplayName='系统'><FunctionGroup Name='系统维护'>" +
+                "<Function Name='用户管理' BitMask='2'/><Function Name='系统参数' BitMask='4'/><Function Name='备份' BitMask='8'/></FunctionGroup></Plugin>");
+            // The steps of 003's own start that these BLs need (a maintenance start: no licence, no plates).
+            var context = FendaVan.WebPluginFramework.Wpf.Init(Folder, StartUpType.Maintains);
+            var queue = (IEnumerable<IInitStep>)typeof(InitContext).GetField("mStepQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(context);
+            var needed = new[] { "UserCache", "WpfSettings", "PluginManager", "Business interface", "DomainObject" };
+            foreach (var step in queue.Where(s => needed.Contains(s.Name)).ToList()) {
+                step.Execute(context);
+            }
+            // The first rows of a new database, from 003's own database init.
+            using (var install = new TransactionContext()) {
+                foreach (var type in typeof(WpfUnitDbInitAttribute).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(WpfUnitDbInitAttribute)) && !t.IsAbstract)) {
+                    ((WpfUnitDbInitAttribute)Activator.CreateInstance(type, true)).Init(install);
+                }
+                install.Commit();
+            }
+            BLContext.Current = new WpfInternalBLContext();
+        }
+
+        public void Dispose() {
+            BLContext.Current = null;
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    public sealed class WpfDbTests : IClassFixture<WpfDb> {
+
+        private readonly IUserBL mUsers = BIFactory.Create<IUserBL>();
+        private readonly Plugin mSystem = PluginManager.Current.FindByName("System");
+        private const string Group = "系统维护";
+
+        private static byte[] Md5(string password) {
+            using (var md5 = System.Security.Cryptography.MD5.Create()) {
+                return md5.ComputeHash(System.Text.Encoding.Unicode.GetBytes(password));
+            }
+        }
+
+        private static List<T> List<T>(string field, object value, string order = "ID") {
+            var query = new DmoQuery(typeof(T));
+            query.Where.Conditions.Add(DQCondition.EQ(field, value));
+            query.OrderBy.Expressions.Add(DQOrderByExpression.Create(order));
+            using (var s = Dmo.NewSession()) {
+                return s.ExecuteList(query).Cast<T>().ToList();
+            }
+        }
+
+        [Fact]
+        public void UsersAreCreatedCheckedByTheirMd5PasswordChangedStoppedAndStarted() {
+            Assert.Equal(1, mUsers.ValidUser("system", "").ID);
+            var ann = mUsers.Create("张三", "pw1", "first");
+            var stored = mUsers.GetByID(ann.ID);
+            Assert.Equal(new object[] { "张三", "zs", "default", "first", "", 0L, false, mUsers.Get("internal").ID },
+                new object[] { stored.Name, stored.Spell, stored.RoleSchema, stored.Remark, stored.Domain, stored.Plate_ID, stored.Stopped, stored.PasswordChangeUser_ID });
+            Assert.Equal(Md5("pw1"), stored.Password);
+            Assert.Equal(ann.ID, mUsers.ValidUser("张三", "pw1").ID);
+            Assert.Equal("用户名或密码不正确", Assert.Throws<ApplicationException>(() => mUsers.ValidUser("张三", "pw2")).Message);
+            Assert.Throws<FriendlyBLErrorException>(() => mUsers.Create("张三", "x", "same name"));
+
+            // A wrong old password is refused; each change is kept in the history and in the operation log.
+            Assert.Equal("旧密码错误", Assert.Throws<FriendlyBLErrorException>(() => mUsers.ChangePassword(stored, "pw2", "bad")).InnerException.Message);
+            mUsers.ChangePassword(stored, "pw2", "pw1");
+            Assert.Equal(ann.ID, mUsers.ValidUser("张三", "pw2").ID);
+            Assert.Throws<ApplicationException>(() => mUsers.ValidUser("张三", "pw1"));
+            mUsers.ChangePassword_Admin(stored, "pw3");
+            Assert.Equal(new[] { Md5("pw2"), Md5("pw3") }, List<UserPasswordHistory>("User_ID", ann.ID).Select(h => h.Password));
+            Assert.Equal(new[] { "用户帐号 修改密码 False", "用户帐号 修改密码 True", "用户帐号 设置密码 True" },
+                List<OperationLog>("EntityID", ann.ID).Select(l => l.Entity + " " + l.Operate + " " + l.Success));
+            Assert.Equal(DateTime.Today, mUsers.Get("张三").PassswordChangeDate);
+
+            // A stopped user cannot log in; the system user cannot be stopped.
+            mUsers.Stop(stored);
+            Assert.Equal("帐号被停用", Assert.Throws<ApplicationException>(() => mUsers.ValidUser("张三", "pw3")).Message);
+            Assert.DoesNotContain("张三", mUsers.GetUserNames());
+            Assert.IsType<WpfException>(Assert.Throws<FriendlyBLErrorException>(() => mUsers.Stop(mUsers.Get("system"))).InnerException);
+            mUsers.Start(stored);
+            Assert.Equal(ann.ID, mUsers.ValidUser("张三", "pw3").ID);
+            Assert.Equal(new[] { 1, ann.ID }, mUsers.GetIDsByNames(new[] { "system", "张三" }).OrderBy(id => id));
+            Assert.Equal("用户李四在系统中不存在", Assert.Throws<Exception>(() => mUsers.GetIDsByNames(new[] { "张三", "李四" })).Message);
+        }
+
+        [Fact]
+        public void RightsComeFromTheUserAndHisGroupsThroughHisRoleSchema() {
+            var roles = BIFactory.Create<IRoleBL>();
+            var groups = BIFactory.Create<IGroupBL>();
+            var bob = mUsers.Create("bob", "pw", "");
+            var mob = mUsers.Create("mob", "pw", "mobile", "");
+            roles.Save(mSystem, bob, Group, 2);
+            roles.Save(mSystem, mob, Group, 2);
+            Assert.Equal(new long[] { 2, 0, -1, 1 }, new[] { bob, mob, mUsers.Get("system"), mUsers.Get("userAdmin") }.Select(u => roles.Get(mSystem, u, Group)));
+            Assert.Throws<WpfException>(() => roles.Get(mSystem, bob, "报表"));
+
+            var admins = new Group { Name = "管理员" };
+            admins.Roles.Add(new GroupRole(0, "System", Group, 4));
+            groups.Insert(admins);
+            groups.AddUsers(admins.ID, new[] { mob.ID, bob.ID });
+            Assert.Equal(6, roles.Get(mSystem, mUsers.Get("bob"), Group));
+            var loaded = groups.Load(admins.ID);
+            Assert.Equal(new[] { "bob 管理员", "mob 管理员" }, loaded.Users.Select(u => u.User_Name + " " + u.Group_Name));
+            loaded.Roles.Clear();
+            loaded.Roles.Add(new GroupRole(0, "System", Group, 8));
+            groups.SaveRoles(loaded);
+            Assert.Equal(new long[] { 8, 8, 0 }, new[] { bob.ID, mob.ID, 1 }.Select(id => groups.GetPermission(mSystem, id, Group)));
+            Assert.Equal(8, groups.GetGroupPermission(mSystem, admins.ID, Group));
+            groups.RemoveUsers(admins.ID, new[] { mob.ID });
+            Assert.Equal(0, groups.GetPermission(mSystem, mob.ID, Group));
+
+            roles.SaveAll(bob, new List<RoleBase> { new RoleBase("System", Group, 1), new RoleBase("System", "报表", 0) });
+            Assert.Equal(9, roles.Get(mSystem, mUsers.Get("bob"), Group));
+            Assert.Single(roles.GetAll(bob));
+            groups.Delete(admins.ID);
+            Assert.Null(groups.Load(admins.ID));
+            Assert.Empty(List<GroupUser>("Group_ID", admins.ID, "User_ID"));
+            Assert.Equal(1, roles.Get(mSystem, mUsers.Get("bob"), Group));
+        }
+    }
+}
