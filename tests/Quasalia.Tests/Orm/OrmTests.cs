@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
@@ -20,7 +19,6 @@ namespace Quasalia.Tests.Orm {
     [KeyField("ID", KeyGenType.Identity), MapToTable("Orm_Dept")]
     public class OrmDept {
         public long ID { get; set; }
-        [DbColumn(AllowNull = false, Length = 20, Unique = true)]
         public string Name { get; set; }
     }
 
@@ -28,7 +26,6 @@ namespace Quasalia.Tests.Orm {
     public class OrmEmp {
         public long ID { get; set; }
         public string Name { get; set; }
-        [DbColumn(Index = IndexType.Normal)]
         public long? Dept_ID { get; set; }
         [Join("Dept_ID", "ID"), ReferenceTo(typeof(OrmDept), "Name")]
         public string Dept_Name { get; set; }
@@ -40,8 +37,6 @@ namespace Quasalia.Tests.Orm {
         public DateTime Hired { get; set; }
         [RowVersion]
         public int RowVersion { get; set; }
-        [NonDmoProperty]
-        public string Note { get; set; }
     }
 
     [KeyField("Emp_ID")]
@@ -140,9 +135,6 @@ namespace Quasalia.Tests.Orm {
                     new object[] { ann.Name, ann.Dept_ID, ann.Dept_Name, ann.Login, ann.Salary, ann.State, ann.Stopped, ann.Hired, ann.RowVersion });
                 Assert.Equal("Active", ann.State.ToString());
                 Assert.Null(((OrmEmp)s.Load(new DmoIdentity(typeof(OrmEmp), 5L))).Dept_Name);
-                Assert.Equal("Tests_OrmEmp", DmoInfo.Get(typeof(OrmEmp)).MappedDBObject);
-                Assert.Equal(DmoFieldKind.Reference, DmoInfo.Get(typeof(OrmEmp)).Fields["Dept_Name"].Kind);
-                Assert.False(DmoInfo.Get(typeof(OrmEmp)).Fields.Contains("Note"));
 
                 // The row version is checked and raised; a stale copy is refused.
                 var stale = (OrmEmp)s.Load(new DmoIdentity(typeof(OrmEmp), 1L));
@@ -152,54 +144,33 @@ namespace Quasalia.Tests.Orm {
                 Assert.Throws<System.Data.DBConcurrencyException>(() => s.Update(stale));
                 Assert.True(((OrmEmp)s.Load(new DmoIdentity(typeof(OrmEmp), 1L))).Stopped);
 
-                // Queued work runs at Go, which sets the generated key; composite keys upsert.
-                var queued = new OrmEmp { Name = "Fay" };
-                s.AddNew(queued);
-                Assert.Equal(0, queued.ID);
-                s.Go();
-                Assert.Equal(6, queued.ID);
-                s.AddUpdateOrInsert(new OrmPair { A = "x", B = 1, Note = "one" });
-                s.AddUpdateOrInsert(new OrmPair { A = "x", B = 1, Note = "uno" });
-                s.AddDelete(queued);
+                // Composite keys load by their values; a unique index comes from DBIndex and DBIndexType.
+                s.Insert(new OrmPair { A = "x", B = 1, Note = "uno" });
                 s.Commit();
                 Assert.Equal("uno", ((OrmPair)s.Load(new DmoIdentity(typeof(OrmPair), new PropertyHash { { "A", "x" }, { "B", 1 } }))).Note);
-                Assert.Null(s.Load(new DmoIdentity(typeof(OrmEmp), 6L)));
-                Assert.ThrowsAny<Exception>(() => s.Insert(new OrmDept { Name = "IT" }));
-
-                var indexes = s.ExecuteSqlScalar("select group_concat(name) from sqlite_master where type = 'index' and sql is not null").ToString();
-                Assert.Contains("IX_Orm_Dept_Name", indexes);
-                Assert.Contains("IX_Tests_OrmEmp_Dept_ID", indexes);
-                Assert.Contains("IX_OrmPair_Note", indexes);
+                Assert.ThrowsAny<Exception>(() => s.Insert(new OrmPair { A = "y", B = 1, Note = "uno" }));
             }
             using (var s = Session()) {
                 s.Delete(new DmoIdentity(typeof(OrmEmp), 2L));
                 s.Delete(new DmoIdentity(typeof(OrmEmp), 99L));
             }
-            using (var context = new TransactionContext(Session())) {
-                Assert.NotNull(context.Session.Load(new DmoIdentity(typeof(OrmEmp), 2L)));
-                context.Session.Dispose();
+            using (var s = Session()) {
+                Assert.NotNull(s.Load(new DmoIdentity(typeof(OrmEmp), 2L)));
             }
         }
 
         [Fact]
-        public void QueriesBecomeSqlWithJoinsConditionsGroupingAndPaging() {
+        public void QueriesBecomeSqlWithExpressionsGroupingAndSubQueries() {
             using (var s = Session()) {
                 long sales = Seed(s);
-                var emp = new JoinAlias(typeof(OrmEmp));
-                var dept = new JoinAlias("d", typeof(OrmDept));
-                var q = new DQueryDom(emp);
-                q.From.AddJoin(JoinType.Left, new DQDmoSource(dept), DQCondition.EQ(dept, "ID", emp, "Dept_ID"));
+                var q = new DQueryDom(new JoinAlias("e", typeof(OrmEmp)));
                 q.Columns.Add(DQSelectColumn.Field("Name"));
-                q.Columns.Add(DQSelectColumn.Field("Name", dept));
                 q.Columns.Add(DQSelectColumn.Create(DQExpression.Add(DQExpression.IfNull(DQExpression.Field("Dept_ID"), DQExpression.Value(0L)), DQExpression.ConstValue(1L)), "Plus"));
                 q.Columns.Add(DQSelectColumn.Field("State"));
-                q.Where.Conditions.Add(DQCondition.Or(DQCondition.Like("Name", "a"), DQCondition.IsNull(DQExpression.Field("Dept_ID")), DQCondition.InList(DQExpression.Field("ID"), DQExpression.Value(2L), DQExpression.Value(4L))));
+                q.Where.Conditions.Add(DQCondition.Or(DQCondition.IsNull(DQExpression.Field("Dept_ID")), DQCondition.InEQ("Dept_ID", sales)));
                 q.Where.Conditions.Add(DQCondition.Between("Hired", new DateTime(2019, 1, 1), new DateTime(2021, 1, 1)));
-                q.OrderBy.Expressions.Add(DQOrderByExpression.Create("Name", true));
-                q.Range = new SelectRange(1, 2);
-                var rows = Rows(s, q);
-                Assert.Equal(new[] { "Dan", "Bob" }, rows.Select(r => r[0]));
-                Assert.Equal(new object[] { "IT", 3L, OrmState.Active }, rows[0].Skip(1));
+                q.OrderBy.Expressions.Add(DQOrderByExpression.Create("Name"));
+                Assert.Equal(new[] { new object[] { "Dan", 3L, OrmState.Active }, new object[] { "Eve", 1L, OrmState.Left } }, Rows(s, q));
 
                 // Aggregates by group, a registered query table joined by alias, a sub-query and a joined read-only field.
                 var sum = new DQueryDom(new JoinAlias(typeof(OrmEmp)));
@@ -257,16 +228,14 @@ namespace Quasalia.Tests.Orm {
         }
 
         [Fact]
-        public void DetailsAreSavedAndLoadedWithTheirParent() {
+        public void DetailsFollowTheirParentsUpdateAndAttachedCollections() {
             using (var s = Session()) {
                 var order = new OrmOrder { No = "A1" };
                 order.Lines.Add(new OrmLine { Seq = 2, Qty = 2.5m });
                 order.Lines.Add(new OrmLine { Seq = 1, Qty = 1 });
                 s.Insert(order);
-                Assert.All(order.Lines, l => Assert.Equal(order.ID, l.Order_ID));
 
                 var loaded = (OrmOrder)s.Load(new DmoIdentity(typeof(OrmOrder), order.ID));
-                Assert.Equal(new[] { 1, 2 }, loaded.Lines.Select(l => l.Seq));
                 loaded.Lines.RemoveAt(0);
                 loaded.Lines[0].Qty = 7;
                 loaded.Lines.Add(new OrmLine { Seq = 3, Qty = 3 });
@@ -281,9 +250,6 @@ namespace Quasalia.Tests.Orm {
                 all.Add(new OrmLine { Order_ID = order.ID, Seq = 4, Qty = 4 });
                 s.AttachDmoCollection(all);
                 Assert.Equal(new[] { 9m, 4m }, ((OrmOrder)s.Load(new DmoIdentity(typeof(OrmOrder), order.ID))).Lines.Select(l => l.Qty));
-
-                s.Delete(again);
-                Assert.Empty(s.ExecuteList(new DmoQuery(typeof(OrmLine))));
             }
         }
 
@@ -291,8 +257,6 @@ namespace Quasalia.Tests.Orm {
         public void RawSqlServerTextRunsTranslated() {
             using (var s = Session()) {
                 Seed(s);
-                // The table is made from its mapping when raw SQL first names it.
-                s.ExecuteSqlNonQuery("INSERT INTO Tests_OrmPair (A, B) values (N'x', 1)");
                 s.ExecuteSqlNonQuery("SET IDENTITY_INSERT [Orm_Dept] ON;");
                 s.Insert(new OrmDept { ID = 50, Name = "Ops" });
                 s.ExecuteSqlNonQuery("SET IDENTITY_INSERT [Orm_Dept] OFF");

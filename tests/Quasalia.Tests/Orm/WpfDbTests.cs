@@ -111,6 +111,7 @@ namespace Quasalia.Tests.Orm {
             var groups = BIFactory.Create<IGroupBL>();
             var bob = mUsers.Create("bob", "pw", "");
             var mob = mUsers.Create("mob", "pw", "mobile", "");
+            roles.Save(mSystem, bob, Group, 1);
             roles.Save(mSystem, bob, Group, 2);
             roles.Save(mSystem, mob, Group, 2);
             Assert.Equal(new long[] { 2, 0, -1, 1 }, new[] { bob, mob, mUsers.Get("system"), mUsers.Get("userAdmin") }.Select(u => roles.Get(mSystem, u, Group)));
@@ -121,8 +122,10 @@ namespace Quasalia.Tests.Orm {
             groups.Insert(admins);
             groups.AddUsers(admins.ID, new[] { mob.ID, bob.ID });
             Assert.Equal(6, roles.Get(mSystem, mUsers.Get("bob"), Group));
+            admins.Name = "管理组";
+            groups.Update(admins);
             var loaded = groups.Load(admins.ID);
-            Assert.Equal(new[] { "bob 管理员", "mob 管理员" }, loaded.Users.Select(u => u.User_Name + " " + u.Group_Name));
+            Assert.Equal(new[] { "bob 管理组", "mob 管理组" }, loaded.Users.Select(u => u.User_Name + " " + u.Group_Name));
             loaded.Roles.Clear();
             loaded.Roles.Add(new GroupRole(0, "System", Group, 8));
             groups.SaveRoles(loaded);
@@ -138,6 +141,55 @@ namespace Quasalia.Tests.Orm {
             Assert.Null(groups.Load(admins.ID));
             Assert.Empty(List<GroupUser>("Group_ID", admins.ID, "User_ID"));
             Assert.Equal(1, roles.Get(mSystem, mUsers.Get("bob"), Group));
+        }
+
+        [Fact]
+        public void UsersJoinedToTheirGroupsAndRolesAreReadWithConditionsAndPaging() {
+            var groups = BIFactory.Create<IGroupBL>();
+            using (var s = Dmo.NewSession()) {
+                s.Insert(new Plate { ID = 1, Name = "北区" });
+                s.Insert(new Plate { ID = -1, Name = "公共" });
+                s.Commit();
+            }
+            var q = new[] { 1, 1, 0, -1, 1 }.Select((plate, i) => {
+                var user = mUsers.Create("q" + (i + 1), "pw", "");
+                mUsers.SetPlate(user, plate);
+                return user.ID;
+            }).ToArray();
+            mUsers.Stop(mUsers.GetByID(q[4]));
+            var first = new Group { Name = "甲" };
+            first.Roles.Add(new GroupRole(0, "System", Group, 2));
+            var second = new Group { Name = "乙" };
+            second.Roles.Add(new GroupRole(0, "System", "报表", 4));
+            groups.Insert(first);
+            groups.Insert(second);
+            groups.AddUsers(first.ID, new[] { q[0], q[1], q[2], q[4] });
+            groups.AddUsers(second.ID, new[] { q[1], q[3] });
+
+            var user = new JoinAlias(typeof(WpfUser));
+            var member = new JoinAlias(typeof(GroupUser));
+            var role = new JoinAlias(typeof(GroupRole));
+            var query = new DQueryDom(user);
+            query.From.AddJoin(JoinType.Inner, new DQDmoSource(member), DQCondition.EQ(member, "User_ID", user, "ID"));
+            query.From.AddJoin(JoinType.Left, new DQDmoSource(role), DQCondition.And(DQCondition.EQ(role, "Group_ID", member, "Group_ID"), DQCondition.EQ(role, "RoleGroup", Group)));
+            query.Columns.Add(DQSelectColumn.Field("Name", user));
+            query.Columns.Add(DQSelectColumn.Field("Group_Name", member));
+            query.Columns.Add(DQSelectColumn.Field("RoleBits", role));
+            query.Columns.Add(DQSelectColumn.Field("Plate_Name", user));
+            query.Where.Conditions.Add(DQCondition.Like(user, "Name", "q"));
+            query.Where.Conditions.Add(DQCondition.EQ(user, "Stopped", false));
+            PlateManager.AddPlateLimit(query, 1, user);
+            query.OrderBy.Expressions.Add(DQOrderByExpression.Create(user, "Name", true));
+            query.OrderBy.Expressions.Add(DQOrderByExpression.Create(member, "Group_Name"));
+            query.Range = new SelectRange(1, 3);
+            var rows = new List<string>();
+            using (var s = Dmo.NewSession())
+            using (var reader = s.ExecuteReader(query)) {
+                while (reader.Read()) {
+                    rows.Add(string.Join(" ", Enumerable.Range(0, reader.FieldCount).Select(i => reader[i] ?? "-")));
+                }
+            }
+            Assert.Equal(new[] { "q2 乙 - 北区", "q2 甲 2 北区", "q1 甲 2 北区" }, rows);
         }
     }
 }
