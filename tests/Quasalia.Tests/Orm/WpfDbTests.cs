@@ -41,16 +41,24 @@ namespace Quasalia.Tests.Orm {
                 }
                 install.Commit();
             }
+        }
+
+        public void Dispose() {
+            Forks.Utils.Logging.Log.Init(null);
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    public sealed class WpfDbTests : IClassFixture<WpfDb>, IDisposable {
+
+        // Calls run as the internal user, as 003's own background work does.
+        public WpfDbTests() {
             BLContext.Current = new WpfInternalBLContext();
         }
 
         public void Dispose() {
             BLContext.Current = null;
-            Directory.Delete(Folder, true);
         }
-    }
-
-    public sealed class WpfDbTests : IClassFixture<WpfDb> {
 
         private readonly IUserBL mUsers = BIFactory.Create<IUserBL>();
         private readonly Plugin mSystem = PluginManager.Current.FindByName("System");
@@ -82,6 +90,8 @@ namespace Quasalia.Tests.Orm {
             Assert.Equal(ann.ID, mUsers.ValidUser("张三", "pw1").ID);
             Assert.Equal("用户名或密码不正确", Assert.Throws<ApplicationException>(() => mUsers.ValidUser("张三", "pw2")).Message);
             Assert.Throws<FriendlyBLErrorException>(() => mUsers.Create("张三", "x", "same name"));
+            mUsers.ChangePassword_Admin(mUsers.Get("internal"), "in");
+            Assert.Throws<WpfException>(() => mUsers.ValidUser("internal", "in"));
 
             // A wrong old password is refused; each change is kept in the history and in the operation log.
             Assert.Equal("旧密码错误", Assert.Throws<FriendlyBLErrorException>(() => mUsers.ChangePassword(stored, "pw2", "bad")).InnerException.Message);
