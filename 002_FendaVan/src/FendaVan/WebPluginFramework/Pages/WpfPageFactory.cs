@@ -70,7 +70,7 @@ namespace FendaVan.WebPluginFramework.Pages
 
         public static void RegisterPageOverlay(string fullTypeName, string overlayFullTypeName)
         {
-            if (fullTypeName.StartsWith("Quasalia.")) fullTypeName = "QUASALIA." + fullTypeName.Substring(4);
+            if (fullTypeName.StartsWith("Quasalia.")) fullTypeName = "QUASALIA." + fullTypeName.Substring("Quasalia.".Length);
             mPageOverlayDic.Add(fullTypeName, overlayFullTypeName);
         }
 
