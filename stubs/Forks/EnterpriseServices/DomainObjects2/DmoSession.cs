@@ -224,6 +224,10 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             }
         }
 
+        public object Load(Type type, object id) {
+            return Load(new DmoIdentity(type, id));
+        }
+
         public object Load(IDmoIdentity identity) {
             var query = new DmoQuery(identity.DmoType);
             foreach (var pair in identity.Keys) {
