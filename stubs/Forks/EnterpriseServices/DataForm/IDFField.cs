@@ -49,10 +49,10 @@ namespace Forks.EnterpriseServices.DataForm {
     public class DFInfo : IDFInfo {
 
         private static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo> mInfos = new System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo>();
+        private readonly Type mType;
 
         private DFInfo(Type type) {
-            DFClass = type;
-            LogicName = LogicNameAttribute.GetLogicName(type);
+            mType = type;
         }
 
         public static DFInfo Get(Type type) {
@@ -67,9 +67,13 @@ namespace Forks.EnterpriseServices.DataForm {
             get { return Fields; }
         }
 
-        public string LogicName { get; private set; }
+        public string LogicName {
+            get { return LogicNameAttribute.GetLogicName(mType); }
+        }
 
-        public Type DFClass { get; private set; }
+        public Type DFClass {
+            get { return mType; }
+        }
     }
 
     public static class Extension {

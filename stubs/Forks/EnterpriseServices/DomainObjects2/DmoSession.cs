@@ -27,10 +27,10 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             Database = Path.GetFullPath(builder.DataSource);
             builder.DataSource = Database;
             SqlText.RegisterFunctions();
-            mConnection = new SqliteConnection(builder.ConnectionString);
+            // The provider sets the journal mode at each open (to Delete unless told): leaving WAL would wait for other sessions.
+            mConnection = new SqliteConnection(builder.ConnectionString + ";Journal Mode=Wal");
             mConnection.Open();
             Execute("PRAGMA busy_timeout = 30000", null);
-            Execute("PRAGMA journal_mode = WAL", null);
             SchemaDone = new HashSet<string>();
         }
 
@@ -224,16 +224,16 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             }
         }
 
+        public object Load(Type type, object id) {
+            return Load(new DmoIdentity(type, id));
+        }
+
         public object Load(IDmoIdentity identity) {
             var query = new DmoQuery(identity.DmoType);
             foreach (var pair in identity.Keys) {
                 query.Where.Conditions.Add(DQCondition.EQ(pair.Key, pair.Value));
             }
             return ExecuteScalar(query);
-        }
-
-        public object Load(Type type, object id) {
-            return Load(new DmoIdentity(type, id));
         }
 
         public void AddNew(object dmo) {
