@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using FendaVan.WebPluginFramework;
+using Forks.EnterpriseServices.DFXaml2;
 using Forks.Utils.Configuration;
 using Quasalia.MainSystem;
 using Quasalia.MainSystem.LoginControls;
@@ -93,6 +95,11 @@ namespace Quasalia.Tests.MainSystem {
 
         [Fact]
         public void SystemsAreSubsitesReachedOverHttp() {
+            var root = Path.GetDirectoryName(typeof(MainSystemTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(root, "Quasalia.slnx"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
+            var shipped = (SystemCollection)DFXamlUtil.Load(File.OpenRead(Path.Combine(root, "web/MainSystem/config/systems.xml")));
+            Assert.Equal(new[] { "MainSystem" }, new SystemManager(shipped).Select(s => s.Name));
+
             var manager = Systems(new SystemEntry { Name = "B3", DisplayName = "屠宰", WebRoot = "http://127.0.0.1/B2/O/B3/" });
             Assert.Equal(new[] { "B3", "MainSystem" }, manager.Select(s => s.Name).OrderBy(n => n));
             Assert.True(manager.Exist("b3"));

@@ -34,23 +34,6 @@ namespace Forks.EnterpriseServices.Messaging {
         Message Handle(Message msg);
     }
 
-    public interface IEndPoint { }
-
-    public interface IHttpClient { }
-
-    public class HttpClient : IHttpClient { }
-
-    public static class EndPoint {
-
-        public static IEndPoint Local(Dispatch dispatch) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        public static IEndPoint Http(string url, IHttpClient client) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-    }
-
     public interface ISwitchService {
         IQueueSendService GetQueueSendService(string alias);
     }
@@ -66,35 +49,4 @@ namespace Forks.EnterpriseServices.Messaging {
     }
 
     public interface IQueueMessageCallback { }
-
-    /// <summary>Sends messages to the end points of their systems ("/{alias}/path").</summary>
-    public class Switch {
-
-        public Switch(ISwitchService service) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        public Message Send(string path, Message msg) { throw new NotImplementedException(); }
-        public void QueueSend(string path, Message msg) { throw new NotImplementedException(); }
-        public void QueueSend(string path, Message msg, Type callbackType) { throw new NotImplementedException(); }
-        public void UpdateEndPoint(string alias, IEndPoint endPoint) { throw new NotImplementedException(); }
-        public void SetSelfAlias(string alias) { throw new NotImplementedException(); }
-        public void SetDefaultAlias(string alias) { throw new NotImplementedException(); }
-    }
-
-    /// <summary>Hands each message to the handler registered for its path.</summary>
-    public class Dispatch {
-
-        public Dispatch(IDispatchService service) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        public Dispatch(IDispatchService service, Switch sw) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        protected virtual void BeforeProcess(Message msg) { }
-
-        public void Register(string path, IHandler handler) { throw new NotImplementedException(); }
-    }
 }
