@@ -100,7 +100,8 @@ namespace Quasalia.Tests.MainSystem {
             var shipped = (SystemCollection)DFXamlUtil.Load(File.OpenRead(Path.Combine(root, "web/MainSystem/config/systems.xml")));
             Assert.Equal(new[] { "MainSystem" }, new SystemManager(shipped).Select(s => s.Name));
 
-            var manager = Systems(new SystemEntry { Name = "B3", DisplayName = "屠宰", WebRoot = "http://127.0.0.1/B2/O/B3/" });
+            var manager = new SystemManager((SystemCollection)DFXamlUtil.Load("<SystemCollection xmlns='clr-namespace:Quasalia.MainSystem;assembly=Quasalia.MainSystem'>" +
+                "<System Name='B3' DisplayName='屠宰' WebRoot='http://127.0.0.1/B2/O/B3/'/></SystemCollection>"));
             Assert.Equal(new[] { "B3", "MainSystem" }, manager.Select(s => s.Name).OrderBy(n => n));
             Assert.True(manager.Exist("b3"));
             Assert.Equal("http://127.0.0.1/B2/O/B3/MessagingHandler.aspx", manager.Get("B3").EndPointUrl);

@@ -117,10 +117,10 @@ namespace Forks.EnterpriseServices.DFXaml2 {
 
         private static void Fill(object obj, PropertyInfo property, System.Collections.Generic.List<XElement> items, string text) {
             var type = property.PropertyType;
-            if (items.Count == 0) {
+            var collection = type.IsArray || IsSimple(type) ? null : property.GetValue(obj, null);
+            if (IsSimple(type)) {
                 property.SetValue(obj, Parse(text, type), null);
-            } else if (!type.IsArray && (typeof(IList).IsAssignableFrom(type) || typeof(IDictionary).IsAssignableFrom(type))) {
-                var collection = property.GetValue(obj, null);
+            } else if (collection is IList || collection is IDictionary || !type.IsArray && (typeof(IList).IsAssignableFrom(type) || typeof(IDictionary).IsAssignableFrom(type))) {
                 if (collection == null) property.SetValue(obj, collection = Activator.CreateInstance(type), null);
                 Add(collection, items);
             } else if (type.IsArray) {
@@ -156,15 +156,14 @@ namespace Forks.EnterpriseServices.DFXaml2 {
                 } else {
                     foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance)) {
                         if (property.GetIndexParameters().Length > 0 || !property.CanRead || property.IsDefined(typeof(NonDFXamlPropertyAttribute), true)) continue;
-                        var isCollection = typeof(IList).IsAssignableFrom(property.PropertyType) || typeof(IDictionary).IsAssignableFrom(property.PropertyType);
-                        if (!property.CanWrite && (!isCollection || property.PropertyType.IsArray)) continue;
                         var v = property.GetValue(value, null);
-                        if (v == null) continue;
+                        var isCollection = (v is IList || v is IDictionary) && !(v is byte[]);
+                        if (v == null || !property.CanWrite && (!isCollection || v is Array)) continue;
                         if (IsSimple(v.GetType())) {
                             e.SetAttributeValue(property.Name, Text(v));
                         } else {
                             var holder = new XElement(XName.Get(e.Name.LocalName + "." + property.Name, e.Name.NamespaceName));
-                            if (isCollection && !v.GetType().IsArray) AddItems(holder, v);
+                            if (isCollection) AddItems(holder, v);
                             else holder.Add(Write(v, null));
                             e.Add(holder);
                         }

@@ -1,7 +1,13 @@
-// Stand-in for the Forks message routing (Forks.EnterpriseServices.Messaging): the switch, the dispatch and their end points.
+// Stand-in for the Forks message routing (Forks.EnterpriseServices.Messaging): the switch, the dispatch, their end points and the HTTP transport.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
 using System.Threading.Tasks;
+using System.Xml.Linq;
+using Forks.EnterpriseServices.DFXaml2;
 
 namespace Forks.EnterpriseServices.Messaging {
 
@@ -10,9 +16,44 @@ namespace Forks.EnterpriseServices.Messaging {
         Message Send(string path, Message msg);
     }
 
-    public interface IHttpClient { }
+    /// <summary>Posts a message's bytes to a system's MessagingHandler.aspx and gives the answer's.</summary>
+    public interface IHttpClient {
+        byte[] Post(string url, byte[] body);
+    }
 
-    public class HttpClient : IHttpClient { }
+    public class HttpClient : IHttpClient {
+
+        public byte[] Post(string url, byte[] body) {
+            using (var client = new WebClient()) {
+                client.Headers[HttpRequestHeader.ContentType] = "text/xml; charset=utf-8";
+                return client.UploadData(url, "POST", body);
+            }
+        }
+    }
+
+    /// <summary>The HTTP exchange that HttpServerPoint reads a message from and writes the answer to.</summary>
+    public interface IHttpRequest {
+        Stream GetRequestStream();
+        Stream GetResponseStream();
+    }
+
+    /// <summary>The receiving end of the HTTP end point: hands the posted message to the dispatch and writes back its answer.</summary>
+    public class HttpServerPoint {
+
+        private readonly IHttpRequest mRequest;
+        private readonly Dispatch mDispatch;
+
+        public HttpServerPoint(IHttpRequest request, Dispatch dispatch) {
+            mRequest = request;
+            mDispatch = dispatch;
+        }
+
+        public void Process() {
+            var e = XElement.Load(mRequest.GetRequestStream());
+            var answer = mDispatch.Process((string)e.Attribute("Path"), EndPoint.FromXml(e));
+            EndPoint.ToXml(answer, null).Save(mRequest.GetResponseStream());
+        }
+    }
 
     public static class EndPoint {
 
@@ -22,7 +63,25 @@ namespace Forks.EnterpriseServices.Messaging {
         }
 
         public static IEndPoint Http(string url, IHttpClient client) {
-            return new HttpEndPoint(url);
+            return new HttpEndPoint(url, client);
+        }
+
+        /// <summary>A message on the wire: its path, ids, sender and error as attributes, its space as DFXaml.</summary>
+        internal static XElement ToXml(Message msg, string path) {
+            var e = new XElement("Message", new XAttribute("ID", msg.ID), new XAttribute("UserID", msg.UserID), XElement.Parse(DFXamlUtil.WriteXaml(msg.Space)));
+            if (path != null) e.SetAttributeValue("Path", path);
+            if (msg.Sender != null) e.SetAttributeValue("Sender", msg.Sender);
+            if (msg.Error != null) e.Add(new XElement("Error", new XAttribute("Message", msg.Error.Message ?? ""),
+                new XAttribute("ExceptionType", msg.Error.ExceptionType ?? ""), new XAttribute("StackTrace", msg.Error.StackTrace ?? "")));
+            return e;
+        }
+
+        internal static Message FromXml(XElement e) {
+            var error = e.Element("Error");
+            return new Message((string)e.Attribute("ID"), (DomainSpace)DFXamlUtil.Load(e.Elements().First(c => c.Name != "Error").ToString()), (string)e.Attribute("UserID")) {
+                Sender = (string)e.Attribute("Sender"),
+                Error = error == null ? null : new Error { Message = (string)error.Attribute("Message"), ExceptionType = (string)error.Attribute("ExceptionType"), StackTrace = (string)error.Attribute("StackTrace") }
+            };
         }
 
         /// <summary>
@@ -48,13 +107,16 @@ namespace Forks.EnterpriseServices.Messaging {
         private sealed class HttpEndPoint : IEndPoint {
 
             private readonly string mUrl;
+            private readonly IHttpClient mClient;
 
-            public HttpEndPoint(string url) {
+            public HttpEndPoint(string url, IHttpClient client) {
                 mUrl = url;
+                mClient = client;
             }
 
             public Message Send(string path, Message msg) {
-                throw new NotImplementedException("messages over HTTP (" + mUrl + ") come with the systems beside MainSystem");
+                var body = Encoding.UTF8.GetBytes(ToXml(msg, path).ToString(SaveOptions.DisableFormatting));
+                return FromXml(XElement.Load(new MemoryStream(mClient.Post(mUrl, body))));
             }
         }
     }
