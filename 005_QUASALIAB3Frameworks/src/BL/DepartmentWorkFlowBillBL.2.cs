@@ -15,7 +15,7 @@ namespace QUASALIA.B3Frameworks.BL
         /// <summary>
         /// Puts the bill on the step endStateID (0 draft, -1 finished) and hands the to-do messages of the step before
         /// over to the approvers of the new one; with WeChat approval on, each approver also gets an approval request
-        /// whose actions forward the bill to the next step or return it to the draft.
+        /// whose actions forward the bill to the next step or return it to the one before.
         /// </summary>
         protected void ChangeWorkFlowState(T dmo, long endStateID)
         {
@@ -44,9 +44,7 @@ namespace QUASALIA.B3Frameworks.BL
                 new ToDoUserMessage { TargetDmoTypeID = typeID, TargetDmoID = dmo.ID, DependOn = dependOn, Text = text });
 
             if (!HasWorkFlowWeChatApproveFeature || !new B3FrameworksConfig().WorkFlowWeChatApproveEnabled.Value) return;
-            var details = this.Session.GetSingleDmo<DepartmentWorkFlow>(new Tuple<string, object>("ID", dmo.DepartmentWorkFlow_ID)).Details.Select(item => item.ID).ToList();
-            int index = details.IndexOf(endStateID);
-            long next = index >= 0 && index + 1 < details.Count ? details[index + 1] : -1;
+            var wf = this.Session.GetSingleDmo<DepartmentWorkFlow>(new Tuple<string, object>("ID", dmo.DepartmentWorkFlow_ID));
             var externalMessageBL = BIFactory.Create<IExternalMessageBL>(this);
             var userBL = BIFactory.Create<IUserBL>(this);
             string data = new JavaScriptSerializer().Serialize(dmo);
@@ -59,8 +57,8 @@ namespace QUASALIA.B3Frameworks.BL
                     Subject = mDFInfo.LogicName + "审批",
                     Content = text,
                     BusinessNo = dmo.Code,
-                    ApproveAction = string.Format("{0} {1} 工作流审批 {2}", typeID, dmo.ID, next),
-                    RejectAction = string.Format("{0} {1} 工作流退回 0", typeID, dmo.ID),
+                    ApproveAction = string.Format("{0} {1} 工作流审批 {2}", typeID, dmo.ID, wf.GetNextStateID(endStateID)),
+                    RejectAction = string.Format("{0} {1} 工作流退回 {2}", typeID, dmo.ID, wf.GetPrevStateID(endStateID)),
                     Data = data,
                     DataTemplateName = WeChatDataTemplateNameAttribute.GetTemplateName(typeof(T))
                 });

@@ -135,7 +135,7 @@ namespace Forks.EnterpriseServices.BusinessInterfaces {
 
     /// <summary>
     /// A call from outside any BL runs in a session of its own: committed when the method returns (unless it is
-    /// marked [Transaction(Ignore)]), rolled back when it throws, and closed either way.
+    /// marked [Transaction(Ignore)]), rolled back as soon as it throws, and closed either way.
     /// </summary>
     public sealed class DmoTransactionPlugin : BIPluginBase {
         public override void EmitInit(ILGenerator ilgen, BMGenContext context) {
@@ -157,6 +157,20 @@ namespace Forks.EnterpriseServices.BusinessInterfaces {
         }
 
         public override void EmitFinally(ILGenerator ilgen, BMGenContext context) {
+            EmitEnd(ilgen, context);
+        }
+
+        /// <summary>A failed call rolls back at once, before the plugins after this one handle the exception.</summary>
+        public override IEnumerable<Type> GetExceptionHandlers(BMGenContext context) {
+            return new[] { typeof(Exception) };
+        }
+
+        public override bool EmitExceptionHandler(ILGenerator ilgen, BMGenContext context, Type type) {
+            EmitEnd(ilgen, context);
+            return false;
+        }
+
+        private static void EmitEnd(ILGenerator ilgen, BMGenContext context) {
             ilgen.Emit(OpCodes.Ldloc, context.ProxyVar);
             ilgen.Emit(OpCodes.Ldloc, (LocalBuilder)context.MethodStates["tx_own"]);
             ilgen.Emit(OpCodes.Call, typeof(BIPluginBase).GetMethod("EndTransaction"));
