@@ -1,3 +1,4 @@
+using FendaVan.WebPluginFramework;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework.Plugins;
 

@@ -23,6 +23,11 @@ namespace Forks.Utils {
             return (T)Attribute.GetCustomAttribute(member, typeof(T), true);
         }
 
+        /// <summary>The attribute T of the member (inherited too), or null.</summary>
+        public static T GetAttribute<T>(this MemberInfo member) where T : Attribute {
+            return member.EGetNullableAttribute<T>();
+        }
+
         public static T EGetAttribute<T>(this Assembly assembly) where T : Attribute {
             return (T)Attribute.GetCustomAttribute(assembly, typeof(T));
         }
@@ -35,6 +40,15 @@ namespace Forks.Utils {
         /// <summary>Raises the event when it has handlers.</summary>
         public static void ECall<T>(this EventHandler<T> handler, object sender, T e) {
             if (handler != null) handler(sender, e);
+        }
+
+        public static T[] EGetAttributes<T>(this MemberInfo member, bool inherit) where T : Attribute {
+            return Array.ConvertAll(Attribute.GetCustomAttributes(member, typeof(T), inherit), a => (T)a);
+        }
+
+        /// <summary>Calls the action when the object is not null.</summary>
+        public static void MapNull<T>(this T obj, Action<T> action) where T : class {
+            if (obj != null) action(obj);
         }
 
         /// <summary>Disposes the object when there is one.</summary>

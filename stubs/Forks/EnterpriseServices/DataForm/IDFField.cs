@@ -40,13 +40,23 @@ namespace Forks.EnterpriseServices.DataForm {
     /// <summary>The fields of a data-form class.</summary>
     public interface IDFInfo {
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> Fields { get; }
+
+        string LogicName { get; }
     }
 
+    /// <summary>The data-form description of a class: its logic name (LogicNameAttribute) and its fields.</summary>
     [Serializable]
     public class DFInfo : IDFInfo {
 
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo> mInfos = new System.Collections.Concurrent.ConcurrentDictionary<Type, DFInfo>();
+        private readonly Type mType;
+
+        private DFInfo(Type type) {
+            mType = type;
+        }
+
         public static DFInfo Get(Type type) {
-            throw new NotImplementedException("DFInfo.Get comes with the issue that runs the data forms");
+            return mInfos.GetOrAdd(type, t => new DFInfo(t));
         }
 
         public IDFFields Fields {
@@ -58,11 +68,11 @@ namespace Forks.EnterpriseServices.DataForm {
         }
 
         public string LogicName {
-            get { throw new NotImplementedException("DFInfo.LogicName comes with the issue that runs the data forms"); }
+            get { return LogicNameAttribute.GetLogicName(mType); }
         }
 
         public Type DFClass {
-            get { throw new NotImplementedException("DFInfo.DFClass comes with the issue that runs the data forms"); }
+            get { return mType; }
         }
     }
 
@@ -76,10 +86,12 @@ namespace Forks.EnterpriseServices.DataForm {
 
     /// <summary>An object with extension objects, one per extension type.</summary>
     public interface IDmoExtEnabled {
-        IDictionary<Type, IExtDmo> ExtObjs { get; }
+        Dictionary<Type, IExtDmo> ExtObjs { get; }
     }
 
+    /// <summary>An extension object, stored under the ID of the object it extends.</summary>
     public interface IExtDmo {
+        long ID { get; set; }
     }
 
     /// <summary>Gives the page of a named value.</summary>

@@ -47,9 +47,11 @@ namespace Forks.Utils.Configuration {
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ConfigurationEnabledAttribute : Attribute { }
 
+    /// <summary>SwitchedVarName: the item's value differs by this variable (e.g. DomainID).</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-    public sealed class ConfigurationItemAttribute : Attribute {
+    public class ConfigurationItemAttribute : Attribute {
         public Type EnumType { get; set; }
+        public string SwitchedVarName { get; set; }
     }
 
     public abstract class BaseConfigurationItem {
@@ -59,8 +61,19 @@ namespace Forks.Utils.Configuration {
         public ItemDataType DataType { get; protected set; }
         public object Value { get; set; }
         public IEnumerable<IMetadata> Metadatas { get; protected set; }
-        public IDictionary SupposeToChoose { get; protected set; }
+        /// <summary>The enum whose values an int item chooses from, or null.</summary>
+        public Type SupposeToChoose { get; protected set; }
     }
+
+    /// <summary>An item that takes its value per domain (Config DomainID).</summary>
+    public class SwitchedConfigurationItem : BaseConfigurationItem { }
+
+    /// <summary>The values of the *Hash configuration items.</summary>
+    public class BoolHashtable : Dictionary<string, bool> { }
+    public class IntHashtable : Dictionary<string, int> { }
+    public class DecimalHashtable : Dictionary<string, decimal> { }
+    public class StringHashtable : Dictionary<string, string> { }
+    public class DateTimeHashtable : Dictionary<string, DateTime> { }
 
     public class ConfigurationItem : BaseConfigurationItem {
 
@@ -139,6 +152,11 @@ namespace Forks.Utils.Configuration {
                 if (reference != null) reference.Bind(type.FullName + "." + property.Name, property);
             }
         }
+
+        /// <summary>Adds the items a [ConfigurationEnabled] class declares to the center.</summary>
+        public static void Register(Type type) {
+            throw new NotImplementedException("ConfigurationUtil.Register comes with the issue that runs the configuration");
+        }
     }
 
     internal interface IConfigRef {
@@ -189,7 +207,7 @@ namespace Forks.Utils.Configuration {
     }
     public class DateTimeConfigRef : ConfigRef<DateTime> { public DateTimeConfigRef(DateTime value) : base(value) { } }
     public class BoolListConfigRef : ConfigRef<IList<bool>> { public BoolListConfigRef(IList<bool> value) : base(value) { } }
-    public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef(IList<int> value) : base(value) { } }
+    public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef() : base(null) { } public IntListConfigRef(IList<int> value) : base(value) { } public IntListConfigRef(IEnumerable<int> value) : base(new List<int>(value)) { } }
     public class DecimalListConfigRef : ConfigRef<IList<decimal>> { public DecimalListConfigRef(IList<decimal> value) : base(value) { } }
     public class StringListConfigRef : ConfigRef<IList<string>> { public StringListConfigRef() : base(null) { } public StringListConfigRef(IList<string> value) : base(value) { } }
     public class DateTimeListConfigRef : ConfigRef<IList<DateTime>> { public DateTimeListConfigRef(IList<DateTime> value) : base(value) { } }

@@ -7,6 +7,10 @@ namespace Forks.Utils.IO {
 
     public static class FS {
 
+        public static string[] GetFiles(string folder, string pattern, SearchOption option) {
+            return Directory.GetFiles(folder, pattern, option);
+        }
+
         public static Stream OpenRead(string path, bool shareWrite, int bufferSize) {
             return new FileStream(path, FileMode.Open, FileAccess.Read, shareWrite ? FileShare.ReadWrite : FileShare.Read, bufferSize);
         }
@@ -28,6 +32,18 @@ namespace Forks.Utils.IO {
 
         public static Stream OpenRead(string path, bool shareWrite) {
             return OpenRead(path, shareWrite, 4096);
+        }
+
+        public static Stream OpenWrite(string path) {
+            return OpenWrite(path, 4096, false);
+        }
+
+        public static string ReadAllText(string path) {
+            return ReadAllText(path, null, false);
+        }
+
+        public static void WriteAllText(string path, string text) {
+            WriteAllText(path, text, null, false);
         }
 
         public static Stream OpenWrite(string path, int bufferSize, bool append) {
