@@ -1,4 +1,4 @@
-using FendaVan.WebPluginFramework.Plugins;
+using FendaVan.WebPluginFramework;
 
 namespace QUASALIA.B3ClientService
 {

@@ -323,7 +323,7 @@ namespace QUASALIA.B3Frameworks.Utils
         /// Makes one partially filled T per row. The action must not add select columns, since
         /// values are mapped to properties by position, starting at column 0.
         /// </summary>
-        public static IList<T> GetPartialFieldsDmoList<T>(IDmoSession session,
+        public static IList<T> GetPartialFieldsDmoList<T>(this IDmoSession session,
             Action<DQueryDom> action, params string[] fields)
         {
             var ret = new List<T>();
