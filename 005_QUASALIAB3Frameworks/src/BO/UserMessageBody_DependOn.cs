@@ -13,6 +13,8 @@ namespace QUASALIA.B3Frameworks.BO
     [Serializable][KeyField("ID", KeyGenType.Identity)][BOClass][DFClass][DBIndexType("IDX_B3Frameworks_UserMessageBody_DependOn_Clustered", IndexType.Clustered)][DBIndex("IDX_B3Frameworks_UserMessageBody_DependOn_Clustered", "DependOn", false, 0)]
     public class UserMessageBody_DependOn
     {
+        public long ID {get;set;}
+
         /// <summary>
         /// UserMessageBody_DependOnרë<see cref="UserMessageBody_ID"/>
         /// </summary>

@@ -86,5 +86,137 @@ namespace Quasalia.Tests.B3Frameworks {
             store.CargoSpaces.RemoveAt(0);
             Assert.Equal("仓库中不可删除货位", Error(() => stores.Update(store)));
         }
+
+        /// <summary>A new employee of the department with his user (role schema employee) in the division.</summary>
+        private string NewStaff(Department department) {
+            var name = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var employee = Insert<IEmployeeBL, Employee>(new Employee { Name = name, Code = name, Department_ID = department.ID });
+            BIFactory.Create<IEmployeeBL>().ActivateUser(employee, name, "pw");
+            return name;
+        }
+
+        private long DomainUserID(string name) {
+            return BIFactory.Create<IDomainUserBL>().LoadByUser(mManager.Domain_ID.Value, mUsers.Get(name).ID).ID;
+        }
+
+        /// <summary>A notice of the department to the group, made by the user.</summary>
+        private static Notice NewNotice(INoticeBL notices, string user, Department department, DomainUserGroup group) {
+            using (new SpecialDomainUserBLScope(user)) {
+                var notice = new Notice { Title = "放假通知", Text = "明天放假" };
+                notices.InitNewDmo(notice);
+                notice.Department_ID = department.ID;
+                notice.DomainGroups.Add(new Notice_DomainUserGroup { DomainUserGroup_ID = group.ID });
+                notices.Insert(notice);
+                return notice;
+            }
+        }
+
+        private static void SetConfig(string name, object value) {
+            new B3FrameworksConfig();
+            ConfigurationCenter.Default[typeof(B3FrameworksConfig).FullName + "." + name].Value = value;
+        }
+
+        [Fact]
+        public void BillsAreNumberedCheckedFinishedAndVoided() {
+            SetConfig("EnableBillCode", true);
+            SetConfig("BillCodeRole", "yyyyMMddD3");
+            var notices = BIFactory.Create<INoticeBL>();
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "办公室", Code = "O" + mDivisions });
+            var writer = NewStaff(department);
+            var reader = NewStaff(department);
+            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "全体", RoleSchema = "employee" });
+            BIFactory.Create<IDomainUserGroupBL>().AddUsers(group.ID, new[] { DomainUserID(reader) });
+            var notice = NewNotice(notices, writer, department, group);
+            var other = NewNotice(notices, writer, department, group);
+            var today = BLContext.Today.ToString("yyyyMMdd");
+            Assert.Equal(new[] { today + "001", today + "002" }, new[] { notices.Load(notice.ID).Code, notices.Load(other.ID).Code });
+            Assert.Equal(单据状态.未审核, notice.BillState);
+
+            // Checking tells the users of the notice's groups; a checked bill is finished, a new one voided.
+            notices.Check(notice);
+            Assert.Equal(new object[] { 单据状态.已审核, 1 }, new object[] { notices.Load(notice.ID).BillState, Count<Notice_Message>("Notice_ID", notice.ID) });
+            Assert.Equal(1, Count<Notice_Message>("User_ID", mUsers.Get(reader).ID));
+            Assert.Equal("当前单据的状态为已审核,不能被删除", Error(() => notices.Delete(notice)));
+            notices.Finish(notice);
+            Assert.Equal(单据状态.已完毕, notices.Load(notice.ID).BillState);
+            Assert.StartsWith("当前单据状态不是未审核", Error(() => notices.Nullify(notice)));
+            notices.Nullify(other);
+            Assert.Equal(new object[] { 单据状态.已作废, 0 }, new object[] { notices.Load(other.ID).BillState, Count<Notice_Message>("Notice_ID", other.ID) });
+            Assert.StartsWith("当前单据状态不是未审核", Error(() => notices.Check(other)));
+        }
+
+        private static int Unread(string user) {
+            using (new SpecialDomainUserBLScope(user)) {
+                return BIFactory.Create<IUserMessageBL>().GetUnReadMessageCount();
+            }
+        }
+
+        [Fact]
+        public void ANoticeGoesThroughItsDepartmentsWorkFlow() {
+            var notices = BIFactory.Create<INoticeBL>();
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "仓储部", Code = "W" + mDivisions });
+            var writer = NewStaff(department);
+            var approver = NewStaff(department);
+            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "仓储", RoleSchema = "employee" });
+            var step = new DepartmentWorkFlow_Detail { Name = "主管审批" };
+            step.Users.Add(new DepartmentWorkFlow_User { User_ID = mUsers.Get(approver).ID });
+            using (new SpecialDomainUserBLScope(writer)) {
+                var flows = BIFactory.Create<IDepartmentWorkFlowBL>();
+                var flow = new DepartmentWorkFlow { Name = "通知审批" };
+                flows.InitNewDmo(flow);
+                flow.Department_ID = department.ID;
+                flow.Details.Add(step);
+                flow.BillTypes.Add(new DepartmentWorkFlow_BillType { BillType = DmoTypeIDAttribute.GetID(typeof(Notice)) });
+                flows.Insert(flow);
+                flows.Check(flow);
+            }
+
+            // Saved in the department, the notice takes its work flow; entering it makes a to-do for the approver.
+            var notice = NewNotice(notices, writer, department, group);
+            Assert.NotNull(notice.DepartmentWorkFlow_ID);
+            using (new SpecialDomainUserBLScope(writer)) {
+                notices.EnterWorkFlow(notice);
+                Assert.Equal("当前单据已提交到工作流", Error(() => notices.EnterWorkFlow(notice)));
+            }
+            var stored = notices.Load(notice.ID);
+            Assert.Equal(new object[] { step.ID, "主管审批", mUsers.Get(writer).ID, 单据状态.未审核 },
+                new object[] { stored.DepartmentWorkFlow_Detail_ID, stored.DepartmentWorkFlow_Detail_Name, stored.WorkFlowSubmitUser_ID, stored.BillState });
+            Assert.Equal(new[] { 1, 1 }, new[] { Unread(approver), Unread(writer) });
+
+            // The approver's step ends the flow: the notice is checked and the to-do is gone.
+            using (new SpecialDomainUserBLScope(approver)) {
+                notices.Forward(notice, -1);
+            }
+            stored = notices.Load(notice.ID);
+            Assert.Equal(new object[] { -1L, 单据状态.已审核, mUsers.Get(approver).ID, true },
+                new object[] { stored.DepartmentWorkFlow_Detail_ID, stored.BillState, stored.LastWorkFlowUser_ID, stored.WorkFlowFinishTime.HasValue });
+            Assert.Equal(new[] { 0, 0 }, new[] { Unread(approver), Unread(writer) });
+        }
+
+        [Fact]
+        public void MessagesAreReadAndCleanedByWhatTheyDependOn() {
+            var reader = NewStaff(Insert<IDepartmentBL, Department>(new Department { Name = "财务部", Code = "F" + mDivisions }));
+            var readerID = mUsers.Get(reader).ID;
+            var messages = BIFactory.Create<IUserMessageBL>();
+            messages.Insert(mUsers.Get("system").ID, new[] { readerID }, new CommonUserMessage { Text = "请对账", DependOn = "对账" + mDivisions });
+            messages.Insert(mUsers.Get("system").ID, new[] { readerID }, new CommonUserMessage { Text = "请盘点" });
+            Assert.Equal(2, Unread(reader));
+            var query = new DmoQuery(typeof(UserMessage));
+            query.Where.Conditions.Add(DQCondition.EQ("ReceivingUser_ID", readerID));
+            query.OrderBy.Expressions.Add(DQOrderByExpression.Create("ID"));
+            long[] ids;
+            using (var session = Dmo.NewSession()) {
+                ids = session.ExecuteList(query).Cast<UserMessage>().Select(m => m.ID).ToArray();
+            }
+            Assert.Null(messages.Load(ids[1]));
+            using (new SpecialDomainUserBLScope(reader)) {
+                var mine = BIFactory.Create<IUserMessageBL>();
+                mine.Read(new[] { ids[1] });
+                Assert.Equal(1, mine.GetUnReadMessageCount());
+                Assert.Equal("请盘点", mine.LoadMessageBody(mine.Load(ids[1]).UserMessageBody_ID).Overview);
+            }
+            messages.CleanByDependOn("对账" + mDivisions);
+            Assert.Equal(new[] { 0, 1 }, new[] { Unread(reader), Count<UserMessage>("ReceivingUser_ID", readerID) });
+        }
     }
 }
