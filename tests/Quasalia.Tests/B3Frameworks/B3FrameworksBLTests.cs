@@ -1,14 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using Forks.EnterpriseServices.JsonRpc;
+using Forks.Utils;
+using Forks.Utils.Reflection;
 using Forks.Utils.Configuration;
 using QUASALIA.B3Frameworks;
 using QUASALIA.B3Frameworks.BL;
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
+using QUASALIA.B3Frameworks.Rpcs;
 using Xunit;
 
 namespace Quasalia.Tests.B3Frameworks {
@@ -217,6 +222,39 @@ namespace Quasalia.Tests.B3Frameworks {
             }
             messages.CleanByDependOn("对账" + mDivisions);
             Assert.Equal(new[] { 0, 1 }, new[] { Unread(reader), Count<UserMessage>("ReceivingUser_ID", readerID) });
+        }
+
+        private sealed class Exchange : IRpcRequest, IRpcRespose {
+            public string Json { get; set; }
+            public IDictionary<string, string> Headers { get; set; } = new Dictionary<string, string>();
+        }
+
+        /// <summary>A JSON-RPC call as 002's Rest.aspx handler makes it.</summary>
+        private static string Call(string method) {
+            var response = new Exchange();
+            RpcRuntime.Process(new Exchange { Json = "{\"id\":1,\"method\":\"" + method + "\",\"params\":[]}" }, response);
+            return response.Json;
+        }
+
+        [Fact]
+        public void ItsRpcsAnswerAtTheirPathsAndAvatarsAreStoredAsAttachments() {
+            Config.GlobalVars["ert_app"] = "MainSystem";
+            new TypeWalker(new[] { typeof(UserMessageRpc).Assembly }).Accept(new GroupTypeVisitor(new RpcMethodScanner(), new RpcObjectScanner()));
+            var reader = NewStaff(Insert<IDepartmentBL, Department>(new Department { Name = "质检部", Code = "Q" + mDivisions }));
+            BIFactory.Create<IUserMessageBL>().Insert(mUsers.Get("system").ID, new[] { mUsers.Get(reader).ID }, new CommonUserMessage { Text = "请检验" });
+            using (new SpecialDomainUserBLScope(reader)) {
+                Assert.Equal("{\"id\":1,\"result\":1}", Call("/MainSystem/B3Frameworks/Rpcs/UserMessageRpc/GetUnReadMessageCount"));
+                Assert.Equal("{\"id\":1,\"result\":null}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
+                var avatars = BIFactory.Create<IUserAvatarBL>();
+                var first = new Attachment { ContentType = "image/png", Data = new byte[] { 1, 2 }, Size = 2 };
+                avatars.Upload(first);
+                var second = new Attachment { ContentType = "image/png", Data = new byte[] { 3 }, Size = 1 };
+                avatars.Upload(second);
+                Assert.Equal("{\"id\":1,\"result\":\"Tools/ViewAttachment.aspx?ID=" + second.ID + "\"}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
+                var attachments = BIFactory.Create<IDmoAttachmentBL>();
+                Assert.Equal(new byte[] { 3 }, attachments.LoadAttachment(second.ID).Data);
+                Assert.Null(attachments.LoadAttachment(first.ID));
+            }
         }
     }
 }
