@@ -1,5 +1,5 @@
 using FendaVan.WebControls2;
-using FendaVan.WebPluginFramework.Plugins;
+using FendaVan.WebPluginFramework;
 
 namespace Quasalia.MainSystem
 {

@@ -81,7 +81,7 @@ namespace Quasalia.MainSystem
 
         public void UpdateEndPoints(string webroot)
         {
-            var sw = FendaVan.WebPluginFramework.Wpf.MessageSwitch;
+            var sw = Wpf.MessageSwitch;
             mSystems["MainSystem"].WebRoot = webroot;
 
             foreach (var item in mSystems.Values)

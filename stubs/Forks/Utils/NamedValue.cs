@@ -89,6 +89,14 @@ namespace Forks.Utils {
             return new NamedValue<T>(value);
         }
 
+        public static bool operator ==(NamedValue<T> x, NamedValue<T> y) {
+            return x.mValue == y.mValue;
+        }
+
+        public static bool operator !=(NamedValue<T> x, NamedValue<T> y) {
+            return x.mValue != y.mValue;
+        }
+
         public bool Equals(NamedValue<T> other) {
             return mValue == other.mValue;
         }
@@ -105,8 +113,6 @@ namespace Forks.Utils {
             return mValue.CompareTo(((NamedValue<T>)obj).mValue);
         }
 
-        public static bool operator ==(NamedValue<T> a, NamedValue<T> b) { return a.mValue == b.mValue; }
-        public static bool operator !=(NamedValue<T> a, NamedValue<T> b) { return a.mValue != b.mValue; }
         public static bool operator <(NamedValue<T> a, NamedValue<T> b) { return a.mValue < b.mValue; }
         public static bool operator >(NamedValue<T> a, NamedValue<T> b) { return a.mValue > b.mValue; }
         public static bool operator <=(NamedValue<T> a, NamedValue<T> b) { return a.mValue <= b.mValue; }

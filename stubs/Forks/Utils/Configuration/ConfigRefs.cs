@@ -59,8 +59,19 @@ namespace Forks.Utils.Configuration {
         public ItemDataType DataType { get; protected set; }
         public object Value { get; set; }
         public IEnumerable<IMetadata> Metadatas { get; protected set; }
-        public IDictionary SupposeToChoose { get; protected set; }
+        /// <summary>The enum whose values an int item chooses from, or null.</summary>
+        public Type SupposeToChoose { get; protected set; }
     }
+
+    /// <summary>An item that takes its value per domain (Config DomainID).</summary>
+    public class SwitchedConfigurationItem : BaseConfigurationItem { }
+
+    /// <summary>The values of the *Hash configuration items.</summary>
+    public class BoolHashtable : Dictionary<string, bool> { }
+    public class IntHashtable : Dictionary<string, int> { }
+    public class DecimalHashtable : Dictionary<string, decimal> { }
+    public class StringHashtable : Dictionary<string, string> { }
+    public class DateTimeHashtable : Dictionary<string, DateTime> { }
 
     public class ConfigurationItem : BaseConfigurationItem {
 
@@ -138,6 +149,11 @@ namespace Forks.Utils.Configuration {
                 var reference = property.GetIndexParameters().Length == 0 ? property.GetValue(obj, null) as IConfigRef : null;
                 if (reference != null) reference.Bind(type.FullName + "." + property.Name, property);
             }
+        }
+
+        /// <summary>Adds the items a [ConfigurationEnabled] class declares to the center.</summary>
+        public static void Register(Type type) {
+            throw new NotImplementedException("ConfigurationUtil.Register comes with the issue that runs the configuration");
         }
     }
 
