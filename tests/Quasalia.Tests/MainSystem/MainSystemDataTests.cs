@@ -10,11 +10,8 @@ using Xunit;
 namespace Quasalia.Tests.MainSystem {
 
     /// <summary>MainSystem's rules on the process's default database, a temporary SQLite file.</summary>
+    [Collection("Database")]
     public class MainSystemDataTests {
-
-        static MainSystemDataTests() {
-            Dmo.Init(new DmoSettings(Path.Combine(Path.GetTempPath(), "mainsystem-" + Guid.NewGuid().ToString("N") + ".db")));
-        }
 
         [Fact]
         public void ShortUrlsKeepTheirIdsAndStepPastTakenOnes() {

@@ -49,7 +49,12 @@ namespace Quasalia.Tests.Orm {
         }
     }
 
-    public sealed class WpfDbTests : IClassFixture<WpfDb>, IDisposable {
+    /// <summary>The tests on the process's default database, which one WpfDb starts.</summary>
+    [CollectionDefinition("Database")]
+    public sealed class DatabaseCollection : ICollectionFixture<WpfDb> { }
+
+    [Collection("Database")]
+    public sealed class WpfDbTests : IDisposable {
 
         // Calls run as the internal user, as 003's own background work does.
         public WpfDbTests() {
