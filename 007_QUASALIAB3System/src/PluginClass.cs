@@ -1,5 +1,4 @@
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Plugins;
 
 namespace QUASALIA.B3System
 {

@@ -1,6 +1,6 @@
 using FendaVan.WebPluginFramework;
 using FendaVan.WebControls2;
-using FendaVan.WebPluginFramework.Plugins;
+using FendaVan.WebPluginFramework;
 
 namespace Quasalia.MainSystem
 {
