@@ -88,7 +88,7 @@ namespace QUASALIA.B3Frameworks.BL
                 if (start.Year != dmo.Year) break;
                 i++;
             }
-            for (i = 1; i <= 12; i++)
+            for (i = dmo.MonthDetails.Count + 1; i <= 12; i++)
                 dmo.MonthDetails.Add(new WeekSetting_Month
                 {
                     Month = i,

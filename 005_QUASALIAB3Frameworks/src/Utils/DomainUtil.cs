@@ -36,9 +36,9 @@ namespace QUASALIA.B3Frameworks.Utils
         /// <returns></returns>
         public static bool HasDomainPermissin(long domainPermission, long domainID)
         {
-            // For example, branch ID 3 tests bit 2, so a mask of 0b0100 passes. The shift is done
-            // on an int, so only branch IDs 1 to 32 map to distinct bits.
-            return !((domainPermission & (1 << (int)domainID - 1)) == 0);
+            // For example, branch ID 3 tests bit 2, so a mask of 0b0100 passes; branch IDs 1 to 64
+            // map to distinct bits.
+            return !((domainPermission & (1L << (int)domainID - 1)) == 0);
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace QUASALIA.B3Frameworks.Utils
             {
                 //and ({0}.DomainPermission & {1}) > 0
                 ((DQGroupCondition)query.Where).Conditions.Add(DQExpression.InEQ(
-                    DQExpression.BitAnd(DQExpression.Field(joinAlias, "DomainPermission"), DQExpression.Value(1 << (int)DomainContext.Current.ID - 1))
+                    DQExpression.BitAnd(DQExpression.Field(joinAlias, "DomainPermission"), DQExpression.Value(1L << (int)DomainContext.Current.ID - 1))
                     , DQExpression.ConstValue(0)));
             }
 

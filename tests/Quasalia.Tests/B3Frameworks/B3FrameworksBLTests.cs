@@ -256,5 +256,24 @@ namespace Quasalia.Tests.B3Frameworks {
                 Assert.Null(attachments.LoadAttachment(first.ID));
             }
         }
+
+        [Fact]
+        public void AYearsWeeksStartOnItsFirstMondayAndItHasTwelveMonths() {
+            var weeks = BIFactory.Create<IWeekSettingBL>();
+            var year = new WeekSetting();
+            weeks.InitNewDmo(year);
+            Assert.Equal(DateTime.Today.Year, year.Year);
+            year.Year = 2024;
+            weeks.Insert(year);
+            var stored = weeks.Load(year.ID);
+            var details = stored.Details.OrderBy(d => d.Number).ToList();
+            Assert.Equal(new object[] { "2024", 12, 53, new DateTime(2024, 1, 1), new DateTime(2025, 1, 5) },
+                new object[] { stored.Name, stored.MonthDetails.Count, details.Count, details[0].WeekStart, details.Last().WeekEnd });
+            var again = new WeekSetting();
+            weeks.InitNewDmo(again);
+            Assert.Equal(2025, again.Year);
+            again.Year = 2024;
+            Assert.Equal("已存在2024年度的周次设置", Error(() => weeks.Insert(again)));
+        }
     }
 }
