@@ -14,6 +14,7 @@ using QUASALIA.B3Frameworks.BL;
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 using QUASALIA.B3Frameworks.Rpcs;
+using QUASALIA.B3Frameworks.Utils;
 using Xunit;
 
 namespace Quasalia.Tests.B3Frameworks {
@@ -274,6 +275,19 @@ namespace Quasalia.Tests.B3Frameworks {
             Assert.Equal(2025, again.Year);
             again.Year = 2024;
             Assert.Equal("已存在2024年度的周次设置", Error(() => weeks.Insert(again)));
+        }
+
+        [Fact]
+        public void ANewDatabaseGetsTheWorkFlowsStartAndEndStates() {
+            using (var install = new TransactionContext()) {
+                foreach (WpfUnitDbInitAttribute init in typeof(Domain).Assembly.GetCustomAttributes(typeof(WpfUnitDbInitAttribute), false)) {
+                    init.Init(install);
+                }
+                install.Commit();
+            }
+            using (var session = Dmo.NewSession()) {
+                Assert.Equal(new[] { "初始", "结束" }, new[] { 0L, -1L }.Select(id => session.GetDmoPropertyByID<DepartmentWorkFlow_Detail, string>("Name", id)));
+            }
         }
     }
 }
