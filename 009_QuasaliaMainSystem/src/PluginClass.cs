@@ -1,4 +1,3 @@
-using FendaVan.WebPluginFramework;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
 
