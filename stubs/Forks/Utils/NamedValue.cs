@@ -18,15 +18,17 @@ namespace Forks.Utils {
     /// <summary>Registers the named-value kinds of the loaded assemblies.</summary>
     public static class NamedValueScanner {
 
+        /// <summary>Nothing to gather: a named-value type's names are read from its fields when asked (NamedValue&lt;T&gt;.GetDictionary).</summary>
         public static void Scan() {
-            throw new NotImplementedException("NamedValueScanner.Scan comes with the issue that starts the web program");
         }
     }
 
     public static class NamedValue {
 
+        internal static INamedValueSettings Settings;
+
         public static void Init(INamedValueSettings settings) {
-            throw new NotImplementedException("NamedValue.Init comes with the issue that runs the named values");
+            Settings = settings;
         }
 
         /// <summary>The codes and names of the named-value type <paramref name="type"/> (<paramref name="name"/> picks a subset).</summary>
@@ -128,8 +130,10 @@ namespace Forks.Utils {
     [Serializable]
     public struct LookupValue {
 
+        internal static ILookupSettings Settings;
+
         public static void Init(ILookupSettings settings) {
-            throw new NotImplementedException("LookupValue.Init comes with the issue that runs the lookup lists");
+            Settings = settings;
         }
 
         public LookupValue(ushort typeId, int index) {

@@ -96,8 +96,10 @@ namespace Forks.EnterpriseServices.DataForm {
 
     public static class DataFormUtil {
 
+        internal static IDataFormSettings Settings;
+
         public static void Init(IDataFormSettings settings) {
-            throw new NotImplementedException("DataFormUtil.Init comes with the issue that runs the data forms");
+            Settings = settings;
         }
 
         public static string ProcessResString(this string s) {

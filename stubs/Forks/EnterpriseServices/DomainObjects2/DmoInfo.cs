@@ -150,8 +150,11 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             var table = (MapToTableAttribute)Attribute.GetCustomAttribute(type, typeof(MapToTableAttribute), true);
             var view = (MapToViewAttribute)Attribute.GetCustomAttribute(type, typeof(MapToViewAttribute), true);
             IsView = view != null;
+            // Without MapToTable a class's table is "<Plugin>_<Class>" (009's SQL: MainSystem_UserMessage), and the
+            // platform's own (Wpf.System) is the class name alone (003's SQL: PersistTask, QueueTaskLog).
+            var prefix = type.Assembly.GetName().Name.Split('.').Last();
             MappedDBObject = table != null ? table.Name : view != null && view.Name != null ? view.Name
-                : type.Assembly.GetName().Name.Split('.').Last() + "_" + type.Name;
+                : (prefix == "System" ? "" : prefix + "_") + type.Name;
 
             var classColumns = ((DBCColumnAttribute[])type.GetCustomAttributes(typeof(DBCColumnAttribute), true))
                 .GroupBy(c => c.Name).ToDictionary(g => g.Key, g => g.First());

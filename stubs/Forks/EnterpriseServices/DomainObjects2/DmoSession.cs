@@ -19,6 +19,17 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         private bool mInTransaction;
         private bool mFlushing;
 
+        /// <summary>The session of this thread that holds the write transaction of each database.</summary>
+        [ThreadStatic]
+        private static Dictionary<string, DmoSession> tWriters;
+
+        /// <summary>The writing session whose transaction this one's writes ride in, as a savepoint.</summary>
+        private DmoSession mHost;
+
+        private SqliteConnection Connection {
+            get { return mHost != null ? mHost.mConnection : mConnection; }
+        }
+
         internal DmoSession(string connectionString) {
             if (string.IsNullOrEmpty(connectionString)) {
                 throw new ArgumentException("no database connection string");
@@ -45,31 +56,52 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
         /// <summary>
         /// Opens the transaction at the first write, holding the write lock from then on; reads before it see
-        /// what is committed (as read committed does).
+        /// what is committed (as read committed does). SQLite has one writer: a session that writes while another
+        /// session of its thread holds the database's write lock (a log written beside a BL call) writes in that
+        /// session's transaction, as a savepoint, instead of waiting for it.
         /// </summary>
         private void Begin() {
             if (!mInTransaction) {
-                Run("BEGIN IMMEDIATE", null, c => c.ExecuteNonQuery());
+                var writers = tWriters ?? (tWriters = new Dictionary<string, DmoSession>());
+                if (writers.TryGetValue(Database, out mHost)) {
+                    Run("SAVEPOINT " + SavePoint, null, c => c.ExecuteNonQuery());
+                } else {
+                    Run("BEGIN IMMEDIATE", null, c => c.ExecuteNonQuery());
+                    writers[Database] = this;
+                }
                 mInTransaction = true;
+            }
+        }
+
+        private string SavePoint {
+            get { return "s" + (uint)GetHashCode(); }
+        }
+
+        private void End(string sql, string savePointSql) {
+            if (mInTransaction) {
+                Run(mHost != null ? savePointSql : sql, null, c => c.ExecuteNonQuery());
+                if (mHost == null) tWriters.Remove(Database);
+                mInTransaction = false;
             }
         }
 
         public void Commit() {
             Go();
-            if (mInTransaction) {
-                Run("COMMIT", null, c => c.ExecuteNonQuery());
-                mInTransaction = false;
+            var host = mHost;
+            End("COMMIT", "RELEASE " + SavePoint);
+            mHost = null;
+            if (host != null) {
+                host.SchemaDone.UnionWith(SchemaDone);
+            } else {
+                Schema.Commit(SchemaDone);
             }
-            Schema.Commit(SchemaDone);
             SchemaDone.Clear();
         }
 
         public void Rollback() {
             mQueue.Clear();
-            if (mInTransaction) {
-                Run("ROLLBACK", null, c => c.ExecuteNonQuery());
-                mInTransaction = false;
-            }
+            End("ROLLBACK", "ROLLBACK TO " + SavePoint + "; RELEASE " + SavePoint);
+            mHost = null;
             SchemaDone.Clear();
         }
 
@@ -87,7 +119,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         // ---- commands
 
         private T Run<T>(string sql, IList<object> parameters, Func<SqliteCommand, T> run) {
-            using (var command = mConnection.CreateCommand()) {
+            using (var command = Connection.CreateCommand()) {
                 command.CommandText = sql;
                 if (parameters != null) {
                     for (int i = 0; i < parameters.Count; i++) {
@@ -492,7 +524,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                 }
                 for (int attempt = 0; ; attempt++) {
                     try {
-                        using (var command = mConnection.CreateCommand()) {
+                        using (var command = Connection.CreateCommand()) {
                             command.CommandText = sql;
                             for (int i = 0; i < names.Length && values != null && i < values.Length; i++) {
                                 if (Regex.IsMatch(sql, Regex.Escape(names[i]) + @"\b", RegexOptions.IgnoreCase)) {
@@ -504,7 +536,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                         break;
                     } catch (SqliteException e) {
                         var missing = Regex.Match(e.Message, @"no such table: (?:main\.)?(\w+)");
-                        if (attempt > 0 || !missing.Success || !Schema.EnsureTable(this, missing.Groups[1].Value)) {
+                        if (attempt > 9 || !missing.Success || !Schema.EnsureTable(this, missing.Groups[1].Value)) {
                             throw;
                         }
                     }

@@ -1,6 +1,8 @@
 // Stand-in for Forks.EnterpriseServices.ExtPropertyStore, the extended properties of business objects.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace Forks.EnterpriseServices.ExtPropertyStore {
 
@@ -18,13 +20,19 @@ namespace Forks.EnterpriseServices.ExtPropertyStore {
 
     public static class ExtPropertyStoreUtil {
 
+        private static IExtPropertyService mService;
+
         public static void Init(IExtPropertyService service) {
-            throw new NotImplementedException("ExtPropertyStore comes with the issue that runs the extended properties");
+            mService = service;
         }
 
-        /// <summary>The names of the drop lists that the extended properties define.</summary>
+        /// <summary>The names of the drop lists that the extended properties define: none while the store's folder is empty.</summary>
         public static IEnumerable<string> GetDropListTypes() {
-            throw new NotImplementedException("ExtPropertyStore comes with the issue that runs the extended properties");
+            var folder = ((FileExtPropertyService)mService).Folder;
+            if (Directory.Exists(folder) && Directory.EnumerateFileSystemEntries(folder).Any()) {
+                throw new NotImplementedException("the extended property files come with the issue that runs the extended properties");
+            }
+            return new string[0];
         }
 
         public static DropList ResolveDropList(string kind) {

@@ -2,7 +2,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Forks.EnterpriseServices.DFXaml2;
 using System.Reflection;
 
 namespace Forks.Utils.Configuration {
@@ -88,6 +90,7 @@ namespace Forks.Utils.Configuration {
     public sealed class ConfigurationCenter : IEnumerable<BaseConfigurationItem> {
 
         private readonly Dictionary<string, BaseConfigurationItem> mItems = new Dictionary<string, BaseConfigurationItem>();
+        private readonly Dictionary<string, object> mLoaded = new Dictionary<string, object>();
 
         public static ConfigurationCenter Default { get; } = new ConfigurationCenter();
 
@@ -101,7 +104,7 @@ namespace Forks.Utils.Configuration {
         public void Add(BaseConfigurationItem item, bool replace) {
             lock (mItems) {
                 if (!replace && mItems.ContainsKey(item.Name)) throw new ArgumentException("configuration item '" + item.Name + "' already defined");
-                mItems[item.Name] = item;
+                mItems[item.Name] = Loaded(item);
             }
         }
 
@@ -109,17 +112,40 @@ namespace Forks.Utils.Configuration {
         internal BaseConfigurationItem GetOrAdd(string name, Func<BaseConfigurationItem> create) {
             lock (mItems) {
                 BaseConfigurationItem item;
-                if (!mItems.TryGetValue(name, out item)) mItems.Add(name, item = create());
+                if (!mItems.TryGetValue(name, out item)) mItems.Add(name, item = Loaded(create()));
                 return item;
             }
         }
 
-        public void Load(string file) {
-            throw new NotImplementedException("ConfigurationCenter.Load comes with the issue that runs the system parameters");
+        /// <summary>The item, with the value the parameters file gave its name before it was defined.</summary>
+        private BaseConfigurationItem Loaded(BaseConfigurationItem item) {
+            object value;
+            if (mLoaded.TryGetValue(item.Name, out value)) {
+                item.Value = value;
+                mLoaded.Remove(item.Name);
+            }
+            return item;
         }
 
+        /// <summary>Sets the items' values from a file that Save wrote (none when it is missing); values of names not yet defined wait for them.</summary>
+        public void Load(string file) {
+            if (!File.Exists(file)) return;
+            lock (mItems) {
+                foreach (DictionaryEntry entry in (IDictionary)DFXamlUtil.Load(File.OpenRead(file))) {
+                    mLoaded[(string)entry.Key] = entry.Value;
+                    BaseConfigurationItem item;
+                    if (mItems.TryGetValue((string)entry.Key, out item)) Loaded(item);
+                }
+            }
+        }
+
+        /// <summary>Writes the values that the items have (not their defaults) as DFXaml.</summary>
         public void Save(string file) {
-            throw new NotImplementedException("ConfigurationCenter.Save comes with the issue that runs the system parameters");
+            var values = new Hashtable();
+            lock (mItems) {
+                foreach (var item in mItems.Values.Where(i => i.Value != null)) values[item.Name] = item.Value;
+            }
+            File.WriteAllText(file, DFXamlUtil.WriteXaml(values));
         }
 
         public void RaiseChanged() {

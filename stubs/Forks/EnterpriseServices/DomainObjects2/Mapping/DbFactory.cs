@@ -7,9 +7,14 @@ namespace Forks.EnterpriseServices.DomainObjects2.Mapping {
 
     public static class DbFactory {
 
-        /// <summary>The settings of the database named by the connection setting (a SQLite file).</summary>
+        /// <summary>
+        /// The settings of the database named by the connection setting (a SQLite file); |DataDirectory| in it is the
+        /// application's data folder (App_Data of a web application).
+        /// </summary>
         public static DmoSettings GetDmoSettings(DmoSettingsType type, string connectionString, object settings) {
-            return new DmoSettings(connectionString);
+            var data = (string)System.AppDomain.CurrentDomain.GetData("DataDirectory")
+                       ?? System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "App_Data");
+            return new DmoSettings(connectionString == null ? null : connectionString.Replace("|DataDirectory|", data));
         }
     }
 }

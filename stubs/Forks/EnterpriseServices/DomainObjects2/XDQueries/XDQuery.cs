@@ -9,8 +9,9 @@ namespace Forks.EnterpriseServices.DomainObjects2.XDQueries {
 
     public static class XDQuery {
 
+        /// <summary>The schema of XML queries: it declares nothing until XML queries are read (Parse).</summary>
         public static XmlSchema Schema {
-            get { throw new NotImplementedException("XDQuery comes with the issue that reads XML queries"); }
+            get { return new XmlSchema(); }
         }
 
         public static DQueryDom Parse(XmlReader reader, IDictionary<string, object> parameters) {
