@@ -19,7 +19,7 @@ namespace Quasalia.Tests.B3Frameworks {
             mDb = db;
         }
 
-        /// <summary>The shipped descriptors of the MainSystem site, beside the platform's own.</summary>
+        /// <summary>The shipped descriptors of the MainSystem site.</summary>
         [Fact]
         public void ThePluginIsOneOfMainSystemsAndRegistersWhatItsCodeUses() {
             var root = Path.GetDirectoryName(typeof(B3FrameworksPluginTests).Assembly.Location);
@@ -29,7 +29,6 @@ namespace Quasalia.Tests.B3Frameworks {
             foreach (var file in Directory.GetFiles(Path.Combine(root, "web/MainSystem/config/plugins"))) {
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
             }
-            File.Copy(Path.Combine(mDb.Folder, "config", "plugins", "System.xml"), Path.Combine(folder, "System.xml"));
             // The plugins' assemblies are those of the tests' bin folder, as the site's are in its bin.
 #pragma warning disable CS0618
             if (System.AppDomain.CurrentDomain.RelativeSearchPath == null) System.AppDomain.CurrentDomain.AppendPrivatePath(Path.GetDirectoryName(typeof(WpfDb).Assembly.Location));
