@@ -1,5 +1,6 @@
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
+using Forks.EnterpriseServices.JsonRpc;
 
 namespace Quasalia.MainSystem
 {
@@ -12,7 +13,29 @@ namespace Quasalia.MainSystem
         public void OnInit()
         {
             Global.Init();
+            Join();
+        }
+
+        /// <summary>
+        /// Routes the systems' messages, and checks MainSystem's own JSON-RPC calls against its sessions: the System
+        /// plugin leaves them to MainSystem.
+        /// </summary>
+        internal static void Join()
+        {
             Global.Systems.UpdateEndPoints(AspUtil.ApplicationPath);
+            RpcRuntime.SetFilterFactory(x => new RpcAuthFilter(x));
+        }
+
+        sealed class RpcAuthFilter : RpcAuthFilterBase
+        {
+            public RpcAuthFilter(IRpcHandler handler) : base(handler)
+            {
+            }
+
+            protected override bool TryGetUser(string ticket, out WpfUser user)
+            {
+                return Global.EasyAuth.TryGetAndCheckIn(ticket, out user);
+            }
         }
     }
 }

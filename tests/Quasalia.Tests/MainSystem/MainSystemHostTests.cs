@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.License;
 using FendaVan.WebPluginFramework.CommonStructs;
@@ -21,7 +20,7 @@ namespace Quasalia.Tests.MainSystem {
     /// <summary>
     /// Stands in for MainSystem's plugin class in the test's copy of the site. Global.Init sets up the login chain and
     /// stops at the licence (the dongle key is missing); what a passed licence check leaves behind comes from here: the
-    /// licence dictionary that Global holds, with a LicenseInfo built by the test. The rest is what the plugin class does.
+    /// licence dictionary that Global holds, with a LicenseInfo built by the test. The rest is the plugin class's own.
     /// </summary>
     public sealed class LicencedMainSystem : IPluginClass {
 
@@ -34,7 +33,7 @@ namespace Quasalia.Tests.MainSystem {
             var licence = new LicenseInfo { Expire = DateTime.Today.AddYears(1), MaxUsers = 2, EnabledFolders = new string[0], NoFolderControl = true };
             typeof(Global).GetField("mLicenses", BindingFlags.NonPublic | BindingFlags.Static)
                 .SetValue(null, new Dictionary<string, LicenseInfo> { { "MainSystem", licence } });
-            Global.Systems.UpdateEndPoints(AspUtil.ApplicationPath);
+            PluginClass.Join();
         }
     }
 
@@ -108,6 +107,10 @@ namespace Quasalia.Tests.MainSystem {
                 Assert.Equal(new[] { "MainSystem" }, call("Systems/GetAll", new DomainSpace())["names"]);
 
                 call("Messages/SendMessageMethod", new DomainSpace { { "message", MessageStruct.New("system", "通知", "下午停电") }, { "userNames", new[] { "tester" } } });
+                // MainSystem's JSON-RPC calls are checked against its sessions (the EasyAuth cookie).
+                Func<string, string> rpc = method => app.Send(new HostRequest("POST", "/B2/Rest.aspx") {
+                    Body = System.Text.Encoding.UTF8.GetBytes("{\"id\":1,\"method\":\"/MainSystem/MainSystem/Rpcs/" + method + "\",\"params\":[]}") }).Text;
+                Assert.Contains("\"result\":1", rpc("UserRpc/GetUnReadMessageCount"));
                 Assert.Equal(true, call("Messages/HasUnReadMessage", new DomainSpace())["result"]);
                 var message = Assert.Single(call("Messages/ReadUnReadMessage", new DomainSpace()).As<UserMessage[]>("result"));
                 Assert.Equal("通知", message.Message_Category);
@@ -115,6 +118,7 @@ namespace Quasalia.Tests.MainSystem {
 
                 call("Auth/ChangePassword", new DomainSpace { { "oldPwd", "secret" }, { "newPwd", "secret2" } });
                 call("Auth/Logout", new DomainSpace { { "id", ticket } });
+                Assert.Contains("Unauthorized", rpc("UserRpc/GetUnReadMessageCount"));
                 Assert.Equal("", call("Auth/GetUserNameByTicket", new DomainSpace { { "ticket", ticket } })["result"]);
                 Assert.Contains("用户名或密码不正确", LogIn(app, "secret").Text);
                 Assert.Equal(302, LogIn(app, "secret2").Status);
