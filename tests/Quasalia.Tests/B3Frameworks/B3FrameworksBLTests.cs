@@ -1,14 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using Forks.EnterpriseServices.JsonRpc;
+using Forks.Utils;
+using Forks.Utils.Reflection;
 using Forks.Utils.Configuration;
 using QUASALIA.B3Frameworks;
 using QUASALIA.B3Frameworks.BL;
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
+using QUASALIA.B3Frameworks.Rpcs;
+using QUASALIA.B3Frameworks.Utils;
 using Xunit;
 
 namespace Quasalia.Tests.B3Frameworks {
@@ -217,6 +223,71 @@ namespace Quasalia.Tests.B3Frameworks {
             }
             messages.CleanByDependOn("对账" + mDivisions);
             Assert.Equal(new[] { 0, 1 }, new[] { Unread(reader), Count<UserMessage>("ReceivingUser_ID", readerID) });
+        }
+
+        private sealed class Exchange : IRpcRequest, IRpcRespose {
+            public string Json { get; set; }
+            public IDictionary<string, string> Headers { get; set; } = new Dictionary<string, string>();
+        }
+
+        /// <summary>A JSON-RPC call as 002's Rest.aspx handler makes it.</summary>
+        private static string Call(string method) {
+            var response = new Exchange();
+            RpcRuntime.Process(new Exchange { Json = "{\"id\":1,\"method\":\"" + method + "\",\"params\":[]}" }, response);
+            return response.Json;
+        }
+
+        [Fact]
+        public void ItsRpcsAnswerAtTheirPathsAndAvatarsAreStoredAsAttachments() {
+            Config.GlobalVars["ert_app"] = "MainSystem";
+            new TypeWalker(new[] { typeof(UserMessageRpc).Assembly }).Accept(new GroupTypeVisitor(new RpcMethodScanner(), new RpcObjectScanner()));
+            var reader = NewStaff(Insert<IDepartmentBL, Department>(new Department { Name = "质检部", Code = "Q" + mDivisions }));
+            BIFactory.Create<IUserMessageBL>().Insert(mUsers.Get("system").ID, new[] { mUsers.Get(reader).ID }, new CommonUserMessage { Text = "请检验" });
+            using (new SpecialDomainUserBLScope(reader)) {
+                Assert.Equal("{\"id\":1,\"result\":1}", Call("/MainSystem/B3Frameworks/Rpcs/UserMessageRpc/GetUnReadMessageCount"));
+                Assert.Equal("{\"id\":1,\"result\":null}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
+                var avatars = BIFactory.Create<IUserAvatarBL>();
+                var first = new Attachment { ContentType = "image/png", Data = new byte[] { 1, 2 }, Size = 2 };
+                avatars.Upload(first);
+                var second = new Attachment { ContentType = "image/png", Data = new byte[] { 3 }, Size = 1 };
+                avatars.Upload(second);
+                Assert.Equal("{\"id\":1,\"result\":\"Tools/ViewAttachment.aspx?ID=" + second.ID + "\"}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
+                var attachments = BIFactory.Create<IDmoAttachmentBL>();
+                Assert.Equal(new byte[] { 3 }, attachments.LoadAttachment(second.ID).Data);
+                Assert.Null(attachments.LoadAttachment(first.ID));
+            }
+        }
+
+        [Fact]
+        public void AYearsWeeksStartOnItsFirstMondayAndItHasTwelveMonths() {
+            var weeks = BIFactory.Create<IWeekSettingBL>();
+            var year = new WeekSetting();
+            weeks.InitNewDmo(year);
+            Assert.Equal(DateTime.Today.Year, year.Year);
+            year.Year = 2024;
+            weeks.Insert(year);
+            var stored = weeks.Load(year.ID);
+            var details = stored.Details.OrderBy(d => d.Number).ToList();
+            Assert.Equal(new object[] { "2024", 12, 53, new DateTime(2024, 1, 1), new DateTime(2025, 1, 5) },
+                new object[] { stored.Name, stored.MonthDetails.Count, details.Count, details[0].WeekStart, details.Last().WeekEnd });
+            var again = new WeekSetting();
+            weeks.InitNewDmo(again);
+            Assert.Equal(2025, again.Year);
+            again.Year = 2024;
+            Assert.Equal("已存在2024年度的周次设置", Error(() => weeks.Insert(again)));
+        }
+
+        [Fact]
+        public void ANewDatabaseGetsTheWorkFlowsStartAndEndStates() {
+            using (var install = new TransactionContext()) {
+                foreach (WpfUnitDbInitAttribute init in typeof(Domain).Assembly.GetCustomAttributes(typeof(WpfUnitDbInitAttribute), false)) {
+                    init.Init(install);
+                }
+                install.Commit();
+            }
+            using (var session = Dmo.NewSession()) {
+                Assert.Equal(new[] { "初始", "结束" }, new[] { 0L, -1L }.Select(id => session.GetDmoPropertyByID<DepartmentWorkFlow_Detail, string>("Name", id)));
+            }
         }
     }
 }

@@ -536,7 +536,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                         break;
                     } catch (SqliteException e) {
                         var missing = Regex.Match(e.Message, @"no such table: (?:main\.)?(\w+)");
-                        if (attempt > 0 || !missing.Success || !Schema.EnsureTable(this, missing.Groups[1].Value)) {
+                        if (attempt > 9 || !missing.Success || !Schema.EnsureTable(this, missing.Groups[1].Value)) {
                             throw;
                         }
                     }
