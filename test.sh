@@ -12,7 +12,10 @@ rm -rf "$RESULTS" && mkdir -p "$RESULTS"
 status=0
 for dll in tests/*/bin/Release/*.Tests.dll; do
     name=$(basename "$dll" .dll)
-    xvfb-run -a mono "$RUNNER" "$dll" -xml "$RESULTS/$name.xml" -parallel none -noappdomain || status=1
+    # The runner runs from beside the tests, so that the stations find their files at Application.StartupPath;
+    # the scale stand-in's pseudo-terminals open as serial ports (stubs/Scale/with-pty-serial.sh).
+    cp -n "$(dirname "$RUNNER")"/* "$(dirname "$dll")"/
+    xvfb-run -a stubs/Scale/with-pty-serial.sh mono "$(dirname "$dll")/xunit.console.exe" "$dll" -xml "$RESULTS/$name.xml" -parallel none -noappdomain || status=1
 done
 python3 - "$RESULTS" <<'PY'
 import glob, sys, xml.etree.ElementTree as ET

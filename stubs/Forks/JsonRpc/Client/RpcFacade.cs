@@ -24,6 +24,13 @@ namespace Forks.JsonRpc.Client {
             }
         }
 
+        /// <summary>Sends a cookie got elsewhere (the ticket of a login page) with each later call, as one the server set.</summary>
+        public static void SetCookie(string name, string value) {
+            lock (mCookies) {
+                mCookies.Add(new Uri(mUrl), new Cookie(name, value, "/"));
+            }
+        }
+
         public static T Call<T>(string method, params object[] args) {
             return RpcClient.Call<T>(mUrl, method, args, request => {
                 request.CookieContainer = mCookies;
