@@ -39,12 +39,12 @@ namespace Quasalia.Tests.MainSystem {
 
     public class MainSystemHostTests {
 
-        /// <summary>A copy of web/MainSystem with a new database holding the platform's first rows and a user.</summary>
-        internal static WebApp Start(bool behindLicence) {
+        /// <summary>A copy of web/MainSystem (or another MainSystem site) with a new database holding the platform's first rows and a user.</summary>
+        internal static WebApp Start(bool behindLicence, string site = "MainSystem") {
             var root = Path.GetDirectoryName(typeof(MainSystemHostTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "Quasalia.slnx"))) root = Path.GetDirectoryName(root);
-            var app = WebApp.Start(Path.Combine(root, "web/MainSystem"), "/B2", typeof(MainSystemHostTests).Assembly);
-            using (var install = new TransactionContext(Dmo.NewSession(Path.Combine(app.Root, "App_Data/MainSystem.db")))) {
+            var app = WebApp.Start(Path.Combine(root, "web", site), site == "MainSystem" ? "/B2" : "/B2/O/" + site, typeof(MainSystemHostTests).Assembly);
+            using (var install = new TransactionContext(Dmo.NewSession(Path.Combine(app.Root, "App_Data", site + ".db")))) {
                 var init = typeof(WpfUnitDbInitAttribute).Assembly.GetTypes().Single(t => t.IsSubclassOf(typeof(WpfUnitDbInitAttribute)));
                 ((WpfUnitDbInitAttribute)Activator.CreateInstance(init, true)).Init(install);
                 install.Session.ExecuteSqlNonQuery("INSERT INTO WPF_User (Name, Password) values(@Name, @Password)", "@Name;@Password", "tester",

@@ -1,6 +1,7 @@
 // Stand-in for the Forks data form's field and class descriptions (Forks.EnterpriseServices.DataForm).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Forks.Utils.TypeDescs;
 
 namespace Forks.EnterpriseServices.DataForm {
@@ -59,8 +60,41 @@ namespace Forks.EnterpriseServices.DataForm {
             return mInfos.GetOrAdd(type, t => new DFInfo(t));
         }
 
+        private IDFFields mFields;
+
+        /// <summary>The public properties that can be read and written, but those marked NonDFProperty.</summary>
         public IDFFields Fields {
-            get { throw new NotImplementedException("DFInfo.Fields comes with the issue that runs the data forms"); }
+            get {
+                return mFields ?? (mFields = new DFFields(mType.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+                    .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && !p.IsDefined(typeof(NonDFPropertyAttribute), true))
+                    .Select(p => (IDFField)new DFField(this, p)).ToList()));
+            }
+        }
+
+        private sealed class DFFields : Forks.Utils.Collections.StringKeyedCollection<IDFField>, IDFFields {
+            public DFFields(IList<IDFField> fields) : base(fields) { }
+        }
+
+        private sealed class DFField : IDFField {
+            private readonly System.Reflection.PropertyInfo mProperty;
+
+            public DFField(DFInfo info, System.Reflection.PropertyInfo property) {
+                DFInfo = info;
+                mProperty = property;
+            }
+
+            public string Name { get { return mProperty.Name; } }
+            public ITypeDesc FieldType { get { return TypeDesc.Get(mProperty.PropertyType); } }
+            public IDFInfo DFInfo { get; private set; }
+            public object GetValue(object owner) { return mProperty.GetValue(owner, null); }
+            public void ValidateAndSet(object owner, object value) { mProperty.SetValue(owner, value, null); }
+            public object ValidAndConvert(object value) { throw new NotImplementedException("DFField.ValidAndConvert comes with the issue that runs the data forms"); }
+            public string ValueToDisplayString(object value) { throw new NotImplementedException("DFField.ValueToDisplayString comes with the issue that runs the data forms"); }
+            public string Prompt { get { throw new NotImplementedException("DFField.Prompt comes with the issue that runs the data forms"); } }
+            public string DataKind { get { throw new NotImplementedException("DFField.DataKind comes with the issue that runs the data forms"); } }
+            public bool EnableNullInputUI { get { throw new NotImplementedException("DFField.EnableNullInputUI comes with the issue that runs the data forms"); } }
+            public IDictionary<string, object> ExtProperties { get { throw new NotImplementedException("DFField.ExtProperties comes with the issue that runs the data forms"); } }
+            public string ToDisplayString(object owner) { throw new NotImplementedException("DFField.ToDisplayString comes with the issue that runs the data forms"); }
         }
 
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> IDFInfo.Fields {
