@@ -32,6 +32,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         void Delete(object dmo);
         void Delete(IDmoIdentity identity);
         object Load(IDmoIdentity identity);
+        object Load(Type type, object id);
 
         void AddNew(object dmo);
         void AddUpdate(object dmo);

@@ -232,6 +232,10 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             return ExecuteScalar(query);
         }
 
+        public object Load(Type type, object id) {
+            return Load(new DmoIdentity(type, id));
+        }
+
         public void AddNew(object dmo) {
             mQueue.Add(() => Insert(dmo));
         }
