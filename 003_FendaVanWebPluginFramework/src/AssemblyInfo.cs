@@ -6,3 +6,5 @@ using FendaVan.WebPluginFramework;
 [assembly: InternalsVisibleTo("Quasalia.MainSystem")]
 // BL methods in namespace FendaVan.WebPluginFramework.X are served under /{system}/Wpf/X (callers use e.g. /MainSystem/Wpf/Users/IsInRole).
 [assembly: AssemblyBLMethodCommandPath("FendaVan.WebPluginFramework.", "/Wpf/")]
+// The first rows of a new database (see Install/PluginPatch).
+[assembly: UnitDbInit]

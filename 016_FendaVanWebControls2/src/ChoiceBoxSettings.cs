@@ -28,7 +28,7 @@ namespace FendaVan.WebControls2 {
         }
 
         static XmlReader OpenConfig() {
-            var fileName = HttpContext.Current.Server.MapPath("~/Config/ChoiceBoxConfig.xml");
+            var fileName = HttpContext.Current.Server.MapPath("~/config/ChoiceBoxConfig.xml");
             var settings = XmlUtil.GetDefaultReaderSettings();
 
             var schemaSet = new XmlSchemaSet();

@@ -153,6 +153,7 @@ namespace FendaVan.WebPluginFramework.Initing
                 Log.Error("Dmo已经被初始化过了" + result);
                 PCheck.Fail("Dmo已经被初始化过了" + result);
             }
+            new PluginPatch().Execute();
         }
         /// <summary>
         /// When versions differ, Wpf.LockDown is set to a readable table of both version lists and

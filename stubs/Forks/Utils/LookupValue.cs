@@ -3,7 +3,11 @@ using System;
 using System.Collections.Generic;
 
 namespace Forks.Utils {
-    public interface ILookupSettings { }
+    /// <summary>The lookup lists by type id.</summary>
+    public interface ILookupSettings {
+        IEnumerable<ushort> GetAll();
+        bool TryGetType(ushort typeid, out LookupType type);
+    }
 
     public class LookupType { }
 }

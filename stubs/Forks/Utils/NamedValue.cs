@@ -15,18 +15,47 @@ namespace Forks.Utils {
         string Name { get; }
     }
 
-    /// <summary>Registers the named-value kinds of the loaded assemblies.</summary>
+    /// <summary>
+    /// Puts each named-value kind of the loaded assemblies (a class T with public static NamedValue&lt;T&gt; fields) in
+    /// the entry tree as "namedvalue", at its path as RpcRuntime.ErtPath gives it.
+    /// </summary>
     public static class NamedValueScanner {
 
         public static void Scan() {
-            throw new NotImplementedException("NamedValueScanner.Scan comes with the issue that starts the web program");
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)) {
+                Type[] types;
+                try {
+                    types = assembly.GetTypes();
+                } catch (ReflectionTypeLoadException e) {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (var type in types.Where(IsKind)) {
+                    var path = Forks.EnterpriseServices.JsonRpc.RpcRuntime.ErtPath(type);
+                    if (!Forks.EnterpriseServices.Ert.Entry.CurrentRoot.PathExist(path)) {
+                        Forks.EnterpriseServices.Ert.Entry.CreateEntry(path, Forks.EnterpriseServices.Ert.Entry.CurrentRoot, type, "namedvalue");
+                    }
+                }
+            }
+        }
+
+        /// <summary>A class of a library that cannot be loaded here (WPF under Mono) is no kind.</summary>
+        private static bool IsKind(Type type) {
+            try {
+                return type.IsClass && !type.ContainsGenericParameters && type.GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .Any(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(NamedValue<>) && f.FieldType.GetGenericArguments()[0] == type);
+            } catch (TypeLoadException) {
+                return false;
+            }
         }
     }
 
     public static class NamedValue {
 
+        private static INamedValueSettings mSettings;
+
+        /// <summary>Where the codes and names of the named-value kinds are read from when first asked for.</summary>
         public static void Init(INamedValueSettings settings) {
-            throw new NotImplementedException("NamedValue.Init comes with the issue that runs the named values");
+            mSettings = settings;
         }
 
         /// <summary>The codes and names of the named-value type <paramref name="type"/> (<paramref name="name"/> picks a subset).</summary>
@@ -128,8 +157,11 @@ namespace Forks.Utils {
     [Serializable]
     public struct LookupValue {
 
+        private static ILookupSettings mSettings;
+
+        /// <summary>Where the lookup lists are read from when they are first asked for.</summary>
         public static void Init(ILookupSettings settings) {
-            throw new NotImplementedException("LookupValue.Init comes with the issue that runs the lookup lists");
+            mSettings = settings;
         }
 
         public LookupValue(ushort typeId, int index) {
@@ -158,7 +190,9 @@ namespace Forks.Utils {
     }
 
     /// <summary>Where the named-value kinds take their codes and names from.</summary>
-    public interface INamedValueSettings { }
+    public interface INamedValueSettings {
+        IEnumerable<NameValuePair> GetPairs(Type idType);
+    }
 
     public class NameValuePair {
 

@@ -96,8 +96,11 @@ namespace Forks.EnterpriseServices.DataForm {
 
     public static class DataFormUtil {
 
+        private static IDataFormSettings mSettings;
+
+        /// <summary>Where the resource strings of the data forms are resolved.</summary>
         public static void Init(IDataFormSettings settings) {
-            throw new NotImplementedException("DataFormUtil.Init comes with the issue that runs the data forms");
+            mSettings = settings;
         }
 
         public static string ProcessResString(this string s) {

@@ -130,6 +130,14 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             }
         }
 
+        /// <summary>
+        /// Creates the tables of the mapped classes of <paramref name="assembly"/> in the session's transaction, or adds the
+        /// columns they lack; the tables made or changed ("T, U(+C)"), empty when none.
+        /// </summary>
+        public static string SyncSchema(IDmoSession session, System.Reflection.Assembly assembly) {
+            return ((DmoSession)session).SyncSchema(assembly);
+        }
+
         /// <summary>Reads again the joined read-only fields of <paramref name="dmo"/> that depend on <paramref name="property"/>.</summary>
         public static void RefreshDependency(object dmo, string property) {
             var info = DmoInfo.Get(dmo);

@@ -143,6 +143,15 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
     /// </summary>
     public sealed class DmoInfo {
 
+        /// <summary>
+        /// A plugin's class (its namespace under its assembly's name, e.g. QUASALIA.B3ClientService.BO.Store) is kept
+        /// in "B3ClientService_Store"; the platform's own (FendaVan.WebPluginFramework.* in Wpf.System) by its name.
+        /// </summary>
+        private static string TablePrefix(Type type) {
+            var assembly = type.Assembly.GetName().Name;
+            return (type.Namespace ?? "").StartsWith(assembly + ".", StringComparison.OrdinalIgnoreCase) ? assembly.Split('.').Last() + "_" : "";
+        }
+
         private static readonly ConcurrentDictionary<Type, DmoInfo> mInfos = new ConcurrentDictionary<Type, DmoInfo>();
 
         private DmoInfo(Type type) {
@@ -151,7 +160,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             var view = (MapToViewAttribute)Attribute.GetCustomAttribute(type, typeof(MapToViewAttribute), true);
             IsView = view != null;
             MappedDBObject = table != null ? table.Name : view != null && view.Name != null ? view.Name
-                : type.Assembly.GetName().Name.Split('.').Last() + "_" + type.Name;
+                : TablePrefix(type) + type.Name;
 
             var classColumns = ((DBCColumnAttribute[])type.GetCustomAttributes(typeof(DBCColumnAttribute), true))
                 .GroupBy(c => c.Name).ToDictionary(g => g.Key, g => g.First());

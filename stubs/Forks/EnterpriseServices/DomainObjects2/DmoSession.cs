@@ -24,7 +24,8 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                 throw new ArgumentException("no database connection string");
             }
             var builder = new SqliteConnectionStringBuilder(connectionString.Contains("=") ? connectionString : "Data Source=" + connectionString);
-            Database = Path.GetFullPath(builder.DataSource);
+            // |DataDirectory| is the application's data folder (ASP.NET: App_Data), as in ADO.NET's other providers.
+            Database = Path.GetFullPath(builder.DataSource.Replace("|DataDirectory|", AppDomain.CurrentDomain.GetData("DataDirectory") as string ?? AppDomain.CurrentDomain.BaseDirectory));
             builder.DataSource = Database;
             SqlText.RegisterFunctions();
             // The provider sets the journal mode at each open (to Delete unless told): leaving WAL would wait for other sessions.
@@ -129,10 +130,15 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
         // ---- objects
 
-        private void Ensure(Type type) {
+        private string Ensure(Type type) {
             Go();
             Begin();
-            Schema.Ensure(this, type);
+            return Schema.Ensure(this, type);
+        }
+
+        /// <summary>Makes or completes the tables of the mapped classes of the assembly in the transaction; what it did.</summary>
+        internal string SyncSchema(System.Reflection.Assembly assembly) {
+            return string.Join(", ", DmoTypes.All().Where(t => t.Assembly == assembly).Select(Ensure).Where(done => done != null));
         }
 
         public void Insert(object dmo) {

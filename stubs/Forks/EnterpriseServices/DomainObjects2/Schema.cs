@@ -27,20 +27,24 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             }
         }
 
-        /// <summary>Creates the table of the class, or adds its missing columns, in the session.</summary>
-        internal static void Ensure(DmoSession session, Type type) {
+        /// <summary>Creates the table of the class, or adds its missing columns, in the session; what it did ("T", "T(+C, ...)") or null.</summary>
+        internal static string Ensure(DmoSession session, Type type) {
             var info = DmoInfo.Get(type);
             var key = session.Database + "|" + type.AssemblyQualifiedName;
             if (info.IsView || mDone.ContainsKey(key) || session.SchemaDone.Contains(key)) {
-                return;
+                return null;
             }
             var existing = Columns(session, info.MappedDBObject);
+            string done = null;
             if (existing.Count == 0) {
                 Create(session, info);
+                done = info.MappedDBObject;
             } else {
-                foreach (var field in info.Columns.Where(f => !existing.Contains(f.Name))) {
+                var added = info.Columns.Where(f => !existing.Contains(f.Name)).ToList();
+                foreach (var field in added) {
                     session.Execute("ALTER TABLE [" + info.MappedDBObject + "] ADD COLUMN " + ColumnSql(field, false, false, true), null);
                 }
+                done = added.Count == 0 ? null : info.MappedDBObject + "(" + string.Join(", ", added.Select(f => "+" + f.Name)) + ")";
             }
             // Made in a transaction, the table counts once that commits.
             if (session.InTransaction) {
@@ -48,6 +52,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             } else {
                 mDone[key] = true;
             }
+            return done;
         }
 
         /// <summary>Creates the table that raw SQL names, from the classes mapped to it; false when none is.</summary>

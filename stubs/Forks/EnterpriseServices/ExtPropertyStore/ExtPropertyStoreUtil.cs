@@ -1,6 +1,7 @@
 // Stand-in for Forks.EnterpriseServices.ExtPropertyStore, the extended properties of business objects.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace Forks.EnterpriseServices.ExtPropertyStore {
 
@@ -18,13 +19,16 @@ namespace Forks.EnterpriseServices.ExtPropertyStore {
 
     public static class ExtPropertyStoreUtil {
 
+        private static FileExtPropertyService mService;
+
         public static void Init(IExtPropertyService service) {
-            throw new NotImplementedException("ExtPropertyStore comes with the issue that runs the extended properties");
+            mService = (FileExtPropertyService)service;
         }
 
-        /// <summary>The names of the drop lists that the extended properties define.</summary>
+        /// <summary>The names of the drop lists that the extended properties define; a store folder that is absent defines none.</summary>
         public static IEnumerable<string> GetDropListTypes() {
-            throw new NotImplementedException("ExtPropertyStore comes with the issue that runs the extended properties");
+            if (!Directory.Exists(mService.Folder)) return new string[0];
+            throw new NotImplementedException("the files of the extended properties come with the issue that runs them");
         }
 
         public static DropList ResolveDropList(string kind) {

@@ -34,23 +34,6 @@ namespace Forks.EnterpriseServices.Messaging {
         Message Handle(Message msg);
     }
 
-    public interface IEndPoint { }
-
-    public interface IHttpClient { }
-
-    public class HttpClient : IHttpClient { }
-
-    public static class EndPoint {
-
-        public static IEndPoint Local(Dispatch dispatch) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        public static IEndPoint Http(string url, IHttpClient client) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-    }
-
     public interface ISwitchService {
         IQueueSendService GetQueueSendService(string alias);
     }
@@ -66,51 +49,4 @@ namespace Forks.EnterpriseServices.Messaging {
     }
 
     public interface IQueueMessageCallback { }
-
-    /// <summary>Sends messages to the end points of their systems ("/{alias}/path").</summary>
-    public class Switch {
-
-        public Switch(ISwitchService service) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        public Message Send(string path, Message msg) { throw new NotImplementedException(); }
-        public void QueueSend(string path, Message msg) { throw new NotImplementedException(); }
-        public void QueueSend(string path, Message msg, Type callbackType) { throw new NotImplementedException(); }
-        public void UpdateEndPoint(string alias, IEndPoint endPoint) { throw new NotImplementedException(); }
-        public void SetSelfAlias(string alias) { throw new NotImplementedException(); }
-        public void SetDefaultAlias(string alias) { throw new NotImplementedException(); }
-    }
-
-    /// <summary>Hands each message to the handler registered for its path.</summary>
-    public class Dispatch {
-
-        public Dispatch(IDispatchService service) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        public Dispatch(IDispatchService service, Switch sw) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        protected virtual void BeforeProcess(Message msg) { }
-
-        public void Register(string path, IHandler handler) { throw new NotImplementedException(); }
-    }
-
-    /// <summary>One HTTP exchange as the messaging sees it: the message comes in the request, the answer goes out in the response.</summary>
-    public interface IHttpRequest {
-        Stream GetRequestStream();
-        Stream GetResponseStream();
-    }
-
-    /// <summary>Reads a message from an HTTP request, dispatches it and writes the answer.</summary>
-    public class HttpServerPoint {
-
-        public HttpServerPoint(IHttpRequest request, Dispatch dispatch) {
-            throw new NotImplementedException("messaging comes with the issue that runs RemoteBL");
-        }
-
-        public void Process() { throw new NotImplementedException(); }
-    }
 }

@@ -2,7 +2,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
+using Newtonsoft.Json;
 
 namespace Forks.Utils.Configuration {
 
@@ -30,8 +35,16 @@ namespace Forks.Utils.Configuration {
 
     public static class ItemDataTypeUtil {
 
+        /// <summary>bool, int, decimal, string or DateTime; an IList&lt;T&gt; or IDictionary&lt;string, T&gt; of one of them.</summary>
         public static ItemDataType ToItemDataType(Type type) {
-            throw new NotImplementedException("ItemDataTypeUtil comes with the issue that runs the system parameters");
+            if (type.IsGenericType) {
+                var args = type.GetGenericArguments();
+                return ToItemDataType(args[args.Length - 1]) | (type.GetGenericTypeDefinition() == typeof(IList<>) ? ItemDataType.IList : ItemDataType.IDictionary);
+            }
+            var scalars = new[] { typeof(bool), typeof(int), typeof(decimal), typeof(string), typeof(DateTime) };
+            var index = Array.IndexOf(scalars, type);
+            if (index < 0) throw new ArgumentException("no configuration item type for " + type);
+            return (ItemDataType)(2 << index) | ItemDataType.HasValue;
         }
     }
 
@@ -90,16 +103,49 @@ namespace Forks.Utils.Configuration {
 
         /// <summary>Adds an item; replace allows an item of the same name to be replaced.</summary>
         public void Add(BaseConfigurationItem item, bool replace) {
-            if (!replace && mItems.ContainsKey(item.Name)) throw new ArgumentException("configuration item '" + item.Name + "' already defined");
-            mItems[item.Name] = item;
+            lock (mItems) {
+                if (!replace && mItems.ContainsKey(item.Name)) throw new ArgumentException("configuration item '" + item.Name + "' already defined");
+                mItems[item.Name] = item;
+            }
         }
 
+        /// <summary>The item of that name, added from create when there is none.</summary>
+        internal BaseConfigurationItem GetOrAdd(string name, Func<BaseConfigurationItem> create) {
+            lock (mItems) {
+                BaseConfigurationItem item;
+                if (!mItems.TryGetValue(name, out item)) mItems.Add(name, item = create());
+                return item;
+            }
+        }
+
+        /// <summary>
+        /// Sets the values of defined items from a UTF-8 text file of lines "Name=value" (blank lines and lines starting
+        /// with # are skipped): a value as invariant text (a date as yyyy-MM-ddTHH:mm:ss), a list or dictionary as JSON.
+        /// A missing file sets nothing.
+        /// </summary>
         public void Load(string file) {
-            throw new NotImplementedException("ConfigurationCenter.Load comes with the issue that runs the system parameters");
+            if (!File.Exists(file)) return;
+            foreach (var line in File.ReadAllLines(file, Encoding.UTF8).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#"))) {
+                var i = line.IndexOf('=');
+                if (i < 0) throw new FormatException(file + ": no '=' in '" + line + "'");
+                var item = this[line.Substring(0, i).Trim()];
+                var text = line.Substring(i + 1).Trim();
+                var scalar = ScalarType(item.DataType);
+                item.Value = (item.DataType & ItemDataType.IList) != 0 ? JsonConvert.DeserializeObject(text, typeof(List<>).MakeGenericType(scalar))
+                    : (item.DataType & ItemDataType.IDictionary) != 0 ? JsonConvert.DeserializeObject(text, Type.GetType(typeof(BoolHashtable).FullName.Replace("Bool", scalar.Name)))
+                    : Convert.ChangeType(text, scalar, CultureInfo.InvariantCulture);
+            }
         }
 
+        /// <summary>Writes the items that have a value, by name, as Load reads them.</summary>
         public void Save(string file) {
-            throw new NotImplementedException("ConfigurationCenter.Save comes with the issue that runs the system parameters");
+            File.WriteAllLines(file, mItems.Values.Where(item => item.Value != null).OrderBy(item => item.Name, StringComparer.Ordinal)
+                .Select(item => item.Name + "=" + ((item.DataType & (ItemDataType.IList | ItemDataType.IDictionary)) != 0 ? JsonConvert.SerializeObject(item.Value)
+                    : item.Value is DateTime ? ((DateTime)item.Value).ToString("s") : Convert.ToString(item.Value, CultureInfo.InvariantCulture))), Encoding.UTF8);
+        }
+
+        private static Type ScalarType(ItemDataType type) {
+            return new[] { typeof(bool), typeof(int), typeof(decimal), typeof(string), typeof(DateTime) }[(int)Math.Log((int)(type & ~(ItemDataType.IList | ItemDataType.IDictionary | ItemDataType.HasValue)), 2) - 1];
         }
 
         public void RaiseChanged() {
@@ -118,9 +164,17 @@ namespace Forks.Utils.Configuration {
 
     public static class ConfigurationUtil {
 
-        /// <summary>Binds the configuration references of an object to their items in the center.</summary>
+        /// <summary>
+        /// Binds each configuration reference that a public property of obj (of a reference type) holds to the item "Type.Property" of the
+        /// default center, which gets the reference's default value, the property's logic name and its metadata
+        /// attributes when it is not there yet.
+        /// </summary>
         public static void Fill(object obj) {
-            throw new NotImplementedException("ConfigurationUtil.Fill comes with the issue that runs the configuration");
+            var type = obj.GetType();
+            foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance)) {
+                var reference = property.GetIndexParameters().Length == 0 && typeof(IConfigRef).IsAssignableFrom(property.PropertyType) ? property.GetValue(obj, null) as IConfigRef : null;
+                if (reference != null) reference.Bind(type.FullName + "." + property.Name, property);
+            }
         }
 
         /// <summary>Adds the items a [ConfigurationEnabled] class declares to the center.</summary>
@@ -129,8 +183,14 @@ namespace Forks.Utils.Configuration {
         }
     }
 
+    internal interface IConfigRef {
+        void Bind(string name, PropertyInfo property);
+    }
+
     /// <summary>A reference to a configuration item, with its default value.</summary>
-    public abstract class ConfigRef<T> {
+    public abstract class ConfigRef<T> : IConfigRef {
+
+        private BaseConfigurationItem mItem;
 
         protected ConfigRef(T defaultValue) {
             DefaultValue = defaultValue;
@@ -138,8 +198,18 @@ namespace Forks.Utils.Configuration {
 
         public T DefaultValue { get; private set; }
 
+        /// <summary>The bound item's value, or the default value while it has none or the reference is not bound.</summary>
         public T Value {
-            get { throw new NotImplementedException("configuration references come with the issue that runs the configuration"); }
+            get { return mItem != null && mItem.Value != null ? (T)mItem.Value : DefaultValue; }
+        }
+
+        public override string ToString() {
+            return Convert.ToString(Value);
+        }
+
+        void IConfigRef.Bind(string name, PropertyInfo property) {
+            mItem = ConfigurationCenter.Default.GetOrAdd(name, () => new ConfigurationItem(name, ItemDataTypeUtil.ToItemDataType(typeof(T)), DefaultValue,
+                Forks.EnterpriseServices.LogicNameAttribute.GetLogicName(property), property.GetCustomAttributes(true).OfType<IMetadata>().ToList()));
         }
     }
 

@@ -9,8 +9,12 @@ namespace Forks.EnterpriseServices.DomainObjects2.XDQueries {
 
     public static class XDQuery {
 
+        /// <summary>
+        /// The namespace of the queries (urn:XDQuery) for the schema sets of the files that hold them; Parse checks
+        /// their elements as it reads them.
+        /// </summary>
         public static XmlSchema Schema {
-            get { throw new NotImplementedException("XDQuery comes with the issue that reads XML queries"); }
+            get { return new XmlSchema { TargetNamespace = "urn:XDQuery" }; }
         }
 
         public static DQueryDom Parse(XmlReader reader, IDictionary<string, object> parameters) {
