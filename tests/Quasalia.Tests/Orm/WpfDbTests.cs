@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using FendaVan.WebPluginFramework;
 using FendaVan.WebPluginFramework.Initing;
+using FendaVan.WebPluginFramework.Install;
 using FendaVan.WebPluginFramework.Plugins;
 using FendaVan.WebPluginFramework.Security;
 using Forks.EnterpriseServices.BusinessInterfaces;
@@ -25,21 +26,16 @@ namespace Quasalia.Tests.Orm {
             Directory.CreateDirectory(Path.Combine(config, "plugins"));
             File.WriteAllText(Path.Combine(config, WpfSettings.FileName), "<WpfSettings ConnectionString='" + Path.Combine(Folder, "wpf.db") +
                 "'><RoleSchema Name='default' DisplayName='用户'/><RoleSchema Name='mobile' DisplayName='移动用户'/></WpfSettings>");
-            File.WriteAllText(Path.Combine(config, "plugins", "System.xml"), "<Plugin Name='System' DisplayName='系统'><FunctionGroup Name='系统维护'>" +
+            File.WriteAllText(Path.Combine(config, "plugins", "System.xml"), "<Plugin Name='System' DisplayName='系统' Version='1.0'>" +
+                "<Assembly File='" + typeof(WpfUser).Assembly.Location + "' Types='Main,BO,BL'/><FunctionGroup Name='系统维护'>" +
                 "<Function Name='用户管理' BitMask='2'/><Function Name='系统参数' BitMask='4'/><Function Name='备份' BitMask='8'/></FunctionGroup></Plugin>");
-            // The steps of 003's own start that these BLs need (a maintenance start: no licence, no plates).
+            // The steps of 003's own start that these BLs need (a maintenance start: no licence, no plates); the
+            // DomainObject step installs the database.
             var context = FendaVan.WebPluginFramework.Wpf.Init(Folder, StartUpType.Maintains);
             var queue = (IEnumerable<IInitStep>)typeof(InitContext).GetField("mStepQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(context);
             var needed = new[] { "UserCache", "WpfSettings", "PluginManager", "Business interface", "DomainObject" };
             foreach (var step in queue.Where(s => needed.Contains(s.Name)).ToList()) {
                 step.Execute(context);
-            }
-            // The first rows of a new database, from 003's own database init.
-            using (var install = new TransactionContext()) {
-                foreach (var type in typeof(WpfUnitDbInitAttribute).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(WpfUnitDbInitAttribute)) && !t.IsAbstract)) {
-                    ((WpfUnitDbInitAttribute)Activator.CreateInstance(type, true)).Init(install);
-                }
-                install.Commit();
             }
         }
 
@@ -51,8 +47,11 @@ namespace Quasalia.Tests.Orm {
 
     public sealed class WpfDbTests : IClassFixture<WpfDb>, IDisposable {
 
+        private readonly WpfDb mDb;
+
         // Calls run as the internal user, as 003's own background work does.
-        public WpfDbTests() {
+        public WpfDbTests(WpfDb db) {
+            mDb = db;
             BLContext.Current = new WpfInternalBLContext();
         }
 
@@ -76,6 +75,66 @@ namespace Quasalia.Tests.Orm {
             query.OrderBy.Expressions.Add(DQOrderByExpression.Create(order));
             using (var s = Dmo.NewSession()) {
                 return s.ExecuteList(query).Cast<T>().ToList();
+            }
+        }
+
+        [DataPrePatch]
+        public sealed class ProbePrePatch : IDataPatch {
+            public static int Runs;
+            public void Execute(TransactionContext context) { Runs++; }
+        }
+
+        [DataPatch]
+        public sealed class ProbePatch : IDataPatch {
+            public static int Runs;
+            public static bool Fail;
+            public void Execute(TransactionContext context) {
+                Runs++;
+                if (Fail) throw new InvalidOperationException("probe failed");
+            }
+        }
+
+        private static List<string> Logs(string plugin) {
+            return List<InstallLog>("Plugin", plugin).Select(l => l.Operation + " " + l.OperationObject.Split('.', '+').Last() + " " + l.Success).ToList();
+        }
+
+        [Fact]
+        public void PluginsAreInstalledWithTheirSeedsAndPatchesOnceAndUpgradedByVersion() {
+            // The start installed System: tables, first rows, its data patches run, its pre-patches (for older tables) marked.
+            var installed = BIFactory.Create<IInstalledPluginBL>();
+            Assert.Equal("1.0", installed.GetAll().Single(p => p.Name == "System").Version);
+            var system = Logs("System");
+            Assert.Equal(new[] { "标记补丁 DeleteDFGridSettingPrePatch True", "同步  True", "补丁 BLMethodEventsRecPatch True", "安装  True" },
+                new[] { system[0], system[5], system[6], system.Last() });
+            Assert.Equal(new[] { "system", "userAdmin", "internal" }, List<WpfUser>("Stopped", false).Select(u => u.Name).Take(3));
+
+            var plugins = Path.Combine(mDb.Folder, "config", "plugins");
+            Action<string, bool> install = (version, fail) => {
+                File.WriteAllText(Path.Combine(plugins, "Probe.xml"), "<Plugin Name='Probe' Version='" + version + "' RelyOn='System'><Assembly File='" + typeof(ProbePatch).Assembly.Location + "' Types='Main'/></Plugin>");
+                PluginManager.Init(plugins);
+                ProbePatch.Fail = fail;
+                new PluginPatch().Execute();
+            };
+            try {
+                // A failing patch undoes the plugin's install (the pre-patch's mark too) and is logged.
+                Assert.Equal("probe failed", Assert.Throws<InvalidOperationException>(() => install("1", true)).Message);
+                Assert.DoesNotContain(BIFactory.Create<IInstalledPatchBL>().GetAll(), p => p.Plugin == "Probe");
+                install("1", false);
+                install("1", false);
+                Assert.Equal(new[] { 0, 2 }, new[] { ProbePrePatch.Runs, ProbePatch.Runs });
+                // Version 2 runs the pre-patches new to it (here: one whose record is gone), then updates the record.
+                using (var session = Dmo.NewSession()) {
+                    session.Delete(new InstalledPatch { Plugin = "Probe", PatchClass = typeof(ProbePrePatch).FullName });
+                    session.Commit();
+                }
+                install("2", false);
+                Assert.Equal(new[] { 1, 2 }, new[] { ProbePrePatch.Runs, ProbePatch.Runs });
+                Assert.Equal("2", installed.GetAll().Single(p => p.Name == "Probe").Version);
+                Assert.Equal(new[] { "补丁 ProbePatch False", "标记补丁 ProbePrePatch True", "补丁 ProbePatch True", "安装  True", "补丁 ProbePrePatch True", "更新  True" }, Logs("Probe"));
+                Assert.Equal(system, Logs("System"));
+            } finally {
+                File.Delete(Path.Combine(plugins, "Probe.xml"));
+                PluginManager.Init(plugins);
             }
         }
 
