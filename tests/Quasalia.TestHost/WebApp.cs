@@ -59,8 +59,15 @@ namespace Quasalia.TestHost
                 var dest = Path.Combine(to, Path.GetFileName(f));
                 if (overwrite || !File.Exists(dest)) File.Copy(f, dest, true);
             }
-            foreach (var d in Directory.GetDirectories(from)) CopyTree(d, Path.Combine(to, Path.GetFileName(d)), overwrite);
+            foreach (var d in Directory.GetDirectories(from)) {
+                var dest = Path.Combine(to, Path.GetFileName(d));
+                if (RunState.Contains(Path.GetFileName(d))) Directory.CreateDirectory(dest);
+                else CopyTree(d, dest, overwrite);
+            }
         }
+
+        /// <summary>What a start leaves in a web folder (its database, its view state) is not copied: each copy starts clean.</summary>
+        static readonly string[] RunState = { "App_Data", "ViewState" };
 
         /// <summary>
         /// The hook behind the licence (PLAN.md, "The licence stays in force"): runs the test's own static method

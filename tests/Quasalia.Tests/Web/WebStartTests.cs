@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using FendaVan.WebPluginFramework;
+using Forks.Utils.Configuration;
 using Quasalia.TestHost;
 using Xunit;
 
@@ -11,14 +14,23 @@ namespace Quasalia.Tests.Web {
 
         [Fact]
         public void TheStartInstallsTheDatabaseAndServesAPageOfTheSystemPlugin() {
-            using (var app = WebApp.Start(MainSystem)) {
+            using (var app = WebApp.Start(MainSystem, "/B2", typeof(WebStartTests).Assembly)) {
                 var help = app.Get("Tools/ViewHelp.aspx?ID=Orders");
                 Assert.Equal(200, help.Status);
                 Assert.Contains("B2帮助Orders</title></head><frameset", help.Text);
                 Assert.Contains("<frame src='ViewHelp.aspx?NoHelp=1'/>", help.Text);
                 Assert.Equal("<html><body><h1>系统没有安装您请求的帮助</h1></body></html>", app.Get("Tools/ViewHelp.aspx?NoHelp=1").Text);
                 Assert.True(File.Exists(Path.Combine(app.Root, "App_Data/MainSystem.db")));
+                app.BehindLicence(ChangeTheMainSystemUrl);
+                Assert.Equal(new[] { "System.MainSystemRootUrl=http://127.0.0.1:8089/B3/" }, File.ReadAllLines(Path.Combine(app.Root, "config/Parameters.txt")));
             }
+        }
+
+        // In the application: the start loaded config/Parameters.txt, and saves a changed parameter back to it.
+        static void ChangeTheMainSystemUrl() {
+            if (Wpf.MainSystemRootUrl != "http://127.0.0.1:8089/B2/") throw new InvalidOperationException(Wpf.MainSystemRootUrl);
+            ConfigurationCenter.Default["System.MainSystemRootUrl"].Value = "http://127.0.0.1:8089/B3/";
+            ConfigurationCenter.Default.RaiseChanged();
         }
 
         [Fact]

@@ -130,10 +130,10 @@ namespace Forks.Utils.Configuration {
                 if (i < 0) throw new FormatException(file + ": no '=' in '" + line + "'");
                 var item = this[line.Substring(0, i).Trim()];
                 var text = line.Substring(i + 1).Trim();
-                var scalar = ScalarType(item.DataType);
-                item.Value = (item.DataType & ItemDataType.IList) != 0 ? JsonConvert.DeserializeObject(text, typeof(List<>).MakeGenericType(scalar))
-                    : (item.DataType & ItemDataType.IDictionary) != 0 ? JsonConvert.DeserializeObject(text, Type.GetType(typeof(BoolHashtable).FullName.Replace("Bool", scalar.Name)))
-                    : Convert.ChangeType(text, scalar, CultureInfo.InvariantCulture);
+                var kind = Array.IndexOf(mScalarKinds, item.DataType & ~(ItemDataType.IList | ItemDataType.IDictionary));
+                item.Value = (item.DataType & ItemDataType.IList) != 0 ? JsonConvert.DeserializeObject(text, typeof(List<>).MakeGenericType(mScalars[kind]))
+                    : (item.DataType & ItemDataType.IDictionary) != 0 ? JsonConvert.DeserializeObject(text, mHashtables[kind])
+                    : Convert.ChangeType(text, mScalars[kind], CultureInfo.InvariantCulture);
             }
         }
 
@@ -144,9 +144,9 @@ namespace Forks.Utils.Configuration {
                     : item.Value is DateTime ? ((DateTime)item.Value).ToString("s") : Convert.ToString(item.Value, CultureInfo.InvariantCulture))), Encoding.UTF8);
         }
 
-        private static Type ScalarType(ItemDataType type) {
-            return new[] { typeof(bool), typeof(int), typeof(decimal), typeof(string), typeof(DateTime) }[(int)Math.Log((int)(type & ~(ItemDataType.IList | ItemDataType.IDictionary | ItemDataType.HasValue)), 2) - 1];
-        }
+        private static readonly ItemDataType[] mScalarKinds = { ItemDataType.Bool, ItemDataType.Int, ItemDataType.Decimal, ItemDataType.String, ItemDataType.DateTime };
+        private static readonly Type[] mScalars = { typeof(bool), typeof(int), typeof(decimal), typeof(string), typeof(DateTime) };
+        private static readonly Type[] mHashtables = { typeof(BoolHashtable), typeof(IntHashtable), typeof(DecimalHashtable), typeof(StringHashtable), typeof(DateTimeHashtable) };
 
         public void RaiseChanged() {
             var changed = Changed;
@@ -165,7 +165,7 @@ namespace Forks.Utils.Configuration {
     public static class ConfigurationUtil {
 
         /// <summary>
-        /// Binds each configuration reference that a public property of obj (of a reference type) holds to the item "Type.Property" of the
+        /// Binds each configuration reference that a public property of obj (typed as one) holds to the item "Type.Property" of the
         /// default center, which gets the reference's default value, the property's logic name and its metadata
         /// attributes when it is not there yet.
         /// </summary>

@@ -1,4 +1,4 @@
-// Stand-in for Forks.EnterpriseServices.DomainObjects2.XDQueries.XDQuery: queries written in XML (not needed by any job yet).
+// Stand-in for Forks.EnterpriseServices.DomainObjects2.XDQueries.XDQuery: queries written in XML (their namespace; the reader comes with the issue that reads them).
 using System;
 using System.Collections.Generic;
 using System.Xml;
