@@ -24,8 +24,8 @@ namespace FendaVan.WebPluginFramework.CodeChecker
 
         public void Check(StringBuilder error, StringBuilder warning)
         {
-            var iocFolder = Path.Combine(Wpf.Settings.ConfigFolder, "IOC");
-            // Only top-level *.xml files are checked, and a missing IOC folder makes GetFiles
+            var iocFolder = Path.Combine(Wpf.Settings.ConfigFolder, "ioc");
+            // Only top-level *.xml files are checked, and a missing ioc folder makes GetFiles
             // throw.
             var files = Directory.GetFiles(iocFolder, "*.xml", SearchOption.TopDirectoryOnly);
             foreach (var file in files) {

@@ -1,6 +1,5 @@
-// Stand-in for Forks.Utils.Logger, a named log written to the trace listeners.
-using System;
-using System.Diagnostics;
+// Stand-in for Forks.Utils.Logger, a named source of the process log (Forks.Utils.Logging.Log).
+using Forks.Utils.Logging;
 
 namespace Forks.Utils {
 
@@ -13,23 +12,23 @@ namespace Forks.Utils {
         }
 
         public void Debug(string message) {
-            Trace.WriteLine(message, mName);
+            Log.New(mName, LogLevel.Debug, message);
         }
 
         public void Info(string message) {
-            Trace.TraceInformation("{0}: {1}", mName, message);
+            Log.New(mName, LogLevel.Info, message);
         }
 
         public void Warning(string message) {
-            Trace.TraceWarning("{0}: {1}", mName, message);
+            Log.New(mName, LogLevel.Warning, message);
         }
 
         public void Error(string message) {
-            Trace.TraceError("{0}: {1}", mName, message);
+            Log.New(mName, LogLevel.Error, message);
         }
 
         public void Fail(string message) {
-            Trace.TraceError("{0}: {1}", mName, message);
+            Log.New(mName, LogLevel.Fail, message);
         }
     }
 }
