@@ -8,7 +8,6 @@ using Quasalia.MainSystem.Auth;
 using Quasalia.MainSystem.License;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DFXaml2;
-using Forks.EnterpriseServices.LogicName;
 using Forks.Utils;
 using Forks.Utils.IO;
 using FendaVan.WebControls2;

@@ -6,7 +6,6 @@ using FendaVan.WebPluginFramework;
 using Forks.Utils;
 using System.Collections.Generic;
 using Forks.Utils.Collections;
-using Forks.Utils.TypeConverters;
 using FendaVan.WebPluginFramework.Messaging;
 
 namespace Quasalia.MainSystem
@@ -43,9 +42,7 @@ namespace Quasalia.MainSystem
 
         public SystemManager(SystemCollection systems)
         {
-            mSystems = systems.Items.ToDictionary(x => x.Name, StringComparer.OrdinalIgnoreCase);
-
-            mSystems = new Dictionary<string, System>();
+            mSystems = new Dictionary<string, System>(StringComparer.OrdinalIgnoreCase);
             HashSet<string> endPoints = new HashSet<string>();
 
             foreach (var item in systems.Items)

@@ -9,11 +9,12 @@ using FendaVan.WebPluginFramework.Plugins;
 namespace FendaVan.WebPluginFramework.Install
 {
     /// <summary>
-    /// Installs the plugins in the database, each after those it relies on and in a transaction of its own: its new
-    /// [DataPrePatch]es, the tables of its BO assemblies, the first rows of a plugin new to the database (the
-    /// WpfUnitDbInit attributes of its assemblies), its new [DataPatch]es, then its record with its version. A patch runs
-    /// once (WPF_InstalledPatches); the pre-patches of a new plugin, which change tables of older versions, are only
-    /// marked. Each step is logged in WPF_InstallLogs; a failure is logged, and thrown.
+    /// Installs the plugins in the database, each after those it relies on and in a transaction of its own. A plugin new
+    /// to the database gets the tables of its BO assemblies and its first rows (the WpfUnitDbInit attributes of its
+    /// assemblies, which repeat what its patches do to older data); its patches are only marked. A plugin in the
+    /// database runs its new [DataPrePatch]es, completes its tables, runs its new [DataPatch]es. Then its record takes
+    /// its version. A patch runs once (WPF_InstalledPatches); each step is logged in WPF_InstallLogs; a failure is
+    /// logged, and thrown.
     /// </summary>
     public sealed class PluginPatch
     {
@@ -37,7 +38,7 @@ namespace FendaVan.WebPluginFramework.Install
                     var installed = plugins.GetAll().FirstOrDefault(p => p.Name == plugin.Name);
                     var done = new HashSet<string>(patches.GetAll().Where(p => p.Plugin == plugin.Name).Select(p => p.PatchClass));
                     var todo = Patches(plugin).Where(t => !done.Contains(t.FullName)).ToList();
-                    foreach (var type in todo.Where(t => t.IsDefined(typeof(DataPrePatchAttribute), false)))
+                    foreach (var type in todo.Where(t => installed == null || t.IsDefined(typeof(DataPrePatchAttribute), false)))
                     {
                         if (installed == null) log.MarkPatch(plugin, type);
                         else Run(type, context, log, plugin, ref fail);
@@ -56,7 +57,7 @@ namespace FendaVan.WebPluginFramework.Install
                             .SelectMany(a => a.GetCustomAttributes(typeof(WpfUnitDbInitAttribute), false)))
                             init.Init(context);
                     }
-                    foreach (var type in todo.Where(t => t.IsDefined(typeof(DataPatchAttribute), false)))
+                    foreach (var type in todo.Where(t => installed != null && t.IsDefined(typeof(DataPatchAttribute), false)))
                     {
                         Run(type, context, log, plugin, ref fail);
                         patches.NewPatch(plugin, type);

@@ -17,10 +17,10 @@ namespace Quasalia.MainSystem.Auth
 	/// <summary>
 	/// 当前登录人信息
 	/// </summary>
-	[BLExport]
+	[FendaVan.WebPluginFramework.BLExport]
 	public sealed class GetUserAddressBookInfo : IBLMethod
 	{
-		IEnumerable<IBLValidator> mValidators;
+		IEnumerable<IBLValidator> mValidators = new IBLValidator[0];
 
 		private class UserAddressBookInfo
 		{

@@ -8,10 +8,10 @@ using FendaVan.WebPluginFramework.BL;
 
 namespace Quasalia.MainSystem.License
 {
-    [BLExport]
+    [FendaVan.WebPluginFramework.BLExport]
     public class Get : IBLMethod
     {
-        private readonly IEnumerable<IBLValidator> mValidators;
+        private readonly IEnumerable<IBLValidator> mValidators = new IBLValidator[0];
 
         public void Execute(IBMContext context, DomainSpace space)
         {

@@ -3,11 +3,7 @@ using System;
 using System.Collections.Generic;
 
 namespace Forks.Utils {
-    /// <summary>The lookup lists by type id.</summary>
-    public interface ILookupSettings {
-        IEnumerable<ushort> GetAll();
-        bool TryGetType(ushort typeid, out LookupType type);
-    }
+    public interface ILookupSettings { }
 
     public class LookupType { }
 }

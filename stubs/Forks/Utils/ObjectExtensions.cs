@@ -32,6 +32,11 @@ namespace Forks.Utils {
             if (action != null) action(arg);
         }
 
+        /// <summary>Raises the event when it has handlers.</summary>
+        public static void ECall<T>(this EventHandler<T> handler, object sender, T e) {
+            if (handler != null) handler(sender, e);
+        }
+
         public static T[] EGetAttributes<T>(this MemberInfo member, bool inherit) where T : Attribute {
             return Array.ConvertAll(Attribute.GetCustomAttributes(member, typeof(T), inherit), a => (T)a);
         }

@@ -45,7 +45,12 @@ namespace Quasalia.Tests.Orm {
         }
     }
 
-    public sealed class WpfDbTests : IClassFixture<WpfDb>, IDisposable {
+    /// <summary>The tests on the process's default database, which one WpfDb starts.</summary>
+    [CollectionDefinition("Database")]
+    public sealed class DatabaseCollection : ICollectionFixture<WpfDb> { }
+
+    [Collection("Database")]
+    public sealed class WpfDbTests : IDisposable {
 
         private readonly WpfDb mDb;
 
@@ -100,12 +105,11 @@ namespace Quasalia.Tests.Orm {
 
         [Fact]
         public void PluginsAreInstalledWithTheirSeedsAndPatchesOnceAndUpgradedByVersion() {
-            // The start installed System: tables, first rows, its data patches run, its pre-patches (for older tables) marked.
+            // The start installed System: its tables and first rows; its patches, for older data, only marked.
             var installed = BIFactory.Create<IInstalledPluginBL>();
             Assert.Equal("1.0", installed.GetAll().Single(p => p.Name == "System").Version);
             var system = Logs("System");
-            Assert.Equal(new[] { "标记补丁 DeleteDFGridSettingPrePatch True", "同步  True", "补丁 BLMethodEventsRecPatch True", "安装  True" },
-                new[] { system[0], system[5], system[6], system.Last() });
+            Assert.Equal(new[] { "标记补丁 BLMethodEventsRecPatch True", "同步  True", "安装  True" }, new[] { system[0], system[10], system[11] });
             Assert.Equal(new[] { "system", "userAdmin", "internal" }, List<WpfUser>("Stopped", false).Select(u => u.Name).Take(3));
 
             var plugins = Path.Combine(mDb.Folder, "config", "plugins");
@@ -115,22 +119,25 @@ namespace Quasalia.Tests.Orm {
                 ProbePatch.Fail = fail;
                 new PluginPatch().Execute();
             };
+            Func<string> version = () => installed.GetAll().Single(p => p.Name == "Probe").Version;
             try {
-                // A failing patch undoes the plugin's install (the pre-patch's mark too) and is logged.
-                Assert.Equal("probe failed", Assert.Throws<InvalidOperationException>(() => install("1", true)).Message);
-                Assert.DoesNotContain(BIFactory.Create<IInstalledPatchBL>().GetAll(), p => p.Plugin == "Probe");
                 install("1", false);
                 install("1", false);
-                Assert.Equal(new[] { 0, 2 }, new[] { ProbePrePatch.Runs, ProbePatch.Runs });
-                // Version 2 runs the pre-patches new to it (here: one whose record is gone), then updates the record.
+                Assert.Equal(new[] { 0, 0 }, new[] { ProbePrePatch.Runs, ProbePatch.Runs });
+                // Version 2 runs the patches new to it (here: those whose records are gone); a failing one undoes it all.
                 using (var session = Dmo.NewSession()) {
-                    session.Delete(new InstalledPatch { Plugin = "Probe", PatchClass = typeof(ProbePrePatch).FullName });
+                    foreach (var patch in new[] { typeof(ProbePrePatch), typeof(ProbePatch) }) session.Delete(new InstalledPatch { Plugin = "Probe", PatchClass = patch.FullName });
                     session.Commit();
                 }
+                Assert.Equal("probe failed", Assert.Throws<InvalidOperationException>(() => install("2", true)).Message);
+                Assert.DoesNotContain(BIFactory.Create<IInstalledPatchBL>().GetAll(), p => p.Plugin == "Probe");
+                Assert.Equal("1", version());
                 install("2", false);
-                Assert.Equal(new[] { 1, 2 }, new[] { ProbePrePatch.Runs, ProbePatch.Runs });
-                Assert.Equal("2", installed.GetAll().Single(p => p.Name == "Probe").Version);
-                Assert.Equal(new[] { "补丁 ProbePatch False", "标记补丁 ProbePrePatch True", "补丁 ProbePatch True", "安装  True", "补丁 ProbePrePatch True", "更新  True" }, Logs("Probe"));
+                install("2", false);
+                Assert.Equal(new[] { 2, 2 }, new[] { ProbePrePatch.Runs, ProbePatch.Runs });
+                Assert.Equal("2", version());
+                Assert.Equal(new[] { "标记补丁 ProbePatch True", "标记补丁 ProbePrePatch True", "安装  True", "补丁 ProbePatch False",
+                    "补丁 ProbePrePatch True", "补丁 ProbePatch True", "更新  True" }, Logs("Probe"));
                 Assert.Equal(system, Logs("System"));
             } finally {
                 File.Delete(Path.Combine(plugins, "Probe.xml"));

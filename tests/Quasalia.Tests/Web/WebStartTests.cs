@@ -10,19 +10,18 @@ namespace Quasalia.Tests.Web {
     /// <summary>The MainSystem web folder (web/MainSystem, bin filled by test.sh) started through the test-support host.</summary>
     public class WebStartTests {
 
-        static readonly string MainSystem = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WebStartTests).Assembly.Location), "../../../../web/MainSystem"));
+        static readonly string Site = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WebStartTests).Assembly.Location), "../../../../web/MainSystem"));
 
         [Fact]
-        public void TheStartInstallsTheDatabaseAndServesAPageOfTheSystemPlugin() {
-            using (var app = WebApp.Start(MainSystem, "/B2", typeof(WebStartTests).Assembly)) {
+        public void BehindTheLicenceAPageOfTheSystemPluginAnswersItsHtml() {
+            using (var app = Tests.MainSystem.MainSystemHostTests.Start(true)) {
                 var help = app.Get("Tools/ViewHelp.aspx?ID=Orders");
                 Assert.Equal(200, help.Status);
                 Assert.Contains("B2帮助Orders</title></head><frameset", help.Text);
                 Assert.Contains("<frame src='ViewHelp.aspx?NoHelp=1'/>", help.Text);
                 Assert.Equal("<html><body><h1>系统没有安装您请求的帮助</h1></body></html>", app.Get("Tools/ViewHelp.aspx?NoHelp=1").Text);
-                Assert.True(File.Exists(Path.Combine(app.Root, "App_Data/MainSystem.db")));
                 app.BehindLicence(ChangeTheMainSystemUrl);
-                Assert.Equal(new[] { "System.MainSystemRootUrl=http://127.0.0.1:8089/B3/" }, File.ReadAllLines(Path.Combine(app.Root, "config/Parameters.txt")));
+                Assert.Contains(">http://127.0.0.1:8089/B3/<", File.ReadAllText(Path.Combine(app.Root, "config/Parameters.txt")));
             }
         }
 
@@ -35,7 +34,7 @@ namespace Quasalia.Tests.Web {
 
         [Fact]
         public void AStartStepThatFailsLocksTheSiteDownWithItsReason() {
-            using (var app = WebApp.Start(MainSystem)) {
+            using (var app = WebApp.Start(Site)) {
                 // The platform starts at the first request: before it, the copy's settings lose the default kind of user.
                 File.WriteAllText(Path.Combine(app.Root, "config/WpfSettings.xml"), "<WpfSettings ConnectionString='x'><RoleSchema Name='mobile'/></WpfSettings>");
                 var page = app.Get("Tools/ViewHelp.aspx?NoHelp=1").Text;

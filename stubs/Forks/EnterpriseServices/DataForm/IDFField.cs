@@ -96,11 +96,10 @@ namespace Forks.EnterpriseServices.DataForm {
 
     public static class DataFormUtil {
 
-        private static IDataFormSettings mSettings;
+        internal static IDataFormSettings Settings;
 
-        /// <summary>Where the resource strings of the data forms are resolved.</summary>
         public static void Init(IDataFormSettings settings) {
-            mSettings = settings;
+            Settings = settings;
         }
 
         public static string ProcessResString(this string s) {

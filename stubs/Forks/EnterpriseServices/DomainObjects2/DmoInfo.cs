@@ -143,15 +143,6 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
     /// </summary>
     public sealed class DmoInfo {
 
-        /// <summary>
-        /// A plugin's class (its namespace under its assembly's name, e.g. QUASALIA.B3ClientService.BO.Store) is kept
-        /// in "B3ClientService_Store"; the platform's own (FendaVan.WebPluginFramework.* in Wpf.System) by its name.
-        /// </summary>
-        private static string TablePrefix(Type type) {
-            var assembly = type.Assembly.GetName().Name;
-            return (type.Namespace ?? "").StartsWith(assembly + ".", StringComparison.OrdinalIgnoreCase) ? assembly.Split('.').Last() + "_" : "";
-        }
-
         private static readonly ConcurrentDictionary<Type, DmoInfo> mInfos = new ConcurrentDictionary<Type, DmoInfo>();
 
         private DmoInfo(Type type) {
@@ -159,8 +150,11 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             var table = (MapToTableAttribute)Attribute.GetCustomAttribute(type, typeof(MapToTableAttribute), true);
             var view = (MapToViewAttribute)Attribute.GetCustomAttribute(type, typeof(MapToViewAttribute), true);
             IsView = view != null;
+            // Without MapToTable a class's table is "<Plugin>_<Class>" (009's SQL: MainSystem_UserMessage), and the
+            // platform's own (Wpf.System) is the class name alone (003's SQL: PersistTask, QueueTaskLog).
+            var prefix = type.Assembly.GetName().Name.Split('.').Last();
             MappedDBObject = table != null ? table.Name : view != null && view.Name != null ? view.Name
-                : TablePrefix(type) + type.Name;
+                : (prefix == "System" ? "" : prefix + "_") + type.Name;
 
             var classColumns = ((DBCColumnAttribute[])type.GetCustomAttributes(typeof(DBCColumnAttribute), true))
                 .GroupBy(c => c.Name).ToDictionary(g => g.Key, g => g.First());

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace Forks.EnterpriseServices.ExtPropertyStore {
 
@@ -19,16 +20,19 @@ namespace Forks.EnterpriseServices.ExtPropertyStore {
 
     public static class ExtPropertyStoreUtil {
 
-        private static FileExtPropertyService mService;
+        private static IExtPropertyService mService;
 
         public static void Init(IExtPropertyService service) {
-            mService = (FileExtPropertyService)service;
+            mService = service;
         }
 
-        /// <summary>The names of the drop lists that the extended properties define; a store folder that is absent defines none.</summary>
+        /// <summary>The names of the drop lists that the extended properties define: none while the store's folder is empty.</summary>
         public static IEnumerable<string> GetDropListTypes() {
-            if (!Directory.Exists(mService.Folder)) return new string[0];
-            throw new NotImplementedException("the files of the extended properties come with the issue that runs them");
+            var folder = ((FileExtPropertyService)mService).Folder;
+            if (Directory.Exists(folder) && Directory.EnumerateFileSystemEntries(folder).Any()) {
+                throw new NotImplementedException("the extended property files come with the issue that runs the extended properties");
+            }
+            return new string[0];
         }
 
         public static DropList ResolveDropList(string kind) {

@@ -2,12 +2,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
+using Forks.EnterpriseServices.DFXaml2;
 using System.Reflection;
-using System.Text;
-using Newtonsoft.Json;
 
 namespace Forks.Utils.Configuration {
 
@@ -92,6 +90,7 @@ namespace Forks.Utils.Configuration {
     public sealed class ConfigurationCenter : IEnumerable<BaseConfigurationItem> {
 
         private readonly Dictionary<string, BaseConfigurationItem> mItems = new Dictionary<string, BaseConfigurationItem>();
+        private readonly Dictionary<string, object> mLoaded = new Dictionary<string, object>();
 
         public static ConfigurationCenter Default { get; } = new ConfigurationCenter();
 
@@ -105,7 +104,7 @@ namespace Forks.Utils.Configuration {
         public void Add(BaseConfigurationItem item, bool replace) {
             lock (mItems) {
                 if (!replace && mItems.ContainsKey(item.Name)) throw new ArgumentException("configuration item '" + item.Name + "' already defined");
-                mItems[item.Name] = item;
+                mItems[item.Name] = Loaded(item);
             }
         }
 
@@ -113,40 +112,41 @@ namespace Forks.Utils.Configuration {
         internal BaseConfigurationItem GetOrAdd(string name, Func<BaseConfigurationItem> create) {
             lock (mItems) {
                 BaseConfigurationItem item;
-                if (!mItems.TryGetValue(name, out item)) mItems.Add(name, item = create());
+                if (!mItems.TryGetValue(name, out item)) mItems.Add(name, item = Loaded(create()));
                 return item;
             }
         }
 
-        /// <summary>
-        /// Sets the values of defined items from a UTF-8 text file of lines "Name=value" (blank lines and lines starting
-        /// with # are skipped): a value as invariant text (a date as yyyy-MM-ddTHH:mm:ss), a list or dictionary as JSON.
-        /// A missing file sets nothing.
-        /// </summary>
+        /// <summary>The item, with the value the parameters file gave its name before it was defined.</summary>
+        private BaseConfigurationItem Loaded(BaseConfigurationItem item) {
+            object value;
+            if (mLoaded.TryGetValue(item.Name, out value)) {
+                item.Value = value;
+                mLoaded.Remove(item.Name);
+            }
+            return item;
+        }
+
+        /// <summary>Sets the items' values from a file that Save wrote (none when it is missing); values of names not yet defined wait for them.</summary>
         public void Load(string file) {
             if (!File.Exists(file)) return;
-            foreach (var line in File.ReadAllLines(file, Encoding.UTF8).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#"))) {
-                var i = line.IndexOf('=');
-                if (i < 0) throw new FormatException(file + ": no '=' in '" + line + "'");
-                var item = this[line.Substring(0, i).Trim()];
-                var text = line.Substring(i + 1).Trim();
-                var kind = Array.IndexOf(mScalarKinds, item.DataType & ~(ItemDataType.IList | ItemDataType.IDictionary));
-                item.Value = (item.DataType & ItemDataType.IList) != 0 ? JsonConvert.DeserializeObject(text, typeof(List<>).MakeGenericType(mScalars[kind]))
-                    : (item.DataType & ItemDataType.IDictionary) != 0 ? JsonConvert.DeserializeObject(text, mHashtables[kind])
-                    : Convert.ChangeType(text, mScalars[kind], CultureInfo.InvariantCulture);
+            lock (mItems) {
+                foreach (DictionaryEntry entry in (IDictionary)DFXamlUtil.Load(File.OpenRead(file))) {
+                    mLoaded[(string)entry.Key] = entry.Value;
+                    BaseConfigurationItem item;
+                    if (mItems.TryGetValue((string)entry.Key, out item)) Loaded(item);
+                }
             }
         }
 
-        /// <summary>Writes the items that have a value, by name, as Load reads them.</summary>
+        /// <summary>Writes the values that the items have (not their defaults) as DFXaml.</summary>
         public void Save(string file) {
-            File.WriteAllLines(file, mItems.Values.Where(item => item.Value != null).OrderBy(item => item.Name, StringComparer.Ordinal)
-                .Select(item => item.Name + "=" + ((item.DataType & (ItemDataType.IList | ItemDataType.IDictionary)) != 0 ? JsonConvert.SerializeObject(item.Value)
-                    : item.Value is DateTime ? ((DateTime)item.Value).ToString("s") : Convert.ToString(item.Value, CultureInfo.InvariantCulture))), Encoding.UTF8);
+            var values = new Hashtable();
+            lock (mItems) {
+                foreach (var item in mItems.Values.Where(i => i.Value != null)) values[item.Name] = item.Value;
+            }
+            File.WriteAllText(file, DFXamlUtil.WriteXaml(values));
         }
-
-        private static readonly ItemDataType[] mScalarKinds = { ItemDataType.Bool, ItemDataType.Int, ItemDataType.Decimal, ItemDataType.String, ItemDataType.DateTime };
-        private static readonly Type[] mScalars = { typeof(bool), typeof(int), typeof(decimal), typeof(string), typeof(DateTime) };
-        private static readonly Type[] mHashtables = { typeof(BoolHashtable), typeof(IntHashtable), typeof(DecimalHashtable), typeof(StringHashtable), typeof(DateTimeHashtable) };
 
         public void RaiseChanged() {
             var changed = Changed;
@@ -213,10 +213,22 @@ namespace Forks.Utils.Configuration {
         }
     }
 
-    public class BoolConfigRef : ConfigRef<bool> { public BoolConfigRef(bool value) : base(value) { } }
-    public class IntConfigRef : ConfigRef<int> { public IntConfigRef(int value) : base(value) { } }
+    public class BoolConfigRef : ConfigRef<bool> {
+        public BoolConfigRef(bool value) : base(value) { }
+        public static implicit operator BoolConfigRef(bool value) { return new BoolConfigRef(value); }
+        public static implicit operator bool(BoolConfigRef reference) { return reference.Value; }
+    }
+    public class IntConfigRef : ConfigRef<int> {
+        public IntConfigRef(int value) : base(value) { }
+        public static implicit operator IntConfigRef(int value) { return new IntConfigRef(value); }
+        public static implicit operator int(IntConfigRef reference) { return reference.Value; }
+    }
     public class DecimalConfigRef : ConfigRef<decimal> { public DecimalConfigRef(decimal value) : base(value) { } }
-    public class StringConfigRef : ConfigRef<string> { public StringConfigRef(string value) : base(value) { } }
+    public class StringConfigRef : ConfigRef<string> {
+        public StringConfigRef(string value) : base(value) { }
+        public static implicit operator StringConfigRef(string value) { return new StringConfigRef(value); }
+        public static implicit operator string(StringConfigRef reference) { return reference.Value; }
+    }
     public class DateTimeConfigRef : ConfigRef<DateTime> { public DateTimeConfigRef(DateTime value) : base(value) { } }
     public class BoolListConfigRef : ConfigRef<IList<bool>> { public BoolListConfigRef(IList<bool> value) : base(value) { } }
     public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef(IList<int> value) : base(value) { } }

@@ -1,4 +1,4 @@
-// Stand-in for Forks.EnterpriseServices.DomainObjects2.XDQueries.XDQuery: queries written in XML (their namespace; the reader comes with the issue that reads them).
+// Stand-in for Forks.EnterpriseServices.DomainObjects2.XDQueries.XDQuery: queries written in XML (not needed by any job yet).
 using System;
 using System.Collections.Generic;
 using System.Xml;
@@ -9,12 +9,9 @@ namespace Forks.EnterpriseServices.DomainObjects2.XDQueries {
 
     public static class XDQuery {
 
-        /// <summary>
-        /// The namespace of the queries (urn:XDQuery) for the schema sets of the files that hold them; Parse checks
-        /// their elements as it reads them.
-        /// </summary>
+        /// <summary>The schema of XML queries: it declares nothing until XML queries are read (Parse).</summary>
         public static XmlSchema Schema {
-            get { return new XmlSchema { TargetNamespace = "urn:XDQuery" }; }
+            get { return new XmlSchema(); }
         }
 
         public static DQueryDom Parse(XmlReader reader, IDictionary<string, object> parameters) {
