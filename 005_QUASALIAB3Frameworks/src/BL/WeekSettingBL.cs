@@ -5,7 +5,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.EnterpriseServices.BusinessObjects;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using QUASALIA.B3Frameworks.BO;
 using FendaVan.WebPluginFramework;
@@ -89,7 +88,7 @@ namespace QUASALIA.B3Frameworks.BL
                 if (start.Year != dmo.Year) break;
                 i++;
             }
-            for (i = 1; i <= 12; i++)
+            for (i = dmo.MonthDetails.Count + 1; i <= 12; i++)
                 dmo.MonthDetails.Add(new WeekSetting_Month
                 {
                     Month = i,

@@ -1,16 +1,12 @@
 using System;
-using Forks.EnterpriseServices.CommonTypes;
 using Forks.EnterpriseServices.DomainObjects2;
 using System.Windows;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices;
 using FendaVan.WebControls2;
 using Forks.Utils;
-using Forks.EnterpriseServices.Quantity;
 using QUASALIA.B3Frameworks;
 using QUASALIA.B3Frameworks.Utils;
-using QUASALIA.B3Frameworks.Expression;
-using QUASALIA.B3Frameworks.BO.Expression;
 using QUASALIA.B3Frameworks.Attributes;
 using System.Data;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
@@ -26,6 +22,7 @@ namespace QUASALIA.B3Frameworks.BO
     [PartialEditFeature("编辑摘要", "Remark", "")]
     public abstract class Bill : Entity
     {
+        public const string BillStateProperty = "BillState", CreateUser_NameProperty = "CreateUser_Name", CheckTimeProperty = "CheckTime", CheckUser_NameProperty = "CheckUser_Name";
         #region 特性字段
         /// <summary>
         /// Not stored or shown; carries the key of the record this document was generated from

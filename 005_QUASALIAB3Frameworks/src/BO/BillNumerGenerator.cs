@@ -7,7 +7,6 @@ using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using System.Text.RegularExpressions;
 using Forks.EnterpriseServices.SqlDoms;
-using Forks.Utils.SqlDoms;
 using FendaVan.WebPluginFramework;
 using Forks.Utils.Configuration;
 
@@ -21,6 +20,7 @@ namespace QUASALIA.B3Frameworks.BO
     [DBIndexType("IDX_B3Frameworks_BillNumerGenerator_Clustered", IndexType.ClusteredIndex)]
     public class BillNumerGenerator : Base
     {
+        public static class PropertyNames { public const string ID = "ID"; }
 
         public Int64 Domain_ID { get; set; }
 

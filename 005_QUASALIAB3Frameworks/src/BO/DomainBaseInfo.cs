@@ -2,7 +2,6 @@ using System;
 using Forks.EnterpriseServices;
 using Forks.EnterpriseServices.DataForm;
 using Forks.EnterpriseServices.DomainObjects2;
-using Forks.EnterpriseServices.UI;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
 
@@ -16,6 +15,7 @@ namespace QUASALIA.B3Frameworks.BO
     [Serializable]
     public class DomainBaseInfo : BaseInfo, IWithinDomain
     {
+        public const string Domain_IDProperty = "Domain_ID";
 
         #region IWithinDomain 成员
 

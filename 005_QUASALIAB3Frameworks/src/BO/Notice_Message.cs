@@ -3,15 +3,13 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DataDictionary;
 using Forks.EnterpriseServices.DataForm;
 using FendaVan.WebPluginFramework;
-using FendaVan.WebPluginFramework.Message;
-using QUASALIA.B3Frameworks.Message;
-using QUASALIA.B3Frameworks.WorkFlow;
 
 namespace QUASALIA.B3Frameworks.BO {
     /// <summary>消息中心系统消息</summary>
     [Serializable]
     [DBIndex("IDX_B3Frameworks_Notice_Message_Clustered", "User_ID")]
     public class Notice_Message : Base {
+        public const string ReadProperty = "Read";
 
         /// <summary>公告ID</summary>
         [DbColumn(Index = IndexType.NonClusteredIndex)]

@@ -79,7 +79,7 @@ namespace Quasalia.Tests.MainSystem {
             }
         }
 
-        static HostResponse LogIn(WebApp app, string password) {
+        internal static HostResponse LogIn(WebApp app, string password) {
             return app.Post("Mobile/Login.aspx", new Dictionary<string, string> { { "Name", "tester" }, { "Password", password } });
         }
 

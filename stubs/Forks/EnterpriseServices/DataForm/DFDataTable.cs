@@ -43,6 +43,10 @@ namespace Forks.EnterpriseServices.DataForm {
             get { return Fields; }
         }
 
+        string IDFInfo.LogicName {
+            get { throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids"); }
+        }
+
         public abstract int Count { get; }
 
         public void Add(DFCustomDataColumn column) {

@@ -40,8 +40,11 @@ namespace Forks.EnterpriseServices.DataForm {
     /// <summary>The fields of a data-form class.</summary>
     public interface IDFInfo {
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> Fields { get; }
+
+        string LogicName { get; }
     }
 
+    /// <summary>The data-form description of a class: its logic name (LogicNameAttribute) and its fields.</summary>
     [Serializable]
     public class DFInfo : IDFInfo {
 
@@ -83,10 +86,12 @@ namespace Forks.EnterpriseServices.DataForm {
 
     /// <summary>An object with extension objects, one per extension type.</summary>
     public interface IDmoExtEnabled {
-        IDictionary<Type, IExtDmo> ExtObjs { get; }
+        Dictionary<Type, IExtDmo> ExtObjs { get; }
     }
 
+    /// <summary>An extension object, stored under the ID of the object it extends.</summary>
     public interface IExtDmo {
+        long ID { get; set; }
     }
 
     /// <summary>Gives the page of a named value.</summary>

@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FendaVan.WebPluginFramework;
+using Forks.EnterpriseServices.BusinessInterfaces;
+using Forks.EnterpriseServices.DomainObjects2;
+using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using Forks.EnterpriseServices.JsonRpc;
+using Forks.Utils;
+using Forks.Utils.Reflection;
+using Forks.Utils.Configuration;
+using QUASALIA.B3Frameworks;
+using QUASALIA.B3Frameworks.BL;
+using QUASALIA.B3Frameworks.BO;
+using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
+using QUASALIA.B3Frameworks.Rpcs;
+using QUASALIA.B3Frameworks.Utils;
+using Xunit;
+
+namespace Quasalia.Tests.B3Frameworks {
+
+    /// <summary>B3Frameworks' BLs through BIFactory proxies with 003's BI plugins, each test in a division of its own.</summary>
+    [Collection("Database")]
+    public sealed class B3FrameworksBLTests : IDisposable {
+
+        private static int mDivisions;
+        private readonly IUserBL mUsers = BIFactory.Create<IUserBL>();
+        private readonly DomainUser mManager;
+        private readonly SpecialDomainUserBLScope mScope;
+
+        // Each test works as the manager ("system") of a new division.
+        public B3FrameworksBLTests() {
+            BLContext.Current = new WpfInternalBLContext();
+            var domain = new Domain { Name = "分厂" + ++mDivisions, Code = "D" + mDivisions };
+            BIFactory.Create<IDomainBL>().Insert(domain);
+            BIFactory.Create<IDomainBL>().AddManager(domain, mUsers.Get("system").ID);
+            mManager = BIFactory.Create<IDomainUserBL>().LoadByUser(domain.ID, mUsers.Get("system").ID);
+            mScope = new SpecialDomainUserBLScope(mManager.ID);
+        }
+
+        public void Dispose() {
+            mScope.Dispose();
+            BLContext.Current = null;
+        }
+
+        private static T Insert<TBL, T>(T dmo) where TBL : IBaseInfoBL<T> where T : BaseInfo {
+            var bl = BIFactory.Create<TBL>();
+            bl.InitNewDmo(dmo);
+            bl.Insert(dmo);
+            return dmo;
+        }
+
+        /// <summary>The message of the BL's own exception, inside the one FriendlyBLErrorPlugin wraps it in.</summary>
+        private static string Error(Action action) {
+            var e = Assert.ThrowsAny<Exception>(action);
+            return (e is FriendlyBLErrorException ? e.InnerException : e).Message;
+        }
+
+        private static int Count<T>(string field, object value) {
+            var query = new DmoQuery(typeof(T));
+            query.Where.Conditions.Add(DQCondition.EQ(field, value));
+            using (var session = Dmo.NewSession()) {
+                return session.ExecuteList(query).Count;
+            }
+        }
+
+        [Fact]
+        public void DivisionUsersEmployeesAndStoresAreKeptPerDivision() {
+            Assert.Equal("system", mManager.User_Name);
+            var domainUsers = BIFactory.Create<IDomainUserBL>();
+            domainUsers.CreateDomainUser("clerk" + mDivisions, "pw", "default", null);
+            var clerk = domainUsers.LoadByUser(mManager.Domain_ID.Value, mUsers.Get("clerk" + mDivisions).ID);
+            Assert.Equal(new object[] { "clerk" + mDivisions, mManager.Domain_ID }, new object[] { clerk.User_Name, clerk.Domain_ID });
+            Assert.Equal("当前用户已经是此板块的用户", Error(() => domainUsers.AddSelectedUser(clerk.User_ID)));
+
+            var employees = BIFactory.Create<IEmployeeBL>();
+            var employee = Insert<IEmployeeBL, Employee>(new Employee { Name = "张三", Code = "E" + mDivisions });
+            employee.Name = "张三丰";
+            employees.Update(employee);
+            var stored = employees.Load(employee.ID);
+            Assert.Equal(new object[] { "张三丰", mManager.Domain_ID, 1 }, new object[] { stored.Name, stored.Domain_ID, stored.RowVersion });
+            Assert.Equal("已存在相同的编号", Error(() => Insert<IEmployeeBL, Employee>(new Employee { Name = "李四", Code = "E" + mDivisions })));
+
+            var stores = BIFactory.Create<IStoreBL>();
+            var store = new Store { Name = "冷库", Code = "S" + mDivisions };
+            store.CargoSpaces.Add(new CargoSpace { Name = "A1" });
+            Insert<IStoreBL, Store>(store);
+            store = stores.Load(store.ID);
+            store.CargoSpaces.Add(new CargoSpace { Name = "A2" });
+            stores.Update(store);
+            Assert.Equal(new[] { "A1", "A2" }, stores.Load(store.ID).CargoSpaces.Select(c => c.Name).OrderBy(n => n));
+            store.CargoSpaces.RemoveAt(0);
+            Assert.Equal("仓库中不可删除货位", Error(() => stores.Update(store)));
+        }
+
+        /// <summary>A new employee of the department with his user (role schema employee) in the division.</summary>
+        private string NewStaff(Department department) {
+            var name = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var employee = Insert<IEmployeeBL, Employee>(new Employee { Name = name, Code = name, Department_ID = department.ID });
+            BIFactory.Create<IEmployeeBL>().ActivateUser(employee, name, "pw");
+            return name;
+        }
+
+        private long DomainUserID(string name) {
+            return BIFactory.Create<IDomainUserBL>().LoadByUser(mManager.Domain_ID.Value, mUsers.Get(name).ID).ID;
+        }
+
+        /// <summary>A notice of the department to the group, made by the user.</summary>
+        private static Notice NewNotice(INoticeBL notices, string user, Department department, DomainUserGroup group) {
+            using (new SpecialDomainUserBLScope(user)) {
+                var notice = new Notice { Title = "放假通知", Text = "明天放假" };
+                notices.InitNewDmo(notice);
+                notice.Department_ID = department.ID;
+                notice.DomainGroups.Add(new Notice_DomainUserGroup { DomainUserGroup_ID = group.ID });
+                notices.Insert(notice);
+                return notice;
+            }
+        }
+
+        private static void SetConfig(string name, object value) {
+            new B3FrameworksConfig();
+            ConfigurationCenter.Default[typeof(B3FrameworksConfig).FullName + "." + name].Value = value;
+        }
+
+        [Fact]
+        public void BillsAreNumberedCheckedFinishedAndVoided() {
+            SetConfig("EnableBillCode", true);
+            SetConfig("BillCodeRole", "yyyyMMddD3");
+            var notices = BIFactory.Create<INoticeBL>();
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "办公室", Code = "O" + mDivisions });
+            var writer = NewStaff(department);
+            var reader = NewStaff(department);
+            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "全体", RoleSchema = "employee" });
+            BIFactory.Create<IDomainUserGroupBL>().AddUsers(group.ID, new[] { DomainUserID(reader) });
+            var notice = NewNotice(notices, writer, department, group);
+            var other = NewNotice(notices, writer, department, group);
+            var today = BLContext.Today.ToString("yyyyMMdd");
+            Assert.Equal(new[] { today + "001", today + "002" }, new[] { notices.Load(notice.ID).Code, notices.Load(other.ID).Code });
+            Assert.Equal(单据状态.未审核, notice.BillState);
+
+            // Checking tells the users of the notice's groups; a checked bill is finished, a new one voided.
+            notices.Check(notice);
+            Assert.Equal(new object[] { 单据状态.已审核, 1 }, new object[] { notices.Load(notice.ID).BillState, Count<Notice_Message>("Notice_ID", notice.ID) });
+            Assert.Equal(1, Count<Notice_Message>("User_ID", mUsers.Get(reader).ID));
+            Assert.Equal("当前单据的状态为已审核,不能被删除", Error(() => notices.Delete(notice)));
+            notices.Finish(notice);
+            Assert.Equal(单据状态.已完毕, notices.Load(notice.ID).BillState);
+            Assert.StartsWith("当前单据状态不是未审核", Error(() => notices.Nullify(notice)));
+            notices.Nullify(other);
+            Assert.Equal(new object[] { 单据状态.已作废, 0 }, new object[] { notices.Load(other.ID).BillState, Count<Notice_Message>("Notice_ID", other.ID) });
+            Assert.StartsWith("当前单据状态不是未审核", Error(() => notices.Check(other)));
+        }
+
+        private static int Unread(string user) {
+            using (new SpecialDomainUserBLScope(user)) {
+                return BIFactory.Create<IUserMessageBL>().GetUnReadMessageCount();
+            }
+        }
+
+        [Fact]
+        public void ANoticeGoesThroughItsDepartmentsWorkFlow() {
+            var notices = BIFactory.Create<INoticeBL>();
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "仓储部", Code = "W" + mDivisions });
+            var writer = NewStaff(department);
+            var approver = NewStaff(department);
+            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "仓储", RoleSchema = "employee" });
+            var step = new DepartmentWorkFlow_Detail { Name = "主管审批" };
+            step.Users.Add(new DepartmentWorkFlow_User { User_ID = mUsers.Get(approver).ID });
+            using (new SpecialDomainUserBLScope(writer)) {
+                var flows = BIFactory.Create<IDepartmentWorkFlowBL>();
+                var flow = new DepartmentWorkFlow { Name = "通知审批" };
+                flows.InitNewDmo(flow);
+                flow.Department_ID = department.ID;
+                flow.Details.Add(step);
+                flow.BillTypes.Add(new DepartmentWorkFlow_BillType { BillType = DmoTypeIDAttribute.GetID(typeof(Notice)) });
+                flows.Insert(flow);
+                flows.Check(flow);
+            }
+
+            // Saved in the department, the notice takes its work flow; entering it makes a to-do for the approver.
+            var notice = NewNotice(notices, writer, department, group);
+            Assert.NotNull(notice.DepartmentWorkFlow_ID);
+            using (new SpecialDomainUserBLScope(writer)) {
+                notices.EnterWorkFlow(notice);
+                Assert.Equal("当前单据已提交到工作流", Error(() => notices.EnterWorkFlow(notice)));
+            }
+            var stored = notices.Load(notice.ID);
+            Assert.Equal(new object[] { step.ID, "主管审批", mUsers.Get(writer).ID, 单据状态.未审核 },
+                new object[] { stored.DepartmentWorkFlow_Detail_ID, stored.DepartmentWorkFlow_Detail_Name, stored.WorkFlowSubmitUser_ID, stored.BillState });
+            Assert.Equal(new[] { 1, 1 }, new[] { Unread(approver), Unread(writer) });
+
+            // The approver's step ends the flow: the notice is checked and the to-do is gone.
+            using (new SpecialDomainUserBLScope(approver)) {
+                notices.Forward(notice, -1);
+            }
+            stored = notices.Load(notice.ID);
+            Assert.Equal(new object[] { -1L, 单据状态.已审核, mUsers.Get(approver).ID, true },
+                new object[] { stored.DepartmentWorkFlow_Detail_ID, stored.BillState, stored.LastWorkFlowUser_ID, stored.WorkFlowFinishTime.HasValue });
+            Assert.Equal(new[] { 0, 0 }, new[] { Unread(approver), Unread(writer) });
+        }
+
+        [Fact]
+        public void MessagesAreReadAndCleanedByWhatTheyDependOn() {
+            var reader = NewStaff(Insert<IDepartmentBL, Department>(new Department { Name = "财务部", Code = "F" + mDivisions }));
+            var readerID = mUsers.Get(reader).ID;
+            var messages = BIFactory.Create<IUserMessageBL>();
+            messages.Insert(mUsers.Get("system").ID, new[] { readerID }, new CommonUserMessage { Text = "请对账", DependOn = "对账" + mDivisions });
+            messages.Insert(mUsers.Get("system").ID, new[] { readerID }, new CommonUserMessage { Text = "请盘点" });
+            Assert.Equal(2, Unread(reader));
+            var query = new DmoQuery(typeof(UserMessage));
+            query.Where.Conditions.Add(DQCondition.EQ("ReceivingUser_ID", readerID));
+            query.OrderBy.Expressions.Add(DQOrderByExpression.Create("ID"));
+            long[] ids;
+            using (var session = Dmo.NewSession()) {
+                ids = session.ExecuteList(query).Cast<UserMessage>().Select(m => m.ID).ToArray();
+            }
+            Assert.Null(messages.Load(ids[1]));
+            using (new SpecialDomainUserBLScope(reader)) {
+                var mine = BIFactory.Create<IUserMessageBL>();
+                mine.Read(new[] { ids[1] });
+                Assert.Equal(1, mine.GetUnReadMessageCount());
+                Assert.Equal("请盘点", mine.LoadMessageBody(mine.Load(ids[1]).UserMessageBody_ID).Overview);
+            }
+            messages.CleanByDependOn("对账" + mDivisions);
+            Assert.Equal(new[] { 0, 1 }, new[] { Unread(reader), Count<UserMessage>("ReceivingUser_ID", readerID) });
+        }
+
+        private sealed class Exchange : IRpcRequest, IRpcRespose {
+            public string Json { get; set; }
+            public IDictionary<string, string> Headers { get; set; } = new Dictionary<string, string>();
+        }
+
+        /// <summary>A JSON-RPC call as 002's Rest.aspx handler makes it.</summary>
+        private static string Call(string method) {
+            var response = new Exchange();
+            RpcRuntime.Process(new Exchange { Json = "{\"id\":1,\"method\":\"" + method + "\",\"params\":[]}" }, response);
+            return response.Json;
+        }
+
+        [Fact]
+        public void ItsRpcsAnswerAtTheirPathsAndAvatarsAreStoredAsAttachments() {
+            Config.GlobalVars["ert_app"] = "MainSystem";
+            new TypeWalker(new[] { typeof(UserMessageRpc).Assembly }).Accept(new GroupTypeVisitor(new RpcMethodScanner(), new RpcObjectScanner()));
+            var reader = NewStaff(Insert<IDepartmentBL, Department>(new Department { Name = "质检部", Code = "Q" + mDivisions }));
+            BIFactory.Create<IUserMessageBL>().Insert(mUsers.Get("system").ID, new[] { mUsers.Get(reader).ID }, new CommonUserMessage { Text = "请检验" });
+            using (new SpecialDomainUserBLScope(reader)) {
+                Assert.Equal("{\"id\":1,\"result\":1}", Call("/MainSystem/B3Frameworks/Rpcs/UserMessageRpc/GetUnReadMessageCount"));
+                Assert.Equal("{\"id\":1,\"result\":null}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
+                var avatars = BIFactory.Create<IUserAvatarBL>();
+                var first = new Attachment { ContentType = "image/png", Data = new byte[] { 1, 2 }, Size = 2 };
+                avatars.Upload(first);
+                var second = new Attachment { ContentType = "image/png", Data = new byte[] { 3 }, Size = 1 };
+                avatars.Upload(second);
+                Assert.Equal("{\"id\":1,\"result\":\"Tools/ViewAttachment.aspx?ID=" + second.ID + "\"}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
+                var attachments = BIFactory.Create<IDmoAttachmentBL>();
+                Assert.Equal(new byte[] { 3 }, attachments.LoadAttachment(second.ID).Data);
+                Assert.Null(attachments.LoadAttachment(first.ID));
+            }
+        }
+
+        [Fact]
+        public void AYearsWeeksStartOnItsFirstMondayAndItHasTwelveMonths() {
+            var weeks = BIFactory.Create<IWeekSettingBL>();
+            var year = new WeekSetting();
+            weeks.InitNewDmo(year);
+            Assert.Equal(DateTime.Today.Year, year.Year);
+            year.Year = 2024;
+            weeks.Insert(year);
+            var stored = weeks.Load(year.ID);
+            var details = stored.Details.OrderBy(d => d.Number).ToList();
+            Assert.Equal(new object[] { "2024", 12, 53, new DateTime(2024, 1, 1), new DateTime(2025, 1, 5) },
+                new object[] { stored.Name, stored.MonthDetails.Count, details.Count, details[0].WeekStart, details.Last().WeekEnd });
+            var again = new WeekSetting();
+            weeks.InitNewDmo(again);
+            Assert.Equal(2025, again.Year);
+            again.Year = 2024;
+            Assert.Equal("已存在2024年度的周次设置", Error(() => weeks.Insert(again)));
+        }
+
+        [Fact]
+        public void ANewDatabaseGetsTheWorkFlowsStartAndEndStates() {
+            using (var install = new TransactionContext()) {
+                foreach (WpfUnitDbInitAttribute init in typeof(Domain).Assembly.GetCustomAttributes(typeof(WpfUnitDbInitAttribute), false)) {
+                    init.Init(install);
+                }
+                install.Commit();
+            }
+            using (var session = Dmo.NewSession()) {
+                Assert.Equal(new[] { "初始", "结束" }, new[] { 0L, -1L }.Select(id => session.GetDmoPropertyByID<DepartmentWorkFlow_Detail, string>("Name", id)));
+            }
+        }
+    }
+}
