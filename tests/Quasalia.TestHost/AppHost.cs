@@ -20,7 +20,16 @@ namespace Quasalia.TestHost
             return worker.Response;
         }
 
-        public void Run(Action action) => action();
+        /// <summary>Exceptions come back as their text: not every exception can cross the domain border.</summary>
+        public object Run(Delegate code, object[] args)
+        {
+            try { return code.DynamicInvoke(args); }
+            catch (Exception e)
+            {
+                while (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                throw new Exception(e.ToString());
+            }
+        }
 
         public void Stop() => HttpRuntime.UnloadAppDomain();
     }

@@ -64,10 +64,11 @@ namespace Quasalia.TestHost
 
         /// <summary>
         /// The hook behind the licence (PLAN.md, "The licence stays in force"): runs the test's own static method
-        /// inside the application's domain, where it supplies what a passed licence check leaves behind. Its assembly
-        /// must have been given to <see cref="Start"/> as testCode.
+        /// inside the application's domain, where it supplies what a passed licence check leaves behind, and returns
+        /// its result. Its assembly must have been given to <see cref="Start"/> as testCode; its arguments and result
+        /// cross the domain border, a failure as an exception whose message is the original's text.
         /// </summary>
-        public void BehindLicence(Action testCode) => _host.Run(testCode);
+        public object BehindLicence(Delegate testCode, params object[] args) => _host.Run(testCode, args);
 
         /// <summary>Sends a request through the application, with the cookies that earlier responses set.</summary>
         public HostResponse Send(HostRequest request)

@@ -1,46 +1,97 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
-using Forks.EnterpriseServices.JsonRpc;
-using Forks.Utils;
-using Forks.Utils.Reflection;
+using Forks.EnterpriseServices.Ert;
 using Forks.Utils.Configuration;
+using Quasalia.Tests.MainSystem;
+using Quasalia.TestHost;
 using QUASALIA.B3Frameworks;
 using QUASALIA.B3Frameworks.BL;
 using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
-using QUASALIA.B3Frameworks.Rpcs;
+using QUASALIA.B3Frameworks.CacheTables;
 using QUASALIA.B3Frameworks.Utils;
 using Xunit;
 
 namespace Quasalia.Tests.B3Frameworks {
 
-    /// <summary>B3Frameworks' BLs through BIFactory proxies with 003's BI plugins, each test in a division of its own.</summary>
-    [Collection("Database")]
-    public sealed class B3FrameworksBLTests : IDisposable {
+    /// <summary>The MainSystem site of the test-support host behind the licence (started once for the class), its user logged in.</summary>
+    public sealed class B3Site : IDisposable {
+        public readonly WebApp App = MainSystemHostTests.Start(true);
+        public readonly string Ticket;
+
+        public B3Site() {
+            var login = MainSystemHostTests.LogIn(App, "secret");
+            Assert.Equal(302, login.Status);
+            Ticket = login.Headers["Set-Cookie"].Split(';')[0].Substring("EasyAuth=".Length);
+        }
+
+        public void Dispose() {
+            App.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// B3Frameworks as the site's real start loads it, its BLs through BIFactory proxies with the BI plugins, its RPCs over
+    /// Rest.aspx. The cases run inside the site as the logged-in user, the manager of a new division of his own.
+    /// </summary>
+    public sealed class B3FrameworksBLTests : IClassFixture<B3Site>, IDisposable {
 
         private static int mDivisions;
-        private readonly IUserBL mUsers = BIFactory.Create<IUserBL>();
+        private readonly B3Site mSite;
+        private readonly IUserBL mUsers;
         private readonly DomainUser mManager;
         private readonly SpecialDomainUserBLScope mScope;
 
-        // Each test works as the manager ("system") of a new division.
-        public B3FrameworksBLTests() {
-            BLContext.Current = new WpfInternalBLContext();
+        public B3FrameworksBLTests(B3Site site) {
+            mSite = site;
+        }
+
+        /// <summary>The context that the site's HTTP module gives a request with the user's EasyAuth cookie (its user from MainSystem's sessions).</summary>
+        private sealed class LoggedIn : BLContextBase, IBLContext {
+            public WpfUser User { get; set; }
+        }
+
+        private B3FrameworksBLTests(string ticket) {
+            WpfUser user;
+            Assert.True(Quasalia.MainSystem.Global.EasyAuth.TryGet(ticket, out user));
+            BLContext.Current = new LoggedIn { User = user };
+            mUsers = BIFactory.Create<IUserBL>();
             var domain = new Domain { Name = "分厂" + ++mDivisions, Code = "D" + mDivisions };
             BIFactory.Create<IDomainBL>().Insert(domain);
-            BIFactory.Create<IDomainBL>().AddManager(domain, mUsers.Get("system").ID);
-            mManager = BIFactory.Create<IDomainUserBL>().LoadByUser(domain.ID, mUsers.Get("system").ID);
+            BIFactory.Create<IDomainBL>().AddManager(domain, BLContext.User.ID);
+            mManager = BIFactory.Create<IDomainUserBL>().LoadByUser(domain.ID, BLContext.User.ID);
             mScope = new SpecialDomainUserBLScope(mManager.ID);
         }
 
         public void Dispose() {
-            mScope.Dispose();
+            mScope?.Dispose();
             BLContext.Current = null;
+        }
+
+        /// <summary>Runs the named case of this class inside the site (see the private constructor); returns its result.</summary>
+        private object InSite(string test) {
+            return mSite.App.BehindLicence((Func<string, string, object>)Run, mSite.Ticket, test);
+        }
+
+        private static object Run(string ticket, string test) {
+            using (var inSite = new B3FrameworksBLTests(ticket)) {
+                return typeof(B3FrameworksBLTests).GetMethod(test, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(inSite, null);
+            }
+        }
+
+        /// <summary>In the test process, runs the calling case inside the site and says so; there it says no.</summary>
+        private bool RanInSite([CallerMemberName] string test = null) {
+            if (mSite == null) return false;
+            InSite(test);
+            return true;
         }
 
         private static T Insert<TBL, T>(T dmo) where TBL : IBaseInfoBL<T> where T : BaseInfo {
@@ -66,7 +117,8 @@ namespace Quasalia.Tests.B3Frameworks {
 
         [Fact]
         public void DivisionUsersEmployeesAndStoresAreKeptPerDivision() {
-            Assert.Equal("system", mManager.User_Name);
+            if (RanInSite()) return;
+            Assert.Equal("tester", mManager.User_Name);
             var domainUsers = BIFactory.Create<IDomainUserBL>();
             domainUsers.CreateDomainUser("clerk" + mDivisions, "pw", "default", null);
             var clerk = domainUsers.LoadByUser(mManager.Domain_ID.Value, mUsers.Get("clerk" + mDivisions).ID);
@@ -124,6 +176,7 @@ namespace Quasalia.Tests.B3Frameworks {
 
         [Fact]
         public void BillsAreNumberedCheckedFinishedAndVoided() {
+            if (RanInSite()) return;
             SetConfig("EnableBillCode", true);
             SetConfig("BillCodeRole", "yyyyMMddD3");
             var notices = BIFactory.Create<INoticeBL>();
@@ -159,6 +212,7 @@ namespace Quasalia.Tests.B3Frameworks {
 
         [Fact]
         public void ANoticeGoesThroughItsDepartmentsWorkFlow() {
+            if (RanInSite()) return;
             var notices = BIFactory.Create<INoticeBL>();
             var department = Insert<IDepartmentBL, Department>(new Department { Name = "仓储部", Code = "W" + mDivisions });
             var writer = NewStaff(department);
@@ -201,6 +255,7 @@ namespace Quasalia.Tests.B3Frameworks {
 
         [Fact]
         public void MessagesAreReadAndCleanedByWhatTheyDependOn() {
+            if (RanInSite()) return;
             var reader = NewStaff(Insert<IDepartmentBL, Department>(new Department { Name = "财务部", Code = "F" + mDivisions }));
             var readerID = mUsers.Get(reader).ID;
             var messages = BIFactory.Create<IUserMessageBL>();
@@ -225,41 +280,56 @@ namespace Quasalia.Tests.B3Frameworks {
             Assert.Equal(new[] { 0, 1 }, new[] { Unread(reader), Count<UserMessage>("ReceivingUser_ID", readerID) });
         }
 
-        private sealed class Exchange : IRpcRequest, IRpcRespose {
-            public string Json { get; set; }
-            public IDictionary<string, string> Headers { get; set; } = new Dictionary<string, string>();
+        private string Rest(string method, string args = "") {
+            var json = "{\"id\":1,\"method\":\"/MainSystem/" + method + "\",\"params\":[" + args + "]}";
+            return mSite.App.Send(new HostRequest("POST", "/B2/Rest.aspx") { Body = Encoding.UTF8.GetBytes(json) }).Text;
         }
 
-        /// <summary>A JSON-RPC call as 002's Rest.aspx handler makes it.</summary>
-        private static string Call(string method) {
-            var response = new Exchange();
-            RpcRuntime.Process(new Exchange { Json = "{\"id\":1,\"method\":\"" + method + "\",\"params\":[]}" }, response);
-            return response.Json;
-        }
-
+        /// <summary>Its RPCs over Rest.aspx at their entry paths (ErtPath too), as the logged-in user.</summary>
         [Fact]
-        public void ItsRpcsAnswerAtTheirPathsAndAvatarsAreStoredAsAttachments() {
-            Config.GlobalVars["ert_app"] = "MainSystem";
-            new TypeWalker(new[] { typeof(UserMessageRpc).Assembly }).Accept(new GroupTypeVisitor(new RpcMethodScanner(), new RpcObjectScanner()));
-            var reader = NewStaff(Insert<IDepartmentBL, Department>(new Department { Name = "质检部", Code = "Q" + mDivisions }));
-            BIFactory.Create<IUserMessageBL>().Insert(mUsers.Get("system").ID, new[] { mUsers.Get(reader).ID }, new CommonUserMessage { Text = "请检验" });
-            using (new SpecialDomainUserBLScope(reader)) {
-                Assert.Equal("{\"id\":1,\"result\":1}", Call("/MainSystem/B3Frameworks/Rpcs/UserMessageRpc/GetUnReadMessageCount"));
-                Assert.Equal("{\"id\":1,\"result\":null}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
-                var avatars = BIFactory.Create<IUserAvatarBL>();
-                var first = new Attachment { ContentType = "image/png", Data = new byte[] { 1, 2 }, Size = 2 };
-                avatars.Upload(first);
-                var second = new Attachment { ContentType = "image/png", Data = new byte[] { 3 }, Size = 1 };
-                avatars.Upload(second);
-                Assert.Equal("{\"id\":1,\"result\":\"Tools/ViewAttachment.aspx?ID=" + second.ID + "\"}", Call("/MainSystem/MainSystemUnitedRpc/GetAvatarURL"));
-                var attachments = BIFactory.Create<IDmoAttachmentBL>();
-                Assert.Equal(new byte[] { 3 }, attachments.LoadAttachment(second.ID).Data);
-                Assert.Null(attachments.LoadAttachment(first.ID));
-            }
+        public void ItsRpcsAnswerOverRestAspxAndAvatarsAreStoredAsAttachments() {
+            Assert.Equal("{\"id\":1,\"result\":0}", Rest("B3Frameworks/Rpcs/UserMessageRpc/GetUnReadMessageCount"));
+            Assert.Equal("{\"id\":1,\"result\":null}", Rest("MainSystemUnitedRpc/GetAvatarURL"));
+            var avatar = InSite(nameof(AMessageAndTwoAvatars));
+            Assert.Equal("{\"id\":1,\"result\":1}", Rest("B3Frameworks/Rpcs/UserMessageRpc/GetUnReadMessageCount"));
+            Assert.Equal("{\"id\":1,\"result\":\"Tools/ViewAttachment.aspx?ID=" + avatar + "\"}", Rest("MainSystemUnitedRpc/GetAvatarURL"));
+            Assert.Equal("{\"id\":1,\"result\":null}", Rest("B3Frameworks/Rpcs/DesktopRpc/AddIcon", "\"m1\",\"首页\""));
+            Assert.Contains("此菜单已经添加到桌面", Rest("B3Frameworks/Rpcs/DesktopRpc/AddIcon", "\"m1\",\"首页\""));
+            Rest("B3Frameworks/Rpcs/DesktopRpc/RemoveIcon", "\"m1\"");
+            Assert.Equal("{\"id\":1,\"result\":null}", Rest("B3Frameworks/Rpcs/DesktopRpc/AddIcon", "\"m1\",\"首页\""));
+        }
+
+        /// <summary>In the site: a message to the user and his avatar uploaded twice; the second stays.</summary>
+        private Guid AMessageAndTwoAvatars() {
+            BIFactory.Create<IUserMessageBL>().Insert(mUsers.Get("system").ID, new[] { BLContext.User.ID }, new CommonUserMessage { Text = "请检验" });
+            var avatars = BIFactory.Create<IUserAvatarBL>();
+            var first = new Attachment { ContentType = "image/png", Data = new byte[] { 1, 2 }, Size = 2 };
+            avatars.Upload(first);
+            var second = new Attachment { ContentType = "image/png", Data = new byte[] { 3 }, Size = 1 };
+            avatars.Upload(second);
+            var attachments = BIFactory.Create<IDmoAttachmentBL>();
+            Assert.Equal(new byte[] { 3 }, attachments.LoadAttachment(second.ID).Data);
+            Assert.Null(attachments.LoadAttachment(first.ID));
+            return second.ID;
+        }
+
+        /// <summary>The shipped descriptors of the MainSystem site, as its start loaded them.</summary>
+        [Fact]
+        public void ThePluginIsOneOfMainSystemsAndRegistersWhatItsCodeUses() {
+            if (RanInSite()) return;
+            Assert.Equal(new[] { "System", "B3Frameworks", "MainSystem" }, PluginManager.Current.SortByDependency().Select(p => p.Name));
+            Assert.Equal("MainSystem", PluginManager.Current.SystemName);
+            Assert.Equal(new long[] { 1, 2, 1, 1 }, new[] { "系统维护.所有板块授权", "系统维护.系统参数", "权限树.所有权限", "员工.访问" }
+                .Select(role => PluginManager.Current.ResolveRole("B3Frameworks." + role).BitMask));
+            var cacheTables = ChoiceBoxSettings.GetWords(new ChoiceBoxArgument("缓存对象类型", "", ""), false).ToList();
+            Assert.Equal(new[] { "用户月缓存表|" + DmoTypeIDAttribute.GetID(typeof(User_Month_CacheTable)) },
+                cacheTables.Select(w => w.DisplayName + "|" + w.PhyName));
+            Assert.True(Entry.CurrentRoot.PathExist("/MainSystem/B3Frameworks/Hippo/MyNoticeListModel"));
         }
 
         [Fact]
         public void AYearsWeeksStartOnItsFirstMondayAndItHasTwelveMonths() {
+            if (RanInSite()) return;
             var weeks = BIFactory.Create<IWeekSettingBL>();
             var year = new WeekSetting();
             weeks.InitNewDmo(year);
@@ -279,6 +349,7 @@ namespace Quasalia.Tests.B3Frameworks {
 
         [Fact]
         public void ANewDatabaseGetsTheWorkFlowsStartAndEndStates() {
+            if (RanInSite()) return;
             using (var install = new TransactionContext()) {
                 foreach (WpfUnitDbInitAttribute init in typeof(Domain).Assembly.GetCustomAttributes(typeof(WpfUnitDbInitAttribute), false)) {
                     init.Init(install);
