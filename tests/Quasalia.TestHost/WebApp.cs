@@ -59,15 +59,23 @@ namespace Quasalia.TestHost
                 var dest = Path.Combine(to, Path.GetFileName(f));
                 if (overwrite || !File.Exists(dest)) File.Copy(f, dest, true);
             }
-            foreach (var d in Directory.GetDirectories(from)) CopyTree(d, Path.Combine(to, Path.GetFileName(d)), overwrite);
+            foreach (var d in Directory.GetDirectories(from)) {
+                var dest = Path.Combine(to, Path.GetFileName(d));
+                if (RunState.Contains(Path.GetFileName(d))) Directory.CreateDirectory(dest);
+                else CopyTree(d, dest, overwrite);
+            }
         }
+
+        /// <summary>What a start leaves in a web folder (its database, its view state) is not copied: each copy starts clean.</summary>
+        static readonly string[] RunState = { "App_Data", "ViewState" };
 
         /// <summary>
         /// The hook behind the licence (PLAN.md, "The licence stays in force"): runs the test's own static method
-        /// inside the application's domain, where it supplies what a passed licence check leaves behind. Its assembly
-        /// must have been given to <see cref="Start"/> as testCode.
+        /// inside the application's domain, where it supplies what a passed licence check leaves behind, and returns
+        /// its result. Its assembly must have been given to <see cref="Start"/> as testCode; its arguments and result
+        /// cross the domain border, a failure as an exception whose message is the original's text.
         /// </summary>
-        public void BehindLicence(Action testCode) => _host.Run(testCode);
+        public object BehindLicence(Delegate testCode, params object[] args) => _host.Run(testCode, args);
 
         /// <summary>Sends a request through the application, with the cookies that earlier responses set.</summary>
         public HostResponse Send(HostRequest request)

@@ -39,22 +39,22 @@ namespace Quasalia.Tests.MainSystem {
 
     public class MainSystemHostTests {
 
-        /// <summary>A copy of web/MainSystem (or another MainSystem site) with a new database holding the platform's first rows and a user.</summary>
+        /// <summary>A started copy of web/MainSystem (or another site MainSystem heads) with a new database holding the platform's first rows and a user.</summary>
         internal static WebApp Start(bool behindLicence, string site = "MainSystem") {
             var root = Path.GetDirectoryName(typeof(MainSystemHostTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "Quasalia.slnx"))) root = Path.GetDirectoryName(root);
             var app = WebApp.Start(Path.Combine(root, "web", site), site == "MainSystem" ? "/B2" : "/B2/O/" + site, typeof(MainSystemHostTests).Assembly);
-            using (var install = new TransactionContext(Dmo.NewSession(Path.Combine(app.Root, "App_Data", site + ".db")))) {
-                var init = typeof(WpfUnitDbInitAttribute).Assembly.GetTypes().Single(t => t.IsSubclassOf(typeof(WpfUnitDbInitAttribute)));
-                ((WpfUnitDbInitAttribute)Activator.CreateInstance(init, true)).Init(install);
-                install.Session.ExecuteSqlNonQuery("INSERT INTO WPF_User (Name, Password) values(@Name, @Password)", "@Name;@Password", "tester",
-                    System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.Unicode.GetBytes("secret")));
-                install.Commit();
-            }
             if (behindLicence) {
                 var plugin = Path.Combine(app.Root, "config/plugins/MainSystem.xml");
                 File.WriteAllText(plugin, File.ReadAllText(plugin).Replace("Quasalia.MainSystem.PluginClass, Quasalia.MainSystem",
                     typeof(LicencedMainSystem).FullName + ", " + typeof(LicencedMainSystem).Assembly.GetName().Name));
+            }
+            // The start, at the first request, installs the database with the platform's first rows; then a user is added.
+            app.Get("Tools/ViewHelp.aspx?NoHelp=1");
+            using (var session = Dmo.NewSession(Path.Combine(app.Root, "App_Data", site + ".db"))) {
+                session.ExecuteSqlNonQuery("INSERT INTO WPF_User (Name, Password) values(@Name, @Password)", "@Name;@Password", "tester",
+                    System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.Unicode.GetBytes("secret")));
+                session.Commit();
             }
             return app;
         }

@@ -161,10 +161,15 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
         // ---- objects
 
-        private void Ensure(Type type) {
+        private string Ensure(Type type) {
             Go();
             Begin();
-            Schema.Ensure(this, type);
+            return Schema.Ensure(this, type);
+        }
+
+        /// <summary>Makes or completes the tables of the mapped classes of the assembly in the transaction; what it did.</summary>
+        internal string SyncSchema(System.Reflection.Assembly assembly) {
+            return string.Join(", ", DmoTypes.All().Where(t => t.Assembly == assembly).Select(Ensure).Where(done => done != null));
         }
 
         public void Insert(object dmo) {

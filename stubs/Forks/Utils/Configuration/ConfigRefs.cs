@@ -167,14 +167,14 @@ namespace Forks.Utils.Configuration {
     public static class ConfigurationUtil {
 
         /// <summary>
-        /// Binds each configuration reference that a public property of obj holds to the item "Type.Property" of the
+        /// Binds each configuration reference that a public property of obj (typed as one) holds to the item "Type.Property" of the
         /// default center, which gets the reference's default value, the property's logic name and its metadata
         /// attributes when it is not there yet.
         /// </summary>
         public static void Fill(object obj) {
             var type = obj.GetType();
             foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance)) {
-                var reference = property.GetIndexParameters().Length == 0 ? property.GetValue(obj, null) as IConfigRef : null;
+                var reference = property.GetIndexParameters().Length == 0 && typeof(IConfigRef).IsAssignableFrom(property.PropertyType) ? property.GetValue(obj, null) as IConfigRef : null;
                 if (reference != null) reference.Bind(type.FullName + "." + property.Name, property);
             }
         }
