@@ -46,11 +46,11 @@ namespace QUASALIA.B3ClientService.BO
 
         [ReferenceTo(typeof(OrderDetail), "Order")]
         [Join("OrderDetail_ID", "ID")]
-        public virtual int Order { get; set; }
+        public virtual int? Order { get; set; }
 
         [ReferenceTo(typeof(OrderDetail), "PlanNumber")]
         [Join("OrderDetail_ID", "ID")]
-        public virtual int PlanNumber { get; set; }
+        public virtual int? PlanNumber { get; set; }
 
         /// <summary>烫褪头数</summary>
         public virtual int HotFadeNumber { get; set; }
