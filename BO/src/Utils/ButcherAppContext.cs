@@ -38,7 +38,7 @@ namespace BO.Utils
 
     public class UrlConfig
     {
-        /// <summary>Root URL of the plant server, e.g. http://127.0.0.1:8080/B2/Rest.aspx.</summary>
+        /// <summary>The plant server's site (its login page and Rest.aspx), e.g. http://127.0.0.1:8089/B2/O/B3ClientService/.</summary>
         public string ServerUrl { get; set; }
 
         /// <summary>Connection string of the local database (SQLite file).</summary>

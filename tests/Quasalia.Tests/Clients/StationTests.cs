@@ -18,8 +18,7 @@ using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.JsonRpc.Client;
 using QUASALIA.WinFormControl;
-using Quasalia.Tests.MainSystem;
-using Quasalia.TestHost;
+using Quasalia.Tests.ClientService;
 using Xunit;
 using Server = QUASALIA.B3ClientService.BO;
 
@@ -177,14 +176,15 @@ namespace Quasalia.Tests.Clients {
         }
 
         /// <summary>A weigh bill of today with its line, saved through the client's wrapper as 012 saves it.</summary>
-        static WeightBill NewBill(int heads) {
+        public static WeightBill NewBill(int heads) {
             var bill = new WeightBill { WeighTime = DateTime.Now, Supplier_ID = 5, Supplier_Name = "张三" };
             bill.Details.Add(new WeightBill_Detail { Index = 1, Number = heads, MaoWeight = 1000, PiWeight = 200, Weight = 800 });
             WeightBillRpc.UpdateOrInsert(bill, new List<WeightDetail>());
             return bill;
         }
 
-        static OrderDetail NewLot(DateTime day, int state) {
+        /// <summary>A lot of the day at the head of its order, of a new bill, in the given state.</summary>
+        public static OrderDetail NewLot(DateTime day, int state) {
             var lot = new OrderDetail { WeightBill_ID = NewBill(10).ID, Order = 1, PlanNumber = 10, Date = day };
             OrderDetailRpc.Insert(lot);
             if (state != 0) OrderDetailRpc.SetOrderState(lot.ID, state);
@@ -223,6 +223,7 @@ namespace Quasalia.Tests.Clients {
 
         [Fact]
         public void WeighStationSavesABillReadFromTheScale() {
+            Assert.Equal("用户名或密码不正确", Assert.Throws<Exception>(() => LoginRpcUtil.Login("tester", "wrong")).Message);
             Assert.Equal(typeof(ButcherWeight.WeightForm), Stations.Find(ButcherAppContext.Context.UserConfig.Role, Path.GetDirectoryName(typeof(StationTests).Assembly.Location)));
             using (var scale = new Scale(F, "Xk3190D10", "1000")) {
                 SetConfig(typeof(ButcherWeight.WeightContext), new ButcherWeight.WeightSetting { WeightSet = "Xk3190D10", ComSet = scale.Port, RateSet = 9600, BitSet = 8, Format = "0.00" });
@@ -348,32 +349,9 @@ namespace Quasalia.Tests.Clients {
                 var record = Rows<Server.SegmentationWeightRecord>("Goods_ID", 4L).Single();
                 Assert.Equal(("前腿", 12m), (record.Goods_Name, record.Weight));
                 Assert.StartsWith(DateTime.Today.ToString("yyyyMMdd"), record.BarCode);
+                Assert.Contains(record.BarCode, File.ReadAllText("LabelPrinter.txt"));
                 form.Close();
             }
         }
-    }
-
-    /// <summary>INTERIM until i9's PlantServer: MainSystem's site with 015's plugin and master data.</summary>
-    public sealed class PlantServer : IDisposable {
-        public readonly WebApp App = MainSystemHostTests.Start(true);
-        public PlantServer() {
-            var plugins = Path.Combine(App.Root, "config/plugins");
-            var root = Path.GetDirectoryName(typeof(PlantServer).Assembly.Location);
-            while (!File.Exists(Path.Combine(root, "Quasalia.slnx"))) root = Path.GetDirectoryName(root);
-            File.Copy(Path.Combine(root, "015_QUASALIAB3ClientService/config/plugins/B3ClientService.xml"), Path.Combine(plugins, "B3ClientService.xml"));
-            var ms = Path.Combine(plugins, "MainSystem.xml");
-            File.WriteAllText(ms, File.ReadAllText(ms).Replace("System,B3Frameworks", "System,B3Frameworks,B3ClientService"));
-            using (var session = Session()) {
-                foreach (var row in new object[] {
-                    new Server.Sanction { ID = 7, AbnormalItem_ID = 70, AbnormalItem_Name = "病猪" }, new Server.Sanction { ID = 8, AbnormalItem_ID = 70, AbnormalItem_Name = "病猪" },
-                    new Server.LiveColonyHouse { ID = 11, Name = "1号圈", Spell = "1HQ" }, new Server.LiveColonyHouse { ID = 12, Name = "2号圈", Spell = "2HQ" },
-                    new Server.HogGrade { ID = 2, Name = "一级", Spell = "YJ" }, new Server.PurchaseType { ID = 1, Name = "收购" }, new Server.PurchaseType { ID = 2, Name = "代宰" },
-                    new Server.Livestock { ID = 3, Name = "白条", Technics = 1, SortNum = 1, Shortcut = "BT" }, new Server.BodyDiscontItem { ID = 21, Name = "黄疸", Spell = "HD" } })
-                    session.Insert(row);
-                session.Commit();
-            }
-        }
-        public IDmoSessionWithTransaction Session() { return Dmo.NewSession(Path.Combine(App.Root, "App_Data/MainSystem.db")); }
-        public void Dispose() { App.Dispose(); }
     }
 }

@@ -1,0 +1,23 @@
+// A by-hand try of the floor programs (README): serves the plant server's site behind the licence on 127.0.0.1 as the
+// station tests have it (master data; user tester, password secret, in the role $ROLE, default 排宰员) with one lot of
+// today started (order 1) and one waiting, and prints its URL for ButcherClient.xml. Run from the work tree after bash test.sh:
+//   csharp tests/Quasalia.Tests/Clients/serve-floor.csx
+LoadAssembly("tests/Quasalia.Tests/bin/Release/Quasalia.Tests.dll");
+LoadAssembly("tests/Quasalia.Tests/bin/Release/BO.dll");
+LoadAssembly("tests/Quasalia.Tests/bin/Release/Forks.dll");
+LoadAssembly("tests/Quasalia.Tests/bin/Release/QUASALIA.B3ClientService.dll");
+using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using Quasalia.Tests.Clients;
+var floor = new Floor();
+using (var session = floor.Server.Session()) {
+    var role = new DQUpdateDom(typeof(QUASALIA.B3ClientService.BO.EmpInfoTable));
+    role.Columns.Add(new DQUpdateColumn("Role", Environment.GetEnvironmentVariable("ROLE") ?? "排宰员"));
+    session.ExecuteNonQuery(role);
+    session.Commit();
+}
+var waiting = StationTests.NewLot(DateTime.Today, 0);
+var started = StationTests.NewLot(DateTime.Today, 10);
+// The host's own session signs out: the test's licence has two seats, the launcher takes the other.
+var signedOut = floor.Server.App.Get("Mobile/Login.aspx").Status;
+Console.WriteLine("serving " + BO.Utils.ButcherAppContext.Context.UrlConfig.ServerUrl);
+System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
