@@ -94,7 +94,7 @@ namespace Quasalia.Tests.Clients {
             typeof(Control).GetMethod("On" + e, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
         }
 
-        static void Keys(Control pad, string digits) {
+        static void Press(Control pad, string digits) {
             foreach (var digit in digits) Touch(pad.Controls["_" + digit]);
         }
 
@@ -237,8 +237,7 @@ namespace Quasalia.Tests.Clients {
                 scale.Weigh("200");
                 WaitFor(() => weight.Text == "200.00", "the tare on the display");
                 var lines = Field<DataGridView>(form, "weightGrid");
-                lines.CurrentCell = lines.Rows[0].Cells[lines.Columns.Cast<DataGridViewColumn>().First(c => c.Visible).Index];
-                lines.Rows[0].Selected = true;
+                Touch(form, "weightGrid", 0, -1);
                 Handler(form, "readPiBtn_Click");
                 ((WeightBill_Detail)lines.Rows[0].DataBoundItem).Number = 10;
                 Assert.Contains("保存成功！", Answering(() => Handler(form, "commitBtn_Click")));
@@ -262,13 +261,13 @@ namespace Quasalia.Tests.Clients {
             var form = Open<QualityAndOrder.QualityOrderForm>();
             Touch(form, "weightBillGrid", Refreshed<HouseAndSanctionList>(form, "syncBtn_Click", "weightBillGrid", b => b.ID == bill), -1);
             var pad = Field<Control>(form, "keyBoardPanel");
-            Keys(pad, "10");
+            Press(pad, "10");
             Touch(Field<List<Button>>(form, "hogGradeBtn").Single(b => b.Name == "_2"));
             Touch(Field<List<Button>>(form, "houseBtn").Single(b => b.Name == "_11"));
             var defects = Field<DataGridView>(form, "sanctionGrid");
             Touch(defects, "GotFocus");
             defects.CurrentCell = defects.Rows[0].Cells[1];
-            Keys(pad, "2");
+            Press(pad, "2");
             Assert.Contains("提交成功！", Answering(() => Handler(form, "commitBtn_Click")));
             Assert.True(Item<HouseAndSanctionList>(form, "weightBillGrid", b => b.ID == bill).AlreadyHouse);
             var saved = Load<Server.WeightBill>(bill);
@@ -304,8 +303,12 @@ namespace Quasalia.Tests.Clients {
             var lot = NewLot(day, 10).ID;
             var form = Open<ButcherOrder.ButcherOrderForm>(f => Field<UDatePicker>(f, "uDatePicker1").Date = day);
             Touch(form, "secondOrderGridView", Refreshed<SecondOrder>(form, "syncBtn_Click", "secondOrderGridView", o => o.OrderDetail_ID == lot), -1);
-            Keys(Field<Control>(form, "keyPanel"), "6");
+            var pad = Field<Control>(form, "keyPanel");
+            Press(pad, "6");
             Handler(form, "okBtn_Click");
+            // No more heads scalded than planned: 6 of 10 done, 5 more are refused before the server is asked.
+            Press(pad, "5");
+            Assert.Equal("烫褪头数多余总头数，请确认！", Assert.Throws<Exception>(() => Handler(form, "okBtn_Click")).Message);
             Assert.Equal(6, Item<SecondOrder>(form, "secondOrderGridView", o => o.OrderDetail_ID == lot).HotFadeNumber);
             var count = Rows<Server.SecondOrder>("OrderDetail_ID", lot).Single();
             Assert.Equal(6, count.HotFadeNumber);
