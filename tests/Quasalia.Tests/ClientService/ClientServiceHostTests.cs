@@ -32,6 +32,9 @@ namespace Quasalia.Tests.ClientService {
                     new HogGrade { ID = 2, Name = "一级", Spell = "YJ" }, new PurchaseType { ID = 1, Name = "收购" }, new PurchaseType { ID = 2, Name = "代宰" },
                     new Livestock { ID = 3, Name = "白条", Technics = 1, SortNum = 1, Shortcut = "BT" }, new BodyDiscontItem { ID = 21, Name = "黄疸", Spell = "HD" } })
                     session.Insert(row);
+                var set = new ClientGoodsSet { ApplyClient = "分割", Name = "前腿类" };
+                set.Details.Add(new ClientGoodsSet_Detail { Goods_ID = 4, Goods_Name = "前腿", Goods_Code = "QT", Goods_Spec = "1kg" });
+                session.Insert(set);
                 session.Commit();
             }
         }
@@ -301,6 +304,8 @@ namespace Quasalia.Tests.ClientService {
 
         [Fact]
         public void CuttingRoomRecords() {
+            var goods = S.Json("BillRpc/ClientGoodsSetRpc/GetList").Single();
+            Assert.Equal("前腿类|4|前腿|QT|1kg", goods["Name"] + "|" + goods["Goods_ID"] + "|" + goods["Goods_Name"] + "|" + goods["Goods_Code"] + "|" + goods["Goods_Spec"]);
             var id = (long)S.Call("BillRpc/SegmentationWeightRecordRpc/Insert", J(new { BarCode = "B1", Goods_ID = 4, Goods_Name = "前腿", Weight = 10.5m, ProductBatch = "P1" }));
             Assert.Equal("10.5,1", (string)S.Call("BillRpc/SegmentationWeightRecordRpc/GetCountByNameAndBatch", 4, "P1"));
             S.Call("BillRpc/SegmentationWeightRecordRpc/Update", J(new { Service_ID = id, BarCode = "B1", Goods_ID = 4, Goods_Name = "后腿", Weight = 11m, ProductBatch = "P1" }));
