@@ -303,6 +303,24 @@ namespace Quasalia.Tests.ClientService {
         }
 
         [Fact]
+        public void CarcassStagesAndDroppedPigs() {
+            S.Call("BillRpc/CarcassStateWeightRpc/UpdateOrInsertDetail", J(new { GradeAndWeight_ID = 77, Code = 1234, Time = DateTime.Now }), false);
+            S.Call("BillRpc/TrunksIousOutInStoreRpc/UpdateCarcassStateWeight1", "1234", 55.5m);
+            var carcass = S.Json("BillRpc/CarcassStateWeightRpc/GetCarcassStateWeightList", DateTime.Today, null).Single();
+            Assert.Equal("55.5|55.5", (decimal)carcass["State1Weight"] + "|" + (decimal)carcass["CurrentWeight"]);
+            Assert.Equal("没有找到条码：9 对应的记录", Error(() => S.Call("BillRpc/TrunksIousOutInStoreRpc/UpdateCarcassStateWeight2", "9", 1m)));
+
+            // Skinned pigs dropped from a lot that has no scalding count become a finished lot of their own.
+            var day = DateTime.Today.AddDays(3);
+            long line;
+            var lot = NewLot((long)NewBill(10, out line)["ID"], 1, 10, day);
+            Assert.Equal(2, (int)S.Call("BillRpc/DropPigRpc/InsertDropPig", lot, 2, (short)1));
+            Assert.Equal("1:8:False,2:2:True", string.Join(",", S.Json("BillRpc/DropPigRpc/GetDropPigOrderList", day).OrderBy(l => (int)l["Order"])
+                .Select(l => l["Order"] + ":" + l["PlanNumber"] + ":" + l["IsDrop"])));
+            Assert.Equal("毛剥头数不足", Error(() => S.Call("BillRpc/DropPigRpc/InsertDropPig", lot, 9, (short)1)));
+        }
+
+        [Fact]
         public void CuttingRoomRecords() {
             var goods = S.Json("BillRpc/ClientGoodsSetRpc/GetList").Single();
             Assert.Equal("前腿类|4|前腿|QT|1kg", goods["Name"] + "|" + goods["Goods_ID"] + "|" + goods["Goods_Name"] + "|" + goods["Goods_Code"] + "|" + goods["Goods_Spec"]);
