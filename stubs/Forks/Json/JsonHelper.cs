@@ -12,7 +12,15 @@ namespace Forks.Json {
 
         /// <summary>A date in the JSON form "/Date(ms+zzzz)/", milliseconds since 1970-01-01 UTC and the local offset.</summary>
         public static string EncodeDateTime(DateTime date) {
+            return EncodeDateTime(date, true);
+        }
+
+        /// <summary>The same form; without the offset when <paramref name="withZone"/> is false.</summary>
+        internal static string EncodeDateTime(DateTime date, bool withZone) {
             var ms = (long)(date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+            if (!withZone) {
+                return "/Date(" + ms + ")/";
+            }
             var offset = TimeZoneInfo.Local.GetUtcOffset(date);
             return string.Format("/Date({0}{1}{2:hhmm})/", ms, offset < TimeSpan.Zero ? "-" : "+", offset);
         }

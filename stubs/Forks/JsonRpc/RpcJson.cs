@@ -29,8 +29,6 @@ namespace Forks.JsonRpc {
 
         private sealed class DateConverter : JsonConverter {
 
-            private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
             public override bool CanConvert(Type objectType) {
                 return objectType == typeof(DateTime) || objectType == typeof(DateTime?);
             }
@@ -39,13 +37,7 @@ namespace Forks.JsonRpc {
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
                 var date = (DateTime)value;
-                var ms = (long)(date.ToUniversalTime() - Epoch).TotalMilliseconds;
-                var zone = "";
-                if (date.Kind != DateTimeKind.Utc) {
-                    var offset = TimeZoneInfo.Local.GetUtcOffset(date);
-                    zone = (offset < TimeSpan.Zero ? "-" : "+") + offset.ToString("hhmm");
-                }
-                writer.WriteValue("/Date(" + ms + zone + ")/");
+                writer.WriteValue(Forks.Json.JsonHelper.EncodeDateTime(date, date.Kind != DateTimeKind.Utc));
             }
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
