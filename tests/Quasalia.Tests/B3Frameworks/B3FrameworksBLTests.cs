@@ -5,10 +5,13 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
+using FendaVan.WebPluginFramework.BIPlugins;
+using FendaVan.WebPluginFramework.DataPatches;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.Ert;
+using Forks.Utils;
 using Forks.Utils.Configuration;
 using Quasalia.Tests.MainSystem;
 using Quasalia.TestHost;
@@ -345,6 +348,30 @@ namespace Quasalia.Tests.B3Frameworks {
             Assert.Equal(2025, again.Year);
             again.Year = 2024;
             Assert.Equal("已存在2024年度的周次设置", Error(() => weeks.Insert(again)));
+        }
+
+        /// <summary>
+        /// A script stored as Tools/BLMethodEventsEditPage stores it, for 新建 of the employees' BL (its key as the page's list
+        /// gives it), runs around the next Insert: before changes the employee or refuses it, after refuses what was saved.
+        /// </summary>
+        [Fact]
+        public void AStoredScriptRunsBeforeAndAfterItsBLMethodAndMayRefuseTheCall() {
+            if (RanInSite()) return;
+            var bl = ReflectionUtil.GetVersionSafeAssemblyQualifiedTypeName(typeof(IEmployeeBL));
+            var insert = BLMethodEventsRecPatch.GetBLMethods(bl).Single(m => m.DisplayName == "新建");
+            BLMethodEventsIOService.Put("B3Frameworks", bl, insert.DisplayName, insert.PhyName, "class BLMethodEvents(BLMethodEventsBase):\n" +
+                "\tdef before(self):\n\t\tif dmo.Name == '王五':\n\t\t\tself.error('不收王五')\n\t\tdmo.Name = dmo.Name + '(审)'\n" +
+                "\tdef after(self):\n\t\tif dmo.Code.endswith('X'):\n\t\t\tself.error('编号不可以X结尾')\n");
+            try {
+                var employee = Insert<IEmployeeBL, Employee>(new Employee { Name = "赵六", Code = "Z" + mDivisions });
+                Assert.Equal("赵六(审)", BIFactory.Create<IEmployeeBL>().Load(employee.ID).Name);
+                Assert.Equal("不收王五", Error(() => Insert<IEmployeeBL, Employee>(new Employee { Name = "王五", Code = "W" + mDivisions })));
+                Assert.Equal("编号不可以X结尾", Error(() => Insert<IEmployeeBL, Employee>(new Employee { Name = "钱七", Code = "Q" + mDivisions + "X" })));
+                Assert.Equal(new[] { 0, 0 }, new[] { Count<Employee>("Code", "W" + mDivisions), Count<Employee>("Code", "Q" + mDivisions + "X") });
+            } finally {
+                BLMethodEventsIOService.Reset(insert.PhyName);
+            }
+            Assert.Equal("王五", Insert<IEmployeeBL, Employee>(new Employee { Name = "王五", Code = "W" + mDivisions }).Name);
         }
 
         [Fact]
