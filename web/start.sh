@@ -1,6 +1,6 @@
 #!/bin/bash
 # Starts the web program: builds, fills the web folders' bin/, then mono's FastCGI server and nginx on 127.0.0.1.
-# MainSystem (web/MainSystem) is served at /B2/, every other web/<Name>/ with a web.config at /B2/O/<Name>/.
+# MainSystem (web/MainSystem) is served at /B2/, every other web/<Name>/ with a Web.config at /B2/O/<Name>/.
 set -e
 cd "$(dirname "$0")/.."
 bash install.sh
@@ -12,7 +12,7 @@ mkdir -p "$RUN/logs" "$RUN/temp"
 apps=/B2/:$PWD/web/MainSystem/
 for d in web/*/; do
     n=$(basename "$d")
-    [ "$n" != MainSystem ] && [ -f "$d/web.config" ] && apps="$apps,/B2/O/$n/:$PWD/$d"
+    [ "$n" != MainSystem ] && [ -f "$d/Web.config" ] && apps="$apps,/B2/O/$n/:$PWD/$d"
 done
 MONO_ASPNET_WEBCONFIG_CACHESIZE=2000 setsid fastcgi-mono-server4 --applications="$apps" \
     --socket=tcp:127.0.0.1:9089 --logfile="$RUN/logs/fastcgi.log" </dev/null >"$RUN/logs/fastcgi.out" 2>&1 &

@@ -53,12 +53,15 @@ namespace FendaVan.WebPluginFramework
         }
 
         /// <summary>
-        /// Touching Web.config updates its timestamp, which makes ASP.NET recycle the application.
+        /// Touching Web.config updates its timestamp, which makes ASP.NET recycle the application once the requests under
+        /// way have answered. Mono's recycles at once, so the touch waits a second for the request that asked for it
+        /// (whose page says why) to answer.
         /// </summary>
         public void Restart(string webFolder)
         {
             var file = Path.Combine(webFolder, "Web.config");
-            FileUtil.Touch(file);
+            if (!File.Exists(file)) throw new FileNotFoundException("没有" + file, file);
+            System.Threading.Tasks.Task.Delay(1000).ContinueWith(t => FileUtil.Touch(file));
         }
 
         public string ChangeConfigFolder(string configFolder)

@@ -13,14 +13,14 @@ using System.Web.Hosting;
 namespace Quasalia.TestHost
 {
     /// <summary>
-    /// A copy of a web folder (web.config, bin/, config/) started in-process the way the real host starts it:
+    /// A copy of a web folder (Web.config, bin/, config/) started in-process the way the real host starts it:
     /// ASP.NET's ApplicationHost, one application domain. Requests go in memory (<see cref="Send"/>) or, for tries,
     /// over HTTP on 127.0.0.1 (<see cref="Serve"/>). The copy lives in a temp folder, so nothing of this host
     /// reaches the product's web folder.
     /// </summary>
     public sealed class WebApp : IDisposable
     {
-        readonly AppHost _host;
+        AppHost _host;
         readonly Dictionary<string, string> _cookies = new Dictionary<string, string>();
         HttpListener _listener;
 
@@ -33,6 +33,22 @@ namespace Quasalia.TestHost
             Root = root;
             VirtualPath = virtualPath;
             _host = (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), virtualPath, root);
+        }
+
+        /// <summary>
+        /// A call into the application. Its domain ends when its Web.config changes (Tools/Restart touches it), as under
+        /// the real host; the next call then starts the application again, as the real host does at the next request.
+        /// </summary>
+        T Call<T>(Func<AppHost, T> call)
+        {
+            var host = _host;
+            try { return call(host); }
+            catch (AppDomainUnloadedException)
+            {
+                lock (this)
+                    if (_host == host) _host = (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), VirtualPath, Root);
+                return call(_host);
+            }
         }
 
         /// <summary>
@@ -75,14 +91,14 @@ namespace Quasalia.TestHost
         /// its result. Its assembly must have been given to <see cref="Start"/> as testCode; its arguments and result
         /// cross the domain border, a failure as an exception whose message is the original's text.
         /// </summary>
-        public object BehindLicence(Delegate testCode, params object[] args) => _host.Run(testCode, args);
+        public object BehindLicence(Delegate testCode, params object[] args) => Call(h => h.Run(testCode, args));
 
         /// <summary>Sends a request through the application, with the cookies that earlier responses set.</summary>
         public HostResponse Send(HostRequest request)
         {
             if (_cookies.Count > 0 && request.Headers["Cookie"] == null)
                 request.Headers["Cookie"] = string.Join("; ", _cookies.Select(c => c.Key + "=" + c.Value));
-            var response = _host.Process(request);
+            var response = Call(h => h.Process(request));
             foreach (var c in response.Headers.GetValues("Set-Cookie") ?? new string[0])
             {
                 var pair = c.Split(';')[0].Split(new[] { '=' }, 2);
@@ -135,7 +151,7 @@ namespace Quasalia.TestHost
                 var body = new MemoryStream();
                 ctx.Request.InputStream.CopyTo(body);
                 request.Body = body.ToArray();
-                var response = _host.Process(request);
+                var response = Call(h => h.Process(request));
                 ctx.Response.StatusCode = response.Status;
                 foreach (string name in response.Headers)
                     foreach (var value in response.Headers.GetValues(name))

@@ -34,8 +34,10 @@ namespace Forks.Utils {
             return Array.FindAll(assembly.GetTypes(), t => t.IsInterface && t.IsDefined(attributeType, inherit));
         }
 
+        /// <summary>The types of the assembly that carry the attribute: interfaces, and classes too when asked; public ones only when asked.</summary>
         public static Type[] GetMarkedTypes(Assembly assembly, Type attributeType, bool inherit, bool withClasses, bool withPublicOnly) {
-            throw new NotImplementedException("ReflectionUtil.GetMarkedTypes comes with the issue that runs the configuration");
+            return Array.FindAll(assembly.GetTypes(), t => t.IsDefined(attributeType, inherit) && (withClasses || t.IsInterface)
+                && (!withPublicOnly || t.IsPublic || t.IsNestedPublic));
         }
 
         public static ConstructorInfo EGetConstructor(Type type) {

@@ -10,7 +10,10 @@ namespace Forks.EnterpriseServices.DataForm {
         string FieldPrompt { get; }
     }
 
-    public interface IDataFormSettings { }
+    public interface IDataFormSettings {
+        /// <summary>The text of a resource, or null.</summary>
+        string ResolveResource(string resID);
+    }
 
     /// <summary>Converts user input to a field's type.</summary>
     public class DefaultConvertor {

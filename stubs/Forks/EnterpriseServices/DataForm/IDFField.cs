@@ -141,8 +141,13 @@ namespace Forks.EnterpriseServices.DataForm {
             Settings = settings;
         }
 
+        /// <summary>
+        /// Each resource reference $(ID) in the text becomes the resource's text, as the settings resolve it (003: the
+        /// config file dfres, lines "ID|text"); one that they do not know stays as written.
+        /// </summary>
         public static string ProcessResString(this string s) {
-            throw new NotImplementedException("DataFormUtil.ProcessResString comes with the issue that runs the data forms");
+            if (string.IsNullOrEmpty(s) || Settings == null || s.IndexOf("$(", StringComparison.Ordinal) < 0) return s;
+            return System.Text.RegularExpressions.Regex.Replace(s, @"\$\(([^()]+)\)", m => Settings.ResolveResource(m.Groups[1].Value) ?? m.Value);
         }
     }
 

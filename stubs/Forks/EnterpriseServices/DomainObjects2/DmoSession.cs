@@ -37,7 +37,6 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             var builder = new SqliteConnectionStringBuilder(connectionString.Contains("=") ? connectionString : "Data Source=" + connectionString);
             Database = Path.GetFullPath(builder.DataSource);
             builder.DataSource = Database;
-            SqlText.RegisterFunctions();
             // The provider sets the journal mode at each open (to Delete unless told): leaving WAL would wait for other sessions.
             mConnection = new SqliteConnection(builder.ConnectionString + ";Journal Mode=Wal");
             mConnection.Open();
@@ -126,7 +125,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                         command.Parameters.Add(new SqliteParameter("@p" + i, DbValue.ToDb(parameters[i])));
                     }
                 }
-                return run(command);
+                return Forks.Utils.Data.SqlMonitor.Track(sql, () => run(command));
             }
         }
 
@@ -136,6 +135,11 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
         internal SqliteDataReader Query(string sql, IList<object> parameters) {
             return Run(sql, parameters, c => c.ExecuteReader());
+        }
+
+        /// <summary>The first value of a statement that reads (no transaction is opened).</summary>
+        internal object Scalar(string sql) {
+            return Run(sql, null, c => c.ExecuteScalar());
         }
 
         /// <summary>Runs a built statement (a write in the transaction), after making the tables of the classes it uses.</summary>
@@ -156,7 +160,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             }
             var context = new BuildContext();
             dom.Build(context);
-            return Run(context.ToString(), context.Parameters, run);
+            return Run(SqlText.DateFunctions(context.ToString()), context.Parameters, run);
         }
 
         // ---- objects
@@ -536,7 +540,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                                     command.Parameters.Add(new SqliteParameter(names[i], DbValue.ToDb(values[i])));
                                 }
                             }
-                            run(command);
+                            Forks.Utils.Data.SqlMonitor.Track(sql, () => { run(command); return 0; });
                         }
                         break;
                     } catch (SqliteException e) {

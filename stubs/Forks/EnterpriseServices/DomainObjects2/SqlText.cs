@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using Mono.Data.Sqlite;
 
 namespace Forks.EnterpriseServices.DomainObjects2 {
 
@@ -53,7 +52,7 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             foreach (var rule in mRules) {
                 sql = rule.Key.Replace(sql, rule.Value);
             }
-            return sql;
+            return DateFunctions(sql);
         }
 
         internal static string TranslateSnippet(string sql) {
@@ -96,63 +95,57 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             return result.Where(s => s.Trim().Length > 0).ToList();
         }
 
-        private static bool mRegistered;
+        private static readonly Regex mDateFunction = new Regex(@"\b(DATEADD|DATEDIFF)\s*\(\s*'(\w+)'\s*,", Opt);
 
-        /// <summary>Adds DATEADD and DATEDIFF (SQL Server's, with the date part as text) to SQLite.</summary>
-        internal static void RegisterFunctions() {
-            lock (mRules) {
-                if (!mRegistered) {
-                    SqliteFunction.RegisterFunction(typeof(DateAddFunction));
-                    SqliteFunction.RegisterFunction(typeof(DateDiffFunction));
-                    mRegistered = true;
+        /// <summary>
+        /// SQL Server's DATEADD(part, n, d) and DATEDIFF(part, a, b), their part quoted by <see cref="Translate"/>, written
+        /// with SQLite's own date functions (the innermost first): DATEADD moves the date by n parts; DATEDIFF counts the
+        /// years, quarters or months between the calendar fields, the days and weeks between the dates, the hours,
+        /// minutes and seconds in the time between. (No SqliteFunction: Mono cannot marshal its callbacks again after
+        /// the application's domain restarts.)
+        /// </summary>
+        internal static string DateFunctions(string sql) {
+            for (var matches = mDateFunction.Matches(sql); matches.Count > 0; matches = mDateFunction.Matches(sql)) {
+                var match = matches[matches.Count - 1];
+                var args = new List<string>();
+                int depth = 0, from = match.Index + match.Length, i = from;
+                for (bool inString = false; depth >= 0; i++) {
+                    // A part of a statement (a query's literal) leaves its call for the whole statement.
+                    if (i == sql.Length) return sql;
+                    char c = sql[i];
+                    if (c == '\'') inString = !inString;
+                    else if (!inString && c == '(') depth++;
+                    else if (!inString && c == ')') depth--;
+                    if (!inString && (depth < 0 || depth == 0 && c == ',')) {
+                        args.Add("(" + sql.Substring(from, i - from) + ")");
+                        from = i + 1;
+                    }
                 }
+                var part = match.Groups[2].Value.ToLowerInvariant();
+                string a = args[0], b = args[1];
+                string rewritten;
+                if (match.Groups[1].Value.ToUpperInvariant() == "DATEADD") {
+                    var step = part == "quarter" ? "3 * " + a + " || ' months'" : part == "week" ? "7 * " + a + " || ' days'" : a + " || ' " + part + "s'";
+                    rewritten = "strftime('%Y-%m-%d %H:%M:%f', " + b + ", " + step + ")";
+                } else {
+                    Func<string, string, string> field = (format, date) => "CAST(strftime('" + format + "', " + date + ") AS INTEGER)";
+                    string years = "(" + field("%Y", b) + " - " + field("%Y", a) + ")";
+                    string days = "CAST(julianday(date(" + b + ")) - julianday(date(" + a + ")) AS INTEGER)";
+                    string seconds = "CAST(ROUND((julianday(" + b + ") - julianday(" + a + ")) * 86400) AS INTEGER)";
+                    switch (part) {
+                        case "year": rewritten = years; break;
+                        case "quarter": rewritten = "(" + years + " * 4 + (" + field("%m", b) + " - 1) / 3 - (" + field("%m", a) + " - 1) / 3)"; break;
+                        case "month": rewritten = "(" + years + " * 12 + " + field("%m", b) + " - " + field("%m", a) + ")"; break;
+                        case "week": rewritten = "(" + days + " / 7)"; break;
+                        case "hour": rewritten = "(" + seconds + " / 3600)"; break;
+                        case "minute": rewritten = "(" + seconds + " / 60)"; break;
+                        case "second": rewritten = seconds; break;
+                        default: rewritten = days; break;
+                    }
+                }
+                sql = sql.Substring(0, match.Index) + rewritten + sql.Substring(i);
             }
-        }
-
-        internal static DateTime ToDate(object value) {
-            return value is DateTime ? (DateTime)value : DateTime.Parse(Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-        }
-
-        [SqliteFunction(Name = "DATEADD", Arguments = 3, FuncType = FunctionType.Scalar)]
-        private sealed class DateAddFunction : SqliteFunction {
-            public override object Invoke(object[] args) {
-                if (args[1] is DBNull || args[2] is DBNull) {
-                    return DBNull.Value;
-                }
-                var date = ToDate(args[2]);
-                int n = Convert.ToInt32(args[1], CultureInfo.InvariantCulture);
-                switch (args[0].ToString().ToLowerInvariant()) {
-                    case "year": date = date.AddYears(n); break;
-                    case "quarter": date = date.AddMonths(3 * n); break;
-                    case "month": date = date.AddMonths(n); break;
-                    case "week": date = date.AddDays(7 * n); break;
-                    case "hour": date = date.AddHours(n); break;
-                    case "minute": date = date.AddMinutes(n); break;
-                    case "second": date = date.AddSeconds(n); break;
-                    default: date = date.AddDays(n); break;
-                }
-                return DbValue.ToDb(date);
-            }
-        }
-
-        [SqliteFunction(Name = "DATEDIFF", Arguments = 3, FuncType = FunctionType.Scalar)]
-        private sealed class DateDiffFunction : SqliteFunction {
-            public override object Invoke(object[] args) {
-                if (args[1] is DBNull || args[2] is DBNull) {
-                    return DBNull.Value;
-                }
-                DateTime a = ToDate(args[1]), b = ToDate(args[2]);
-                switch (args[0].ToString().ToLowerInvariant()) {
-                    case "year": return (long)(b.Year - a.Year);
-                    case "quarter": return (long)((b.Year - a.Year) * 4 + (b.Month - 1) / 3 - (a.Month - 1) / 3);
-                    case "month": return (long)((b.Year - a.Year) * 12 + b.Month - a.Month);
-                    case "week": return (long)((b.Date - a.Date).Days / 7);
-                    case "hour": return (long)(b - a).TotalHours;
-                    case "minute": return (long)(b - a).TotalMinutes;
-                    case "second": return (long)(b - a).TotalSeconds;
-                    default: return (long)(b.Date - a.Date).Days;
-                }
-            }
+            return sql;
         }
     }
 }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using Forks.EnterpriseServices.DFXaml2;
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace Forks.Utils.Configuration {
 
@@ -64,7 +65,7 @@ namespace Forks.Utils.Configuration {
         public object Value { get; set; }
         public IEnumerable<IMetadata> Metadatas { get; protected set; }
         /// <summary>The enum whose values an int item chooses from, or null.</summary>
-        public Type SupposeToChoose { get; protected set; }
+        public Type SupposeToChoose { get; protected internal set; }
     }
 
     /// <summary>An item that takes its value per domain (Config DomainID).</summary>
@@ -179,9 +180,24 @@ namespace Forks.Utils.Configuration {
             }
         }
 
-        /// <summary>Adds the items a [ConfigurationEnabled] class declares to the center.</summary>
+        /// <summary>
+        /// Adds the items a [ConfigurationEnabled] class declares to the center: its public properties typed as a
+        /// configuration reference, bound as <see cref="Fill"/> binds them, with the default value that a new object of the
+        /// class holds (none when it holds no reference or cannot be made).
+        /// </summary>
         public static void Register(Type type) {
-            throw new NotImplementedException("ConfigurationUtil.Register comes with the issue that runs the configuration");
+            object obj = null;
+            try {
+                obj = Activator.CreateInstance(type, true);
+            } catch (MemberAccessException) {
+            } catch (TargetInvocationException) {
+            }
+            foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance)) {
+                if (property.GetIndexParameters().Length > 0 || !typeof(IConfigRef).IsAssignableFrom(property.PropertyType)) continue;
+                var reference = (obj == null ? null : property.GetValue(obj, null) as IConfigRef)
+                    ?? (IConfigRef)FormatterServices.GetUninitializedObject(property.PropertyType);
+                reference.Bind(type.FullName + "." + property.Name, property);
+            }
         }
     }
 
@@ -210,8 +226,9 @@ namespace Forks.Utils.Configuration {
         }
 
         void IConfigRef.Bind(string name, PropertyInfo property) {
+            var enumType = property.GetCustomAttributes(true).OfType<ConfigurationItemAttribute>().Select(a => a.EnumType).FirstOrDefault();
             mItem = ConfigurationCenter.Default.GetOrAdd(name, () => new ConfigurationItem(name, ItemDataTypeUtil.ToItemDataType(typeof(T)), DefaultValue,
-                Forks.EnterpriseServices.LogicNameAttribute.GetLogicName(property), property.GetCustomAttributes(true).OfType<IMetadata>().ToList()));
+                Forks.EnterpriseServices.LogicNameAttribute.GetLogicName(property), property.GetCustomAttributes(true).OfType<IMetadata>().ToList()) { SupposeToChoose = enumType });
         }
     }
 
