@@ -34,6 +34,8 @@ namespace BO.BO
         public DateTime? AnimalTestDate { get; set; }
         public string AnimalTestMan { get; set; }
         public string Remark { get; set; }
+        /// <summary>The login that made the bill; the plant server uploads it to B3 with that user's ticket.</summary>
+        public string Creator { get; set; }
         public List<WeightBill_Detail> Details { get; set; } = new List<WeightBill_Detail>();
         public List<WeightBill_FarmerDetail> FarmerDetails { get; set; } = new List<WeightBill_FarmerDetail>();
     }

@@ -2,6 +2,8 @@
 // station tests have it (master data; user tester, password secret, in the role $ROLE, default 排宰员) with one lot of
 // today started (order 1) and one waiting, and prints its URL for ButcherClient.xml. Run from the work tree after bash test.sh:
 //   csharp tests/Quasalia.Tests/Clients/serve-floor.csx
+// With CENTRAL=<the central B3 stand-in's Rest.aspx URL> its address is set and tester's upload ticket fetched: the site's
+// timer tasks sync with it (README).
 LoadAssembly("tests/Quasalia.Tests/bin/Release/Quasalia.Tests.dll");
 LoadAssembly("tests/Quasalia.Tests/bin/Release/BO.dll");
 LoadAssembly("tests/Quasalia.Tests/bin/Release/Forks.dll");
@@ -15,6 +17,8 @@ using (var session = floor.Server.Session()) {
     session.ExecuteNonQuery(role);
     session.Commit();
 }
+var central = Environment.GetEnvironmentVariable("CENTRAL");
+if (central != null) Console.WriteLine("joined " + central + ", tester's ticket " + Quasalia.Tests.ClientService.CentralAndPlant.Join(floor.Server, central));
 var waiting = StationTests.NewLot(DateTime.Today, 0);
 var started = StationTests.NewLot(DateTime.Today, 10);
 // The host's own session signs out: the test's licence has two seats, the launcher takes the other.

@@ -38,6 +38,8 @@ namespace BO.BO.Bill
         public bool SecondarySplit { get; set; }
         public int OrderState { get; set; }
         public DateTime? Date { get; set; }
+        /// <summary>The login that made the lot; the plant server uploads it to B3 with that user's ticket.</summary>
+        public string Creator { get; set; }
 
         /// <summary>Queue rank: waiting lots (state 0) first, then started (10), then finished (20).</summary>
         public int Doing { get { return OrderState; } }

@@ -42,12 +42,14 @@ namespace BO.Utils.BillRpc
         /// <summary>Inserts the lot at its Order (later lots move down) and keeps the new ID.</summary>
         public static void Insert(OrderDetail detail)
         {
+            detail.Creator = ButcherAppContext.Context.UserConfig.UserName;
             detail.ID = Rpc.Call<long>(Path + "Insert", Rpc.ToJson(detail));
         }
 
         /// <summary>Inserts the lot of a scanned hurry slip and keeps the new ID.</summary>
         public static void InsertByHurryRecord(OrderDetail detail, long hurryRecordId)
         {
+            detail.Creator = ButcherAppContext.Context.UserConfig.UserName;
             detail.ID = Rpc.Call<long>(Path + "InsertByHurryRecord", Rpc.ToJson(detail), hurryRecordId);
         }
 

@@ -38,6 +38,7 @@ namespace BO.Utils.BillRpc
         /// </summary>
         public static bool UpdateOrInsert(WeightBill bill, List<WeightDetail> records)
         {
+            if (bill.Creator == null) bill.Creator = ButcherAppContext.Context.UserConfig.UserName;
             var back = Rpc.Get<BackRpcObj>(Path + "UpdateOrInsert", Rpc.ToJson(bill), Rpc.ToJson(records));
             bill.ID = back.ID;
             foreach (var group in back.DetailBack)

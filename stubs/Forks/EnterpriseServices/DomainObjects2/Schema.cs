@@ -123,12 +123,14 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             var type = Nullable.GetUnderlyingType(field.Type) ?? field.Type;
             bool notNull = key || (column.AllowNullSet.HasValue ? !column.AllowNullSet.Value : field.Type.IsValueType && Nullable.GetUnderlyingType(field.Type) == null);
             var sql = "[" + field.Name + "] " + TypeSql(type, column);
+            // A row version is the database's to fill (SQL Server's rowversion): a row inserted without it starts at 0.
+            var defaultValue = column.DefaultValue ?? (field.Property.IsDefined(typeof(RowVersionAttribute), true) ? (object)0 : null);
             // A column added to an existing table may not be NOT NULL without a default.
-            if (notNull && (!adding || column.DefaultValue != null)) {
+            if (notNull && (!adding || defaultValue != null)) {
                 sql += " NOT NULL";
             }
-            if (column.DefaultValue != null) {
-                sql += " DEFAULT " + Literal(column.DefaultValue);
+            if (defaultValue != null) {
+                sql += " DEFAULT " + Literal(defaultValue);
             }
             return sql;
         }
