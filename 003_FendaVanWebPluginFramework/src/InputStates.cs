@@ -35,10 +35,9 @@ namespace FendaVan.WebPluginFramework
         }
 
         /// <summary>
-        /// The URL is unique across the whole table, so each URL holds a single state row no matter
-        /// which user or name it has.
+        /// The page's URL, indexed: each user keeps a tree of saved inputs per page.
         /// </summary>
-        [DbColumn(AllowNull = false, DbType = System.Data.SqlDbType.VarChar, Length = 266, Index = IndexType.Unique)]
+        [DbColumn(AllowNull = false, DbType = System.Data.SqlDbType.VarChar, Length = 266, Index = IndexType.Normal)]
         public string Url
         {
             get { return mUrl; }

@@ -255,7 +255,8 @@ namespace Quasalia.Tests.ClientService {
             Assert.Equal(2, (int)S.Call("BillRpc/OrderDetailRpc/GetCurrentOrder", hurryLot));
             Assert.Equal(2, (int)S.Call("BillRpc/OrderDetailRpc/GetHurryRecordNumber", bill));
 
-            // Once scalding has started, a lot is neither passed nor deleted.
+            // A lot's state is one of 0, 10 and 20; once scalding has started, a lot is neither passed nor deleted.
+            Assert.Equal("错误的状态输入 5", Error(() => S.Call("BillRpc/OrderDetailRpc/SetOrderState", a, 5)));
             S.Call("BillRpc/OrderDetailRpc/SetOrderState", a, 10);
             Assert.Equal("不允许插入到已进行烫毛计数顺序之前", Error(() => NewLot(bill, 1, 1, day)));
             Assert.Equal("已开始宰杀，不能修改", Error(() => S.Call("BillRpc/OrderDetailRpc/Delete", a)));

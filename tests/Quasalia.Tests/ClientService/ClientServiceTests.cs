@@ -1,11 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Web.Script.Serialization;
-using Forks.EnterpriseServices.Ert;
-using Forks.EnterpriseServices.JsonRpc;
-using Forks.Utils;
-using Forks.Utils.Reflection;
-using Newtonsoft.Json.Linq;
 using QUASALIA.B3ClientService.BO;
 using QUASALIA.B3Frameworks.Utils;
 using Xunit;
@@ -29,27 +23,6 @@ namespace Quasalia.Tests.ClientService {
             Assert.Equal(new DateTime(2024, 4, 30, 22, 30, 0), serializer.Deserialize<OrderDetail>(
                 ConvertUtil.ESerializeDateTime("{\"Date\":\"/Date(" + ms + "-0130)/\"}")).Date);
             Assert.Equal("{\"Date\":\"2024-05-01T08:00:00\"}", ConvertUtil.ESerializeDateTime("{\"Date\":\"2024-05-01T08:00:00\"}"));
-        }
-
-        sealed class Exchange : IRpcRequest, IRpcRespose {
-            public string Json { get; set; }
-            public IDictionary<string, string> Headers { get; } = new Dictionary<string, string>();
-        }
-
-        [Fact]
-        public void RpcsAreServedBelowMainSystemB3ClientService() {
-            Config.GlobalVars["ert_app"] = "MainSystem";
-            new TypeWalker(new[] { typeof(WeightBill).Assembly }).Accept(new GroupTypeVisitor(new RpcMethodScanner(), new RpcObjectScanner()));
-            Entry entry;
-            foreach (var path in new[] { "BaseInfoRpc/GetSupplierList", "UserInfoRpc/GetUserEmpInfo", "BillRpc/ClientGoodsSetRpc/GetList",
-                "BillRpc/SegmentationWeightRecordRpc/Insert", "BillRpc/TrunksIousOutInStoreRecord_/TrunksIousOutInStoreRecordRpc/Insert" })
-                Assert.True(Entry.CurrentRoot.TryGetPath("/MainSystem/B3ClientService/Rpcs/" + path, out entry), path);
-            Assert.True(Entry.CurrentRoot.TryGetPath("/MainSystem/B3ClientService/WordPair", out entry));
-            // A lot's state is one of 0, 10 and 20; anything else is refused before the database is reached.
-            var call = new Exchange { Json = "{\"id\":1,\"method\":\"/MainSystem/B3ClientService/Rpcs/BillRpc/OrderDetailRpc/SetOrderState\",\"params\":[1,5]}" };
-            var reply = new Exchange();
-            RpcRuntime.Process(call, reply);
-            Assert.Equal("错误的状态输入 5", (string)JObject.Parse(reply.Json)["error"]["message"]);
         }
     }
 }

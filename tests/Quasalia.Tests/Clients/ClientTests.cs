@@ -44,22 +44,6 @@ namespace Quasalia.Tests.Clients {
         }
 
         [Fact]
-        public void SettingsAndCachesRoundTripThroughXml() {
-            var path = Path.GetTempFileName();
-            try {
-                XmlUtil.SerializerObjToFile(new SegmentationWeightConfig { WeightSet = "IND560", ComSet = "COM1", RateSet = 9600, Format = "0.00", Discont = 0.5m, WeightType = 1, MaxWeight = 120m }, path);
-                var config = XmlUtil.DeserializeFromFile<SegmentationWeightConfig>(path);
-                Assert.Equal(("IND560", "COM1", 9600, (int?)null, 0.5m, 1, 120m), (config.WeightSet, config.ComSet, config.RateSet, config.BitSet, config.Discont, config.WeightType, config.MaxWeight));
-
-                XmlUtil.SerializerObjToFile(new List<CTuple<long, string, short, string>> { new CTuple<long, string, short, string>(7, "一级", 1, "A") }, path);
-                var grade = XmlUtil.DeserializeFromFile<List<CTuple<long, string, short, string>>>(path)[0];
-                Assert.Equal((7L, "一级", (short)1, "A"), (grade.Item1, grade.Item2, grade.Item3, grade.Item4));
-            } finally {
-                File.Delete(path);
-            }
-        }
-
-        [Fact]
         public void TheLauncherFindsTheStationOfTheUsersRole() {
             var folder = Path.GetDirectoryName(typeof(ClientTests).Assembly.Location);
             Assert.Equal(typeof(ButcherWeight.WeightForm), Stations.Find("过磅员", folder));

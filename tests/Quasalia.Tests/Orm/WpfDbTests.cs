@@ -219,6 +219,20 @@ namespace Quasalia.Tests.Orm {
             Assert.Equal(1, roles.Get(mSystem, mUsers.Get("bob"), Group));
         }
 
+        /// <summary>A page's saved inputs (002's InputStatesUtil, behind the saved-inputs panel): roots and children by their path.</summary>
+        [Fact]
+        public void SavedInputsAreKeptAsATreeByTheirPath() {
+            var util = typeof(WpfHttpModule).Assembly.GetType("FendaVan.WebPluginFramework.InputStatesUtil");
+            Func<string, object[], object> call = (name, args) => util.GetMethod(name, BindingFlags.Public | BindingFlags.Static).Invoke(null, args);
+            const string url = "/B2/Tools/UserManage.aspx";
+            var first = (InputStatesProxy)call("CreateRoot", new object[] { url, "常用", new byte[] { 1 } });
+            call("CreateRoot", new object[] { url, "其它", new byte[] { 2 } });
+            call("AppendChild", new object[] { first, "甲", new byte[] { 3 } });
+            call("AppendChild", new object[] { first, "乙", new byte[] { 4 } });
+            var tree = (IList<InputStatesProxy>)call("GetTree", new object[] { url });
+            Assert.Equal(new[] { "常用 1", "甲 1.1", "乙 1.2", "其它 2" }, tree.Select(n => n.Name + " " + string.Join(".", n.Path)));
+        }
+
         [Fact]
         public void UsersJoinedToTheirGroupsAndRolesAreReadWithConditionsAndPaging() {
             var groups = BIFactory.Create<IGroupBL>();
