@@ -42,7 +42,7 @@ namespace Quasalia.Tests.B3Frameworks {
     /// B3Frameworks as the site's real start loads it, its BLs through BIFactory proxies with the BI plugins, its RPCs over
     /// Rest.aspx. The cases run inside the site as the logged-in user, the manager of a new division of his own.
     /// </summary>
-    public sealed class B3FrameworksBLTests : IClassFixture<B3Site>, IDisposable {
+    public sealed partial class B3FrameworksBLTests : IClassFixture<B3Site>, IDisposable {
 
         private static int mDivisions;
         private readonly B3Site mSite;

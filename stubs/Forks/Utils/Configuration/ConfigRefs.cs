@@ -233,7 +233,7 @@ namespace Forks.Utils.Configuration {
     }
     public class DateTimeConfigRef : ConfigRef<DateTime> { public DateTimeConfigRef(DateTime value) : base(value) { } }
     public class BoolListConfigRef : ConfigRef<IList<bool>> { public BoolListConfigRef(IList<bool> value) : base(value) { } }
-    public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef() : base(null) { } public IntListConfigRef(IList<int> value) : base(value) { } public IntListConfigRef(IEnumerable<int> value) : base(new List<int>(value)) { } }
+    public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef() : base(new List<int>()) { } public IntListConfigRef(IList<int> value) : base(value) { } public IntListConfigRef(IEnumerable<int> value) : base(new List<int>(value)) { } }
     public class DecimalListConfigRef : ConfigRef<IList<decimal>> { public DecimalListConfigRef(IList<decimal> value) : base(value) { } }
     public class StringListConfigRef : ConfigRef<IList<string>> { public StringListConfigRef() : base(null) { } public StringListConfigRef(IList<string> value) : base(value) { } }
     public class DateTimeListConfigRef : ConfigRef<IList<DateTime>> { public DateTimeListConfigRef(IList<DateTime> value) : base(value) { } }

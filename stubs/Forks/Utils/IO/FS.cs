@@ -50,9 +50,10 @@ namespace Forks.Utils.IO {
             return new FileStream(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read, bufferSize);
         }
 
-        /// <summary>The file's text; a null encoding is detected from the byte order mark (UTF-8 without one).</summary>
-        public static string ReadAllText(string path, Encoding encoding, bool shareWrite) {
-            return ReadAllText(OpenRead(path, shareWrite), encoding);
+        /// <summary>The file's text (a null encoding is detected from the byte order mark, UTF-8 without one); with emptyIfMissing, "" for a file that is not there.</summary>
+        public static string ReadAllText(string path, Encoding encoding, bool emptyIfMissing) {
+            if (emptyIfMissing && !File.Exists(path)) return string.Empty;
+            return ReadAllText(OpenRead(path), encoding);
         }
 
         public static void WriteAllText(string path, string text, Encoding encoding, bool append) {
