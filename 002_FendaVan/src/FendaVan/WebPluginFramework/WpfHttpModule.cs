@@ -107,6 +107,9 @@ namespace FendaVan.WebPluginFramework
 
         private static void OnBeginRequest(object sender, EventArgs e)
         {
+            // Mono names the charset of an answer only when it is set: the pages are written in UTF-8 (web.config).
+            var response = ((HttpApplication)sender).Response;
+            response.Charset = response.ContentEncoding.WebName;
             // Only the first increment runs Init; later requests and instances skip it, and they
             // are counted as well, which keeps Dispose balanced.
             if (Interlocked.Increment(ref mInitCounter) == 1)

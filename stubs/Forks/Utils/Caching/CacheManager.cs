@@ -48,12 +48,15 @@ namespace Forks.Utils.Caching {
             return "CacheManager_" + Interlocked.Increment(ref mLastKey);
         }
 
-        /// <summary>The value kept under <paramref name="key"/>, made by <paramref name="create"/> when the cache has none.</summary>
+        /// <summary>
+        /// The value kept under <paramref name="key"/>, made by <paramref name="create"/> when the cache has none. A null
+        /// value is not kept (the cache has no entry for it), so it is made again the next time.
+        /// </summary>
         public static T GetOrSet<T>(string key, Func<string, T> create) {
             object data;
             if (TryGet(key, out data)) return (T)data;
             var value = create(key);
-            mService.Set(key, value, null);
+            if (value != null) mService.Set(key, value, null);
             return value;
         }
 

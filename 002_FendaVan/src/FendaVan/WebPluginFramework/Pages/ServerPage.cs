@@ -169,7 +169,8 @@ namespace FendaVan.WebPluginFramework.Pages
 
         protected override void SavePageStateToPersistenceMedium(object state)
         {
-            if (!EnableViewState)
+            // Mono hands a null state to a page that has none to keep; the server's cache takes no null.
+            if (!EnableViewState || state == null)
             {
                 base.SavePageStateToPersistenceMedium(state);
             }

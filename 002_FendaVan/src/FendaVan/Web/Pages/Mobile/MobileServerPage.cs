@@ -39,7 +39,8 @@ namespace FendaVan.Web.Pages.Mobile
         /// <param name="state"></param>
         protected override void SavePageStateToPersistenceMedium(object state)
         {
-            if (!EnableViewState)
+            // Mono hands a null state to a page that has none to keep; the server's cache takes no null.
+            if (!EnableViewState || state == null)
             {
                 base.SavePageStateToPersistenceMedium(state);
                 return;

@@ -1,0 +1,1 @@
+// SelectionExtender.js

@@ -1,0 +1,1 @@
+// deeptree.js
