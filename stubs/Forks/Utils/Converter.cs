@@ -40,8 +40,12 @@ namespace Forks.Utils {
             return result.ToString();
         }
 
+        /// <summary>The value (such as a text typed in) as a value of the type; an empty text is null.</summary>
         public static object ChangeType(object value, ITypeDesc type) {
-            throw new NotImplementedException("Converter.ChangeType comes with the issue that runs the data forms");
+            if (value == null || value is string && ((string)value).Trim().Length == 0) {
+                return null;
+            }
+            return Forks.EnterpriseServices.DomainObjects2.DbValue.To(value is string ? ((string)value).Trim() : value, type.NeedDotNetType(), false);
         }
 
         public static string Decimal2CNum(decimal amount) {

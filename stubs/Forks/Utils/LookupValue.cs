@@ -3,7 +3,14 @@ using System;
 using System.Collections.Generic;
 
 namespace Forks.Utils {
-    public interface ILookupSettings { }
+    /// <summary>Where the lookup lists are kept.</summary>
+    public interface ILookupSettings {
+        bool TryGetType(ushort typeid, out LookupType type);
+    }
 
-    public class LookupType { }
+    /// <summary>A lookup list: the names of its items, in the order of their indexes.</summary>
+    [ContentProperty("Items")]
+    public class LookupType {
+        public List<string> Items { get; } = new List<string>();
+    }
 }

@@ -16,8 +16,11 @@ namespace Forks.Utils {
         }
 
 
+        /// <summary>Whether the type is a Money&lt;T&gt; (or one that may be null); <paramref name="moneyType"/> is then its T, the kind of money.</summary>
         public static bool IsMoneyType(ITypeDesc type, out Type moneyType) {
-            throw new NotImplementedException("Money.IsMoneyType comes with the issue that runs the money fields");
+            var t = type.UnWrapNullable().NeedDotNetType();
+            moneyType = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Money<>) ? t.GetGenericArguments()[0] : null;
+            return moneyType != null;
         }
 
         /// <summary>Rounds to the digits, halves away from zero.</summary>
@@ -25,8 +28,9 @@ namespace Forks.Utils {
             return Math.Round(value, digits, MidpointRounding.AwayFromZero);
         }
 
+        /// <summary>A Money&lt;T&gt; of the kind T = <paramref name="moneyType"/>.</summary>
         public static object Create(Type moneyType, decimal value) {
-            throw new NotImplementedException("Money.Create comes with the issue that runs the money fields");
+            return Activator.CreateInstance(typeof(Money<>).MakeGenericType(moneyType), value);
         }
     }
 

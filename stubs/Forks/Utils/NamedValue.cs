@@ -31,17 +31,28 @@ namespace Forks.Utils {
             Settings = settings;
         }
 
-        /// <summary>The codes and names of the named-value type <paramref name="type"/> (<paramref name="name"/> picks a subset).</summary>
+        /// <summary>
+        /// The codes and names of the named-value type <paramref name="type"/> (the T of NamedValue&lt;T&gt;); a
+        /// <paramref name="name"/> (a mask of the settings; "_No_" is none) keeps the codes that the settings give it.
+        /// </summary>
         public static IDictionary<short, string> GetDictionary(Type type, string name) {
-            throw new NotImplementedException("NamedValue.GetDictionary comes with the issue that runs the named values");
+            var all = (IDictionary<short, string>)typeof(NamedValue<>).MakeGenericType(type).GetMethod("GetDictionary").Invoke(null, null);
+            if (string.IsNullOrEmpty(name) || name == "_No_") {
+                return all;
+            }
+            var codes = Settings.GetMask(type, name);
+            return all.Where(p => codes.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value);
         }
 
         public static IEnumerable<string> GetNames(Type type) {
-            throw new NotImplementedException("NamedValue.GetNames comes with the issue that runs the named values");
+            return GetDictionary(type, null).Values;
         }
 
+        /// <summary>Whether the type is a NamedValue&lt;T&gt; (or one that may be null); <paramref name="idType"/> is then its T.</summary>
         public static bool IsNamedValueType(Type type, out Type idType) {
-            throw new NotImplementedException("NamedValue.IsNamedValueType comes with the issue that runs the named values");
+            type = Nullable.GetUnderlyingType(type) ?? type;
+            idType = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(NamedValue<>) ? type.GetGenericArguments()[0] : null;
+            return idType != null;
         }
     }
 
@@ -145,24 +156,35 @@ namespace Forks.Utils {
 
         public int Index { get; }
 
+        /// <summary>The list's type id in the high 16 bits, the item's index in the low ones.</summary>
         public int ToInt32() {
-            throw new NotImplementedException("LookupValue.ToInt32 comes with the issue that runs the lookup lists");
+            return TypeId << 16 | Index & 0xFFFF;
         }
 
+        /// <summary>The items of the lookup list <paramref name="typeId"/> (config/LookupValues/&lt;typeId&gt;.xml), none when it has no file.</summary>
         public static IEnumerable<LookupItem> GetItems(ushort typeId) {
-            throw new NotImplementedException("LookupValue.GetItems comes with the issue that runs the lookup lists");
+            LookupType type;
+            if (!Settings.TryGetType(typeId, out type)) {
+                return Enumerable.Empty<LookupItem>();
+            }
+            return type.Items.Select((name, index) => new LookupItem { Name = name, Index = index });
         }
     }
 
     public static class LookupSet {
 
+        /// <summary>The items of a lookup set, kept as a lookup list is.</summary>
         public static IEnumerable<LookupItem> GetItems(ushort typeId) {
-            throw new NotImplementedException("LookupSet.GetItems comes with the issue that runs the lookup lists");
+            return LookupValue.GetItems(typeId);
         }
     }
 
     /// <summary>Where the named-value kinds take their codes and names from.</summary>
-    public interface INamedValueSettings { }
+    public interface INamedValueSettings {
+
+        /// <summary>The codes of the named-value type that the mask takes.</summary>
+        short[] GetMask(Type idType, string mask);
+    }
 
     public class NameValuePair {
 

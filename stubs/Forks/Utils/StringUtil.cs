@@ -39,8 +39,27 @@ namespace Forks.Utils {
             return index;
         }
 
+        /// <summary>
+        /// The text spread over <paramref name="width"/> characters, as Chinese labels are aligned: ideographic spaces
+        /// evenly between its characters (after a single one); a longer text stays as it is.
+        /// </summary>
         public static string JustifyAlign(this string text, int width) {
-            throw new NotImplementedException("StringUtil.JustifyAlign comes with the issue that runs the bill reports");
+            int spaces = width - text.Length;
+            if (spaces <= 0 || text.Length == 0) {
+                return text;
+            }
+            if (text.Length == 1) {
+                return text + new string('\u3000', spaces);
+            }
+            int gaps = text.Length - 1;
+            var result = new System.Text.StringBuilder(width);
+            for (int i = 0; i < text.Length; i++) {
+                result.Append(text[i]);
+                if (i < gaps) {
+                    result.Append('\u3000', spaces * (i + 1) / gaps - spaces * i / gaps);
+                }
+            }
+            return result.ToString();
         }
     }
 }

@@ -3,30 +3,39 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using Forks.Utils.TypeDescs;
 
 namespace Forks.EnterpriseServices.DataForm {
 
     [Serializable]
     public class DFDataTable {
 
-        public DFDataTable() { }
+        private readonly DFDataColumns mColumns;
+        private readonly DFDataRows mRows;
+        private DFDataRow mSumRow;
+
+        public DFDataTable()
+            : this(0) {
+        }
 
         /// <summary>An empty table with room for <paramref name="capacity"/> rows.</summary>
         public DFDataTable(int capacity) {
-            throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids");
+            mColumns = new DFDataColumns(this);
+            mRows = new DFDataRows(this);
         }
 
         public DFDataRows Rows {
-            get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
+            get { return mRows; }
         }
 
         public DFDataColumns Columns {
-            get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
+            get { return mColumns; }
         }
 
-        /// <summary>The sums of the sum columns.</summary>
+        /// <summary>The sums of the sum columns (the others empty).</summary>
         public DFDataRow SumRow {
-            get { throw new NotImplementedException("DFDataTable comes with the issue that runs the browse grids"); }
+            get { return mSumRow ?? (mSumRow = new DFDataRow(this)); }
         }
     }
 
@@ -35,71 +44,213 @@ namespace Forks.EnterpriseServices.DataForm {
 
     /// <summary>The columns of a table, which also describe its rows as fields.</summary>
     [Serializable]
-    public abstract class DFDataColumns : IDFInfo, IEnumerable<IDFDataColumn> {
+    public class DFDataColumns : IDFInfo, IEnumerable<IDFDataColumn> {
 
-        public abstract IDFFields Fields { get; }
+        private readonly DFDataTable mTable;
+        private readonly List<DFCustomDataColumn> mColumns = new List<DFCustomDataColumn>();
+
+        internal DFDataColumns(DFDataTable table) {
+            mTable = table;
+        }
+
+        public IDFFields Fields {
+            get { return new ColumnFields(mColumns.Cast<IDFField>().ToList()); }
+        }
 
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> IDFInfo.Fields {
             get { return Fields; }
         }
 
         string IDFInfo.LogicName {
-            get { throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids"); }
+            get { return string.Empty; }
         }
 
-        public abstract int Count { get; }
+        public int Count {
+            get { return mColumns.Count; }
+        }
 
         public void Add(DFCustomDataColumn column) {
-            throw new NotImplementedException("DFDataColumns comes with the issue that runs the browse grids");
+            column.Columns = this;
+            mColumns.Add(column);
         }
 
-        public abstract IDFDataColumn this[int index] { get; }
+        public IDFDataColumn this[int index] {
+            get { return mColumns[index]; }
+        }
 
-        public abstract void Remove(string name);
+        /// <summary>The index of the column of that name, or -1.</summary>
+        internal int IndexOf(string name) {
+            return mColumns.FindIndex(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
 
-        public abstract IEnumerator<IDFDataColumn> GetEnumerator();
+        /// <summary>Takes the column out of the table, and its values out of the rows.</summary>
+        public void Remove(string name) {
+            int index = IndexOf(name);
+            if (index < 0) return;
+            mColumns.RemoveAt(index);
+            foreach (var row in mTable.Rows.Concat(new[] { mTable.SumRow })) {
+                row.RemoveAt(index);
+            }
+        }
+
+        public IEnumerator<IDFDataColumn> GetEnumerator() {
+            return mColumns.Cast<IDFDataColumn>().GetEnumerator();
+        }
 
         IEnumerator IEnumerable.GetEnumerator() {
             return GetEnumerator();
         }
+
+        private sealed class ColumnFields : Forks.Utils.Collections.StringKeyedCollection<IDFField>, IDFFields {
+            public ColumnFields(IList<IDFField> fields) : base(fields) { }
+        }
     }
 
-    /// <summary>A column that a caller makes for a table it fills itself.</summary>
+    /// <summary>
+    /// A column of a table: its name and type; a column read from a class's field (a query's column) shows its values
+    /// as that field does.
+    /// </summary>
     [Serializable]
-    public class DFCustomDataColumn {
-        public DFCustomDataColumn(string name, Type type) {
-            throw new NotImplementedException("DFCustomDataColumn comes with the issue that runs the browse grids");
+    public class DFCustomDataColumn : IDFDataColumn {
+
+        private readonly Type mType;
+        private readonly Type mSourceClass;
+        private readonly string mSourceField;
+        [NonSerialized]
+        private IDFField mSource;
+
+        public DFCustomDataColumn(string name, Type type)
+            : this(name, type, null, null) {
+        }
+
+        internal DFCustomDataColumn(string name, Type type, Type sourceClass, string sourceField) {
+            Name = name;
+            mType = type ?? typeof(object);
+            mSourceClass = sourceClass;
+            mSourceField = sourceField;
+        }
+
+        internal DFDataColumns Columns { get; set; }
+
+        /// <summary>The field of the class that the column was read from, if any.</summary>
+        private IDFField Source {
+            get {
+                if (mSource == null && mSourceClass != null) {
+                    var fields = DFInfo.Get(mSourceClass).Fields;
+                    if (fields.Contains(mSourceField)) mSource = fields[mSourceField];
+                }
+                return mSource;
+            }
+        }
+
+        public string Name { get; private set; }
+
+        public ITypeDesc FieldType {
+            get { return TypeDesc.Get(mType); }
+        }
+
+        public string Prompt {
+            get { return Source != null ? Source.Prompt : Name; }
+        }
+
+        public string DataKind {
+            get { return Source != null ? Source.DataKind : null; }
+        }
+
+        public bool EnableNullInputUI {
+            get { return Source == null || Source.EnableNullInputUI; }
+        }
+
+        public IDictionary<string, object> ExtProperties {
+            get { return Source != null ? Source.ExtProperties : new Dictionary<string, object>(); }
+        }
+
+        IDFInfo IDFField.DFInfo {
+            get { return Columns; }
+        }
+
+        public object ValidAndConvert(object value) {
+            return Source != null ? Source.ValidAndConvert(value) : Forks.Utils.Converter.ChangeType(value, FieldType);
+        }
+
+        public string ValueToDisplayString(object value) {
+            return Source != null ? Source.ValueToDisplayString(value) : Convert.ToString(value);
+        }
+
+        public object GetValue(object owner) {
+            return ((DFDataRow)owner)[Name];
+        }
+
+        public void ValidateAndSet(object owner, object value) {
+            ((DFDataRow)owner)[Name] = ValidAndConvert(value);
+        }
+
+        public string ToDisplayString(object owner) {
+            return ValueToDisplayString(GetValue(owner));
         }
     }
 
     [Serializable]
     public class DFDataRows : Collection<DFDataRow> {
 
+        private readonly DFDataTable mTable;
+
+        internal DFDataRows(DFDataTable table) {
+            mTable = table;
+        }
+
         /// <summary>Adds an empty row to the table and returns it.</summary>
         public DFDataRow NewRow() {
-            throw new NotImplementedException("DFDataRows comes with the issue that runs the browse grids");
+            var row = new DFDataRow(mTable);
+            Add(row);
+            return row;
         }
     }
 
+    /// <summary>A row: one value per column of its table, by index or by column name.</summary>
     [Serializable]
     public class DFDataRow {
 
+        private readonly DFDataTable mTable;
+        private readonly List<object> mValues = new List<object>();
+
+        internal DFDataRow(DFDataTable table) {
+            mTable = table;
+        }
+
         public object this[int index] {
-            get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
-            set { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+            get {
+                if (index < 0 || index >= mTable.Columns.Count) throw new IndexOutOfRangeException("column " + index);
+                return index < mValues.Count ? mValues[index] : null;
+            }
+            set {
+                if (index < 0 || index >= mTable.Columns.Count) throw new IndexOutOfRangeException("column " + index);
+                while (mValues.Count <= index) mValues.Add(null);
+                mValues[index] = value;
+            }
         }
 
         public object this[string name] {
-            get { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
-            set { throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids"); }
+            get { return this[IndexOfColumn(name)]; }
+            set { this[IndexOfColumn(name)] = value; }
+        }
+
+        private int IndexOfColumn(string name) {
+            int index = mTable.Columns.IndexOf(name);
+            if (index < 0) throw new ArgumentException("the table has no column '" + name + "'");
+            return index;
+        }
+
+        internal void RemoveAt(int index) {
+            if (index < mValues.Count) mValues.RemoveAt(index);
         }
 
         public string GetDisplayString(int index) {
-            throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids");
+            return mTable.Columns[index].ValueToDisplayString(this[index]);
         }
 
         public string GetDisplayString(IDFDataColumn column) {
-            throw new NotImplementedException("DFDataRow comes with the issue that runs the browse grids");
+            return column.ValueToDisplayString(this[column.Name]);
         }
     }
 }

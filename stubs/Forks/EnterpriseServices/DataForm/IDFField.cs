@@ -93,7 +93,10 @@ namespace Forks.EnterpriseServices.DataForm {
             public string Prompt { get { throw new NotImplementedException("DFField.Prompt comes with the issue that runs the data forms"); } }
             public string DataKind { get { throw new NotImplementedException("DFField.DataKind comes with the issue that runs the data forms"); } }
             public bool EnableNullInputUI { get { throw new NotImplementedException("DFField.EnableNullInputUI comes with the issue that runs the data forms"); } }
-            public IDictionary<string, object> ExtProperties { get { throw new NotImplementedException("DFField.ExtProperties comes with the issue that runs the data forms"); } }
+            /// <summary>The field's extended properties, from its DFExtProperty attributes.</summary>
+            public IDictionary<string, object> ExtProperties {
+                get { return mProperty.GetCustomAttributes(typeof(DFExtPropertyAttribute), true).Cast<DFExtPropertyAttribute>().ToDictionary(a => a.Name, a => a.Value); }
+            }
             public string ToDisplayString(object owner) { throw new NotImplementedException("DFField.ToDisplayString comes with the issue that runs the data forms"); }
         }
 

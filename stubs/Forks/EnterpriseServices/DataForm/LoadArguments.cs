@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
+using Forks.EnterpriseServices.SqlDoms;
 
 namespace Forks.EnterpriseServices.DataForm {
 
@@ -19,8 +20,8 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public IList<int> GroupSumColumns { get; } = new List<int>();
 
-        /// <summary>The row count when known (so it need not be counted again), else Int32.MaxValue.</summary>
-        public int TotalCount { get; set; } = int.MaxValue;
+        /// <summary>The row count of the whole query when known (so it need not be counted again); 0 has it counted, Int32.MaxValue leaves it unknown.</summary>
+        public int TotalCount { get; set; }
     }
 
     /// <summary>One page of rows, with the row count of the whole query.</summary>
@@ -38,7 +39,7 @@ namespace Forks.EnterpriseServices.DataForm {
         public long TotalCount { get; set; }
     }
 
-    /// <summary>Runs a query into a table.</summary>
+    /// <summary>Runs a query into a table: in the caller's session, or in a session of its own.</summary>
     public class DFDataAdapter {
 
         private readonly LoadArguments mArgs;
@@ -58,12 +59,73 @@ namespace Forks.EnterpriseServices.DataForm {
             throw new NotImplementedException("DFDataAdapter.SaveCsv comes with the ORM stand-in");
         }
 
+        /// <summary>
+        /// The rows of the query's range, with the row count of the whole query (counted when the arguments give 0,
+        /// unknown when they give Int32.MaxValue, else as given) and the sums of the sum columns over the whole query.
+        /// </summary>
         public PagedDFDataTable PagedFill() {
-            throw new NotImplementedException("DFDataAdapter.PagedFill comes with the ORM stand-in");
+            return InSession(session => {
+                var page = Read(session, mArgs.DQuery);
+                long total = mArgs.TotalCount;
+                if (total == 0 || mArgs.SumColumns.Count > 0) {
+                    var whole = page;
+                    var range = mArgs.DQuery.Range;
+                    if (range != null && (range.Start > 0 || range.Count >= 0)) {
+                        var query = mArgs.DQuery.Clone();
+                        query.Range = SelectRange.All;
+                        whole = Read(session, query);
+                    }
+                    if (total == 0) total = whole.Rows.Count;
+                    Sum(whole, page.SumRow);
+                }
+                return new PagedDFDataTable(page) { TotalCount = total };
+            });
         }
 
+        /// <summary>All rows of the query, with the sums of the sum columns.</summary>
         public DFDataTable Fill() {
-            throw new NotImplementedException("DFDataAdapter.Fill comes with the ORM stand-in");
+            return InSession(session => {
+                var table = Read(session, mArgs.DQuery);
+                Sum(table, table.SumRow);
+                return table;
+            });
+        }
+
+        private T InSession<T>(Func<DomainObjects2.IDmoSession, T> run) {
+            if (mSession != null) return run(mSession);
+            using (var session = DomainObjects2.Dmo.NewSession()) {
+                return run(session);
+            }
+        }
+
+        /// <summary>A table with one column per column of the query (a field's column shows its values as the field does).</summary>
+        private static DFDataTable Read(DomainObjects2.IDmoSession session, DQueryDom query) {
+            var table = new DFDataTable();
+            using (var reader = session.ExecuteReader(query)) {
+                for (int i = 0; i < reader.FieldCount; i++) {
+                    var field = i < query.Columns.Count ? query.Columns[i].Expression as DQFieldRefExpression : null;
+                    var source = field == null ? null : (field.Alias ?? query.From.RootSource.Alias).DmoType;
+                    table.Columns.Add(new DFCustomDataColumn(reader.GetName(i), ((DQDataReader)reader).TypeOf(i), source, field == null ? null : field.FieldName));
+                }
+                while (reader.Read()) {
+                    var row = table.Rows.NewRow();
+                    for (int i = 0; i < reader.FieldCount; i++) {
+                        row[i] = reader[i];
+                    }
+                }
+            }
+            return table;
+        }
+
+        private void Sum(DFDataTable table, DFDataRow sums) {
+            foreach (int column in mArgs.SumColumns) {
+                decimal sum = 0;
+                foreach (var row in table.Rows) {
+                    var value = row[column];
+                    if (value != null) sum += value is Forks.Utils.IMoney ? ((Forks.Utils.IMoney)value).Value : Convert.ToDecimal(value);
+                }
+                sums[column] = DomainObjects2.DbValue.To(sum, table.Columns[column].FieldType.NeedDotNetType(), false);
+            }
         }
     }
 }

@@ -45,6 +45,11 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
             }
         }
 
+        /// <summary>The CLR type of the column's values.</summary>
+        internal Type TypeOf(int index) {
+            return mTypes != null && index < mTypes.Length && mTypes[index] != null ? mTypes[index] : typeof(object);
+        }
+
         public int FieldCount {
             get { return mReader.FieldCount; }
         }

@@ -78,7 +78,7 @@ namespace Forks.EnterpriseServices.DomainObjects2.DQuery {
 
         /// <summary>A query written in XML (XDQuery).</summary>
         public static DQueryDom Parse(string xdquery, IDictionary<string, object> parameters) {
-            throw new NotImplementedException("XDQuery comes with the issue that reads XML queries");
+            return XDQueries.XDQuery.Parse(xdquery, parameters);
         }
 
         public DQFrom From { get; private set; }
