@@ -20,8 +20,19 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public static readonly DefaultConvertor TrimEnabled = new DefaultConvertor();
 
+        /// <summary>
+        /// The input as a value of the field's type, its text trimmed (empty text is no value); input that does not read
+        /// as one, or no value where the type takes none, throws with the field's prompt.
+        /// </summary>
         public object Convert(object input, Forks.Utils.TypeDescs.ITypeDesc type, IDFValidatorContext context) {
-            throw new NotImplementedException("DefaultConvertor comes with the issue that runs the data forms");
+            object value;
+            try {
+                value = Forks.Utils.Converter.ChangeType(input, type);
+            } catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException) {
+                throw new ApplicationException(string.Format("{0}的值'{1}'不正确", context.FieldPrompt, input), e);
+            }
+            if (value == null && !type.AllowNull) throw new ApplicationException(context.FieldPrompt + "不能为空");
+            return value;
         }
     }
 

@@ -25,17 +25,16 @@ namespace FendaVan.Web.Pages.Tools
                 throw new AppSecurityException();
             if (string.IsNullOrEmpty(Request.QueryString["Confirm"]))
             {
-                // The confirm URL appends "&Confirm=OK", which assumes the raw URL already has a
-                // query string.
+                // The confirm URL adds Confirm=OK to the raw URL's query string, or starts one.
                 string str = @"<script language='javascript'>
 if(confirm('您的操作将会对其他用户使用产生影响,确定要重新启动{system}系统么?'))
 {
-	location.href='{url}&Confirm=OK';
+	location.href='{url}Confirm=OK';
 }
 </script>";
                 // The URL is JavaScript-encoded because it is put into a quoted string in the
                 // script.
-                str = str.Replace("{system}", Wpf.SubSystem).Replace("{url}",HttpUtility.JavaScriptStringEncode(Request.RawUrl));
+                str = str.Replace("{system}", Wpf.SubSystem).Replace("{url}",HttpUtility.JavaScriptStringEncode(Request.RawUrl + (Request.RawUrl.Contains("?") ? "&" : "?")));
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(),"confirm",str);
             }
             else
