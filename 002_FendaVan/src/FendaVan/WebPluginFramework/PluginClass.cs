@@ -43,6 +43,7 @@ namespace FendaVan.WebPluginFramework
             LoggingStart();
             InitTiles();
             QueueTaskService.Add(new CodeCheckTask());
+            FendaVan.Web.Pages.CenterPortal.RegisterPart(new Menus.MenuTreePart());
         }
 
         private static void InitTiles()

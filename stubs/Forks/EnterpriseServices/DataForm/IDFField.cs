@@ -112,9 +112,10 @@ namespace Forks.EnterpriseServices.DataForm {
 
     public static class Extension {
 
-        /// <summary>The extended (user-defined) fields of a class.</summary>
+        /// <summary>The extended (user-defined) fields of a class, which the extended property store defines: none while it is empty.</summary>
         public static IEnumerable<IDFField> GetExtFields(this IDFInfo info) {
-            throw new NotImplementedException("GetExtFields comes with the issue that runs the data forms");
+            ExtPropertyStore.ExtPropertyStoreUtil.CheckEmpty();
+            return new IDFField[0];
         }
     }
 

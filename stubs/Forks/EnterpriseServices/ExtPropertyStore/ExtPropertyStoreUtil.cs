@@ -28,11 +28,16 @@ namespace Forks.EnterpriseServices.ExtPropertyStore {
 
         /// <summary>The names of the drop lists that the extended properties define: none while the store's folder is empty.</summary>
         public static IEnumerable<string> GetDropListTypes() {
-            var folder = ((FileExtPropertyService)mService).Folder;
-            if (Directory.Exists(folder) && Directory.EnumerateFileSystemEntries(folder).Any()) {
+            CheckEmpty();
+            return new string[0];
+        }
+
+        /// <summary>The store defines nothing while its folder is empty (or it has none); its files are not read yet.</summary>
+        internal static void CheckEmpty() {
+            var folder = (mService as FileExtPropertyService)?.Folder;
+            if (folder != null && Directory.Exists(folder) && Directory.EnumerateFileSystemEntries(folder).Any()) {
                 throw new NotImplementedException("the extended property files come with the issue that runs the extended properties");
             }
-            return new string[0];
         }
 
         public static DropList ResolveDropList(string kind) {

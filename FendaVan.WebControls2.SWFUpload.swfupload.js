@@ -1,0 +1,1 @@
+// swfupload.js

@@ -1,0 +1,1 @@
+// DropList_h5.js: the client side of 016's controls (FendaVan.WebControls2).

@@ -1,0 +1,1 @@
+// Notifier.js: the client side of 016's controls (FendaVan.WebControls2).
