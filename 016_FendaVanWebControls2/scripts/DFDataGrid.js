@@ -20,8 +20,10 @@ UI.DFDataGrid = function (table) {
         if (row === grid.selectedRow) UI.DFDataGrid.LastOpenerRow = row;
     });
     table.addEventListener('keydown', function (e) { grid.keyDown(e); });
-    var selected = parseInt(table.getAttribute('DefaultSelectedRow'), 10);
-    if (selected >= 0) this.select(this.mItemBeginIndex + selected);
+    // DefaultSelectedRow: "first", "last" or a row's index among the items.
+    var selected = table.getAttribute('DefaultSelectedRow');
+    var index = selected === 'first' ? 0 : selected === 'last' ? this.mItemEndIndex - this.mItemBeginIndex - 1 : parseInt(selected, 10);
+    if (index >= 0) this.select(this.mItemBeginIndex + index);
 };
 
 UI.DFDataGrid.prototype.itemRows = function () {
@@ -72,13 +74,14 @@ UI.DFDataGrid.Column.prototype.show = function (visible) {
     }, this);
 };
 
-// A last row that shows the columns' sums (column.sum, given by the server).
+// The grid's sum row (SumBand's tr.sum, or a new one after the items) shows the columns' sums (column.sum, given by the
+// server).
 UI.DFDataGrid.SumRow = function (grid) {
     grid.sumRow = this;
     this.grid = grid;
-    this.row = grid.front.insertRow(grid.mItemEndIndex);
-    this.row.className = 'dfDataGrid_SumRow';
-    for (var i = 0; i < grid.columns.length; i++) this.row.insertCell(-1);
+    this.row = grid.front.querySelector('tr.sum') || grid.front.insertRow(grid.mItemEndIndex);
+    this.row.classList.add('dfDataGrid_SumRow');
+    while (this.row.cells.length < grid.columns.length) this.row.insertCell(-1);
     this.row.cells[0].textContent = '合计';
 };
 

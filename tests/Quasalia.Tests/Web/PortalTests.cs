@@ -60,6 +60,38 @@ namespace Quasalia.Tests.Web {
         }
 
         [Fact]
+        public void ThePortalsMenuTreeOpensThePagesAndAddsAFavourite() {
+            var center = mApp.Get("Center.aspx").Text;
+            Assert.Contains("TopXmlSrc=\"/B2/DeepTreeMenuSrc.aspx\"", center);
+            Assert.Contains("new firefox_deeptree(", center);
+
+            // The tree as the browser reads it: a level per request, a folder's children from its NodeXmlSrc.
+            Func<string, IEnumerable<XElement>> level = url => XElement.Parse(mApp.Get(url).Text.TrimStart('\uFEFF')).Elements("TreeNode");
+            var top = level("DeepTreeMenuSrc.aspx").ToList();
+            Assert.Equal(new[] { "系统管理", "个人设置", "帮助中心" }, top.Select(n => (string)n.Attribute("Title")));
+            var pages = new Dictionary<string, XElement>();
+            var folders = new Queue<XElement>(top);
+            while (folders.Count > 0) {
+                var node = folders.Dequeue();
+                if (node.Attribute("NodeXmlSrc") == null) pages.Add((string)node.Attribute("Title"), node);
+                else foreach (var child in level((string)node.Attribute("NodeXmlSrc"))) folders.Enqueue(child);
+            }
+            Assert.Equal("/B2/Tools/SystemParameterEditor.aspx?p=System", (string)pages["系统"].Attribute("Href"));
+            var menus = pages["系统菜单一览"];
+            Assert.Equal("/B2/Tools/MenuIconList.aspx", (string)menus.Attribute("Href"));
+            var page = mApp.Get((string)menus.Attribute("Href")).Text;
+            Assert.Contains("<h1>系统菜单一览</h1>", page);
+            Assert.Contains("System.UserManage</span>", page);
+            Assert.Contains(">系统菜单一览</a>", mApp.Get("Mobile/Default.aspx").Text);
+
+            // The star beside a page: its place in the tree is kept with the favourite.
+            var url = "http://127.0.0.1" + (string)menus.Attribute("Href");
+            Assert.Equal(200, mApp.Get("AddFavoriteMenu.aspx?id=" + (string)menus.Attribute("HyperID") + "&title=" + Uri.EscapeDataString("系统菜单一览") + "&url=" + Uri.EscapeDataString(url)).Status);
+            using (var session = Forks.EnterpriseServices.DomainObjects2.Dmo.NewSession(System.IO.Path.Combine(mApp.Root, "App_Data", "MainSystem.db")))
+                Assert.Equal("系统管理,开发,系统菜单一览", session.ExecuteSqlScalar("select Path from MainSystem_FavoriteMenu where Url = @Url", "@Url", "/B2/Tools/MenuIconList.aspx"));
+        }
+
+        [Fact]
         public void AnUnknownPageIsNotFound() {
             Assert.Equal(404, mApp.Get("Tools/NoSuchPage.aspx").Status);
             Assert.Equal(404, mApp.Get("Tools/NoSuchPage.aspx").Status);

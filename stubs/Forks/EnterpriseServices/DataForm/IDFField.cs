@@ -19,7 +19,7 @@ namespace Forks.EnterpriseServices.DataForm {
     public interface IDFField : IDFFieldCore {
         string Prompt { get; }
 
-        /// <summary>The drop-list data kind of the field, or null.</summary>
+        /// <summary>The drop-list data kind of the field, or empty.</summary>
         string DataKind { get; }
 
         bool EnableNullInputUI { get; }
@@ -89,15 +89,56 @@ namespace Forks.EnterpriseServices.DataForm {
             public object GetValue(object owner) { return mProperty.GetValue(owner, null); }
             public void ValidateAndSet(object owner, object value) { mProperty.SetValue(owner, value, null); }
             public object ValidAndConvert(object value) { throw new NotImplementedException("DFField.ValidAndConvert comes with the issue that runs the data forms"); }
-            public string ValueToDisplayString(object value) { throw new NotImplementedException("DFField.ValueToDisplayString comes with the issue that runs the data forms"); }
-            public string Prompt { get { throw new NotImplementedException("DFField.Prompt comes with the issue that runs the data forms"); } }
-            public string DataKind { get { throw new NotImplementedException("DFField.DataKind comes with the issue that runs the data forms"); } }
-            public bool EnableNullInputUI { get { throw new NotImplementedException("DFField.EnableNullInputUI comes with the issue that runs the data forms"); } }
+            /// <summary>
+            /// The value as the field shows it: empty for null, through the field's formatter attribute if it has one, a date
+            /// as yyyy-M-d (with its time when it has one), a number as it is.
+            /// </summary>
+            public string ValueToDisplayString(object value) {
+                if (value == null) return string.Empty;
+                var formatter = Attribute<DFFormatterFactoryAttributeBase>();
+                if (formatter != null) return formatter.GetFormater().ToDisplay(value);
+                var format = Attribute<DFFormatStringDisplayFormatterAttribute>();
+                if (format != null) return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:" + format.Format + "}", value);
+                var boolTexts = Attribute<DFBoolDisplayFormatterAttribute>();
+                if (value is bool) return boolTexts != null ? ((bool)value ? boolTexts.TrueText : boolTexts.FalseText) : ((bool)value ? "是" : "否");
+                if (value is DateTime) {
+                    var date = (DateTime)value;
+                    return date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-M-d" : "yyyy-M-d H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                }
+                return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+            }
+
+            /// <summary>The field's prompt: the class's DFCPrompt for it, else its logic name.</summary>
+            public string Prompt {
+                get {
+                    var prompt = ((DFInfo)DFInfo).DFClass.GetCustomAttributes(typeof(DFCPromptAttribute), true).Cast<DFCPromptAttribute>().FirstOrDefault(a => a.Property == Name);
+                    return prompt != null ? prompt.Prompt : LogicNameAttribute.GetLogicName(mProperty);
+                }
+            }
+
+            /// <summary>The choice-box data kind of the field: its DFDataKind, else the class's DFCDataKind for it, else empty.</summary>
+            public string DataKind {
+                get {
+                    var kind = Attribute<DFDataKindAttribute>();
+                    if (kind != null) return kind.DataKind;
+                    var classKind = ((DFInfo)DFInfo).DFClass.GetCustomAttributes(typeof(DFCDataKindAttribute), true).Cast<DFCDataKindAttribute>().FirstOrDefault(a => a.Property == Name);
+                    return classKind != null ? classKind.DataKind : string.Empty;
+                }
+            }
+
+            /// <summary>An input may be left empty when the field can hold null.</summary>
+            public bool EnableNullInputUI {
+                get { return !mProperty.PropertyType.IsValueType || Nullable.GetUnderlyingType(mProperty.PropertyType) != null; }
+            }
+
+            T Attribute<T>() where T : Attribute {
+                return (T)System.Attribute.GetCustomAttribute(mProperty, typeof(T), true);
+            }
             /// <summary>The field's extended properties, from its DFExtProperty attributes.</summary>
             public IDictionary<string, object> ExtProperties {
                 get { return mProperty.GetCustomAttributes(typeof(DFExtPropertyAttribute), true).Cast<DFExtPropertyAttribute>().ToDictionary(a => a.Name, a => a.Value); }
             }
-            public string ToDisplayString(object owner) { throw new NotImplementedException("DFField.ToDisplayString comes with the issue that runs the data forms"); }
+            public string ToDisplayString(object owner) { return ValueToDisplayString(GetValue(owner)); }
         }
 
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> IDFInfo.Fields {
