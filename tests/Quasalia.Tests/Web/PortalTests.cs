@@ -92,6 +92,22 @@ namespace Quasalia.Tests.Web {
         }
 
         [Fact]
+        public void TheWarningsPageShowsTheUsersWarningsBoldUntilRead() {
+            mApp.BehindLicence(new Action<string, string, string>(SendWarning), "system", "库存", "冻品库存低于下限");
+            var page = mApp.Get("DisplayWarning.aspx").Text;
+            Assert.Contains("<b>1. 库存</b>", page);
+            Assert.Contains("冻品库存低于下限", page);
+            Assert.Contains("1. 库存", page = mApp.Get("DisplayWarning.aspx").Text);
+            Assert.DoesNotContain("<b>1. 库存</b>", page);
+        }
+
+        /// <summary>A warning to a logged-in user, as the warning engine sends it (in the application; also serve-main.csx).</summary>
+        public static void SendWarning(string userName, string category, string content) {
+            var user = FendaVan.WebPluginFramework.Wpf.UsersCache.GetUsers().First(u => u.Name == userName);
+            FendaVan.WebPluginFramework.Messages.Message.SendMessage(user, FendaVan.WebPluginFramework.Messages.Message.Warning(category, content));
+        }
+
+        [Fact]
         public void AnUnknownPageIsNotFound() {
             Assert.Equal(404, mApp.Get("Tools/NoSuchPage.aspx").Status);
             Assert.Equal(404, mApp.Get("Tools/NoSuchPage.aspx").Status);
