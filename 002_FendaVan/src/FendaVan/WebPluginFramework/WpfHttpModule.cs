@@ -107,7 +107,7 @@ namespace FendaVan.WebPluginFramework
 
         private static void OnBeginRequest(object sender, EventArgs e)
         {
-            // Mono names the charset of an answer only when it is set: the pages are written in UTF-8 (web.config).
+            // Mono names the charset of an answer only when it is set: the pages are written in UTF-8 (Web.config).
             var response = ((HttpApplication)sender).Response;
             response.Charset = response.ContentEncoding.WebName;
             // Only the first increment runs Init; later requests and instances skip it, and they
