@@ -19,6 +19,12 @@ namespace Quasalia.Tests.Web {
             Assert.Equal(302, App.Post("Mobile/Login.aspx", new Dictionary<string, string> { { "Name", "system" }, { "Password", "" } }).Status);
         }
 
+        /// <summary>The ID of a user of the site's database.</summary>
+        public long UserID(string name) {
+            using (var session = Forks.EnterpriseServices.DomainObjects2.Dmo.NewSession(System.IO.Path.Combine(App.Root, "App_Data", "MainSystem.db")))
+                return Convert.ToInt64(session.ExecuteSqlScalar("select ID from WPF_User where Name = @Name", "@Name", name));
+        }
+
         public void Dispose() {
             App.Dispose();
         }
@@ -26,9 +32,11 @@ namespace Quasalia.Tests.Web {
 
     public class PortalTests : IClassFixture<PortalSite> {
 
+        readonly PortalSite mSite;
         readonly WebApp mApp;
 
         public PortalTests(PortalSite site) {
+            mSite = site;
             mApp = site.App;
         }
 
@@ -93,7 +101,7 @@ namespace Quasalia.Tests.Web {
 
         [Fact]
         public void TheWarningsPageShowsTheUsersWarningsBoldUntilRead() {
-            mApp.BehindLicence(new Action<string, string, string>(SendWarning), "system", "库存", "冻品库存低于下限");
+            mApp.BehindLicence(new Action<long, string, string>(SendWarning), mSite.UserID("system"), "库存", "冻品库存低于下限");
             var page = mApp.Get("DisplayWarning.aspx").Text;
             Assert.Contains("<b>1. 库存</b>", page);
             Assert.Contains("冻品库存低于下限", page);
@@ -101,10 +109,9 @@ namespace Quasalia.Tests.Web {
             Assert.DoesNotContain("<b>1. 库存</b>", page);
         }
 
-        /// <summary>A warning to a logged-in user, as the warning engine sends it (in the application; also serve-main.csx).</summary>
-        public static void SendWarning(string userName, string category, string content) {
-            var user = FendaVan.WebPluginFramework.Wpf.UsersCache.GetUsers().First(u => u.Name == userName);
-            FendaVan.WebPluginFramework.Messages.Message.SendMessage(user, FendaVan.WebPluginFramework.Messages.Message.Warning(category, content));
+        /// <summary>A warning to a user, as the warning engine sends it (in the application; also serve-main.csx).</summary>
+        public static void SendWarning(long userID, string category, string content) {
+            FendaVan.WebPluginFramework.Messages.Message.SendMessage(userID, FendaVan.WebPluginFramework.Messages.Message.Warning(category, content));
         }
 
         [Fact]

@@ -5,7 +5,7 @@
 LoadAssembly("tests/Quasalia.Tests/bin/Release/Quasalia.Tests.dll");
 LoadAssembly("tests/Quasalia.Tests/bin/Release/Quasalia.TestHost.exe");
 var site = new Quasalia.Tests.Web.PortalSite();
-site.App.BehindLicence(new Action<string, string, string>(Quasalia.Tests.Web.PortalTests.SendWarning), "system", "库存", "冻品库存低于下限");
+site.App.BehindLicence(new Action<long, string, string>(Quasalia.Tests.Web.PortalTests.SendWarning), site.UserID("system"), "库存", "冻品库存低于下限");
 // The host's own session signs out: the test's licence has two seats, the browser takes one.
 var signedOut = site.App.Get("Mobile/Login.aspx").Status;
 Console.WriteLine("serving " + site.App.Serve(int.Parse(Environment.GetEnvironmentVariable("PORT") ?? "8090")) + "Mobile/Login.aspx");
