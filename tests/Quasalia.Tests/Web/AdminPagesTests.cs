@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,31 +7,13 @@ using Xunit;
 
 namespace Quasalia.Tests.Web {
 
-    /// <summary>MainSystem's site behind the licence (one for the class), logged in as the install's user system (empty password).</summary>
-    public sealed class AdminSite : IDisposable {
-
-        public readonly WebApp App = Tests.MainSystem.MainSystemHostTests.Start(true);
-
-        public AdminSite() {
-            LogIn();
-        }
-
-        public void LogIn() {
-            Assert.Equal(302, App.Post("Mobile/Login.aspx", new Dictionary<string, string> { { "Name", "system" }, { "Password", "" } }).Status);
-        }
-
-        public void Dispose() {
-            App.Dispose();
-        }
-    }
-
     /// <summary>The system administration pages (job W6), each used as the user system uses it in the browser.</summary>
-    public class AdminPagesTests : IClassFixture<AdminSite> {
+    public class AdminPagesTests : IClassFixture<PortalSite> {
 
-        readonly AdminSite mSite;
+        readonly PortalSite mSite;
         readonly WebApp mApp;
 
-        public AdminPagesTests(AdminSite site) {
+        public AdminPagesTests(PortalSite site) {
             mSite = site;
             mApp = site.App;
         }

@@ -16,6 +16,10 @@ namespace Quasalia.Tests.Web {
         public readonly WebApp App = Tests.MainSystem.MainSystemHostTests.Start(true);
 
         public PortalSite() {
+            LogIn();
+        }
+
+        public void LogIn() {
             Assert.Equal(302, App.Post("Mobile/Login.aspx", new Dictionary<string, string> { { "Name", "system" }, { "Password", "" } }).Status);
         }
 
