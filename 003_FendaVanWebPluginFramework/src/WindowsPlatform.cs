@@ -61,7 +61,11 @@ namespace FendaVan.WebPluginFramework
         {
             var file = Path.Combine(webFolder, "Web.config");
             if (!File.Exists(file)) throw new FileNotFoundException("没有" + file, file);
-            System.Threading.Tasks.Task.Delay(1000).ContinueWith(t => FileUtil.Touch(file));
+            new System.Threading.Thread(() => {
+                System.Threading.Thread.Sleep(1000);
+                try { FileUtil.Touch(file); }
+                catch (IOException e) { Log.New("Restart", LogLevel.Warning, e.Message); }
+            }) { IsBackground = true }.Start();
         }
 
         public string ChangeConfigFolder(string configFolder)

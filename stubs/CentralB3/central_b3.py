@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 # Stand-in for the central B3 ERP that the plant server (015 B3ClientService) syncs with: one JSON-RPC Rest.aspx on
 # 127.0.0.1 serving the methods that 015's timer tasks call (SyncInfoFromServer, SyncBillFromServer, UploadTest) and the
-# device-ticket request of Tools/QUASALIAServiceTicketManage, with the shapes they parse. Its store is one JSON file
+# device-ticket requests of Tools/QUASALIAServiceTicketManage (and its Ping), with the shapes they parse. Its store is one JSON file
 # (made from seed.json beside this file when missing), read at each call and written after each change: it hands out
 # the master data it holds, takes uploaded weigh bills and slaughter orders and gives them B3 IDs, deletes and checks
 # them, and issues tickets for the requests its admin approved (the store's "requests").
@@ -168,6 +168,22 @@ def check_bill(store, user, id):
     return 1
 
 
+def request_access(store, request):
+    """A device's request for a ticket, kept unapproved until the admin sets its Checked in the store (once per ID)."""
+    if any(r.get('RequestID') == request.get('RequestID') for r in store['requests']):
+        return
+    if not request.get('Username'):
+        raise RpcError('用户名不能为空')
+    if not request.get('DeviceType') or not request.get('DeviceNumber'):
+        raise RpcError('设备类型和编号不能为空')
+    if not request.get('Reason'):
+        raise RpcError('客户端名称不能为空')
+    if any(r.get('DeviceType') == request['DeviceType'] and r.get('DeviceNumber') == request['DeviceNumber']
+           and r.get('Username') == request['Username'] for r in store['requests']):
+        raise RpcError('该设备已经提交请求')
+    store['requests'].append(dict(pick([request], 'RequestID', 'Username', 'Reason', 'DeviceType', 'DeviceNumber')[0], Checked=False))
+
+
 def get_ticket(store, request_id):
     request = next((r for r in store['requests'] if r.get('RequestID') == request_id), None)
     if request is None:
@@ -208,11 +224,13 @@ ANONYMOUS = {
     SALE + 'OffLineBaseInfo/OffLineBaseInfoRpc/SyncCustomerList': lambda s: text(s['customers']),
     SALE + 'OffLineBaseInfo/OffLineBaseInfoRpc/SyncDeliverGoodsLineList': lambda s: text(s['deliverGoodsLines']),
     SALE + 'OffLineSaleOutStore/OffLineSaleOutStoreRpc/GetSaleOutStoreList': sale_out_stores,
+    '/MainSystem/MainSystem/Rpcs/DeviceAuthenticationRpc/RequestAccess': request_access,
     '/MainSystem/MainSystem/Rpcs/DeviceAuthenticationRpc/GetTicket': get_ticket,
 }
 
 # Called with a ticket that the store issued (cookie EasyAuth), as that ticket's user.
 SIGNED_IN = {
+    '/MainSystem/MainSystem/Auth/Ping': lambda s, user: None,
     WEIGH + 'UpdateOrInsert': weigh_bill,
     WEIGH + 'Delete': lambda s, user, id: delete_bill(s, id),
     WEIGH + 'DoCheck': check_bill,

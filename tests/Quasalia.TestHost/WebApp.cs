@@ -176,7 +176,9 @@ namespace Quasalia.TestHost
         public void Dispose()
         {
             _listener?.Close();
-            try { _host.Stop(); Directory.Delete(Root, true); } catch (Exception) { }
+            // Mono may unload the domain before Stop has returned from it, aborting the calling thread there.
+            try { _host.Stop(); } catch (ThreadAbortException) { Thread.ResetAbort(); } catch (Exception) { }
+            try { Directory.Delete(Root, true); } catch (Exception) { }
         }
     }
 

@@ -14,9 +14,17 @@ namespace FendaVan.WebPluginFramework.QUASALIAClients
             get { return mInstance.Value; }
         }
 
+        /// <summary>
+        /// Records the request and sends it to the service under its request ID (one of this side's making when it has
+        /// none); once the service's admin has approved it there, GetTicket gives the ticket for that ID. This system is
+        /// the requesting device: type BWP, numbered by the ticket's name.
+        /// </summary>
         public void CreateTicket(QUASALIAServiceTicket ticket)
         {
+            if (string.IsNullOrEmpty(ticket.RequestID)) ticket.RequestID = Guid.NewGuid().ToString("N");
             Session.Insert(ticket);
+            new QUASALIAClient(ticket.Url, "").Call("/MainSystem/MainSystem/Rpcs/DeviceAuthenticationRpc/RequestAccess", new System.Collections.Generic.Dictionary<string, object> {
+                { "RequestID", ticket.RequestID }, { "Username", ticket.Username }, { "Reason", ticket.Reason }, { "DeviceType", "BWP" }, { "DeviceNumber", ticket.Name } });
         }
 
         public void DeleteTicket(string url, string username)

@@ -227,9 +227,10 @@ namespace Quasalia.Tests.ClientService {
 
         [Fact]
         public void TicketsComeForApprovedRequestsOnly() {
-            Assert.Equal("-32000:用户授权已经取得或申请被删除", Ticket("inspector", "plant-inspector"));
-            C.AtCentral(s => ((JArray)s["requests"]).Add(JObject.FromObject(new { RequestID = "plant-inspector", Username = "inspector", Checked = false })));
+            // 申请 sends the request to the central, where it waits for its admin.
             Assert.Equal("-32000:你的申请还没有被批准", Ticket("inspector", "plant-inspector"));
+            var request = C.Central()["requests"].Single(r => (string)r["RequestID"] == "plant-inspector");
+            Assert.Equal(new[] { "BWP", "B3 inspector" }, new[] { (string)request["DeviceType"], (string)request["DeviceNumber"] });
             C.AtCentral(s => s["requests"].Single(r => (string)r["RequestID"] == "plant-inspector")["Checked"] = true);
             var ticket = Ticket("inspector", "plant-inspector");
             Assert.Equal(ticket, (string)C.Central()["tickets"].Single(t => (string)t["Username"] == "inspector")["Ticket"]);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Quasalia.TestHost;
 using Xunit;
@@ -36,7 +37,10 @@ namespace Quasalia.Tests.Web {
         public void TheSqlListShowsTheSlowestStatementsAndLogsThemToAFileInTheSite() {
             var list = mApp.Get("Tools/SqlList.aspx?log=1").Text;
             Assert.Contains("最高并发：", list);
-            Assert.Contains("CREATE TABLE IF NOT EXISTS [WPF_InstalledPlugins]", list.Substring(list.IndexOf("最慢的查询", StringComparison.Ordinal)));
+            var slowest = Regex.Matches(list.Substring(list.IndexOf("最慢的查询", StringComparison.Ordinal)), @"<li>.+?&nbsp;([\d,]*) ms</li>", RegexOptions.Singleline).Cast<Match>()
+                .Select(m => m.Groups[1].Value.Length == 0 ? 0 : int.Parse(m.Groups[1].Value.Replace(",", ""))).ToList();
+            Assert.Equal(20, slowest.Count);
+            Assert.Equal(slowest.OrderByDescending(ms => ms), slowest);
             mApp.Get("Tools/VersionInfo.aspx");
             mApp.Get("Tools/SqlList.aspx?log=0");
             Assert.Contains("SELECT ('SQLite ' || sqlite_version())", File.ReadAllText(Path.Combine(mApp.Root, "sql.log")));

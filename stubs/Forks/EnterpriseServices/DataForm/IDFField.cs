@@ -62,11 +62,11 @@ namespace Forks.EnterpriseServices.DataForm {
 
         private IDFFields mFields;
 
-        /// <summary>The public properties that can be read and written, but those marked NonDFProperty.</summary>
+        /// <summary>The public properties that can be read (those that cannot be written too: a grid shows them), but those marked NonDFProperty.</summary>
         public IDFFields Fields {
             get {
                 return mFields ?? (mFields = new DFFields(mType.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
-                    .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && !p.IsDefined(typeof(NonDFPropertyAttribute), true))
+                    .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && !p.IsDefined(typeof(NonDFPropertyAttribute), true))
                     .Select(p => (IDFField)new DFField(this, p)).ToList()));
             }
         }

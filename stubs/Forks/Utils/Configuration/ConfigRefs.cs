@@ -10,14 +10,15 @@ using System.Runtime.Serialization;
 
 namespace Forks.Utils.Configuration {
 
+    /// <summary>An item's type: its element's kind, IList or IDictionary of it; an item's own type also carries HasValue.</summary>
     [Flags]
     public enum ItemDataType {
         HasValue = 1,
-        Bool = 2 | HasValue,
-        Int = 4 | HasValue,
-        Decimal = 8 | HasValue,
-        String = 16 | HasValue,
-        DateTime = 32 | HasValue,
+        Bool = 2,
+        Int = 4,
+        Decimal = 8,
+        String = 16,
+        DateTime = 32,
         IList = 64,
         IDictionary = 128,
         BoolList = Bool | IList,
