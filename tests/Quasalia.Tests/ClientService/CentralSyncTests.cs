@@ -47,14 +47,20 @@ namespace Quasalia.Tests.ClientService {
             old["LoadTime"] = DateTime.Now.AddDays(-30).ToString("s");
             ((JArray)store["saleOutStores"]).Add(old);
             File.WriteAllText(Store, store.ToString());
+            mCentral = StartCentral(Store, out Url);
+            Assert.Matches("^[0-9a-f]{32}$", Join(Floor.Server, Url));
+        }
+
+        /// <summary>The central B3's stand-in on a free port of 127.0.0.1 with that store (made from the seed when missing); its Rest.aspx URL.</summary>
+        internal static Process StartCentral(string store, out string url) {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            mCentral = Process.Start(new ProcessStartInfo("python3", Root("stubs/CentralB3/central_b3.py") + " " + port + " --store " + Store) {
+            var central = Process.Start(new ProcessStartInfo("python3", Root("stubs/CentralB3/central_b3.py") + " " + port + " --store " + store) {
                 UseShellExecute = false, RedirectStandardOutput = true });
-            Url = mCentral.StandardOutput.ReadLine().Split(' ')[3].TrimEnd(',');
-            Assert.Matches("^[0-9a-f]{32}$", Join(Floor.Server, Url));
+            url = central.StandardOutput.ReadLine().Split(' ')[3].TrimEnd(',');
+            return central;
         }
 
         static string Root(string path) {

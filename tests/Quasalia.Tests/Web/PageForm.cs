@@ -70,7 +70,7 @@ namespace Quasalia.Tests.Web {
 
         /// <summary>Posts back for a control that the page's script posts (a link button, a list that posts on change).</summary>
         public HostResponse PostBack(string target, string argument = "") {
-            return Read(mApp.Post(mUrl, new Dictionary<string, string>(Fields) { { "__EVENTTARGET", target }, { "__EVENTARGUMENT", argument } }));
+            return Read(mApp.Post(mUrl, new Dictionary<string, string>(Fields) { ["__EVENTTARGET"] = target, ["__EVENTARGUMENT"] = argument }));
         }
 
         /// <summary>Presses the button with a file chosen in the file field, as multipart/form-data.</summary>

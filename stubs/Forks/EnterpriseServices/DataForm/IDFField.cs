@@ -108,9 +108,11 @@ namespace Forks.EnterpriseServices.DataForm {
                 return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
-            /// <summary>The field's prompt: the class's DFCPrompt for it, else its logic name.</summary>
+            /// <summary>The field's prompt: its DFPrompt, else the class's DFCPrompt for it, else its logic name.</summary>
             public string Prompt {
                 get {
+                    var own = Attribute<DFPromptAttribute>();
+                    if (own != null) return own.Prompt;
                     var prompt = ((DFInfo)DFInfo).DFClass.GetCustomAttributes(typeof(DFCPromptAttribute), true).Cast<DFCPromptAttribute>().FirstOrDefault(a => a.Property == Name);
                     return prompt != null ? prompt.Prompt : LogicNameAttribute.GetLogicName(mProperty);
                 }

@@ -170,8 +170,8 @@ namespace Forks.Utils.Configuration {
 
         /// <summary>
         /// Binds each configuration reference that a public property of obj (typed as one) holds to the item "Type.Property" of the
-        /// default center, which gets the reference's default value, the property's logic name and its metadata
-        /// attributes when it is not there yet.
+        /// default center, which gets the property's logic name and its metadata attributes when it is not there yet; the
+        /// item has no value of its own until one is set (the reference then gives its default).
         /// </summary>
         public static void Fill(object obj) {
             var type = obj.GetType();
@@ -228,7 +228,7 @@ namespace Forks.Utils.Configuration {
 
         void IConfigRef.Bind(string name, PropertyInfo property) {
             var enumType = property.GetCustomAttributes(true).OfType<ConfigurationItemAttribute>().Select(a => a.EnumType).FirstOrDefault();
-            mItem = ConfigurationCenter.Default.GetOrAdd(name, () => new ConfigurationItem(name, ItemDataTypeUtil.ToItemDataType(typeof(T)), DefaultValue,
+            mItem = ConfigurationCenter.Default.GetOrAdd(name, () => new ConfigurationItem(name, ItemDataTypeUtil.ToItemDataType(typeof(T)), null,
                 Forks.EnterpriseServices.LogicNameAttribute.GetLogicName(property), property.GetCustomAttributes(true).OfType<IMetadata>().ToList()) { SupposeToChoose = enumType });
         }
     }

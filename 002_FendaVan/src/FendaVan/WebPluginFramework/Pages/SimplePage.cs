@@ -50,6 +50,15 @@ namespace FendaVan.WebPluginFramework.Pages
             SqlUtilTracer.EnablePerfLog = true;
         }
 
+        /// <summary>
+        /// Mono's multi-line TextBox starts its text on a new line after the writer's indent, which the browser keeps as
+        /// leading tabs of the text (posted back, one more level each time): pages are written without indent.
+        /// </summary>
+        protected override HtmlTextWriter CreateHtmlTextWriter(TextWriter tw)
+        {
+            return new HtmlTextWriter(tw, string.Empty);
+        }
+
         protected SimplePage()
         {
             EnableEventValidation = false;

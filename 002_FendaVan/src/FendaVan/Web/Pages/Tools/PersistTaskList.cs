@@ -17,6 +17,7 @@ using FendaVan.WebPluginFramework.Pages;
 using FendaVan.WebPluginFramework.Plugins;
 using FendaVan.WebPluginFramework.QueueTasks;
 using FendaVan.WebPluginFramework.TimerTasks;
+using Forks.EnterpriseServices.SqlDoms;
 
 #endregion
 
@@ -36,7 +37,7 @@ namespace FendaVan.Web.Pages.Tools
             VLayoutPanel vPanel = new VLayoutPanel();
             form.Controls.Add(vPanel);
 
-            grid = new DFBrowseGrid(this)
+            grid = new DFBrowseGrid(this, CreateQuery())
             {
                 Width=System.Web.UI.WebControls.Unit.Percentage(100),
                 DFGridSetEnabled=false,
@@ -123,6 +124,32 @@ namespace FendaVan.Web.Pages.Tools
                              };
 
             AddExecutableTasks(vPanel);
+        }
+
+        /// <summary>
+        /// The persisted tasks, newest first, with the state and error of their queue log; HasData tells those that
+        /// still hold the task to run again.
+        /// </summary>
+        private static DQueryDom CreateQuery()
+        {
+            var task = new JoinAlias(typeof(PersistTask));
+            var log = new JoinAlias(typeof(QueueTaskLog));
+            var dom = new DQueryDom(task);
+            dom.From.AddJoin(JoinType.LeftJoin, new DQDmoSource(log), DQCondition.EQ(task, "QueueTaskLog_ID", log, "ID"));
+            foreach (var field in new[] { "ID", "Name", "CurrentValue", "CreateTime", "UpdateTime", "CreateUser_Name" })
+                dom.Columns.Add(DQSelectColumn.Field(field, task));
+            dom.Columns.Add(DQSelectColumn.Field("Status", log));
+            dom.Columns.Add(DQSelectColumn.Field("ErrorDescribe", log));
+            dom.Columns.Add(DQSelectColumn.Create(DQCondition.IsNotNull(DQExpression.Field(task, "Data")), "HasData"));
+            dom.OrderBy.Expressions.Add(DQOrderByExpression.Create(task, "ID", true));
+            return dom;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (!IsPostBack)
+                grid.DataBind();
         }
 
         private IPersistTaskBL mBL = BIFactory.Create<IPersistTaskBL>();
