@@ -9,8 +9,9 @@ using QUASALIA.WinFormControl;
 namespace ButcherOrder
 {
     /// <summary>
-    /// The scalded-head counts entered for a lot; "删除" takes one back on the server. On close the
-    /// dialog is OK when something was deleted, and HotFadeNumber is the lot's new total.
+    /// The scalded-head counts entered for a lot; "删除" takes one back on the server, and the view stays
+    /// open for the next. On close the dialog is OK when something was deleted, and HotFadeNumber is
+    /// the lot's new total.
     /// </summary>
     public class ViewDetail : Form
     {
@@ -33,6 +34,7 @@ namespace ButcherOrder
             _grid.CellContentClick += Grid_CellContentClick;
             var close = new Button { Text = "关闭", Dock = DockStyle.Bottom, Height = 60 };
             close.Click += (sender, e) => Close();
+            FormClosing += (sender, e) => { if (HotFadeNumber != order.HotFadeNumber) DialogResult = DialogResult.OK; };
             Controls.Add(_grid);
             Controls.Add(close);
             if (order.ID != 0)
@@ -46,7 +48,6 @@ namespace ButcherOrder
             if (MessageBox.Show("确定删除 " + detail.Number + " 头？", "确认", MessageBoxButtons.OKCancel) != DialogResult.OK) return;
             SecondOrderRpc.DeleteDetail(detail.ID, _order.ID, detail.Number);
             HotFadeNumber -= detail.Number;
-            DialogResult = DialogResult.OK;
             _grid.DataSource = SecondOrderRpc.GetSecondOrderDetails(_order.ID).OrderBy(x => x.Time).ToList();
         }
     }

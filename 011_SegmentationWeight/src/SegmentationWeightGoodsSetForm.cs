@@ -43,7 +43,8 @@ namespace SegmentationWeight
         private void SegmentationWeightGoodsSetForm_Load(object sender, EventArgs e)
         {
             // The saved list is loaded first so that IsSelected picks survive while names and
-            // codes are refreshed from the server.
+            // codes are refreshed from the server; a new station gets an empty one.
+            CheckAddCreateConfig();
             mLocaList = XmlUtil.DeserializeFromFile<List<SegmentationWeightGoodSet>>(SegmentationWeightGoodsSetFileName);
 
             var roots = BillRpc.ClientGoodsSetRpc.GetList();

@@ -258,6 +258,8 @@ namespace WeighAndGrading
                     else if (e.ColumnIndex == 4)
                     {
                         select.Order = string.IsNullOrEmpty(value) ? 0 : int.Parse(value);
+                        // The record goes to the lot of that order on the kill date (none if no lot has it).
+                        select.OrderDetail_ID = OrderDetailRpc.GetOrderDetail(uDatePicker1.Date.Value).FirstOrDefault(x => x.Order == select.Order)?.ID;
                     }
                     else if (e.ColumnIndex == 7)
                     {

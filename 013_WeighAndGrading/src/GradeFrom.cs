@@ -817,7 +817,9 @@ namespace WeighAndGrading
                                             {
                                                 this.Invoke(new InvokeHandler(() =>
                                                 {
-                                                    if (msg != 0.ToString())
+                                                    // The batch is usually closed by the empty
+                                                    // scale's "0", so its own weight is tested.
+                                                    if (weight != 0)
                                                     {
                                                         // The mode is passed through the display format
                                                         // before it is stored. With "{0:0.00}", 85.437 is

@@ -1,11 +1,13 @@
 #!/usr/bin/env python3
 # Stand-in for a serial scale indicator: a pseudo-terminal that sends continuous weight frames.
-"""Usage: scale.py MODEL [--link PATH] [WEIGHT]
+"""Usage: scale.py MODEL [--link PATH] [--once] [WEIGHT]
 
 MODEL is the stations' scale model (IND560, Xk3124, Xk3190A9, Xk3190D10). The scale opens a
 pseudo-terminal, prints its path (and links PATH to it, e.g. COM1 in a station's folder, so the
 serial port setting can name it) and sends the weight's frame ten times a second. The weight comes
 from the command line or from stdin, one per line ("85.40"; a trailing "?" means the scale is in motion).
+With --once the indicator sends each steady weight once, when it is given (its stable output), and
+nothing while the scale moves.
 """
 import os, sys, threading, time, tty
 
@@ -38,6 +40,9 @@ def main():
     if args[:1] == ['--link']:
         link = args[1]
         args = args[2:]
+    once = args[:1] == ['--once']
+    if once:
+        args = args[1:]
     if args:
         weight[0] = args[0]
     master, slave = os.openpty()
@@ -49,14 +54,22 @@ def main():
         os.symlink(path, link)
     print(path, flush=True)
 
+    def give(text):
+        weight[0] = text
+        if once and not text.endswith('?'):
+            os.write(master, frame(model, text))
+
     def read_stdin():
         for line in sys.stdin:
             if line.strip():
-                weight[0] = line.strip()
+                give(line.strip())
+    if once:
+        give(weight[0])
     if not args:
         threading.Thread(target=read_stdin, daemon=True).start()
     while True:
-        os.write(master, frame(model, weight[0]))
+        if not once:
+            os.write(master, frame(model, weight[0]))
         time.sleep(0.1)
 
 

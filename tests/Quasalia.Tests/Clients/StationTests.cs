@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Xml.Linq;
 using System.Windows.Forms;
 using BO.BO;
 using BO.BO.Bill;
@@ -20,6 +21,7 @@ using Forks.JsonRpc.Client;
 using QUASALIA.WinFormControl;
 using Quasalia.Tests.ClientService;
 using Xunit;
+using WeighAndGrading;
 using Server = QUASALIA.B3ClientService.BO;
 
 namespace Quasalia.Tests.Clients {
@@ -60,6 +62,8 @@ namespace Quasalia.Tests.Clients {
         }
 
         public void Dispose() {
+            // A station left open by a failed test would keep its threads, and the runner, alive.
+            foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Close();
             FacadeUrl.SetValue(null, mOtherFacade);
             Environment.CurrentDirectory = mWorkingDirectory;
             Server.Dispose();
@@ -88,10 +92,14 @@ namespace Quasalia.Tests.Clients {
             }
         }
 
-        /// <summary>A touch on a button or another control: its Click event (or another one).</summary>
-        static void Touch(Control control, string e = "Click") {
+        /// <summary>A touch on a button or another control: its Click event (or another one, such as a key or a grid cell).</summary>
+        static void Touch(Control control, string e = "Click", EventArgs args = null) {
             Assert.NotNull(control);
-            typeof(Control).GetMethod("On" + e, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+            try {
+                control.GetType().GetMethod("On" + e, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args ?? EventArgs.Empty });
+            } catch (TargetInvocationException ex) {
+                throw ex.InnerException;
+            }
         }
 
         static void Press(Control pad, string digits) {
@@ -143,19 +151,36 @@ namespace Quasalia.Tests.Clients {
             return form;
         }
 
-        /// <summary>Runs an action that shows message boxes; each is read and closed, as the operator would.</summary>
-        static List<string> Answering(Action action) {
+        /// <summary>Dialogs being answered, which the answers of the boxes they show leave open.</summary>
+        static readonly HashSet<Form> InHand = new HashSet<Form>();
+
+        /// <summary>
+        /// Runs an action that shows message boxes or dialogs, answered as the operator would: each message box is read
+        /// and closed with the reply; another dialog is handled by <paramref name="dialog"/>, which closes it.
+        /// </summary>
+        static List<string> Answering(Action action, DialogResult reply = DialogResult.Cancel, Action<Form> dialog = null) {
             var seen = new List<string>();
+            Exception failed = null;
             using (var timer = new System.Windows.Forms.Timer { Interval = 100 }) {
                 timer.Tick += (s, e) => {
-                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) {
-                        seen.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box.Text);
-                        box.Close();
+                    timer.Stop();
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !InHand.Contains(f)).ToList()) {
+                        var text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
+                        if (text == null && dialog != null) {
+                            InHand.Add(box);
+                            try { dialog(box); } catch (Exception ex) { failed = ex; box.Close(); }
+                            InHand.Remove(box);
+                            continue;
+                        }
+                        seen.Add(text ?? box.Text);
+                        box.DialogResult = reply;
                     }
+                    timer.Start();
                 };
                 timer.Start();
                 action();
             }
+            if (failed != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
             return seen;
         }
 
@@ -196,9 +221,9 @@ namespace Quasalia.Tests.Clients {
             readonly Process mProcess;
             public readonly string Port;
 
-            public Scale(Floor floor, string model, string weight) {
+            public Scale(Floor floor, string model, string weight, string mode = "") {
                 Port = Path.Combine(floor.Folder, "COM" + Guid.NewGuid().ToString("N").Substring(0, 6));
-                mProcess = Process.Start(new ProcessStartInfo("python3", Root("stubs/Scale/scale.py") + " " + model + " --link " + Port) {
+                mProcess = Process.Start(new ProcessStartInfo("python3", Root("stubs/Scale/scale.py") + " " + model + " --link " + Port + " " + mode) {
                     UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
                 mProcess.StandardOutput.ReadLine();
                 Weigh(weight);
@@ -355,6 +380,189 @@ namespace Quasalia.Tests.Clients {
                 Assert.Contains(record.BarCode, File.ReadAllText("LabelPrinter.txt"));
                 form.Close();
             }
+        }
+        [Fact]
+        public void WeighStationPrintsTheBillByItsTemplate() {
+            // 打印 (WPF, which Mono lacks) hands the bill's print data to GarlaLin with the template, which WPF finds beside
+            // the program (the site of origin); the template names what the renderer looks up, over the print data's own properties.
+            var data = WeightBillRpc.GetPrintWeightBill(NewBill(10).ID);
+            Assert.Equal(("张三", 10), (data.Supplier_Name, data.Number));
+            var template = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WeightBillPrint.xaml"));
+            XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml", q = "clr-namespace:GarlaLin.Blocks;assembly=GarlaLin";
+            Func<string, XElement> named = name => template.Descendants().Single(e => (string)e.Attribute(x + "Name") == name);
+            Assert.Equal("Section", named("pagesection").Name.LocalName);
+            var table = named("enablepaging");
+            Assert.Equal((q + "QuasaliaTable", "Details", named("pagesection")), (table.Name, (string)table.Attribute("QuasaliaDetailCollectionFieldName"), table.Parent));
+            Assert.True((int)table.Attribute("QuasaliaPerRowPage") > 0);
+            Assert.Equal(new[] { "BorderedCell TableCell", "BorderedTable Table" }, template.Descendants().Where(e => e.Name.LocalName == "Style").Select(e => e.Attribute(x + "Key").Value + " " + e.Attribute("TargetType").Value));
+            // The renderer puts each info block's table before the block after it, and each table after the block before it.
+            Assert.All(template.Descendants(q + "QuasaliaInfo"), e => Assert.Equal(q + "QuasaliaPlaceholder", ((XElement)e.NextNode).Name));
+            Assert.Equal(q + "QuasaliaPlaceholder", ((XElement)table.PreviousNode).Name);
+            var fields = template.Descendants(q + "QuasaliaInfoField").ToList();
+            Assert.Equal(15, fields.Count);
+            Assert.All(fields, f => Assert.True(typeof(PrintWeightBill).GetProperty((string)f.Attribute("QuasaliaFieldName")) != null && (string)f.Attribute("QuasaliaPrintName") != null, f.ToString()));
+            var line = typeof(PrintWeightBill).GetProperty("Details").PropertyType.GetMethod("Find").ReturnType;
+            Assert.All(table.Descendants(q + "QuasaliaColumn"), c => Assert.True(line.GetProperty((string)c.Attribute("QuasaliaFieldName")) != null && (string)c.Attribute("QuasaliaHeaderText") != null, c.ToString()));
+        }
+
+        [Fact]
+        public void CuttingStationChoosesItsGoodsOnANewStation() {
+            using (var session = F.Server.Session()) {
+                var set = new Server.ClientGoodsSet { Name = "分割品", ApplyClient = "分割" };
+                foreach (var goods in new[] { (21L, "后腿"), (22L, "里脊"), (23L, "排骨") })
+                    set.Details.Add(new Server.ClientGoodsSet_Detail { Goods_ID = goods.Item1, Goods_Name = goods.Item2 });
+                session.Insert(set);
+                session.Commit();
+            }
+            var file = SegmentationWeight.SegmentationWeightGoodsSetForm.SegmentationWeightGoodsSetFileName;
+            File.Delete(file);
+            var form = Open<SegmentationWeight.SegmentationWeightForm>();
+            Func<Control, IEnumerable<Control>> all = null;
+            all = parent => parent.Controls.Cast<Control>().SelectMany(c => all(c).Concat(new[] { c }));
+            Func<Control, string, Control> button = (parent, text) => all(parent).Single(c => c is Button && c.Text == text);
+            Answering(() => Touch(button(form, "产品配置")), dialog: goodsForm => {
+                Touch(button(goodsForm, "分割品"));
+                Touch(button(goodsForm, "后腿"));
+                Touch(button(goodsForm, "排骨"));
+                Touch(button(goodsForm, "保存"));
+            });
+            Assert.Equal(new[] { "后腿", "排骨" }, XmlUtil.DeserializeFromFile<List<SegmentationWeight.SegmentationWeightGoodSet>>(file).Where(g => g.IsSelected).Select(g => g.Goods_Name));
+            // A goods touched before the scale gives a steady weight records nothing.
+            Assert.Equal("没有稳定的重量", Assert.Throws<Exception>(() => Touch(button(form, "排骨"))).Message);
+            Assert.Empty(Rows<Server.SegmentationWeightRecord>("Goods_ID", 23L));
+            form.Close();
+        }
+        /// <summary>The grading station open on a day with a started lot of 3 scalded and 7 skinned heads, the skinned lot chosen.</summary>
+        GradeFrom Grading(DateTime day, OrderDetail lot, Action<GradeFrom> unsynced = null) {
+            SecondOrderRpc.Insert(new SecondOrder_Detail { Number = 3, Time = DateTime.Now }, new SecondOrder { OrderDetail_ID = lot.ID, HotFadeNumber = 3, PlanNumber = 10 });
+            var form = Open<GradeFrom>(f => Field<UDatePicker>(f, "butcherTimeInput").Date = day);
+            unsynced?.Invoke(form);
+            Handler(form, "syncBtn_Click");
+            WaitFor(() => Row<GradeAndWeight>(form, "maoGridView", g => g.OrderDetail_ID == lot.ID) >= 0, "the lot's skinned heads");
+            Touch(form, "maoGridView", Row<GradeAndWeight>(form, "maoGridView", g => g.OrderDetail_ID == lot.ID), -1);
+            return form;
+        }
+
+        [Fact]
+        public void GradingStationMakesOneRecordOfEachWeighing() {
+            var day = DateTime.Today.AddDays(6);
+            var lot = NewLot(day, 10);
+            var form = Grading(day, lot, unsynced => Assert.Equal(new[] { "请先同步数据" }, Answering(() => Handler(unsynced, "btnStartWeight_Click"))));
+            var display = Field<Label>(form, "lblChengZhong");
+            Func<List<decimal?>> weighings = () => LocalGradeAndWeightBL.GetGradeAndWeightDetails(day, null, null, null).Select(d => d.Weight).ToList();
+            // Read mode 0: each reading is a weighing; the indicator sends each steady weight once.
+            using (var scale = new Scale(F, "Xk3190D10", "0", "--once")) {
+                SetConfig(typeof(GradeContext), new GradeConfig { WeightSet = "Xk3190D10", ComSet = scale.Port, RateSet = 9600, BitSet = 8, Format = "0.00" });
+                Handler(form, "btnStartWeight_Click");
+                try {
+                    scale.Weigh("85.40");
+                    scale.Weigh("0");
+                    WaitFor(() => weighings().Count == 1 && display.Text == "0.00", "the weighing, then the empty scale");
+                } finally {
+                    Handler(form, "btnStopWeight_Click");
+                }
+            }
+            // Read mode 1: continuous readings between the bounds make one weighing (their commonest steady value), closed by the empty scale.
+            using (var scale = new Scale(F, "IND560", "0")) {
+                SetConfig(typeof(GradeContext), new GradeConfig { WeightSet = "IND560", ComSet = scale.Port, RateSet = 9600, BitSet = 8, Format = "0.00", WeightType = 1, MinWeight = 20, MaxWeight = 200 });
+                Handler(form, "btnStartWeight_Click");
+                try {
+                    scale.Weigh("88.10?");
+                    scale.Weigh("90.20");
+                    WaitFor(() => display.Text == "90.20", "the steady weight");
+                    Thread.Sleep(300);
+                    scale.Weigh("0");
+                    WaitFor(() => weighings().Count == 2, "the second weighing");
+                } finally {
+                    // The station's reader would fail on the scale's closed line.
+                    Handler(form, "btnStopWeight_Click");
+                }
+            }
+            Assert.Equal(new decimal?[] { 85.40m, 90.20m }, weighings());
+            var grade = Field<Control>(form, "mbPanel").Controls["_3"];
+            Touch(grade);
+            Touch(grade);
+            WaitFor(() => Rows<Server.GradeAndWeight_Detail>("OrderDetail_ID", lot.ID).Count == 2, "both weighings graded on the server");
+            Assert.Equal(new decimal?[] { 85.40m, 90.20m }, Rows<Server.GradeAndWeight_Detail>("OrderDetail_ID", lot.ID).OrderBy(d => d.Index).Select(d => d.Weight));
+            form.Close();
+        }
+
+        [Fact]
+        public void GradingDataCheckMovesARecordToAnotherLot() {
+            var day = DateTime.Today.AddDays(7);
+            OrderDetail first = NewLot(day, 0), second = NewLot(day, 0);
+            OrderDetailRpc.SetOrderState(first.ID, 10);
+            OrderDetailRpc.SetOrderState(second.ID, 10);
+            var form = Grading(day, first);
+            Touch(Field<Control>(form, "mbPanel").Controls["_3"]);
+            WaitFor(() => Rows<Server.GradeAndWeight_Detail>("OrderDetail_ID", first.ID).Any(), "the grade on the server");
+            var order = OrderDetailRpc.GetOrderDetail(day).Single(l => l.ID == second.ID).Order;
+
+            var check = new DataConfirm();
+            Field<UDatePicker>(check, "uDatePicker1").Date = day;
+            check.Show();
+            Handler(check, "leftBtn_Click");
+            Assert.Equal("请选择修改的记录", Assert.Throws<Exception>(() => Touch(Field<Control>(check, "mbPanel").Controls["_3"])).Message);
+            Touch(check, "orderGridView", Row<DataConfirmList>(check, "orderGridView", l => l.Order != order), -1);
+            var row = Row<GradeAndWeight_Detail>(check, "weightGrid", d => d.OrderDetail_ID == first.ID);
+            Answering(() => Touch(check, "weightGrid", row, 4), dialog: pad => {
+                ((NumberPad)pad).Press(order.ToString());
+                ((NumberPad)pad).Press("确定");
+            });
+            Touch(check, "weightGrid", row, Field<DataGridView>(check, "weightGrid").ColumnCount - 1);
+            check.Close();
+            WaitFor(() => Rows<Server.GradeAndWeight_Detail>("OrderDetail_ID", second.ID).Any(), "the record in the other lot on the server");
+            Assert.Equal(order, Rows<Server.GradeAndWeight_Detail>("OrderDetail_ID", second.ID).Single().Order);
+            Assert.Empty(Rows<Server.GradeAndWeight_Detail>("OrderDetail_ID", first.ID));
+            form.Close();
+        }
+        [Fact]
+        public void StunningStationMakesALotOfAScannedHurrySlip() {
+            var day = DateTime.Today.AddDays(8);
+            var lot = NewLot(day, 0).ID;
+            bool repeat;
+            var slip = OrderDetailRpc.InsertHurryRecord(new SelectHurryList { WeightBill_ID = NewBill(10).ID, WeightNumber = 10, HurryNumber = 2 }, out repeat);
+            var form = Open<OrderConfirm.OrderConfirmForm>(f => Field<UDatePicker>(f, "uDatePicker1").Date = day);
+            // The scanner types the slip's code, "s{ID}e", as keys.
+            Action scan = () => {
+                foreach (var c in "s" + slip.ID + "e") Touch(form, "KeyUp", new KeyEventArgs(char.IsDigit(c) ? Keys.D0 + (c - '0') : (Keys)char.ToUpper(c)));
+            };
+            Assert.Equal("请先同步数据", Assert.Throws<Exception>(scan).Message);
+            Refreshed<OrderDetail>(form, "syncBtn_Click", "orderGrid", l => l.ID == lot);
+            scan();
+            var made = Rows<Server.OrderDetail>("WeightBill_ID", slip.WeightBill_ID).Single();
+            Assert.Equal((true, 2, day, 2), (made.IsHurryButcher, made.PlanNumber, made.Date, made.Order));
+            Assert.Equal(made.ID, Load<Server.HurryRecord>(slip.ID).ToOrderDetail_ID);
+            Assert.True(Row<OrderDetail>(form, "orderGrid", l => l.ID == made.ID) >= 0);
+            Assert.Equal("该条码已插入过，不能重复插入", Assert.Throws<Exception>(scan).Message);
+            form.Close();
+        }
+
+        [Fact]
+        public void ScaldingDetailViewTakesBackCountsUntilClosed() {
+            var day = DateTime.Today.AddDays(9);
+            var lot = NewLot(day, 10).ID;
+            var form = Open<ButcherOrder.ButcherOrderForm>(f => Field<UDatePicker>(f, "uDatePicker1").Date = day);
+            var row = Refreshed<SecondOrder>(form, "syncBtn_Click", "secondOrderGridView", o => o.OrderDetail_ID == lot);
+            Touch(form, "secondOrderGridView", row, -1);
+            foreach (var heads in new[] { "2", "3", "4" }) {
+                Press(Field<Control>(form, "keyPanel"), heads);
+                Handler(form, "okBtn_Click");
+            }
+            Answering(() => Touch(form, "secondOrderGridView", row, Field<DataGridView>(form, "secondOrderGridView").ColumnCount - 1), dialog: view => {
+                var lines = Field<DataGridView>(view, "_grid");
+                Action delete = () => Touch(lines, "CellContentClick", new DataGridViewCellEventArgs(lines.ColumnCount - 1, 0));
+                Assert.Equal(new[] { "确定删除 2 头？" }, Answering(delete));
+                Assert.Equal(new[] { "确定删除 2 头？" }, Answering(delete, DialogResult.OK));
+                Answering(delete, DialogResult.OK);
+                Assert.Equal((1, DialogResult.None), (lines.RowCount, view.DialogResult));
+                view.Close();
+            });
+            Assert.Equal(4, Item<SecondOrder>(form, "secondOrderGridView", o => o.OrderDetail_ID == lot).HotFadeNumber);
+            var count = Rows<Server.SecondOrder>("OrderDetail_ID", lot).Single();
+            Assert.Equal(4, count.HotFadeNumber);
+            Assert.Equal(new[] { 4 }, Rows<Server.SecondOrder_Detail>("SecondOrder_ID", count.ID).Select(d => d.Number));
+            form.Close();
         }
     }
 }
