@@ -10,8 +10,18 @@ namespace Forks.JsonRpc {
 
         internal static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings {
             Converters = { new DateConverter() },
-            DateParseHandling = DateParseHandling.None
+            DateParseHandling = DateParseHandling.None,
+            ContractResolver = new DataFormContractResolver()
         });
+
+        /// <summary>Leaves out the properties that are no data-form fields ([NonDFProperty], e.g. a user's RoleID derived from his name).</summary>
+        private sealed class DataFormContractResolver : Newtonsoft.Json.Serialization.DefaultContractResolver {
+            protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, MemberSerialization serialization) {
+                var property = base.CreateProperty(member, serialization);
+                if (member.IsDefined(typeof(Forks.EnterpriseServices.DataForm.NonDFPropertyAttribute), true)) property.Ignored = true;
+                return property;
+            }
+        }
 
         internal static JObject Parse(string json) {
             using (var reader = new JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None }) {

@@ -44,12 +44,60 @@ namespace Forks.Utils {
             throw new NotImplementedException("Converter.ChangeType comes with the issue that runs the data forms");
         }
 
+        private const string mCNDigits = "零壹贰叁肆伍陆柒捌玖";
+        private static readonly string[] mCNPlaces = { "", "拾", "佰", "仟" };
+        private static readonly string[] mCNSections = { "", "万", "亿", "万亿" };
+
+        /// <summary>An amount of yuan in capital Chinese numerals, as bills write it: 1234.56 is 壹仟贰佰叁拾肆元伍角陆分, 100 壹佰元整.</summary>
         public static string Decimal2CNum(decimal amount) {
-            throw new NotImplementedException("Converter.Decimal2CNum comes with the issue that runs the bill reports");
+            long fen;
+            var yuan = SplitAmount(ref amount, out fen);
+            var words = yuan.Length > 0 ? yuan + "元" : "";
+            long jiao = fen / 10;
+            fen %= 10;
+            if (jiao > 0) words += mCNDigits[(int)jiao] + "角";
+            else if (fen > 0 && words.Length > 0) words += "零";
+            if (fen > 0) return words + mCNDigits[(int)fen] + "分";
+            return (words.Length > 0 ? words : "零元") + "整";
         }
 
+        /// <summary>An amount of dollars in capital Chinese numerals, the cents as one number: 123.45 is 壹佰贰拾叁元肆拾伍分.</summary>
         public static string Decimal2CNum4USD(decimal amount) {
-            throw new NotImplementedException("Converter.Decimal2CNum4USD comes with the issue that runs the bill reports");
+            long cents;
+            var dollars = SplitAmount(ref amount, out cents);
+            var words = dollars.Length > 0 ? dollars + "元" : "";
+            if (cents == 0) return (words.Length > 0 ? words : "零元") + "整";
+            return words + (cents < 10 && words.Length > 0 ? "零" : "") + IntegerInWords(cents.ToString()) + "分";
+        }
+
+        /// <summary>The whole part in words ("" for 0, "负" before a negative amount) and the hundredths of the rounded amount.</summary>
+        private static string SplitAmount(ref decimal amount, out long hundredths) {
+            amount = Math.Round(amount, 2, MidpointRounding.AwayFromZero);
+            var sign = amount < 0 ? "负" : "";
+            amount = Math.Abs(amount);
+            var whole = decimal.Truncate(amount);
+            hundredths = (long)((amount - whole) * 100);
+            return sign + IntegerInWords(whole.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>A whole number's decimal digits in capital numerals, one 零 for each run of zeros inside it; "" for 0.</summary>
+        private static string IntegerInWords(string digits) {
+            var result = new StringBuilder();
+            bool zero = false;
+            for (int i = 0; i < digits.Length; i++) {
+                int digit = digits[i] - '0', position = digits.Length - 1 - i;
+                if (digit == 0) {
+                    zero = true;
+                } else {
+                    if (zero && result.Length > 0) result.Append('零');
+                    zero = false;
+                    result.Append(mCNDigits[digit]).Append(mCNPlaces[position % 4]);
+                }
+                if (position % 4 == 0 && position > 0 && digits.Substring(Math.Max(0, i - 3), Math.Min(i, 3) + 1).Trim('0').Length > 0) {
+                    result.Append(mCNSections[position / 4]);
+                }
+            }
+            return result.ToString();
         }
 
         public static void AppendCommaList<T>(StringBuilder builder, IEnumerable<T> items, string separator, Func<T, string> toString) {

@@ -18,14 +18,28 @@ namespace Forks.EnterpriseServices.Calc {
             get { return this[address.X, address.Y]; }
         }
 
+        private readonly Dictionary<Point, Cell> mCells = new Dictionary<Point, Cell>();
+
+        /// <summary>The cell at the column and row (from 0), made empty on first use.</summary>
         public Cell this[int col, int row] {
-            get { throw new NotImplementedException("Sheet cells come with the issue that runs the calculation sheets"); }
+            get {
+                if (col < 0 || col >= Cols || row < 0 || row >= Rows) throw new ArgumentOutOfRangeException("(" + col + ", " + row + ")");
+                Cell cell;
+                if (!mCells.TryGetValue(new Point(col, row), out cell)) mCells.Add(new Point(col, row), cell = new Cell());
+                return cell;
+            }
+        }
+
+        /// <summary>The cells' values as an Excel workbook, each at its place; a cell that another's span covers (Merged) is left empty.</summary>
+        public void SaveAsExcel(System.IO.Stream stream) {
+            using (var excel = new Forks.EnterpriseServices.DBMaintains.ExcelWriters.ExcelWriter(stream)) {
+                foreach (var cell in mCells) {
+                    if (!cell.Value.Merged) excel.WriteValue(cell.Key.Y, cell.Key.X, cell.Value.Value);
+                }
+            }
         }
 
         /// <summary>Recalculates the formulas.</summary>
-        public void SaveAsExcel(System.IO.Stream stream) {
-            throw new NotImplementedException("Sheet.SaveAsExcel comes with the issue that runs the exports");
-        }
 
         public void Refresh() {
             throw new NotImplementedException("Sheet.Refresh comes with the issue that runs the calculation sheets");

@@ -17,6 +17,10 @@ namespace Forks.EnterpriseServices.DataForm {
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Class)]
     public abstract class DFFormatterFactoryAttributeBase : Attribute {
         protected abstract IDFDisplayFormater Create();
+
+        internal IDFDisplayFormater CreateFormatter() {
+            return Create();
+        }
     }
 
     public abstract class DFFormatterFactoryAttribute : DFFormatterFactoryAttributeBase { }

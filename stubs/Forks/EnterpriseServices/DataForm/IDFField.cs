@@ -89,12 +89,25 @@ namespace Forks.EnterpriseServices.DataForm {
             public object GetValue(object owner) { return mProperty.GetValue(owner, null); }
             public void ValidateAndSet(object owner, object value) { mProperty.SetValue(owner, value, null); }
             public object ValidAndConvert(object value) { throw new NotImplementedException("DFField.ValidAndConvert comes with the issue that runs the data forms"); }
-            public string ValueToDisplayString(object value) { throw new NotImplementedException("DFField.ValueToDisplayString comes with the issue that runs the data forms"); }
-            public string Prompt { get { throw new NotImplementedException("DFField.Prompt comes with the issue that runs the data forms"); } }
+            /// <summary>By the property's formatter (DFFormatterFactory, DFBoolDisplayFormatter), else as DFDisplay shows it.</summary>
+            public string ValueToDisplayString(object value) {
+                var formatter = (DFFormatterFactoryAttributeBase)Attribute.GetCustomAttribute(mProperty, typeof(DFFormatterFactoryAttributeBase));
+                if (formatter != null) return formatter.CreateFormatter().ToDisplay(value);
+                var texts = (DFBoolDisplayFormatterAttribute)Attribute.GetCustomAttribute(mProperty, typeof(DFBoolDisplayFormatterAttribute));
+                if (texts != null && value is bool) return (bool)value ? texts.TrueText : texts.FalseText;
+                return DFDisplay.ToDisplay(value);
+            }
+            /// <summary>The property's DFPrompt, else its logic name.</summary>
+            public string Prompt {
+                get {
+                    var prompt = (DFPromptAttribute)Attribute.GetCustomAttribute(mProperty, typeof(DFPromptAttribute));
+                    return prompt != null ? prompt.Prompt : LogicNameAttribute.GetLogicName(mProperty);
+                }
+            }
             public string DataKind { get { throw new NotImplementedException("DFField.DataKind comes with the issue that runs the data forms"); } }
             public bool EnableNullInputUI { get { throw new NotImplementedException("DFField.EnableNullInputUI comes with the issue that runs the data forms"); } }
             public IDictionary<string, object> ExtProperties { get { throw new NotImplementedException("DFField.ExtProperties comes with the issue that runs the data forms"); } }
-            public string ToDisplayString(object owner) { throw new NotImplementedException("DFField.ToDisplayString comes with the issue that runs the data forms"); }
+            public string ToDisplayString(object owner) { return ValueToDisplayString(GetValue(owner)); }
         }
 
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> IDFInfo.Fields {

@@ -1,6 +1,7 @@
 // Stand-in for the Forks data form's loading of query results (Forks.EnterpriseServices.DataForm).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 
 namespace Forks.EnterpriseServices.DataForm {
@@ -54,8 +55,18 @@ namespace Forks.EnterpriseServices.DataForm {
             mArgs = args;
         }
 
+        /// <summary>The query's rows as CSV (RFC 4180), each value as the row shows it; the columns' prompts first when withHeader.</summary>
         public void SaveCsv(System.IO.TextWriter writer, bool withHeader) {
-            throw new NotImplementedException("DFDataAdapter.SaveCsv comes with the ORM stand-in");
+            var table = Fill();
+            if (withHeader) WriteCsvLine(writer, table.Columns.Select(c => c.Prompt));
+            foreach (var row in table.Rows) {
+                WriteCsvLine(writer, table.Columns.Select((c, i) => row.GetDisplayString(i)));
+            }
+        }
+
+        private static void WriteCsvLine(System.IO.TextWriter writer, IEnumerable<string> values) {
+            writer.Write(string.Join(",", values.Select(v => v.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? v : "\"" + v.Replace("\"", "\"\"") + "\"")));
+            writer.Write("\r\n");
         }
 
         public PagedDFDataTable PagedFill() {

@@ -20,7 +20,13 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
 
         private static readonly KeyValuePair<Regex, string>[] mRules = {
             Rule(@"\bIF\s+EXISTS\s*\(\s*SELECT\s+\*\s+FROM\s+sys\.objects\s+WHERE\s+object_id\s*=\s*OBJECT_ID\(\s*N?'\[?(\w+)\]?'\s*\)\s+AND\s+type\s+in\s*\(\s*N?'U'\s*\)\s*\)\s*DROP\s+TABLE\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?", "DROP TABLE IF EXISTS [$2]"),
-            Rule(@"\bobject_id\s*\(\s*N?'\[?(\w+)\]?'\s*\)", "(SELECT 1 FROM sqlite_master WHERE name = '$1')"),
+            Rule(@"\bobject_id\s*\(\s*N?'\[?(\w+)\]?'\s*\)", "(SELECT name FROM sqlite_master WHERE name = '$1')"),
+            Rule(@"\bsys\.(all_)?objects\b", SysObjects),
+            Rule(@"\bsys\.(all_)?columns\b", SysColumns),
+            Rule(@"\bsys\.indexes\b", SysIndexes),
+            Rule(@"\bsys\.index_columns\b", SysIndexColumns),
+            Rule(@"\bcast\s*\(\s*convert\s*\(\s*n?varchar\s*,\s*(.+?)\s*,\s*112\s*\)\s+as\s+(small)?datetime\s*\)", "strftime('%Y-%m-%d 00:00:00', $1)"),
+            Rule(@"\bconvert\s*\(\s*n?varchar\s*,\s*(.+?)\s*,\s*112\s*\)", "strftime('%Y%m%d', $1)"),
             Rule(@"^\s*truncate\s+table\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?\s*;?\s*$", "DELETE FROM [$1]; DELETE FROM sqlite_sequence WHERE name = '$1'"),
             Rule(@"^\s*delete\s+(?!from\b)(\[?\w+\]?)\s+from\s+(.+?)\s+where\s+(.+?)\s*;?\s*$", "DELETE FROM $1 WHERE EXISTS (SELECT 1 FROM $2 WHERE $3)"),
             Rule(@"^\s*delete\s+(?!from\b)(\[?\w+\]?)", "DELETE FROM $1"),
@@ -34,6 +40,12 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             Rule(@"(?<![\w\]])dbo\.", "")
         };
 
+        // SQL Server's catalog views as SQLite's: an object's id is its name; a table's primary key is the index PK_<table>.
+        private const string SysObjects = "(SELECT name AS object_id, name, CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'index' THEN 'IX' ELSE type END AS type FROM sqlite_master)";
+        private const string SysColumns = "(SELECT m.name AS object_id, c.cid + 1 AS column_id, c.name AS name, NOT c.\"notnull\" AS is_nullable FROM sqlite_master m JOIN pragma_table_info(m.name) c WHERE m.type = 'table')";
+        private const string SysIndexes = "(SELECT name AS object_id, 1 AS index_id, 'PK_' || name AS name FROM sqlite_master WHERE type = 'table')";
+        private const string SysIndexColumns = "(SELECT m.name AS object_id, 1 AS index_id, c.cid + 1 AS column_id FROM sqlite_master m JOIN pragma_table_info(m.name) c WHERE m.type = 'table' AND c.pk > 0)";
+
         private static KeyValuePair<Regex, string> Rule(string pattern, string replacement) {
             return new KeyValuePair<Regex, string>(new Regex(pattern, Opt), replacement);
         }
@@ -41,7 +53,8 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
         /// <summary>
         /// Rewrites SQL Server text into SQLite: truncate table, SET IDENTITY_INSERT (returned as the table and its
         /// state, the statement dropped), DELETE t FROM u WHERE, DELETE t WHERE, SELECT TOP n, N'..', GETDATE(),
-        /// DATEADD/DATEDIFF parts, DATALENGTH, @@ROWCOUNT, @@VERSION, OBJECT_ID(N'..'), IF EXISTS .. DROP TABLE, dbo.
+        /// DATEADD/DATEDIFF parts, DATALENGTH, @@ROWCOUNT, @@VERSION, OBJECT_ID(N'..'), IF EXISTS .. DROP TABLE, dbo., the catalog
+        /// views sys.objects, sys.columns, sys.all_columns, sys.indexes and sys.index_columns (primary keys), convert(varchar, d, 112).
         /// </summary>
         internal static string Translate(string sql, out KeyValuePair<string, bool>? identityInsert) {
             identityInsert = null;

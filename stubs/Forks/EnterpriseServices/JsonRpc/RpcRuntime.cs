@@ -156,7 +156,13 @@ namespace Forks.EnterpriseServices.JsonRpc {
             foreach (var header in context.ResponseHeaders) {
                 response.Headers[header.Key] = header.Value;
             }
-            response.Json = Write(context.Response).ToString(Newtonsoft.Json.Formatting.None);
+            try {
+                response.Json = Write(context.Response).ToString(Newtonsoft.Json.Formatting.None);
+            } catch (Exception e) {
+                // A result that cannot be written (a property that throws) is answered as the call's error.
+                var error = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                response.Json = Write(new Response(id, null, new Error(-32000, error.Message, null))).ToString(Newtonsoft.Json.Formatting.None);
+            }
         }
 
         private static JObject Write(Response reply) {
