@@ -151,7 +151,7 @@ INSERT INTO MainSystem_FavoriteMenu (UserID, SubSystem, Name, Url, Sequence) VAL
                 // MainSystem's JSON-RPC calls are checked against its sessions (the EasyAuth cookie).
                 Func<string, string> rpc = method => app.Send(new HostRequest("POST", "/B2/Rest.aspx") {
                     Body = System.Text.Encoding.UTF8.GetBytes("{\"id\":1,\"method\":\"/MainSystem/MainSystem/Rpcs/" + method + "\",\"params\":[]}") }).Text;
-                Assert.Contains("\"result\":1", rpc("MainSystem/Rpcs/UserRpc/GetUnReadMessageCount"));
+                Assert.Contains("\"result\":1", rpc("UserRpc/GetUnReadMessageCount"));
                 Assert.Equal(true, call("Messages/HasUnReadMessage", new DomainSpace())["result"]);
                 var message = Assert.Single(call("Messages/ReadUnReadMessage", new DomainSpace()).As<UserMessage[]>("result"));
                 Assert.Equal("通知", message.Message_Category);
@@ -159,7 +159,7 @@ INSERT INTO MainSystem_FavoriteMenu (UserID, SubSystem, Name, Url, Sequence) VAL
 
                 call("Auth/ChangePassword", new DomainSpace { { "oldPwd", "secret" }, { "newPwd", "secret2" } });
                 call("Auth/Logout", new DomainSpace { { "id", ticket } });
-                Assert.Contains("Unauthorized", rpc("MainSystem/Rpcs/UserRpc/GetUnReadMessageCount"));
+                Assert.Contains("Unauthorized", rpc("UserRpc/GetUnReadMessageCount"));
                 Assert.Equal("", call("Auth/GetUserNameByTicket", new DomainSpace { { "ticket", ticket } })["result"]);
                 Assert.Contains("用户名或密码不正确", LogIn(app, "secret").Text);
                 Assert.Equal(302, LogIn(app, "secret2").Status);

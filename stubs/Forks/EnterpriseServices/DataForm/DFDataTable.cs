@@ -10,33 +10,36 @@ using Newtonsoft.Json.Linq;
 
 namespace Forks.EnterpriseServices.DataForm {
 
-    /// <summary>Columns and rows; a row holds one value per column. JSON: {"Columns":[{"Name","Prompt"}],"Rows":[[values]]}.</summary>
+    /// <summary>Columns and rows of values. In JSON {"Columns":[{"Name","Prompt"}],"Rows":[[values]]}.</summary>
     [Serializable]
     [JsonConverter(typeof(DFDataTableJsonConverter))]
     public class DFDataTable {
 
-        public DFDataTable() : this(0) { }
+        private readonly DFDataColumns mColumns;
+        private readonly DFDataRows mRows;
+        private DFDataRow mSumRow;
+
+        public DFDataTable()
+            : this(0) {
+        }
 
         /// <summary>An empty table with room for <paramref name="capacity"/> rows.</summary>
         public DFDataTable(int capacity) {
-            Columns = new DFDataColumns(this);
-            Rows = new DFDataRows(this, capacity);
+            mColumns = new DFDataColumns(this);
+            mRows = new DFDataRows(this);
         }
 
-        public DFDataRows Rows { get; }
-
-        public DFDataColumns Columns { get; }
-
-        /// <summary>The sums of the sum columns (a row outside Rows), or null.</summary>
-        public DFDataRow SumRow { get; set; }
-
-        /// <summary>A row of this table, not yet in Rows.</summary>
-        public DFDataRow CreateRow() {
-            return new DFDataRow(this);
+        public DFDataRows Rows {
+            get { return mRows; }
         }
 
-        internal IEnumerable<DFDataRow> AllRows {
-            get { return SumRow == null ? Rows : Rows.Concat(new[] { SumRow }); }
+        public DFDataColumns Columns {
+            get { return mColumns; }
+        }
+
+        /// <summary>The sums of the sum columns (the others empty).</summary>
+        public DFDataRow SumRow {
+            get { return mSumRow ?? (mSumRow = new DFDataRow(this)); }
         }
     }
 
@@ -48,14 +51,14 @@ namespace Forks.EnterpriseServices.DataForm {
     public class DFDataColumns : IDFInfo, IEnumerable<IDFDataColumn> {
 
         private readonly DFDataTable mTable;
-        private readonly List<IDFDataColumn> mColumns = new List<IDFDataColumn>();
+        private readonly List<DFCustomDataColumn> mColumns = new List<DFCustomDataColumn>();
 
         internal DFDataColumns(DFDataTable table) {
             mTable = table;
         }
 
         public IDFFields Fields {
-            get { return new FieldList(mColumns.Cast<IDFField>().ToList()); }
+            get { return new ColumnFields(mColumns.Cast<IDFField>().ToList()); }
         }
 
         Forks.Utils.Collections.IStringKeyedCollection<IDFField> IDFInfo.Fields {
@@ -63,106 +66,119 @@ namespace Forks.EnterpriseServices.DataForm {
         }
 
         string IDFInfo.LogicName {
-            get { return "DFDataTable"; }
+            get { return string.Empty; }
         }
 
         public int Count {
             get { return mColumns.Count; }
         }
 
-        /// <summary>Adds a column at the end; the rows get null in it.</summary>
-        public void Add(IDFDataColumn column) {
-            var custom = column as DFCustomDataColumn;
-            if (custom != null) custom.Table = mTable;
-            mColumns.Add(column);
-            foreach (var row in mTable.AllRows) row.Values.Add(null);
-        }
-
         public void Add(DFCustomDataColumn column) {
-            Add((IDFDataColumn)column);
+            column.Columns = this;
+            mColumns.Add(column);
         }
 
         public IDFDataColumn this[int index] {
             get { return mColumns[index]; }
         }
 
-        public IDFDataColumn this[string name] {
-            get { return mColumns[IndexOf(name)]; }
-        }
-
         /// <summary>The index of the column of that name, or -1.</summary>
-        public int IndexOf(string name) {
-            return mColumns.FindIndex(c => c.Name == name);
+        internal int IndexOf(string name) {
+            return mColumns.FindIndex(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
-        public int IndexOf(IDFDataColumn column) {
-            return mColumns.IndexOf(column);
-        }
-
-        /// <summary>Removes the column of that name, and its value from each row.</summary>
+        /// <summary>Takes the column out of the table, and its values out of the rows.</summary>
         public void Remove(string name) {
-            var index = IndexOf(name);
+            int index = IndexOf(name);
             if (index < 0) return;
             mColumns.RemoveAt(index);
-            foreach (var row in mTable.AllRows) row.Values.RemoveAt(index);
+            foreach (var row in mTable.Rows.Concat(new[] { mTable.SumRow })) {
+                row.RemoveAt(index);
+            }
         }
 
         public IEnumerator<IDFDataColumn> GetEnumerator() {
-            return mColumns.GetEnumerator();
+            return mColumns.Cast<IDFDataColumn>().GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator() {
             return GetEnumerator();
         }
 
-        private sealed class FieldList : Forks.Utils.Collections.StringKeyedCollection<IDFField>, IDFFields {
-            public FieldList(IList<IDFField> fields) : base(fields) { }
+        private sealed class ColumnFields : Forks.Utils.Collections.StringKeyedCollection<IDFField>, IDFFields {
+            public ColumnFields(IList<IDFField> fields) : base(fields) { }
         }
     }
 
-    /// <summary>A column of a table: its value in a row is the row's value at the column's index.</summary>
+    /// <summary>
+    /// A column of a table: its name and type; a column read from a class's field (a query's column) shows its values
+    /// as that field does.
+    /// </summary>
     [Serializable]
     public class DFCustomDataColumn : IDFDataColumn {
 
         private readonly Type mType;
-        private string mPrompt;
+        private readonly Type mSourceClass;
+        private readonly string mSourceField;
+        [NonSerialized]
+        private IDFField mSource;
 
-        public DFCustomDataColumn(string name, Type type) {
+        public DFCustomDataColumn(string name, Type type)
+            : this(name, type, null, null) {
+        }
+
+        internal DFCustomDataColumn(string name, Type type, Type sourceClass, string sourceField) {
             Name = name;
-            mType = type;
+            mType = type ?? typeof(object);
+            mSourceClass = sourceClass;
+            mSourceField = sourceField;
         }
 
-        internal DFDataTable Table { get; set; }
+        internal DFDataColumns Columns { get; set; }
 
-        public string Name { get; }
-
-        public string Prompt {
-            get { return mPrompt ?? Name; }
-            set { mPrompt = value; }
+        /// <summary>The field of the class that the column was read from, if any.</summary>
+        private IDFField Source {
+            get {
+                if (mSource == null && mSourceClass != null) {
+                    var fields = DFInfo.Get(mSourceClass).Fields;
+                    if (fields.Contains(mSourceField)) mSource = fields[mSourceField];
+                }
+                return mSource;
+            }
         }
+
+        public string Name { get; private set; }
 
         public ITypeDesc FieldType {
             get { return TypeDesc.Get(mType); }
         }
 
-        public string DataKind { get; set; }
-
-        public bool EnableNullInputUI {
-            get { return FieldType.AllowNull; }
+        public string Prompt {
+            get { return Source != null ? Source.Prompt : Name; }
         }
 
-        public IDictionary<string, object> ExtProperties { get; } = new Dictionary<string, object>();
+        public string DataKind {
+            get { return Source != null ? Source.DataKind : null; }
+        }
 
-        public IDFInfo DFInfo {
-            get { return Table == null ? null : Table.Columns; }
+        public bool EnableNullInputUI {
+            get { return Source == null || Source.EnableNullInputUI; }
+        }
+
+        public IDictionary<string, object> ExtProperties {
+            get { return Source != null ? Source.ExtProperties : new Dictionary<string, object>(); }
+        }
+
+        IDFInfo IDFField.DFInfo {
+            get { return Columns; }
         }
 
         public object ValidAndConvert(object value) {
-            return value == null || value is DBNull ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(mType) ?? mType);
+            return Source != null ? Source.ValidAndConvert(value) : Forks.Utils.Converter.ChangeType(value, FieldType);
         }
 
         public string ValueToDisplayString(object value) {
-            return DFDisplay.ToDisplay(value);
+            return Source != null ? Source.ValueToDisplayString(value) : Convert.ToString(value);
         }
 
         public object GetValue(object owner) {
@@ -183,56 +199,62 @@ namespace Forks.EnterpriseServices.DataForm {
 
         private readonly DFDataTable mTable;
 
-        internal DFDataRows(DFDataTable table, int capacity) : base(new List<DFDataRow>(capacity)) {
+        internal DFDataRows(DFDataTable table) {
             mTable = table;
         }
 
         /// <summary>Adds an empty row to the table and returns it.</summary>
         public DFDataRow NewRow() {
-            var row = mTable.CreateRow();
+            var row = new DFDataRow(mTable);
             Add(row);
             return row;
         }
     }
 
+    /// <summary>A row: one value per column of its table, by index or by column name.</summary>
     [Serializable]
     public class DFDataRow {
 
         private readonly DFDataTable mTable;
+        private readonly List<object> mValues = new List<object>();
 
         internal DFDataRow(DFDataTable table) {
             mTable = table;
-            Values = new List<object>(new object[table.Columns.Count]);
-        }
-
-        internal List<object> Values { get; }
-
-        public DFDataTable Table {
-            get { return mTable; }
         }
 
         public object this[int index] {
-            get { return Values[index]; }
-            set { Values[index] = value; }
+            get {
+                if (index < 0 || index >= mTable.Columns.Count) throw new IndexOutOfRangeException("column " + index);
+                return index < mValues.Count ? mValues[index] : null;
+            }
+            set {
+                if (index < 0 || index >= mTable.Columns.Count) throw new IndexOutOfRangeException("column " + index);
+                while (mValues.Count <= index) mValues.Add(null);
+                mValues[index] = value;
+            }
         }
 
         public object this[string name] {
-            get { return Values[Index(name)]; }
-            set { Values[Index(name)] = value; }
+            get { return this[IndexOfColumn(name)]; }
+            set { this[IndexOfColumn(name)] = value; }
         }
 
-        private int Index(string name) {
-            var index = mTable.Columns.IndexOf(name);
-            if (index < 0) throw new ArgumentException("DFDataTable没有列名称为" + name);
+        private int IndexOfColumn(string name) {
+            int index = mTable.Columns.IndexOf(name);
+            if (index < 0) throw new ArgumentException("the table has no column '" + name + "'");
             return index;
         }
 
+        internal void RemoveAt(int index) {
+            if (index < mValues.Count) mValues.RemoveAt(index);
+        }
+
         public string GetDisplayString(int index) {
-            return mTable.Columns[index].ValueToDisplayString(Values[index]);
+            return mTable.Columns[index].ValueToDisplayString(this[index]);
         }
 
         public string GetDisplayString(IDFDataColumn column) {
-            return column.ValueToDisplayString(Values[mTable.Columns.IndexOf(column)]);
+            return column.ValueToDisplayString(this[column.Name]);
         }
     }
 
@@ -258,12 +280,10 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
             var table = (DFDataTable)value;
-            var json = new JObject {
+            new JObject {
                 { "Columns", new JArray(table.Columns.Select(c => new JObject { { "Name", c.Name }, { "Prompt", c.Prompt } })) },
-                { "Rows", new JArray(table.Rows.Select(r => JArray.FromObject(r.Values, serializer))) }
-            };
-            if (table.SumRow != null) json.Add("SumRow", JArray.FromObject(table.SumRow.Values, serializer));
-            json.WriteTo(writer, serializer.Converters.ToArray());
+                { "Rows", new JArray(table.Rows.Select(r => JArray.FromObject(Enumerable.Range(0, table.Columns.Count).Select(i => r[i]).ToList(), serializer))) }
+            }.WriteTo(writer, serializer.Converters.ToArray());
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
@@ -271,7 +291,7 @@ namespace Forks.EnterpriseServices.DataForm {
             if (json == null) return null;
             var table = new DFDataTable();
             foreach (var column in (JArray)json["Columns"] ?? new JArray()) {
-                table.Columns.Add(new DFCustomDataColumn((string)column["Name"], typeof(object)) { Prompt = (string)column["Prompt"] });
+                table.Columns.Add(new DFCustomDataColumn((string)column["Name"], typeof(object)));
             }
             foreach (JArray values in (JArray)json["Rows"] ?? new JArray()) {
                 var row = table.Rows.NewRow();
