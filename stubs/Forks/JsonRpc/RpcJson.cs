@@ -9,7 +9,7 @@ namespace Forks.JsonRpc {
     internal static class RpcJson {
 
         internal static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings {
-            Converters = { new DateConverter() },
+            Converters = { new DateConverter(), new TypedObjectConverter() },
             DateParseHandling = DateParseHandling.None,
             ContractResolver = new DataFormContractResolver()
         });
@@ -35,6 +35,33 @@ namespace Forks.JsonRpc {
 
         internal static object ToObject(JToken token, Type type) {
             return token == null ? (type.IsValueType ? Activator.CreateInstance(type) : null) : token.ToObject(type, Serializer);
+        }
+
+        /// <summary>
+        /// A value that the receiver types as object is read as the class that its "__type" names: the entry-tree path of an
+        /// [RpcObject] class or a BO ("rpcobj", "bo"), as Hippo's models name them. Without one it stays JSON.
+        /// </summary>
+        private sealed class TypedObjectConverter : JsonConverter {
+
+            public override bool CanConvert(Type objectType) {
+                return objectType == typeof(object);
+            }
+
+            public override bool CanWrite { get { return false; } }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
+                throw new NotSupportedException();
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
+                var token = JToken.Load(reader);
+                var path = token.Type == JTokenType.Object ? token["__type"] as JValue : null;
+                Forks.EnterpriseServices.Ert.Entry entry;
+                if (path != null && Forks.EnterpriseServices.Ert.Entry.CurrentRoot.TryGetPath((string)path, out entry) && entry.Data is Type) {
+                    return token.ToObject((Type)entry.Data, serializer);
+                }
+                return token is JValue ? ((JValue)token).Value : token;
+            }
         }
 
         private sealed class DateConverter : JsonConverter {

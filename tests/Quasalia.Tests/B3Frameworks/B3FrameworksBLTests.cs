@@ -18,6 +18,7 @@ using QUASALIA.B3Frameworks.BO;
 using QUASALIA.B3Frameworks.BO.NamedValueTemplate;
 using QUASALIA.B3Frameworks.CacheTables;
 using QUASALIA.B3Frameworks.Utils;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Quasalia.Tests.B3Frameworks {
@@ -158,9 +159,9 @@ namespace Quasalia.Tests.B3Frameworks {
         }
 
         /// <summary>A notice of the department to the group, made by the user.</summary>
-        private static Notice NewNotice(INoticeBL notices, string user, Department department, DomainUserGroup group) {
+        private static Notice NewNotice(INoticeBL notices, string user, Department department, DomainUserGroup group, string title = "放假通知", string text = "明天放假") {
             using (new SpecialDomainUserBLScope(user)) {
-                var notice = new Notice { Title = "放假通知", Text = "明天放假" };
+                var notice = new Notice { Title = title, Text = text };
                 notices.InitNewDmo(notice);
                 notice.Department_ID = department.ID;
                 notice.DomainGroups.Add(new Notice_DomainUserGroup { DomainUserGroup_ID = group.ID });
@@ -311,6 +312,119 @@ namespace Quasalia.Tests.B3Frameworks {
             Assert.Equal(new byte[] { 3 }, attachments.LoadAttachment(second.ID).Data);
             Assert.Null(attachments.LoadAttachment(first.ID));
             return second.ID;
+        }
+
+        /// <summary>Hippo's notice list and view over Rest.aspx: the notices sent to the logged-in user, his group's.</summary>
+        [Fact]
+        public void HippoListsAndShowsTheUsersNotices() {
+            var ids = (long[])InSite(nameof(TwoNoticesToTheUser));
+            var list = JObject.Parse(Rest("B3Frameworks/Hippo/HippoRpc/QueryMyNotice", "{\"Start\":0,\"Count\":10,\"QueryObject\":{\"Read\":false}}"))["result"];
+            Assert.Equal(2, (int)list["Count"]);
+            Assert.Equal(new[] { "ID", "Title", "Read", "CreateTime", "CreateUser_Name", "CheckTime", "CheckUser_Name" }, list["Data"]["Columns"].Select(c => (string)c["Name"]));
+            Assert.Equal(new[] { ids[0] + "|放假通知|False", ids[1] + "|停电通知|False" }, list["Data"]["Rows"].Select(r => r[0] + "|" + r[1] + "|" + r[2]));
+            var view = JObject.Parse(Rest("B3Frameworks/Hippo/HippoRpc/ViewMyNotice",
+                "\"Load\",{\"MainObject\":{\"__type\":\"/MainSystem/B3Frameworks/BO/Notice\",\"ID\":" + ids[1] + "}}"))["result"]["MainObject"];
+            Assert.Equal(new object[] { "停电通知", "明天停电" }, new object[] { (string)view["Title"], (string)view["Text"] });
+            Assert.Contains("通知不存在或您不是该通知的接收人", Rest("B3Frameworks/Hippo/HippoRpc/ViewMyNotice",
+                "\"Load\",{\"MainObject\":{\"__type\":\"/MainSystem/B3Frameworks/BO/Notice\",\"ID\":" + ids[2] + "}}"));
+        }
+
+        /// <summary>In the site: two checked notices to a group with the user, one to a group without him.</summary>
+        private long[] TwoNoticesToTheUser() {
+            var notices = BIFactory.Create<INoticeBL>();
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "行政部", Code = "A" + mDivisions });
+            var writer = NewStaff(department);
+            var mine = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "管理", RoleSchema = "default" });
+            BIFactory.Create<IDomainUserGroupBL>().AddUsers(mine.ID, new[] { mManager.ID });
+            var others = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "其他", RoleSchema = "employee" });
+            return new[] { Tuple.Create("放假通知", "明天放假", mine), Tuple.Create("停电通知", "明天停电", mine), Tuple.Create("盘点通知", "明天盘点", others) }.Select(n => {
+                var notice = NewNotice(notices, writer, department, n.Item3, n.Item1, n.Item2);
+                notices.Check(notice);
+                return notice.ID;
+            }).ToArray();
+        }
+
+        /// <summary>Exports made in the site (employees' archive, a query as CSV and as Excel, a sheet), downloaded through ExportDownload.aspx.</summary>
+        [Fact]
+        public void ExportsAreDownloadedAndReadBack() {
+            var made = (string[])InSite(nameof(FourExports));
+            Assert.Equal("员工.txt没有用xls和xlsx作为扩展名", made[0]);
+            var x = "X" + made[5];
+            var y = "Y" + made[5];
+            Func<string, HostResponse> download = url => mSite.App.Get(url.Substring(url.IndexOf("ExportDownload.aspx")));
+
+            var archive = download(made[1]);
+            Assert.Contains(Uri.EscapeDataString("员工档案导出.xlsx"), archive.Headers["Content-Disposition"], StringComparison.OrdinalIgnoreCase);
+            var rows = Sheet(archive.Body);
+            Assert.Equal(new[] { "名称", "编号" }, rows[0].Take(2));
+            Assert.Contains(new[] { "张三", x, "销售部" }, rows.Select(r => r.Take(3).ToArray()));
+            Assert.Contains(new[] { "李,四", y, "销售部" }, rows.Select(r => r.Take(3).ToArray()));
+
+            var csv = Encoding.UTF8.GetString(download(made[2]).Body).TrimStart('\uFEFF').Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(new[] { "名称,编号,出生日期", "张三," + x + ",1990-05-01", "\"李,四\"," + y + "," }, csv);
+            Assert.Equal(new[] { new[] { "名称", "编号", "工龄" }, new[] { "张三", x, "3" }, new[] { "李,四", y, "5" }, new[] { "", "", "8" } },
+                Sheet(download(made[3]).Body));
+            Assert.Equal(new[] { new[] { "品名", "重量" }, new[] { "猪肉", "12.5" } }, Sheet(download(made[4]).Body));
+        }
+
+        /// <summary>The rows of the first sheet of a workbook, each cell as its text.</summary>
+        private static string[][] Sheet(byte[] workbook) {
+            using (var document = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(new System.IO.MemoryStream(workbook), false)) {
+                var part = document.WorkbookPart;
+                var shared = part.SharedStringTablePart == null ? null : part.SharedStringTablePart.SharedStringTable.Elements<DocumentFormat.OpenXml.Spreadsheet.SharedStringItem>().ToList();
+                return part.WorksheetParts.First().Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Row>().Select(row => {
+                    var cells = new System.Collections.Generic.SortedDictionary<int, string>();
+                    foreach (var cell in row.Elements<DocumentFormat.OpenXml.Spreadsheet.Cell>()) {
+                        var column = cell.CellReference.Value.TakeWhile(char.IsLetter).Aggregate(0, (n, c) => n * 26 + c - 'A' + 1) - 1;
+                        cells[column] = cell.InlineString != null ? cell.InlineString.InnerText
+                            : cell.DataType != null && cell.DataType.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.SharedString ? shared[int.Parse(cell.CellValue.Text)].InnerText
+                            : cell.CellValue == null ? "" : cell.CellValue.Text;
+                    }
+                    return Enumerable.Range(0, cells.Count == 0 ? 0 : cells.Keys.Max() + 1).Select(i => cells.ContainsKey(i) ? cells[i] : "").ToArray();
+                }).ToArray();
+            }
+        }
+
+        /// <summary>In the site: two employees; a mistaken file name's message, the download links of four exports, the division's number.</summary>
+        private string[] FourExports() {
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "销售部", Code = "S" + mDivisions });
+            Insert<IEmployeeBL, Employee>(new Employee { Name = "张三", Code = "X" + mDivisions, Department_ID = department.ID, DateOfBirth = new DateTime(1990, 5, 1) });
+            Insert<IEmployeeBL, Employee>(new Employee { Name = "李,四", Code = "Y" + mDivisions, Department_ID = department.ID });
+            var query = new DQueryDom(new JoinAlias(typeof(Employee)));
+            query.Columns.Add(DQSelectColumn.Field("Name"));
+            query.Columns.Add(DQSelectColumn.Field("Code"));
+            query.Where.Conditions.Add(DQCondition.EQ("Department_ID", department.ID));
+            query.OrderBy.Expressions.Add(DQOrderByExpression.Create("ID"));
+            var excel = new FendaVan.WebPluginFramework.Controls.ExcelExporter();
+            var error = Assert.ThrowsAny<Exception>(() => excel.Export(new Forks.EnterpriseServices.DataForm.LoadArguments(query), "员工.txt")).Message;
+
+            var links = new System.Collections.Generic.List<string> { error };
+            var archive = new FendaVan.WebPluginFramework.Controls.Exporter();
+            new QUASALIA.B3Frameworks.DataExport.EmployeeDataExport().Export(archive);
+            links.Add(archive.ErrMessage + archive.Url);
+
+            var csv = new FendaVan.WebPluginFramework.Controls.CsvExporter();
+            var withBirth = query.Clone();
+            withBirth.Columns.Add(DQSelectColumn.Field("DateOfBirth"));
+            csv.Export("员工.csv", withBirth);
+            links.Add(csv.ErrMessage + csv.Url);
+
+            var withYears = query.Clone();
+            withYears.Columns.Add(DQSelectColumn.Create(DQExpression.Snippet<int>("CASE WHEN Code LIKE 'X%' THEN 3 ELSE 5 END"), "工龄"));
+            var args = new Forks.EnterpriseServices.DataForm.LoadArguments(withYears);
+            args.SumColumns.Add(2);
+            excel.Export(args, "员工.xls");
+            links.Add(excel.ErrMessage + excel.Url);
+
+            var sheet = new Forks.EnterpriseServices.Calc.Sheet { Cols = 2, Rows = 2 };
+            sheet[0, 0].Value = "品名";
+            sheet[1, 0].Value = "重量";
+            sheet[0, 1].Value = "猪肉";
+            sheet[1, 1].Value = 12.5m;
+            excel.Export(sheet, "重量.xlsx");
+            links.Add(excel.ErrMessage + excel.Url);
+            links.Add(mDivisions.ToString());
+            return links.ToArray();
         }
 
         /// <summary>The shipped descriptors of the MainSystem site, as its start loaded them.</summary>

@@ -178,6 +178,11 @@ INSERT INTO MainSystem_FavoriteMenu (UserID, SubSystem, Name, Url, Sequence) VAL
                 var user = rpc("MainSystem/Rpcs/UserRpc/GetCurrentUser", "")["result"];
                 Assert.Equal(new[] { "tester", "default" }, new[] { (string)user["Name"], (string)user["RoleSchema"] });
 
+                // Users found by a part of their names, as a table.
+                var found = rpc("MainSystem/Rpcs/UserRpc/Search", "\"er\"")["result"];
+                Assert.Equal(new[] { "internal", "tester", "userAdmin" }, found["Rows"].Select(r => (string)r[0]).OrderBy(n => n, StringComparer.Ordinal));
+                Assert.Empty(rpc("MainSystem/Rpcs/UserRpc/Search", "\"nobody\"")["result"]["Rows"]);
+
                 // Short URLs on the site's public address (a setting that points at this machine).
                 var first = (string)rpc("MainSystem/Rpcs/ShortUrlRpc/GetInernetShortUrl", "\"~MainSystem/Center.aspx\"")["result"];
                 var second = (string)rpc("MainSystem/Rpcs/ShortUrlRpc/GetInernetShortUrl", "\"~B3ClientService/Tools/ViewHelp.aspx\"")["result"];

@@ -1,4 +1,4 @@
-// Stand-in for the Forks BO type-id scan: registers each walked class that carries [DmoTypeID], so ids resolve to types.
+// Stand-in for the Forks BO type-id scan: registers each walked class that carries [DmoTypeID], so ids resolve to types, and puts it in the entry tree.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,9 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
                 lock (Registered) {
                     Registered[id] = type;
                 }
+                // The class is also at its entry-tree path as a "bo", where a JSON-RPC value names its class.
+                var path = Forks.EnterpriseServices.JsonRpc.RpcRuntime.ErtPath(type);
+                if (!Forks.EnterpriseServices.Ert.Entry.CurrentRoot.PathExist(path)) Forks.EnterpriseServices.Ert.Entry.CreateEntry(path, Forks.EnterpriseServices.Ert.Entry.CurrentRoot, type, "bo");
             }
             return false;
         }
