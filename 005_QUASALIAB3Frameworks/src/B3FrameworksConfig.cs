@@ -314,6 +314,17 @@ namespace QUASALIA.B3Frameworks
             set { mAliyunSMSAccessSecret = value; }
         }
 
+        global::Forks.Utils.Configuration.StringConfigRef mAliyunSMSServiceUrl = new Forks.Utils.Configuration.StringConfigRef("https://dysmsapi.aliyuncs.com/");
+        /// <summary>
+        /// 阿里云 短信服务 地址
+        /// </summary>
+        [LogicName("阿里云短信/服务地址")]
+        public global::Forks.Utils.Configuration.StringConfigRef AliyunSMSServiceUrl
+        {
+            get { return mAliyunSMSServiceUrl; }
+            set { mAliyunSMSServiceUrl = value; }
+        }
+
         /// <summary>
         /// Empty by default; the value names a storage scheme and is not checked here.
         /// </summary>

@@ -26,8 +26,9 @@ namespace Forks.EnterpriseServices {
             get { return (short)(mValue >> 48); }
         }
 
+        /// <summary>The class of the entity; none for the empty key.</summary>
         public Type EntityClass {
-            get { return DmoTypeIDAttribute.ResolveID(DmoTypeID); }
+            get { return mValue == 0 ? null : DmoTypeIDAttribute.ResolveID(DmoTypeID); }
         }
 
         public long No {

@@ -146,8 +146,8 @@ namespace Quasalia.Tests.B3Frameworks {
         }
 
         /// <summary>A new employee of the department with his user (role schema employee) in the division.</summary>
-        private string NewStaff(Department department) {
-            var name = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private string NewStaff(Department department, string name = null) {
+            name = name ?? "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var employee = Insert<IEmployeeBL, Employee>(new Employee { Name = name, Code = name, Department_ID = department.ID });
             BIFactory.Create<IEmployeeBL>().ActivateUser(employee, name, "pw");
             return name;
@@ -210,14 +210,8 @@ namespace Quasalia.Tests.B3Frameworks {
             }
         }
 
-        [Fact]
-        public void ANoticeGoesThroughItsDepartmentsWorkFlow() {
-            if (RanInSite()) return;
-            var notices = BIFactory.Create<INoticeBL>();
-            var department = Insert<IDepartmentBL, Department>(new Department { Name = "仓储部", Code = "W" + mDivisions });
-            var writer = NewStaff(department);
-            var approver = NewStaff(department);
-            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "仓储", RoleSchema = "employee" });
+        /// <summary>The department's work flow of notices, made and checked by the writer: one step, approved by the approver.</summary>
+        private DepartmentWorkFlow_Detail NoticeWorkFlow(Department department, string writer, string approver) {
             var step = new DepartmentWorkFlow_Detail { Name = "主管审批" };
             step.Users.Add(new DepartmentWorkFlow_User { User_ID = mUsers.Get(approver).ID });
             using (new SpecialDomainUserBLScope(writer)) {
@@ -230,6 +224,18 @@ namespace Quasalia.Tests.B3Frameworks {
                 flows.Insert(flow);
                 flows.Check(flow);
             }
+            return step;
+        }
+
+        [Fact]
+        public void ANoticeGoesThroughItsDepartmentsWorkFlow() {
+            if (RanInSite()) return;
+            var notices = BIFactory.Create<INoticeBL>();
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "仓储部", Code = "W" + mDivisions });
+            var writer = NewStaff(department);
+            var approver = NewStaff(department);
+            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "仓储", RoleSchema = "employee" });
+            var step = NoticeWorkFlow(department, writer, approver);
 
             // Saved in the department, the notice takes its work flow; entering it makes a to-do for the approver.
             var notice = NewNotice(notices, writer, department, group);

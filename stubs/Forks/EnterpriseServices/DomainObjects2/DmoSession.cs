@@ -39,7 +39,9 @@ namespace Forks.EnterpriseServices.DomainObjects2 {
             builder.DataSource = Database;
             SqlText.RegisterFunctions();
             // The provider sets the journal mode at each open (to Delete unless told): leaving WAL would wait for other sessions.
-            mConnection = new SqliteConnection(builder.ConnectionString + ";Journal Mode=Wal");
+            // The session keeps its own transaction: enlisted in an ambient System.Transactions one (as a WCF call under Mono
+            // leaves on its thread), the connection would open a transaction of its own and BEGIN would fail.
+            mConnection = new SqliteConnection(builder.ConnectionString + ";Journal Mode=Wal;Enlist=N");
             mConnection.Open();
             Execute("PRAGMA busy_timeout = 30000", null);
             SchemaDone = new HashSet<string>();
