@@ -5,10 +5,13 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using FendaVan.WebControls2;
 using FendaVan.WebPluginFramework;
+using FendaVan.WebPluginFramework.BIPlugins;
+using FendaVan.WebPluginFramework.DataPatches;
 using Forks.EnterpriseServices.BusinessInterfaces;
 using Forks.EnterpriseServices.DomainObjects2;
 using Forks.EnterpriseServices.DomainObjects2.DQuery;
 using Forks.EnterpriseServices.Ert;
+using Forks.Utils;
 using Forks.Utils.Configuration;
 using Quasalia.Tests.MainSystem;
 using Quasalia.TestHost;
@@ -147,8 +150,8 @@ namespace Quasalia.Tests.B3Frameworks {
         }
 
         /// <summary>A new employee of the department with his user (role schema employee) in the division.</summary>
-        private string NewStaff(Department department) {
-            var name = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private string NewStaff(Department department, string name = null) {
+            name = name ?? "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var employee = Insert<IEmployeeBL, Employee>(new Employee { Name = name, Code = name, Department_ID = department.ID });
             BIFactory.Create<IEmployeeBL>().ActivateUser(employee, name, "pw");
             return name;
@@ -211,14 +214,8 @@ namespace Quasalia.Tests.B3Frameworks {
             }
         }
 
-        [Fact]
-        public void ANoticeGoesThroughItsDepartmentsWorkFlow() {
-            if (RanInSite()) return;
-            var notices = BIFactory.Create<INoticeBL>();
-            var department = Insert<IDepartmentBL, Department>(new Department { Name = "仓储部", Code = "W" + mDivisions });
-            var writer = NewStaff(department);
-            var approver = NewStaff(department);
-            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "仓储", RoleSchema = "employee" });
+        /// <summary>The department's work flow of notices, made and checked by the writer: one step, approved by the approver.</summary>
+        private DepartmentWorkFlow_Detail NoticeWorkFlow(Department department, string writer, string approver) {
             var step = new DepartmentWorkFlow_Detail { Name = "主管审批" };
             step.Users.Add(new DepartmentWorkFlow_User { User_ID = mUsers.Get(approver).ID });
             using (new SpecialDomainUserBLScope(writer)) {
@@ -231,6 +228,18 @@ namespace Quasalia.Tests.B3Frameworks {
                 flows.Insert(flow);
                 flows.Check(flow);
             }
+            return step;
+        }
+
+        [Fact]
+        public void ANoticeGoesThroughItsDepartmentsWorkFlow() {
+            if (RanInSite()) return;
+            var notices = BIFactory.Create<INoticeBL>();
+            var department = Insert<IDepartmentBL, Department>(new Department { Name = "仓储部", Code = "W" + mDivisions });
+            var writer = NewStaff(department);
+            var approver = NewStaff(department);
+            var group = Insert<IDomainUserGroupBL, DomainUserGroup>(new DomainUserGroup { Name = "仓储", RoleSchema = "employee" });
+            var step = NoticeWorkFlow(department, writer, approver);
 
             // Saved in the department, the notice takes its work flow; entering it makes a to-do for the approver.
             var notice = NewNotice(notices, writer, department, group);
@@ -361,7 +370,7 @@ namespace Quasalia.Tests.B3Frameworks {
             Assert.Contains(new[] { "李,四", y, "销售部" }, rows.Select(r => r.Take(3).ToArray()));
 
             var csv = Encoding.UTF8.GetString(download(made[2]).Body).TrimStart('\uFEFF').Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Equal(new[] { "名称,编号,出生日期", "张三," + x + ",1990-05-01", "\"李,四\"," + y + "," }, csv);
+            Assert.Equal(new[] { "名称,编号,出生日期", "张三," + x + ",1990-5-1", "\"李,四\"," + y + "," }, csv);
             Assert.Equal(new[] { new[] { "名称", "编号", "工龄" }, new[] { "张三", x, "3" }, new[] { "李,四", y, "5" }, new[] { "", "", "8" } },
                 Sheet(download(made[3]).Body));
             Assert.Equal(new[] { new[] { "品名", "重量" }, new[] { "猪肉", "12.5" } }, Sheet(download(made[4]).Body));
@@ -459,6 +468,30 @@ namespace Quasalia.Tests.B3Frameworks {
             Assert.Equal(2025, again.Year);
             again.Year = 2024;
             Assert.Equal("已存在2024年度的周次设置", Error(() => weeks.Insert(again)));
+        }
+
+        /// <summary>
+        /// A script stored as Tools/BLMethodEventsEditPage stores it, for 新建 of the employees' BL (its key as the page's list
+        /// gives it), runs around the next Insert: before changes the employee or refuses it, after refuses what was saved.
+        /// </summary>
+        [Fact]
+        public void AStoredScriptRunsBeforeAndAfterItsBLMethodAndMayRefuseTheCall() {
+            if (RanInSite()) return;
+            var bl = ReflectionUtil.GetVersionSafeAssemblyQualifiedTypeName(typeof(IEmployeeBL));
+            var insert = BLMethodEventsRecPatch.GetBLMethods(bl).Single(m => m.DisplayName == "新建");
+            BLMethodEventsIOService.Put("B3Frameworks", bl, insert.DisplayName, insert.PhyName, "class BLMethodEvents(BLMethodEventsBase):\n" +
+                "\tdef before(self):\n\t\tif dmo.Name == '王五':\n\t\t\tself.error('不收王五')\n\t\tdmo.Name = dmo.Name + '(审)'\n" +
+                "\tdef after(self):\n\t\tif dmo.Code.endswith('X'):\n\t\t\tself.error('编号不可以X结尾')\n");
+            try {
+                var employee = Insert<IEmployeeBL, Employee>(new Employee { Name = "赵六", Code = "Z" + mDivisions });
+                Assert.Equal("赵六(审)", BIFactory.Create<IEmployeeBL>().Load(employee.ID).Name);
+                Assert.Equal("不收王五", Error(() => Insert<IEmployeeBL, Employee>(new Employee { Name = "王五", Code = "W" + mDivisions })));
+                Assert.Equal("编号不可以X结尾", Error(() => Insert<IEmployeeBL, Employee>(new Employee { Name = "钱七", Code = "Q" + mDivisions + "X" })));
+                Assert.Equal(new[] { 0, 0 }, new[] { Count<Employee>("Code", "W" + mDivisions), Count<Employee>("Code", "Q" + mDivisions + "X") });
+            } finally {
+                BLMethodEventsIOService.Reset(insert.PhyName);
+            }
+            Assert.Equal("王五", Insert<IEmployeeBL, Employee>(new Employee { Name = "王五", Code = "W" + mDivisions }).Name);
         }
 
         [Fact]

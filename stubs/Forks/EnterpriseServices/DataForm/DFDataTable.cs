@@ -258,20 +258,6 @@ namespace Forks.EnterpriseServices.DataForm {
         }
     }
 
-    /// <summary>How a field's value is shown when nothing else says: dates as yyyy-MM-dd (with the time when it has one), booleans 是/否.</summary>
-    public static class DFDisplay {
-
-        public static string ToDisplay(object value) {
-            if (value == null || value is DBNull) return string.Empty;
-            if (value is DateTime) {
-                var date = (DateTime)value;
-                return date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss");
-            }
-            if (value is bool) return (bool)value ? "是" : "否";
-            return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-        }
-    }
-
     internal sealed class DFDataTableJsonConverter : JsonConverter {
 
         public override bool CanConvert(Type objectType) {

@@ -18,9 +18,7 @@ namespace Forks.EnterpriseServices.DataForm {
     public abstract class DFFormatterFactoryAttributeBase : Attribute {
         protected abstract IDFDisplayFormater Create();
 
-        internal IDFDisplayFormater CreateFormatter() {
-            return Create();
-        }
+        internal IDFDisplayFormater GetFormater() { return Create(); }
     }
 
     public abstract class DFFormatterFactoryAttribute : DFFormatterFactoryAttributeBase { }
