@@ -136,22 +136,23 @@ namespace Quasalia.Tests.B3Frameworks {
         }
 
         [Fact]
-        public void AnAlarmGoesBySmsAndPushAndFailsWithTheReasonWhileTheSmsServiceIsDown() {
+        public void AnAlarmGoesBySmsAndPushAndFailsWithTheReasonWhileTheirServicesAreDown() {
             Assert.Equal("未设置报警消息发送方式", InSite(nameof(Alarm), "", "冷库温度过高"));
             Assert.Equal("不认识的报警消息发送方式:4", InSite(nameof(Alarm), "4", "冷库温度过高"));
-            using (var push = new StandIn("stubs/JPush/pushservice.py")) {
+            using (var push = new StandIn("stubs/JPush/pushservice.py"))
+            using (var sms = new StandIn("stubs/SmsService/bin/Release/SmsService.exe")) {
                 Environment.SetEnvironmentVariable("JPUSH_API_URL", push.Url + "v3/push");
-                using (var sms = new StandIn("stubs/SmsService/bin/Release/SmsService.exe")) {
-                    PointAt("SMSender", @"127\.0\.0\.1:\d+", "127.0.0.1:" + sms.Port);
-                    Assert.Equal("短信 13900001111 发送成功 \n推送消息 tester 发送成功 ", InSite(nameof(Alarm), "1,3", "1号冷库温度过高"));
-                    var text = Assert.Single(sms.Received(1));
-                    Assert.Equal(new object[] { "quasalia", "13900001111", "1号冷库温度过高" }, new[] { text["userName"], text["receiver"], text["content"] });
-                }
+                PointAt("SMSender", @"127\.0\.0\.1:\d+", "127.0.0.1:" + sms.Port);
+                Assert.Equal("短信 13900001111 发送成功 \n推送消息 tester 发送成功 ", InSite(nameof(Alarm), "1,3", "1号冷库温度过高"));
+                var text = Assert.Single(sms.Received(1));
+                Assert.Equal(new object[] { "quasalia", "13900001111", "1号冷库温度过高" }, new[] { text["userName"], text["receiver"], text["content"] });
                 var payload = Assert.Single(push.Received(1));
                 var android = (Dictionary<string, object>)((Dictionary<string, object>)payload["notification"])["android"];
                 Assert.Equal(new object[] { "tester", "1号冷库温度过高", 1 }, new[] { ((object[])((Dictionary<string, object>)payload["audience"])["tag"]).Single(), android["alert"], android["alert_type"] });
-                Assert.Matches("^短信 13900001111 发送失败 .+", (string)InSite(nameof(Alarm), "1", "2号冷库温度过高"));
             }
+            // Mono's WCF client says no more than this of a refused connection.
+            Assert.Equal("短信 13900001111 发送失败 System error.\n推送消息 tester 发送失败 Error: ConnectFailure (Connection refused)",
+                InSite(nameof(Alarm), "1,3", "2号冷库温度过高"));
         }
 
         /// <summary>In the site: a message of the type (a name of ExternalMessageType) to the receiver, inserted as a caller does; its messages to that receiver.</summary>
