@@ -436,6 +436,32 @@ namespace Quasalia.Tests.B3Frameworks {
             return links.ToArray();
         }
 
+        /// <summary>A bill report's list of an XML query (the months of a year's week setting), its sum and the sum in words.</summary>
+        [Fact]
+        public void ABillReportListsItsQueryWithTheSumInWords() {
+            if (RanInSite()) return;
+            var weeks = BIFactory.Create<IWeekSettingBL>();
+            var year = new WeekSetting();
+            weeks.InitNewDmo(year);
+            year.Year = 2030;
+            weeks.Insert(year);
+            var template = new FendaVan.WebControls2.BillReports.TemplateBillReport();
+            template.ParseTemplate(new System.IO.MemoryStream(Encoding.UTF8.GetBytes(@"<BillReport xmlns='urn:BillReport' version='1'><Bands>
+  <DQueryListBand enablePaging='false' amountInWordsColIndex='1'>
+    <DQuery sumColumns='1'>
+      <Select xmlns='urn:XDQuery' from='QUASALIA.B3Frameworks.BO.WeekSetting_Month, QUASALIA.B3Frameworks'>
+        <Column field='Name' /><Column field='Month' /><Where><EQ field='WeekSetting_ID' param='setting' /></Where><OrderBy field='Month' />
+      </Select>
+    </DQuery>
+  </DQueryListBand></Bands></BillReport>")), new System.Collections.Generic.Dictionary<string, object> { { "setting", year.ID } });
+            foreach (System.Web.UI.Control report in template.Controls) report.FindControl("created");
+            var html = new System.IO.StringWriter();
+            template.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+            var cells = System.Text.RegularExpressions.Regex.Matches(html.ToString(), @"<td[^>]*>([^<]*)</td>").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(new[] { "2030年1月", "1", "2030年2月", "2" }, cells.Skip(cells.IndexOf("2030年1月")).Take(4));
+            Assert.Equal(new[] { "78", "金额（大写）", "柒拾捌元整" }, cells.Skip(cells.IndexOf("78")).Where(c => c.Length > 0).Take(3));
+        }
+
         /// <summary>The shipped descriptors of the MainSystem site, as its start loaded them.</summary>
         [Fact]
         public void ThePluginIsOneOfMainSystemsAndRegistersWhatItsCodeUses() {

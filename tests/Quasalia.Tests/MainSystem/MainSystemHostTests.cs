@@ -180,6 +180,7 @@ INSERT INTO MainSystem_FavoriteMenu (UserID, SubSystem, Name, Url, Sequence) VAL
 
                 // Users found by a part of their names, as a table.
                 var found = rpc("MainSystem/Rpcs/UserRpc/Search", "\"er\"")["result"];
+                Assert.Equal("用户名", (string)found["Columns"][0]["Prompt"]);
                 Assert.Equal(new[] { "internal", "tester", "userAdmin" }, found["Rows"].Select(r => (string)r[0]).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Empty(rpc("MainSystem/Rpcs/UserRpc/Search", "\"nobody\"")["result"]["Rows"]);
 

@@ -108,11 +108,12 @@ namespace Forks.EnterpriseServices.DataForm {
                 return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
-            /// <summary>The field's prompt: the class's DFCPrompt for it, else its logic name.</summary>
+            /// <summary>The field's prompt: the class's DFCPrompt for it, else its own DFPrompt, else its logic name.</summary>
             public string Prompt {
                 get {
                     var prompt = ((DFInfo)DFInfo).DFClass.GetCustomAttributes(typeof(DFCPromptAttribute), true).Cast<DFCPromptAttribute>().FirstOrDefault(a => a.Property == Name);
-                    return prompt != null ? prompt.Prompt : LogicNameAttribute.GetLogicName(mProperty);
+                    var own = Attribute<DFPromptAttribute>();
+                    return prompt != null ? prompt.Prompt : own != null ? own.Prompt : LogicNameAttribute.GetLogicName(mProperty);
                 }
             }
 
