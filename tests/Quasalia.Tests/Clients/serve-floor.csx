@@ -1,6 +1,6 @@
 // A by-hand try of the floor programs (README): serves the plant server's site behind the licence on 127.0.0.1 as the
 // station tests have it (master data; user tester, password secret, in the role $ROLE, default 排宰员) with one lot of
-// today started (order 1) and one waiting, and prints its URL for ButcherClient.xml. Run from the work tree after bash test.sh:
+// today started (order 1) and one waiting, and prints its URL for ButcherClient.xml and its database file. Run from the work tree after bash test.sh:
 //   csharp tests/Quasalia.Tests/Clients/serve-floor.csx
 // With CENTRAL=<the central B3 stand-in's Rest.aspx URL> its address is set and tester's upload ticket fetched: the site's
 // timer tasks sync with it (README).
@@ -24,4 +24,5 @@ var started = StationTests.NewLot(DateTime.Today, 10);
 // The host's own session signs out: the test's licence has two seats, the launcher takes the other.
 var signedOut = floor.Server.App.Get("Mobile/Login.aspx").Status;
 Console.WriteLine("serving " + BO.Utils.ButcherAppContext.Context.UrlConfig.ServerUrl);
+Console.WriteLine("database " + System.IO.Path.Combine(floor.Server.App.Root, "App_Data/B3ClientService.db"));
 System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
