@@ -6,10 +6,11 @@ var ClientPageView_CurrentPanel = null;
 var ClientPageView_CurrentPager = null;
 var ClientPageView_TabIndexField = null;
 
+// A panel shows with the class ClientPageView_Tab, hides with ClientPageView_Tab_DisplyNone (ClientTab.Render).
 function ClientPageView_SwitchToPanel(pager, panel) {
-    if (ClientPageView_CurrentPanel) ClientPageView_CurrentPanel.style.display = 'none';
+    if (ClientPageView_CurrentPanel) ClientPageView_CurrentPanel.className = 'ClientPageView_Tab_DisplyNone';
     if (ClientPageView_CurrentPager) ClientPageView_CurrentPager.className = 'ClientPageView_Normal';
-    panel.style.display = '';
+    panel.className = 'ClientPageView_Tab';
     pager.className = 'ClientPageView_Selected';
     ClientPageView_CurrentPanel = panel;
     ClientPageView_CurrentPager = pager;

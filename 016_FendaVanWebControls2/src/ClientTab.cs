@@ -84,7 +84,8 @@ namespace FendaVan.WebControls2
                     tab.RenderControl(writer);
                 }
             }
-            if (this.TabPosition == WebControls2.TabPosition.Top) base.Render(writer);
+            // The panels follow the pager unless the pager is at the bottom: at the top, and on the left.
+            if (this.TabPosition == WebControls2.TabPosition.Top || this.TabPosition == WebControls2.TabPosition.Left) base.Render(writer);
         }
 
         protected override void OnPreRender(EventArgs e)
