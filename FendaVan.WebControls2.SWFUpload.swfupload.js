@@ -1,1 +1,0 @@
-// swfupload.js

@@ -1,1 +1,0 @@
-// ClientPageView_h5.js: the client side of 016's controls (FendaVan.WebControls2).

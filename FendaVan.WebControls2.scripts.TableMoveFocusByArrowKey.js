@@ -1,1 +1,0 @@
-// TableMoveFocusByArrowKey.js: the client side of 016's controls (FendaVan.WebControls2).

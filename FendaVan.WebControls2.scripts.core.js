@@ -1,1 +1,0 @@
-// core.js: the client side of 016's controls (FendaVan.WebControls2).

@@ -1,1 +1,0 @@
-// jquery.websocket.js: the client side of 016's controls (FendaVan.WebControls2).
