@@ -353,13 +353,13 @@ namespace Quasalia.Tests.B3Frameworks {
             }).ToArray();
         }
 
-        /// <summary>Exports made in the site (employees' archive, a query as CSV and as Excel, a sheet), downloaded through ExportDownload.aspx.</summary>
+        /// <summary>Exports made in the site (employees' archive, a query as CSV and as Excel, a sheet, a query's result), downloaded through ExportDownload.aspx.</summary>
         [Fact]
         public void ExportsAreDownloadedAndReadBack() {
-            var made = (string[])InSite(nameof(FourExports));
+            var made = (string[])InSite(nameof(FiveExports));
             Assert.Equal("员工.txt没有用xls和xlsx作为扩展名", made[0]);
-            var x = "X" + made[5];
-            var y = "Y" + made[5];
+            var x = "X" + made[6];
+            var y = "Y" + made[6];
             Func<string, HostResponse> download = url => mSite.App.Get(url.Substring(url.IndexOf("ExportDownload.aspx")));
 
             var archive = download(made[1]);
@@ -374,6 +374,7 @@ namespace Quasalia.Tests.B3Frameworks {
             Assert.Equal(new[] { new[] { "名称", "编号", "工龄" }, new[] { "张三", x, "3" }, new[] { "李,四", y, "5" }, new[] { "", "", "8" } },
                 Sheet(download(made[3]).Body));
             Assert.Equal(new[] { new[] { "品名", "重量" }, new[] { "猪肉", "12.5" } }, Sheet(download(made[4]).Body));
+            Assert.Equal(new[] { new[] { "名称", "编号" }, new[] { "张三", x }, new[] { "李,四", y } }, Sheet(download(made[5]).Body));
         }
 
         /// <summary>The rows of the first sheet of a workbook, each cell as its text.</summary>
@@ -394,8 +395,8 @@ namespace Quasalia.Tests.B3Frameworks {
             }
         }
 
-        /// <summary>In the site: two employees; a mistaken file name's message, the download links of four exports, the division's number.</summary>
-        private string[] FourExports() {
+        /// <summary>In the site: two employees; a mistaken file name's message, the download links of five exports, the division's number.</summary>
+        private string[] FiveExports() {
             var department = Insert<IDepartmentBL, Department>(new Department { Name = "销售部", Code = "S" + mDivisions });
             Insert<IEmployeeBL, Employee>(new Employee { Name = "张三", Code = "X" + mDivisions, Department_ID = department.ID, DateOfBirth = new DateTime(1990, 5, 1) });
             Insert<IEmployeeBL, Employee>(new Employee { Name = "李,四", Code = "Y" + mDivisions, Department_ID = department.ID });
@@ -432,6 +433,10 @@ namespace Quasalia.Tests.B3Frameworks {
             sheet[1, 1].Value = 12.5m;
             excel.Export(sheet, "重量.xlsx");
             links.Add(excel.ErrMessage + excel.Url);
+
+            var table = new Forks.EnterpriseServices.DataForm.DFDataAdapter(new Forks.EnterpriseServices.DataForm.LoadArguments(query)).Fill();
+            archive.Export(new FendaVan.WebPluginFramework.Exports.QueryResultExcelExporter("员工.xls", new FendaVan.WebControls2.DFGrids.QueryResult(table.Rows.Count, table.Rows, table.Columns)));
+            links.Add(archive.ErrMessage + archive.Url);
             links.Add(mDivisions.ToString());
             return links.ToArray();
         }
