@@ -115,6 +115,34 @@ namespace Quasalia.Tests.Web {
         }
 
         [Fact]
+        public void AGridsColumnSettingsPostAsMarkupAndHideAColumn() {
+            // What the column settings dialog gives back, posted by the grid's 列设置 link (DFGridSettingService).
+            var page = mApp.Get("Tools/HippoTileList.aspx").Text;
+            Assert.DoesNotContain(".columns[2].setHardHidden()", page);
+            var setting = "<Array xmlns:p=\"clr-namespace:FendaVan.WebControls2.DataGrids;assembly=FendaVan.WebControls2\" Type=\"p:DFGridColumnSet\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml\">"
+                + "<p:DFGridColumnSet Name=\"编码\" InVisible=\"False\" Width=\"\" Alias=\"\" /><p:DFGridColumnSet Name=\"名称\" InVisible=\"False\" Width=\"\" Alias=\"\" />"
+                + "<p:DFGridColumnSet Name=\"图标\" InVisible=\"True\" Width=\"\" Alias=\"\" /></Array>";
+            var posted = mApp.Post("Tools/HippoTileList.aspx", new Dictionary<string, string> {
+                { "__EVENTTARGET", Regex.Match(page, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\"> 列设置 </a>").Groups[1].Value },
+                { "__EVENTARGUMENT", "" }, { "__VIEWSTATE", "" },
+                { "_PageID", Regex.Match(page, "name=\"_PageID\" id=\"_PageID\" value=\"(\\d+)\"").Groups[1].Value },
+                { "DFGridSetting", setting } });
+            Assert.Equal(200, posted.Status);
+            Assert.Contains(".columns[2].setHardHidden()", posted.Text);
+            Assert.Contains(".columns[2].setHardHidden()", mApp.Get("Tools/HippoTileList.aspx").Text);
+        }
+
+        [Fact]
+        public void TabsWithThePagerOnTheLeftRenderTheirPanelsTheFirstShown() {
+            // RoleManage's ClientPageView: a panel per plugin of the user's rights.
+            var page = mApp.Get("Tools/RoleManage.aspx?ID=" + mSite.UserID("system")).Text;
+            var panels = Regex.Matches(page, "<div class=\"(ClientPageView_Tab\\w*)\" id=\"([^\"]+)\"").Cast<Match>().ToList();
+            Assert.Equal(new[] { "ClientPageView_Tab", "ClientPageView_Tab_DisplyNone" }, panels.Select(m => m.Groups[1].Value));
+            Assert.Contains("ClientPageView_ClientTabs[1]=document.getElementById(\"" + panels[1].Groups[2].Value + "\")", page);
+            Assert.Contains("用户管理", page);
+        }
+
+        [Fact]
         public void AnUnknownPageIsNotFound() {
             Assert.Equal(404, mApp.Get("Tools/NoSuchPage.aspx").Status);
             Assert.Equal(404, mApp.Get("Tools/NoSuchPage.aspx").Status);
