@@ -1,51 +1,35 @@
 // The Forks script library (JsLibContext.RegisterJsLibScripts): windows and messages between them. ShowDialog opens a
 // page as a modal dialog and gives what it returns; OpenFullScreen and OpenUrlInTopTabOrFullScreen open a page;
 // registerDoPostMessage and registerDoCometMessage call a handler for the messages another window posts to this one.
-
-// Without Internet Explorer's modal dialog (showModalDialog), ShowDialog(url, args, width, height) opens url in a frame
-// over the page and gives back null at once, so the click that called it does nothing yet. The dialog's window gets
-// args as its dialogArguments; when it closes with a returnValue (window.close(), or posting 'returnValue1' as
-// EditDialog does), the element that was clicked is clicked again, and this time ShowDialog gives back that value.
+//
+// Browsers without modal dialogs: the dialog opens in a window of that size (named __ShowDialog, with its
+// dialogArguments) and the call gives null at once; when the dialog closes with a window.returnValue, the element whose
+// click made the call is clicked again, and that second call gives the dialog's answer.
 function ShowDialog(url, args, width, height) {
     if (window.showModalDialog)
         return window.showModalDialog(url, args, 'dialogWidth:' + (width || 600) + 'px;dialogHeight:' + (height || 400) + 'px');
-    if (ShowDialog.answer !== undefined) {
-        var answer = ShowDialog.answer;
-        ShowDialog.answer = undefined;
-        return answer;
-    }
-    var clicked = window.event && window.event.target;
-    var cover = document.createElement('div');
-    cover.style.cssText = 'position:fixed;left:0;top:0;right:0;bottom:0;z-index:2000;background:rgba(0,0,0,0.3);display:flex;align-items:center;justify-content:center';
-    var frame = document.createElement('iframe');
-    frame.style.cssText = 'background:#fff;border:1px solid #7d96b8;max-width:95vw;max-height:95vh';
-    frame.style.width = (width || 600) + 'px';
-    frame.style.height = (height || 400) + 'px';
-    frame.dialogArguments = args;
-    var onMessage = function (e) {
-        if (e.source === frame.contentWindow && e.data === 'returnValue1') frame.dialogClose(1);
-    };
-    frame.dialogClose = function (value) {
-        if (!cover.parentNode) return;
-        window.removeEventListener('message', onMessage);
-        cover.parentNode.removeChild(cover);
-        if (value !== undefined && value !== null && clicked) {
-            ShowDialog.answer = value;
-            clicked.click();
-        }
-    };
-    window.addEventListener('message', onMessage);
-    frame.src = url;
-    cover.appendChild(frame);
-    document.body.appendChild(cover);
+    var answer = ShowDialog.answer;
+    ShowDialog.answer = undefined;
+    if (answer !== undefined) return answer;
+    var dialog = window.open(url, '__ShowDialog', 'width=' + (width || 600) + ',height=' + (height || 400));
+    if (dialog) dialog.dialogArguments = args;
+    ShowDialog.source = (window.event && window.event.currentTarget) || document.activeElement;
     return null;
 }
 
-// In a dialog that ShowDialog opened in a frame: the dialog's arguments, and closing it gives its returnValue back.
-if (window.frameElement && window.frameElement.dialogClose) {
-    window.dialogArguments = window.frameElement.dialogArguments;
-    window.close = function () { window.frameElement.dialogClose(window.returnValue); };
-}
+ShowDialog.answered = function (value) {
+    ShowDialog.answer = value;
+    var source = ShowDialog.source;
+    setTimeout(function () {
+        if (source && source.click) source.click();
+        else ShowDialog.answer = undefined;
+    }, 0);
+};
+
+window.addEventListener('pagehide', function () {
+    if (window.name === '__ShowDialog' && window.returnValue !== undefined && window.opener && window.opener.ShowDialog)
+        window.opener.ShowDialog.answered(window.returnValue);
+});
 
 function OpenFullScreen(url) {
     return window.open(url, '_blank', 'left=0,top=0,width=' + screen.availWidth + ',height=' + screen.availHeight);

@@ -5,10 +5,14 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Forks.Utils.TypeDescs;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Forks.EnterpriseServices.DataForm {
 
+    /// <summary>Columns and rows of values. In JSON {"Columns":[{"Name","Prompt"}],"Rows":[[values]]}.</summary>
     [Serializable]
+    [JsonConverter(typeof(DFDataTableJsonConverter))]
     public class DFDataTable {
 
         private readonly DFDataColumns mColumns;
@@ -251,6 +255,35 @@ namespace Forks.EnterpriseServices.DataForm {
 
         public string GetDisplayString(IDFDataColumn column) {
             return column.ValueToDisplayString(this[column.Name]);
+        }
+    }
+
+    internal sealed class DFDataTableJsonConverter : JsonConverter {
+
+        public override bool CanConvert(Type objectType) {
+            return typeof(DFDataTable).IsAssignableFrom(objectType);
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
+            var table = (DFDataTable)value;
+            new JObject {
+                { "Columns", new JArray(table.Columns.Select(c => new JObject { { "Name", c.Name }, { "Prompt", c.Prompt } })) },
+                { "Rows", new JArray(table.Rows.Select(r => JArray.FromObject(Enumerable.Range(0, table.Columns.Count).Select(i => r[i]).ToList(), serializer))) }
+            }.WriteTo(writer, serializer.Converters.ToArray());
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
+            var json = JToken.Load(reader) as JObject;
+            if (json == null) return null;
+            var table = new DFDataTable();
+            foreach (var column in (JArray)json["Columns"] ?? new JArray()) {
+                table.Columns.Add(new DFCustomDataColumn((string)column["Name"], typeof(object)));
+            }
+            foreach (JArray values in (JArray)json["Rows"] ?? new JArray()) {
+                var row = table.Rows.NewRow();
+                for (int i = 0; i < values.Count; i++) row[i] = ((JValue)values[i]).Value;
+            }
+            return table;
         }
     }
 }
