@@ -2,8 +2,9 @@
 # Stand-in for the WeChat transfer service that 005's WeChatClient calls (JSON-RPC, as another B3 site serves it).
 """Usage: wechat.py [--port 8184] [--user NAME ...] [--out FILE]
 
-JSON-RPC at POST /Rest.aspx. /MainSystem/MainSystem/Rpcs/DeviceAuthenticationRpc/GetTicket(requestID) grants a site
-its ticket (one per request ID); every other call must carry it as the cookie EasyAuth. The users given with --user
+JSON-RPC at POST /Rest.aspx. A site's ticket request (/MainSystem/MainSystem/Rpcs/DeviceAuthenticationRpc/RequestAccess)
+is taken, and GetTicket(requestID) grants it its ticket (one per request ID, any request approved); every other call
+must carry it as the cookie EasyAuth. The users given with --user
 have followed the service: ApproveMessageRpc/UserRegistered(username) says so, and ClientRpc/Send(username, content),
 ClientRpc/SendFollowMessage(username, content, businessNo), ApproveMessageRpc/Insert(message) and InsertApproved(message)
 to one of them are appended to FILE (default received.jsonl beside this script) as one JSON line {"method", "params"}.
@@ -27,6 +28,8 @@ class RpcError(Exception):
 
 
 def call(method, params, ticket):
+    if method == '/MainSystem/MainSystem/Rpcs/DeviceAuthenticationRpc/RequestAccess':
+        return None
     if method == '/MainSystem/MainSystem/Rpcs/DeviceAuthenticationRpc/GetTicket':
         return tickets.setdefault(params[0], uuid.uuid4().hex)
     if ticket not in tickets.values():
