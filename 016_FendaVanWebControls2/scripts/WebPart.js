@@ -1,6 +1,6 @@
 // The client side of WebPartZone: new WebPartZone(zone, cols, config, configUrl) lays the zone's parts (div[_caption])
-// out in cols columns as its config says (JSON: per column, its parts {caption, visible}), each with a title bar whose
-// button (WebPart.ToggleButton's images) folds or unfolds it; a change is saved by posting the config to configUrl
+// out in cols columns as its config says (JSON: per column, its parts {caption, visible}), each with a title bar that,
+// with its button (WebPart.ToggleButton's images), folds or unfolds it; a change is saved by posting the config to configUrl
 // (WebPartConfigHandler.aspx, form field c).
 var WebPart = {
     ToggleButton: { Img_Min: '', Img_Max: '', Img_Min_Highlight: '', Img_Max_Highlight: '' }
@@ -43,7 +43,9 @@ WebPartZone.prototype.decorate = function (part, rec) {
         body.style.display = rec.visible ? '' : 'none';
         button.src = rec.visible ? WebPart.ToggleButton.Img_Min : WebPart.ToggleButton.Img_Max;
     };
-    button.addEventListener('click', function () {
+    // The title bar, with its button, folds and unfolds the part.
+    title.style.cursor = 'pointer';
+    title.addEventListener('click', function () {
         rec.visible = !rec.visible;
         show();
         self.save();
