@@ -1,11 +1,14 @@
 // A by-hand try of MainSystem's site behind the licence (README): serves it on 127.0.0.1 with a new database, as the
 // portal tests start it, and prints its URL; log in at Mobile/Login.aspx as the install's user system (empty password),
-// then open Center.aspx (a warning waits for system in DisplayWarning.aspx). Run from the work tree after bash test.sh (PORT, default 8090):
+// then open Center.aspx (a warning waits for system in DisplayWarning.aspx; Tools/ClientUpload.aspx has a client). Run from the work tree after bash test.sh (PORT, default 8090):
 //   csharp tests/Quasalia.Tests/Web/serve-main.csx
 LoadAssembly("tests/Quasalia.Tests/bin/Release/Quasalia.Tests.dll");
 LoadAssembly("tests/Quasalia.Tests/bin/Release/Quasalia.TestHost.exe");
 var site = new Quasalia.Tests.Web.PortalSite();
 site.App.BehindLicence(new Action<long, string, string>(Quasalia.Tests.Web.PortalTests.SendWarning), site.UserID("system"), "库存", "冻品库存低于下限");
+// A client for Tools/ClientUpload (no plugin of the project registers one), as the administration pages' tests have it.
+site.App.BehindLicence(new Action(Quasalia.Tests.Web.AdminPagesTests.RegisterTheFloorClient));
+Console.WriteLine("site folder " + site.App.Root + " (print templates: config/billreports/<plugin>/*.xml)");
 // The host's own session signs out: the test's licence has two seats, the browser takes one.
 var signedOut = site.App.Get("Mobile/Login.aspx").Status;
 Console.WriteLine("serving " + site.App.Serve(int.Parse(Environment.GetEnvironmentVariable("PORT") ?? "8090")) + "Mobile/Login.aspx");
