@@ -32,7 +32,28 @@ namespace Quasalia.TestHost
         {
             Root = root;
             VirtualPath = virtualPath;
-            _host = (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), virtualPath, root);
+            _host = OnOwnThread(() => (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), virtualPath, root));
+        }
+
+        /// <summary>
+        /// Runs a call into the application's domain on a thread of its own. When a domain unloads, Mono aborts the threads
+        /// that have entered it, even after they have left it: the caller's thread (the test runner's) must never enter.
+        /// An abort during the call comes back as <see cref="AppDomainUnloadedException"/>.
+        /// </summary>
+        static T OnOwnThread<T>(Func<T> call)
+        {
+            T result = default(T);
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try { result = call(); }
+                catch (ThreadAbortException) { Thread.ResetAbort(); error = new AppDomainUnloadedException(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.Start();
+            thread.Join();
+            if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+            return result;
         }
 
         /// <summary>
@@ -42,12 +63,12 @@ namespace Quasalia.TestHost
         T Call<T>(Func<AppHost, T> call)
         {
             var host = _host;
-            try { return call(host); }
+            try { return OnOwnThread(() => call(host)); }
             catch (AppDomainUnloadedException)
             {
                 lock (this)
-                    if (_host == host) _host = (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), VirtualPath, Root);
-                return call(_host);
+                    if (_host == host) _host = OnOwnThread(() => (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), VirtualPath, Root));
+                return OnOwnThread(() => call(_host));
             }
         }
 
@@ -176,7 +197,7 @@ namespace Quasalia.TestHost
         public void Dispose()
         {
             _listener?.Close();
-            try { _host.Stop(); Directory.Delete(Root, true); } catch (Exception) { }
+            try { OnOwnThread(() => { _host.Stop(); return 0; }); Directory.Delete(Root, true); } catch (Exception) { }
         }
     }
 
