@@ -36,22 +36,43 @@ namespace Quasalia.TestHost
         }
 
         /// <summary>
-        /// Runs a call into the application's domain on a thread of its own. When a domain unloads, Mono aborts the threads
-        /// that have entered it, even after they have left it: the caller's thread (the test runner's) must never enter.
-        /// An abort during the call comes back as <see cref="AppDomainUnloadedException"/>.
+        /// The one thread that crosses into the application's domain for the test's calls. When a domain unloads (the
+        /// test's end, a restart), Mono aborts the threads that have entered it, even after they have left it: the
+        /// caller's thread (the test runner's) must never enter. An abort during a call comes back as
+        /// <see cref="AppDomainUnloadedException"/>; the thread keeps what a call leaves on it, as the caller's would.
         /// </summary>
-        static T OnOwnThread<T>(Func<T> call)
+        readonly System.Collections.Concurrent.BlockingCollection<Action> _calls = new System.Collections.Concurrent.BlockingCollection<Action>();
+        Thread _caller;
+
+        T OnOwnThread<T>(Func<T> call)
         {
+            if (_caller == null)
+            {
+                _caller = new Thread(() =>
+                {
+                    while (true)
+                        try
+                        {
+                            foreach (var next in _calls.GetConsumingEnumerable()) next();
+                            return;
+                        }
+                        catch (ThreadAbortException) { Thread.ResetAbort(); }
+                }) { IsBackground = true, Name = "TestHost " + VirtualPath };
+                _caller.Start();
+            }
             T result = default(T);
             Exception error = null;
-            var thread = new Thread(() =>
+            using (var done = new ManualResetEvent(false))
             {
-                try { result = call(); }
-                catch (ThreadAbortException) { Thread.ResetAbort(); error = new AppDomainUnloadedException(); }
-                catch (Exception e) { error = e; }
-            });
-            thread.Start();
-            thread.Join();
+                _calls.Add(() =>
+                {
+                    try { result = call(); }
+                    catch (ThreadAbortException) { Thread.ResetAbort(); error = new AppDomainUnloadedException(); }
+                    catch (Exception e) { error = e; }
+                    finally { done.Set(); }
+                });
+                done.WaitOne();
+            }
             if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
             return result;
         }
@@ -60,15 +81,15 @@ namespace Quasalia.TestHost
         /// A call into the application. Its domain ends when its Web.config changes (Tools/Restart touches it), as under
         /// the real host; the next call then starts the application again, as the real host does at the next request.
         /// </summary>
-        T Call<T>(Func<AppHost, T> call)
+        T Call<T>(Func<AppHost, T> call, bool served = false)
         {
             var host = _host;
-            try { return OnOwnThread(() => call(host)); }
+            try { return served ? call(host) : OnOwnThread(() => call(host)); }
             catch (AppDomainUnloadedException)
             {
                 lock (this)
                     if (_host == host) _host = OnOwnThread(() => (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), VirtualPath, Root));
-                return OnOwnThread(() => call(_host));
+                return served ? call(_host) : OnOwnThread(() => call(_host));
             }
         }
 
@@ -172,7 +193,7 @@ namespace Quasalia.TestHost
                 var body = new MemoryStream();
                 ctx.Request.InputStream.CopyTo(body);
                 request.Body = body.ToArray();
-                var response = Call(h => h.Process(request));
+                var response = Call(h => h.Process(request), true);
                 ctx.Response.StatusCode = response.Status;
                 foreach (string name in response.Headers)
                     foreach (var value in response.Headers.GetValues(name))
@@ -197,7 +218,7 @@ namespace Quasalia.TestHost
         public void Dispose()
         {
             _listener?.Close();
-            try { OnOwnThread(() => { _host.Stop(); return 0; }); Directory.Delete(Root, true); } catch (Exception) { }
+            try { OnOwnThread(() => { _host.Stop(); return 0; }); _calls.CompleteAdding(); _caller.Join(); Directory.Delete(Root, true); } catch (Exception) { }
         }
     }
 

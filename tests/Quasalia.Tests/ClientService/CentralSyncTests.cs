@@ -53,8 +53,14 @@ namespace Quasalia.Tests.ClientService {
             probe.Stop();
             mCentral = Process.Start(new ProcessStartInfo("python3", Root("stubs/CentralB3/central_b3.py") + " " + port + " --store " + Store) {
                 UseShellExecute = false, RedirectStandardOutput = true });
-            Url = mCentral.StandardOutput.ReadLine().Split(' ')[3].TrimEnd(',');
-            Assert.Matches("^[0-9a-f]{32}$", Join(Floor.Server, Url));
+            try {
+                Url = mCentral.StandardOutput.ReadLine().Split(' ')[3].TrimEnd(',');
+                Assert.Matches("^[0-9a-f]{32}$", Join(Floor.Server, Url));
+            } catch {
+                // xunit disposes no fixture whose constructor failed; the stand-in would outlive the run.
+                Dispose();
+                throw;
+            }
         }
 
         static string Root(string path) {

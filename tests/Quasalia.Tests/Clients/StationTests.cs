@@ -49,6 +49,9 @@ namespace Quasalia.Tests.Clients {
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             var url = Server.App.Serve(port);
+            // The stations run one after another in this process, and each closed station aborts its sync threads, a
+            // request under way among them: its connection is never given back. One station a process would not notice.
+            ServicePointManager.DefaultConnectionLimit = 100;
             Directory.CreateDirectory(Folder);
             Environment.CurrentDirectory = Folder;
             var config = ButcherAppContext.Context.UrlConfig;
