@@ -48,7 +48,13 @@ namespace Quasalia.Tests.ClientService {
             ((JArray)store["saleOutStores"]).Add(old);
             File.WriteAllText(Store, store.ToString());
             mCentral = StartCentral(Store, out Url);
-            Assert.Matches("^[0-9a-f]{32}$", Join(Floor.Server, Url));
+            try {
+                Assert.Matches("^[0-9a-f]{32}$", Join(Floor.Server, Url));
+            } catch {
+                // xunit disposes no fixture whose constructor failed; the stand-in would outlive the run.
+                Dispose();
+                throw;
+            }
         }
 
         /// <summary>The central B3's stand-in on a free port of 127.0.0.1 with that store (made from the seed when missing); its Rest.aspx URL.</summary>
