@@ -87,8 +87,9 @@ namespace Forks.EnterpriseServices.DataForm {
             public ITypeDesc FieldType { get { return TypeDesc.Get(mProperty.PropertyType); } }
             public IDFInfo DFInfo { get; private set; }
             public object GetValue(object owner) { return mProperty.GetValue(owner, null); }
-            public void ValidateAndSet(object owner, object value) { mProperty.SetValue(owner, value, null); }
-            public object ValidAndConvert(object value) { throw new NotImplementedException("DFField.ValidAndConvert comes with the issue that runs the data forms"); }
+            public void ValidateAndSet(object owner, object value) { mProperty.SetValue(owner, ValidAndConvert(value), null); }
+            /// <summary>The value as the property's type (a UI's text parsed; empty is null), or the parse's error.</summary>
+            public object ValidAndConvert(object value) { return Forks.Utils.Converter.ChangeType(value, FieldType); }
             /// <summary>
             /// The value as the field shows it: empty for null, through the field's formatter attribute if it has one, a date
             /// as yyyy-M-d (with its time when it has one), a number as it is.

@@ -206,10 +206,13 @@ namespace Forks.Utils.Configuration {
         void Bind(string name, PropertyInfo property);
     }
 
-    /// <summary>A reference to a configuration item, with its default value.</summary>
+    /// <summary>A reference to a configuration item, with its default value; serializable (a page keeps the objects that hold one in its view state), it finds its item again by name.</summary>
+    [Serializable]
     public abstract class ConfigRef<T> : IConfigRef {
 
+        [NonSerialized]
         private BaseConfigurationItem mItem;
+        private string mName;
 
         protected ConfigRef(T defaultValue) {
             DefaultValue = defaultValue;
@@ -219,7 +222,10 @@ namespace Forks.Utils.Configuration {
 
         /// <summary>The bound item's value, or the default value while it has none or the reference is not bound.</summary>
         public T Value {
-            get { return mItem != null && mItem.Value != null ? (T)mItem.Value : DefaultValue; }
+            get {
+                if (mItem == null && mName != null) mItem = ConfigurationCenter.Default[mName];
+                return mItem != null && mItem.Value != null ? (T)mItem.Value : DefaultValue;
+            }
         }
 
         public override string ToString() {
@@ -227,37 +233,38 @@ namespace Forks.Utils.Configuration {
         }
 
         void IConfigRef.Bind(string name, PropertyInfo property) {
+            mName = name;
             var enumType = property.GetCustomAttributes(true).OfType<ConfigurationItemAttribute>().Select(a => a.EnumType).FirstOrDefault();
             mItem = ConfigurationCenter.Default.GetOrAdd(name, () => new ConfigurationItem(name, ItemDataTypeUtil.ToItemDataType(typeof(T)), null,
                 Forks.EnterpriseServices.LogicNameAttribute.GetLogicName(property), property.GetCustomAttributes(true).OfType<IMetadata>().ToList()) { SupposeToChoose = enumType });
         }
     }
 
-    public class BoolConfigRef : ConfigRef<bool> {
+    [Serializable] public class BoolConfigRef : ConfigRef<bool> {
         public BoolConfigRef(bool value) : base(value) { }
         public static implicit operator BoolConfigRef(bool value) { return new BoolConfigRef(value); }
         public static implicit operator bool(BoolConfigRef reference) { return reference.Value; }
     }
-    public class IntConfigRef : ConfigRef<int> {
+    [Serializable] public class IntConfigRef : ConfigRef<int> {
         public IntConfigRef(int value) : base(value) { }
         public static implicit operator IntConfigRef(int value) { return new IntConfigRef(value); }
         public static implicit operator int(IntConfigRef reference) { return reference.Value; }
     }
-    public class DecimalConfigRef : ConfigRef<decimal> { public DecimalConfigRef(decimal value) : base(value) { } }
-    public class StringConfigRef : ConfigRef<string> {
+    [Serializable] public class DecimalConfigRef : ConfigRef<decimal> { public DecimalConfigRef(decimal value) : base(value) { } }
+    [Serializable] public class StringConfigRef : ConfigRef<string> {
         public StringConfigRef(string value) : base(value) { }
         public static implicit operator StringConfigRef(string value) { return new StringConfigRef(value); }
         public static implicit operator string(StringConfigRef reference) { return reference.Value; }
     }
-    public class DateTimeConfigRef : ConfigRef<DateTime> { public DateTimeConfigRef(DateTime value) : base(value) { } }
-    public class BoolListConfigRef : ConfigRef<IList<bool>> { public BoolListConfigRef(IList<bool> value) : base(value) { } }
-    public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef() : base(new List<int>()) { } public IntListConfigRef(IList<int> value) : base(value) { } public IntListConfigRef(IEnumerable<int> value) : base(new List<int>(value)) { } }
-    public class DecimalListConfigRef : ConfigRef<IList<decimal>> { public DecimalListConfigRef(IList<decimal> value) : base(value) { } }
-    public class StringListConfigRef : ConfigRef<IList<string>> { public StringListConfigRef() : base(null) { } public StringListConfigRef(IList<string> value) : base(value) { } }
-    public class DateTimeListConfigRef : ConfigRef<IList<DateTime>> { public DateTimeListConfigRef(IList<DateTime> value) : base(value) { } }
-    public class BoolHashtableConfigRef : ConfigRef<IDictionary<string, bool>> { public BoolHashtableConfigRef(IDictionary<string, bool> value) : base(value) { } }
-    public class IntHashtableConfigRef : ConfigRef<IDictionary<string, int>> { public IntHashtableConfigRef(IDictionary<string, int> value) : base(value) { } }
-    public class DecimalHashtableConfigRef : ConfigRef<IDictionary<string, decimal>> { public DecimalHashtableConfigRef(IDictionary<string, decimal> value) : base(value) { } }
-    public class StringHashtableConfigRef : ConfigRef<IDictionary<string, string>> { public StringHashtableConfigRef(IDictionary<string, string> value) : base(value) { } }
-    public class DateTimeHashtableConfigRef : ConfigRef<IDictionary<string, DateTime>> { public DateTimeHashtableConfigRef(IDictionary<string, DateTime> value) : base(value) { } }
+    [Serializable] public class DateTimeConfigRef : ConfigRef<DateTime> { public DateTimeConfigRef(DateTime value) : base(value) { } }
+    [Serializable] public class BoolListConfigRef : ConfigRef<IList<bool>> { public BoolListConfigRef(IList<bool> value) : base(value) { } }
+    [Serializable] public class IntListConfigRef : ConfigRef<IList<int>> { public IntListConfigRef() : base(new List<int>()) { } public IntListConfigRef(IList<int> value) : base(value) { } public IntListConfigRef(IEnumerable<int> value) : base(new List<int>(value)) { } }
+    [Serializable] public class DecimalListConfigRef : ConfigRef<IList<decimal>> { public DecimalListConfigRef(IList<decimal> value) : base(value) { } }
+    [Serializable] public class StringListConfigRef : ConfigRef<IList<string>> { public StringListConfigRef() : base(null) { } public StringListConfigRef(IList<string> value) : base(value) { } }
+    [Serializable] public class DateTimeListConfigRef : ConfigRef<IList<DateTime>> { public DateTimeListConfigRef(IList<DateTime> value) : base(value) { } }
+    [Serializable] public class BoolHashtableConfigRef : ConfigRef<IDictionary<string, bool>> { public BoolHashtableConfigRef(IDictionary<string, bool> value) : base(value) { } }
+    [Serializable] public class IntHashtableConfigRef : ConfigRef<IDictionary<string, int>> { public IntHashtableConfigRef(IDictionary<string, int> value) : base(value) { } }
+    [Serializable] public class DecimalHashtableConfigRef : ConfigRef<IDictionary<string, decimal>> { public DecimalHashtableConfigRef(IDictionary<string, decimal> value) : base(value) { } }
+    [Serializable] public class StringHashtableConfigRef : ConfigRef<IDictionary<string, string>> { public StringHashtableConfigRef(IDictionary<string, string> value) : base(value) { } }
+    [Serializable] public class DateTimeHashtableConfigRef : ConfigRef<IDictionary<string, DateTime>> { public DateTimeHashtableConfigRef(IDictionary<string, DateTime> value) : base(value) { } }
 }
