@@ -1,8 +1,8 @@
 // The client side of the data grids (DFGridBase.GenScript): var g = new UI.DFDataGrid(table); its columns' sums
 // (SumRow), hidden columns, tabs of columns (Tab, tabZone.endAddTabs) or update(). The rows and their inputs come from
 // the server and post back with the form; here a row is selected by a click or the arrow keys, Enter runs the grid's
-// onEnterPressed, each row gets its fields (the table's ExtFuncs: row.dfContainer), and a row whose page removed its
-// object goes (RemoveLastOpenerRow).
+// onEnterPressed, a double click opens the grid's DetailPage for the row, each row gets its fields (the table's
+// ExtFuncs: row.dfContainer), and a row whose page removed its object goes (RemoveLastOpenerRow).
 UI.DFDataGrid = function (table) {
     var grid = this;
     this.front = table;
@@ -18,6 +18,12 @@ UI.DFDataGrid = function (table) {
         if (!row || row.closest('table') !== table) return;
         grid.select(row.rowIndex);
         if (row === grid.selectedRow) UI.DFDataGrid.LastOpenerRow = row;
+    });
+    // The detail page gets the row's rowID as ID, in DetailPageTarget or a new window.
+    table.addEventListener('dblclick', function (e) {
+        var row = e.target.closest('tr'), page = table.getAttribute('DetailPage');
+        if (!page || !row || row.closest('table') !== table || !row.hasAttribute('rowID')) return;
+        window.open(page + (page.indexOf('?') < 0 ? '?' : '&') + 'ID=' + encodeURIComponent(row.getAttribute('rowID')), table.getAttribute('DetailPageTarget') || '_blank');
     });
     table.addEventListener('keydown', function (e) { grid.keyDown(e); });
     // DefaultSelectedRow: "first", "last" or a row's index among the items.

@@ -10,7 +10,7 @@ namespace Quasalia.Tests.Web {
 
     /// <summary>
     /// A page's form as a browser posts it back: its fields with their values (hidden and text inputs, checked boxes,
-    /// text areas, chosen options), and its buttons by their text.
+    /// text areas, chosen options, else a list's first), and its buttons by their text.
     /// </summary>
     public sealed class PageForm {
 
@@ -54,6 +54,7 @@ namespace Quasalia.Tests.Web {
             }
             foreach (Match select in Regex.Matches(Html, @"<select\s[^>]*name=""([^""]+)""[^>]*>(.*?)</select>", RegexOptions.Singleline)) {
                 var chosen = Regex.Match(select.Groups[2].Value, @"<option[^>]*selected[^>]*value=""([^""]*)""|<option[^>]*value=""([^""]*)""[^>]*selected");
+                if (!chosen.Success) chosen = Regex.Match(select.Groups[2].Value, @"<option[^>]*value=""([^""]*)""");
                 Fields[WebUtility.HtmlDecode(select.Groups[1].Value)] = WebUtility.HtmlDecode(chosen.Groups[1].Value + chosen.Groups[2].Value);
             }
         }
