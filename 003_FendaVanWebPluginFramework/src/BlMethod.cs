@@ -77,8 +77,8 @@ namespace FendaVan.WebPluginFramework
             if (!typeof(IBLMethod).IsAssignableFrom(type))
                 throw new WpfException("类型'{0}'没有实现IBLMethod接口，不能用BLMethod/BLExport Attribute标记", type.FullName);
 
-            var attr = type.EGetAttribute<BLMethodAttribute>();
-            return attr.mCommandPath ?? ResolveDefault(type);
+            var attr = type.EIsDefined<BLMethodAttribute>(true) ? type.EGetAttribute<BLMethodAttribute>() : null;
+            return attr?.mCommandPath ?? ResolveDefault(type);
         }
 
         private static string ResolveDefault(Type type)
@@ -156,12 +156,14 @@ namespace FendaVan.WebPluginFramework.BL
 
         public override bool StartVisitType(Type type, global::Forks.Utils.Reflection.TypeType typeType)
         {
-            if ((typeType == TypeType.Class) && type.EIsDefined<BLMethodAttribute>(true))
+            // The user methods (Users/Start, Stop, SetRoleSchema, ...) are marked with the framework's BLExport.
+            var export = type.EIsDefined<BLExportAttribute>(true) || type.EIsDefined<global::Forks.EnterpriseServices.BLExportAttribute>(true);
+            if ((typeType == TypeType.Class) && (export || type.EIsDefined<BLMethodAttribute>(true)))
             {
                 var cmdPath = BLMethodAttribute.GetCommandPath(type);
                 BLLookupService.Register(cmdPath, (IBLMethod)Activator.CreateInstance(type));
 
-                if (type.EIsDefined<BLExportAttribute>(true))
+                if (export)
                 {
                     mLogger.Info("Export BLMethod: " + cmdPath);
                     Wpf.MessageDispatch.Register(cmdPath, new BLMethodAdapter(cmdPath));

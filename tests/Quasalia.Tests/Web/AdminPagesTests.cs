@@ -92,7 +92,7 @@ namespace Quasalia.Tests.Web {
         }
 
         /// <summary>Chooses in the page's choice box of that data kind as the browser's drop list does: code, text, post back.</summary>
-        static void Choose(PageForm form, string dataKind, string code, string text) {
+        internal static void Choose(PageForm form, string dataKind, string code, string text) {
             var id = Regex.Match(form.Html, @"id=""(\w+)"" enableInputArgument=""true"" dataKind=""" + dataKind + @"""").Groups[1].Value;
             var name = form.Fields.Keys.Single(k => k.Replace('$', '_') == id + "_CodeInput");
             form.Fields[name] = code;

@@ -8,6 +8,8 @@ var site = new Quasalia.Tests.Web.PortalSite();
 site.App.BehindLicence(new Action<long, string, string>(Quasalia.Tests.Web.PortalTests.SendWarning), site.UserID("system"), "库存", "冻品库存低于下限");
 // A client for Tools/ClientUpload (no plugin of the project registers one), as the administration pages' tests have it.
 site.App.BehindLicence(new Action(Quasalia.Tests.Web.AdminPagesTests.RegisterTheFloorClient));
+// Plates beside the install's plate 0, for Tools/PlateChange, as its test has them.
+site.App.BehindLicence(new Action(Quasalia.Tests.Web.RoleSchemaAndPlatePagesTests.AddPlates));
 Console.WriteLine("site folder " + site.App.Root + " (print templates: config/billreports/<plugin>/*.xml)");
 // The host's own session signs out: the test's licence has two seats, the browser takes one.
 var signedOut = site.App.Get("Mobile/Login.aspx").Status;

@@ -121,11 +121,16 @@ namespace Forks.EnterpriseServices.Messaging {
         }
     }
 
-    /// <summary>Sends each message to the end point of its path's system ("/{alias}/..."), or of the default system.</summary>
+    /// <summary>
+    /// Sends each message to the end point of its path's system ("/{alias}/..."), or of the default system. "/_self/..."
+    /// is this system's own; "/_bc/..." goes to every other system (each end point sends a copy): a broadcast tells, it asks
+    /// nothing, so the message comes back as sent and a system that fails it is logged.
+    /// </summary>
     public class Switch {
 
         private readonly ConcurrentDictionary<string, IEndPoint> mEndPoints = new ConcurrentDictionary<string, IEndPoint>(StringComparer.OrdinalIgnoreCase);
         private string mDefaultAlias;
+        private static readonly Forks.Utils.Logger mLog = new Forks.Utils.Logger("Switch");
 
         public Switch(ISwitchService service) {
         }
@@ -133,6 +138,21 @@ namespace Forks.EnterpriseServices.Messaging {
         internal string SelfAlias { get; private set; }
 
         public Message Send(string path, Message msg) {
+            var command = path.Substring(Alias(path).Length + 1);
+            if (Alias(path) == "_self") return Send("/" + SelfAlias + command, msg);
+            if (Alias(path) == "_bc") {
+                foreach (var alias in mEndPoints.Keys.Where(a => !string.Equals(a, SelfAlias, StringComparison.OrdinalIgnoreCase)).ToList()) {
+                    try {
+                        var answer = Send("/" + alias + command, msg);
+                        if (answer.Error != null) mLog.Error("/" + alias + command + ": " + answer.Error.Message);
+                    } catch (Exception e) {
+                        mLog.Error("/" + alias + command + ": " + e.Message);
+                    }
+                }
+                var space = new DomainSpace();
+                space.CopyFrom(msg.Space);
+                return new Message(msg.ID, space, msg.UserID) { Sender = msg.Sender };
+            }
             IEndPoint endPoint;
             if (!mEndPoints.TryGetValue(Alias(path), out endPoint) && (mDefaultAlias == null || !mEndPoints.TryGetValue(mDefaultAlias, out endPoint))) {
                 throw new InvalidOperationException("no end point for '" + path + "'");
