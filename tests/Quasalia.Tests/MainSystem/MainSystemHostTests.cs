@@ -21,7 +21,7 @@ namespace Quasalia.Tests.MainSystem {
     /// <summary>
     /// Stands in for MainSystem's plugin class in the test's copy of the site. Global.Init sets up the login chain and
     /// stops at the licence (the dongle key is missing); what a passed licence check leaves behind comes from here: the
-    /// licence dictionary that Global holds, with a LicenseInfo built by the test. The rest is the plugin class's own.
+    /// licence dictionary that Global holds, a LicenseInfo built by the test for each system. The rest is the plugin class's own.
     /// </summary>
     public sealed class LicencedMainSystem : IPluginClass {
 
@@ -33,15 +33,18 @@ namespace Quasalia.Tests.MainSystem {
             typeof(Global).GetMethod("InitSystemManager", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             var licence = new LicenseInfo { Expire = DateTime.Today.AddYears(1), MaxUsers = 2, EnabledFolders = new string[0], NoFolderControl = true };
             typeof(Global).GetField("mLicenses", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, new Dictionary<string, LicenseInfo> { { "MainSystem", licence } });
+                .SetValue(null, Global.Systems.ToDictionary(s => s.Name, s => licence));
             PluginClass.Join();
         }
     }
 
     public class MainSystemHostTests {
 
-        /// <summary>A started copy of web/MainSystem (or another site MainSystem heads) with a new database holding the platform's first rows and a user.</summary>
-        internal static WebApp Start(bool behindLicence, string site = "MainSystem") {
+        /// <summary>
+        /// A started copy of web/MainSystem (or another site MainSystem heads) with a new database holding the platform's
+        /// first rows and a user; <paramref name="configure"/> gets the copy's folder before the start.
+        /// </summary>
+        internal static WebApp Start(bool behindLicence, string site = "MainSystem", Action<string> configure = null) {
             var root = Path.GetDirectoryName(typeof(MainSystemHostTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "Quasalia.slnx"))) root = Path.GetDirectoryName(root);
             var app = WebApp.Start(Path.Combine(root, "web", site), site == "MainSystem" ? "/B2" : "/B2/O/" + site, typeof(MainSystemHostTests).Assembly);
@@ -50,6 +53,7 @@ namespace Quasalia.Tests.MainSystem {
                 File.WriteAllText(plugin, File.ReadAllText(plugin).Replace("Quasalia.MainSystem.PluginClass, Quasalia.MainSystem",
                     typeof(LicencedMainSystem).FullName + ", " + typeof(LicencedMainSystem).Assembly.GetName().Name));
             }
+            configure?.Invoke(app.Root);
             // The start, at the first request, installs the database with the platform's first rows; then a user is added.
             app.Get("Tools/ViewHelp.aspx?NoHelp=1");
             using (var session = Dmo.NewSession(Path.Combine(app.Root, "App_Data", site + ".db"))) {
@@ -145,7 +149,7 @@ INSERT INTO MainSystem_FavoriteMenu (UserID, SubSystem, Name, Url, Sequence) VAL
                 var favourite = Assert.Single(call("FavoriteMenus/GetFavoriteMenusMethod", new DomainSpace()).As<FavoriteMenuStruct[]>("result"));
                 Assert.Equal(new[] { "首页", "/B2/Mobile/Default.aspx", "MainSystem" }, new[] { favourite.Name, favourite.Url, favourite.SubSystem });
                 Assert.Equal("tester", call("Auth/GetUserNameByTicket", new DomainSpace { { "ticket", ticket } })["result"]);
-                Assert.Equal(new[] { "B3ClientService", "MainSystem" }, call("Systems/GetAll", new DomainSpace())["names"]);
+                Assert.Equal(new[] { "B3ClientService", "B3System", "MainSystem" }, call("Systems/GetAll", new DomainSpace())["names"]);
 
                 call("Messages/SendMessageMethod", new DomainSpace { { "message", MessageStruct.New("system", "通知", "下午停电") }, { "userNames", new[] { "tester" } } });
                 // MainSystem's JSON-RPC calls are checked against its sessions (the EasyAuth cookie).
@@ -196,7 +200,7 @@ INSERT INTO MainSystem_FavoriteMenu (UserID, SubSystem, Name, Url, Sequence) VAL
                 // The old choice boxes as Hippo's (registered at the start): the systems of systems.xml, MainSystem added.
                 var systems = rpc("Hippo/HippoRpcs/QueryChoiceBox", "\"/MainSystem/ChoiceBox/Wpf_Systems\",{\"Input\":\"\",\"CodeArgs\":{\"code\":\"\"}}")["result"]["Data"];
                 Assert.Equal(new[] { "Value", "DisValue" }, systems["Columns"].Select(c => (string)c["Name"]));
-                Assert.Equal(new[] { "B3ClientService|客户端服务", "MainSystem|主数据" }, systems["Rows"].Select(r => r[0] + "|" + r[1]));
+                Assert.Equal(new[] { "B3ClientService|客户端服务", "B3System|B3系统", "MainSystem|主数据" }, systems["Rows"].Select(r => r[0] + "|" + r[1]));
                 Assert.Equal("[Hippo ChoiceBox] \"/MainSystem/ChoiceBox/Nothing\" not registered",
                     (string)rpc("Hippo/HippoRpcs/QueryChoiceBox", "\"/MainSystem/ChoiceBox/Nothing\",{\"Input\":\"\"}")["error"]["message"]);
 

@@ -98,7 +98,8 @@ namespace Quasalia.Tests.MainSystem {
             var root = Path.GetDirectoryName(typeof(MainSystemTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "Quasalia.slnx"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
             var shipped = (SystemCollection)DFXamlUtil.Load(File.OpenRead(Path.Combine(root, "web/MainSystem/config/systems.xml")));
-            Assert.Equal(new[] { "B3ClientService|http://127.0.0.1:8089/B2/O/B3ClientService/MessagingHandler.aspx", "MainSystem|(local)" },
+            Assert.Equal(new[] { "B3ClientService|http://127.0.0.1:8089/B2/O/B3ClientService/MessagingHandler.aspx",
+                "B3System|http://127.0.0.1:8089/B2/O/B3System/MessagingHandler.aspx", "MainSystem|(local)" },
                 new SystemManager(shipped).Select(s => s.Name + "|" + s.EndPointUrl));
 
             var manager = new SystemManager((SystemCollection)DFXamlUtil.Load("<SystemCollection xmlns='clr-namespace:Quasalia.MainSystem;assembly=Quasalia.MainSystem'>" +

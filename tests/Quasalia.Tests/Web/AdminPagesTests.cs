@@ -93,7 +93,7 @@ namespace Quasalia.Tests.Web {
 
         /// <summary>Chooses in the page's choice box of that data kind as the browser's drop list does: code, text, post back.</summary>
         internal static void Choose(PageForm form, string dataKind, string code, string text) {
-            var id = Regex.Match(form.Html, @"id=""(\w+)"" enableInputArgument=""true"" dataKind=""" + dataKind + @"""").Groups[1].Value;
+            var id = Regex.Match(form.Html, @"id=""(\w+)""[^>]* dataKind=""" + dataKind + @"""").Groups[1].Value;
             var name = form.Fields.Keys.Single(k => k.Replace('$', '_') == id + "_CodeInput");
             form.Fields[name] = code;
             form.Fields[name.Replace("$CodeInput", "$ArgInput")] = text;

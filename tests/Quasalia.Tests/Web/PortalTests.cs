@@ -13,9 +13,14 @@ namespace Quasalia.Tests.Web {
     /// <summary>MainSystem's site behind the licence, logged in as the install's user system (empty password), as a browser uses it.</summary>
     public sealed class PortalSite : IDisposable {
 
-        public readonly WebApp App = Tests.MainSystem.MainSystemHostTests.Start(true);
+        public readonly WebApp App;
 
-        public PortalSite() {
+        public PortalSite() : this(null) {
+        }
+
+        /// <summary>The site with <paramref name="configure"/> applied to its folder before its start.</summary>
+        internal PortalSite(Action<string> configure) {
+            App = Tests.MainSystem.MainSystemHostTests.Start(true, configure: configure);
             LogIn();
         }
 

@@ -60,6 +60,8 @@ namespace Forks.EnterpriseServices.DataForm {
             return mInfos.GetOrAdd(type, t => new DFInfo(t));
         }
 
+        /// <summary>Made again from the type after the description comes back from a page's view state.</summary>
+        [NonSerialized]
         private IDFFields mFields;
 
         /// <summary>The public properties that can be read (those that cannot be written too: a grid shows them), but those marked NonDFProperty.</summary>
