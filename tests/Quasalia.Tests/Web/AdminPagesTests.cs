@@ -86,7 +86,7 @@ namespace Quasalia.Tests.Web {
         }
 
         /// <summary>The target that the element holding the text posts back to (a row's double click, a link).</summary>
-        static string PostBackOf(string html, string text) {
+        internal static string PostBackOf(string html, string text) {
             var at = html.IndexOf(">" + text + "<", StringComparison.Ordinal);
             return WebUtility.HtmlDecode(Regex.Matches(html.Substring(0, at), @"__doPostBack\((?:&#39;|')([^&']+)").Cast<Match>().Last().Groups[1].Value);
         }

@@ -29,6 +29,34 @@ namespace Quasalia.Tests.Web {
             return Regex.Match(form.Html, @"<input type=""password"" name=""([^""]+)""").Groups[1].Value;
         }
 
+        /// <summary>
+        /// 新建用户 adds users (a name taken is refused by the database); found by name, one is given a remark and stopped, and
+        /// is listed then only with the stopped ones; 添加 without a group is refused.
+        /// </summary>
+        [Fact]
+        public void UsersAreAddedFoundGivenARemarkAndStopped() {
+            Func<string, HostResponse> add = name => {
+                var page = new PageForm(mApp, "Tools/NewUser.aspx");
+                page.Fields[page.TextFields[0]] = name;
+                page.Fields[PasswordField(page)] = "pw";
+                return page.Click("确定");
+            };
+            Assert.Equal(302, add("张三").Status);
+            Assert.Equal(302, add("李四").Status);
+            Assert.Contains("UNIQUE constraint failed: WPF_User.Name", PageForm.Alerts(add("张三").Text).Single());
+
+            var form = new PageForm(mApp, "Tools/UserManage.aspx");
+            Assert.Equal(new[] { "没有选择用户组" }, PageForm.Alerts(form.Click("添加").Text));
+            form.Fields[form.TextFields[0]] = "李";
+            Assert.Contains("共1条记录", form.Click("查询").Text);
+            form.Fields[Regex.Match(form.Html, @"<input name=""([^""]+)"" type=""checkbox"" onclick=""event.cancelBubble=true""").Groups[1].Value] = "on";
+            form.Fields[form.TextFields.Last()] = "过磅员";
+            Assert.Equal(new[] { "对下列用户设置了备注:\n李四" }, PageForm.Alerts(form.Click("设置备注").Text));
+            Assert.Equal("过磅员", Stored("select Remark from WPF_User where Name = @id", "李四"));
+            Assert.Contains("共0条记录", form.PostBack(AdminPagesTests.PostBackOf(form.Html, "停用")).Text);
+            Assert.True(Convert.ToBoolean(Stored("select Stopped from WPF_User where Name = @id", "李四")));
+        }
+
         [Fact]
         public void OnesOwnPageSizeIsSavedAndOneInWordsRefused() {
             var form = new PageForm(mApp, "Tools/PersonalSettings.aspx");
