@@ -3,7 +3,8 @@
 // button. Typing or the button asks the span's dataSourceUrl (ChoiceBoxDataSource.aspx, MemoInputDataSource.aspx) for
 // the words (<Rows><Row key value/></Rows>) with the typed text (userArgument) and the code argument (argument, which
 // the span's onbeforedrop script may set as this.codeArgument); choosing one sets the code and the text, tells hitUrl
-// (DropListOnSelect.aspx) for the smart order and runs the span's postBackScript. span.behind.get_value() is the code.
+// (DropListOnSelect.aspx) for the smart order and runs the span's postBackScript; emptying the text empties the code.
+// span.behind.get_value() is the code.
 UI.DropList = function (span) {
     var list = this;
     this.span = span;
@@ -19,6 +20,7 @@ UI.DropList = function (span) {
         else { list.text.focus(); list.drop(''); }
     });
     this.text.addEventListener('input', function () {
+        if (!list.text.value && list.code) list.code.value = '';
         clearTimeout(list.timer);
         list.timer = setTimeout(function () { list.drop(list.text.value); }, 200);
     });
