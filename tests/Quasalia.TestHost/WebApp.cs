@@ -204,6 +204,9 @@ namespace Quasalia.TestHost
                             case "location": ctx.Response.RedirectLocation = value; break;
                             default: ctx.Response.Headers.Add(name, value); break;
                         }
+                // Each answer closes its connection: Mono's listener now and then leaves a kept-alive connection unread,
+                // and a browser's next request on it waited for ever.
+                ctx.Response.KeepAlive = false;
                 ctx.Response.ContentLength64 = response.Body.Length;
                 ctx.Response.OutputStream.Write(response.Body, 0, response.Body.Length);
             }
