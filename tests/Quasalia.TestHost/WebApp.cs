@@ -181,7 +181,10 @@ namespace Quasalia.TestHost
             {
                 HttpListenerContext ctx;
                 try { ctx = _listener.GetContext(); } catch (Exception) { break; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+                // Each request on a thread of its own: a page that ends its response (Response.Redirect, End) can leave an
+                // abort pending on its thread that Mono delivers at the thread's next call into the domain; on a pool
+                // thread that was the next request, whose browser then waited for ever.
+                new Thread(() => Answer(ctx)) { IsBackground = true }.Start();
             }
         }
 
@@ -204,9 +207,6 @@ namespace Quasalia.TestHost
                             case "location": ctx.Response.RedirectLocation = value; break;
                             default: ctx.Response.Headers.Add(name, value); break;
                         }
-                // Each answer closes its connection: Mono's listener now and then leaves a kept-alive connection unread,
-                // and a browser's next request on it waited for ever.
-                ctx.Response.KeepAlive = false;
                 ctx.Response.ContentLength64 = response.Body.Length;
                 ctx.Response.OutputStream.Write(response.Body, 0, response.Body.Length);
             }
