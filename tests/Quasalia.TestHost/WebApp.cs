@@ -164,6 +164,16 @@ namespace Quasalia.TestHost
 
         string Absolute(string url) => url.StartsWith("/") ? url : VirtualPath.TrimEnd('/') + "/" + url;
 
+        /// <summary>A port of 127.0.0.1 that nothing listens on now.</summary>
+        public static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
         /// <summary>Serves the application over HTTP on 127.0.0.1:port and returns its URL. Cookies pass through.</summary>
         public string Serve(int port)
         {

@@ -31,10 +31,7 @@ namespace Quasalia.Tests.B3Frameworks {
         private readonly Process mProcess;
 
         public StandIn(string program, params string[] arguments) {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            Port = Quasalia.TestHost.WebApp.FreePort();
             var root = Path.GetDirectoryName(typeof(StandIn).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "Quasalia.slnx"))) root = Path.GetDirectoryName(root);
             mProcess = Process.Start(new ProcessStartInfo(program.EndsWith(".py") ? "python3" : "mono",

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using BO.BO;
@@ -59,10 +57,7 @@ namespace Quasalia.Tests.ClientService {
 
         /// <summary>The central B3's stand-in on a free port of 127.0.0.1 with that store (made from the seed when missing); its Rest.aspx URL.</summary>
         internal static Process StartCentral(string store, out string url) {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = Quasalia.TestHost.WebApp.FreePort();
             var central = Process.Start(new ProcessStartInfo("python3", Root("stubs/CentralB3/central_b3.py") + " " + port + " --store " + store) {
                 UseShellExecute = false, RedirectStandardOutput = true });
             url = central.StandardOutput.ReadLine().Split(' ')[3].TrimEnd(',');

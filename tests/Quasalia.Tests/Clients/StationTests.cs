@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
@@ -44,11 +43,7 @@ namespace Quasalia.Tests.Clients {
                 session.Insert(new Server.EmpInfoTable { User_Name = "tester", Employee_ID = 31, Employee_Name = "检员", Role = "过磅员" });
                 session.Commit();
             }
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var url = Server.App.Serve(port);
+            var url = Server.App.Serve(Quasalia.TestHost.WebApp.FreePort());
             // The stations run one after another in this process, and each closed station aborts its sync threads, a
             // request under way among them: its connection is never given back. One station a process would not notice.
             ServicePointManager.DefaultConnectionLimit = 100;

@@ -269,10 +269,7 @@ namespace Quasalia.Tests.Web {
             form.Fields[script] = "class BLMethodEvents(BLMethodEventsBase):\n\tdef before(self):\n\t\tdmo.Name = dmo.Name + '(审)'\n";
             Assert.Equal(new[] { "保存成功" }, PageForm.Alerts(form.Click("保存").Text));
             Assert.Contains(">员工<", form.Html);
-            Func<string> stored = () => {
-                using (var session = Forks.EnterpriseServices.DomainObjects2.Dmo.NewSession(Path.Combine(mApp.Root, "App_Data", "MainSystem.db")))
-                    return (string)session.ExecuteSqlScalar("select Script from BLMethodEventsRec where Method = @m", "@m", "QUASALIA.B3Frameworks.BL.IEmployeeBL.Insert#1");
-            };
+            Func<string> stored = () => (string)mSite.Scalar("select Script from BLMethodEventsRec where Method = @m", "@m", "QUASALIA.B3Frameworks.BL.IEmployeeBL.Insert#1");
             Assert.Equal(form.Fields[script].Replace("\r\n", "\n"), stored().Replace("\r\n", "\n"));
             form.Click("清除");
             Assert.Null(stored());

@@ -19,8 +19,7 @@ namespace Quasalia.Tests.Web {
 
         /// <summary>The rows that the query finds, each as its columns joined by '/', in order and joined by ';'.</summary>
         string Stored(string sql, object value) {
-            using (var session = Forks.EnterpriseServices.DomainObjects2.Dmo.NewSession(Path.Combine(mApp.Root, "App_Data", "MainSystem.db")))
-                return session.ExecuteSqlScalar("select group_concat(r, ';') from (" + sql + ")", "@v", value) as string;
+            return mSite.Scalar("select group_concat(r, ';') from (" + sql + ")", "@v", value) as string;
         }
 
         /// <summary>A page's field whose label (a check box's) has that text.</summary>

@@ -30,8 +30,13 @@ namespace Quasalia.Tests.Web {
 
         /// <summary>The ID of a user of the site's database.</summary>
         public long UserID(string name) {
+            return Convert.ToInt64(Scalar("select ID from WPF_User where Name = @Name", "@Name", name));
+        }
+
+        /// <summary>What the query, with its one parameter, finds first in the site's database.</summary>
+        public object Scalar(string sql, string parameter, object value) {
             using (var session = Forks.EnterpriseServices.DomainObjects2.Dmo.NewSession(System.IO.Path.Combine(App.Root, "App_Data", "MainSystem.db")))
-                return Convert.ToInt64(session.ExecuteSqlScalar("select ID from WPF_User where Name = @Name", "@Name", name));
+                return session.ExecuteSqlScalar(sql, parameter, value);
         }
 
         public void Dispose() {

@@ -21,7 +21,7 @@ namespace Quasalia.Tests.Web {
         public readonly PortalSite Portal;
         public readonly WebApp B3;
 
-        public PortalAndB3Site() : this(FreePort()) {
+        public PortalAndB3Site() : this(WebApp.FreePort()) {
         }
 
         /// <summary>MainSystem served on that port (serve-main.csx).</summary>
@@ -30,7 +30,7 @@ namespace Quasalia.Tests.Web {
         }
 
         PortalAndB3Site(int port) {
-            var b3 = "http://127.0.0.1:" + FreePort() + "/B2/O/B3System/";
+            var b3 = "http://127.0.0.1:" + WebApp.FreePort() + "/B2/O/B3System/";
             Portal = new PortalSite(root => Repoint(root + "config/systems.xml", "http://127.0.0.1:8089/B2/O/B3System/", b3));
             Portal.App.Serve(port);
             var folder = Path.GetDirectoryName(typeof(PortalAndB3Site).Assembly.Location);
@@ -48,14 +48,6 @@ namespace Quasalia.Tests.Web {
 
         static void Repoint(string file, string from, string to) {
             File.WriteAllText(file, File.ReadAllText(file).Replace(from, to));
-        }
-
-        static int FreePort() {
-            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
 
         public void Dispose() {
@@ -79,8 +71,7 @@ namespace Quasalia.Tests.Web {
         }
 
         object Stored(string sql, object name) {
-            using (var session = Dmo.NewSession(Path.Combine(mApp.Root, "App_Data", "MainSystem.db")))
-                return session.ExecuteSqlScalar(sql, "@Name", name);
+            return mSite.Scalar(sql, "@Name", name);
         }
 
         /// <summary>The messages of the page that a done change redirects to, as the browser follows it.</summary>

@@ -21,8 +21,7 @@ namespace Quasalia.Tests.Web {
         }
 
         object Stored(string sql, object id) {
-            using (var session = Forks.EnterpriseServices.DomainObjects2.Dmo.NewSession(Path.Combine(mApp.Root, "App_Data", "MainSystem.db")))
-                return session.ExecuteSqlScalar(sql, "@id", id);
+            return mSite.Scalar(sql, "@id", id);
         }
 
         static string PasswordField(PageForm form) {
